@@ -1,0 +1,243 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class PopupFacilityUpgrade : PopupBase
+{
+	public PopupFacilityUpgrade()
+	{
+	}
+
+	/// <summary>
+	/// The previous facility id and item are kept so that closing this popup can reopen the screen
+	/// the player came from.
+	/// </summary>
+	public void InitPopup(short slot, int prevFacilityId = 0, int prevSelectedItemId = 0)
+	{
+		this._slot = slot;
+		this._prevFacilityId = prevFacilityId;
+		this._prevSelectedItemId = prevSelectedItemId;
+		this._prevFacilityData = TableManager.Instance.GetFacility(this._prevFacilityId);
+		this.UpdateInformation();
+		// UpdateMoneyInfo writes to this label, so it must be looked up before that call.
+		this._moneyLabel = base.transform.Find("Money").Find("Count").GetComponent<UILabel>();
+		this.UpdateMoneyInfo();
+	}
+
+	public void UpdateMoneyInfo()
+	{
+		this._moneyLabel.text = $"{Global.Instance._GameData._gold:N0}";
+	}
+
+	public void UpdateInformation()
+	{
+		// The town stats are built lazily. The lookup into _town._facility further down needs them
+		// to exist.
+		if (PopupTownStatInfo._town == null)
+		{
+			PopupTownStatInfo.Calculation();
+		}
+		Town townFacility = Global.Instance.GetInventory().GetTownFacility(this._slot);
+		DesignFacility facility = TableManager.Instance.GetFacility(townFacility._facilityId);
+		// Both panels are hidden first, so at most one of them is active after the type check
+		// below.
+		base.transform.FindChild("Normal").gameObject.SetActive(false);
+		base.transform.FindChild("Production").gameObject.SetActive(false);
+		// At max level the method returns before the cost checker is set up, with the Upgrade
+		// panel hidden.
+		if (townFacility._level >= TableManager.Instance.GetFacilityMaxLevel(townFacility._facilityId))
+		{
+			base.transform.FindChild("Normal").gameObject.SetActive(false);
+			base.transform.FindChild("Production").gameObject.SetActive(false);
+			base.transform.FindChild("Upgrade").gameObject.SetActive(false);
+			base.transform.FindChild("MaxLevel").gameObject.SetActive(true);
+			return;
+		}
+		base.transform.FindChild("MaxLevel").gameObject.SetActive(false);
+		Transform typeTransform = null;
+		if (facility._type == 1)
+		{
+			typeTransform = base.transform.FindChild("Normal");
+		}
+		else
+		{
+			typeTransform = base.transform.FindChild("Production");
+		}
+		typeTransform.gameObject.SetActive(true);
+		GameObject @object = ResManager.GetObject("Prefab/Object/", "Prefab_FacilityCard");
+		Transform transform = typeTransform.FindChild("IconPosition1");
+		Transform transform2 = transform.FindChild("icon");
+		// An existing icon card is reused, so calling this again does not stack duplicate cards
+		// under the position.
+		if (null == transform2)
+		{
+			transform2 = NGUITools.AddChild(transform.gameObject, @object).transform;
+		}
+		transform2.name = "icon";
+		UISprite component = transform2.transform.FindChild("Icon").GetComponent<UISprite>();
+		component.atlas = ResManager.GetAtlas(facility._folder, facility._atlas);
+		component.spriteName = facility._image;
+		UILabel component2 = transform2.transform.FindChild("Name").GetComponent<UILabel>();
+		component2.text = $"{string.Format(TableManager.String(66301), townFacility._level)} {TableManager.String(facility._name)}";
+		transform = typeTransform.FindChild("IconPosition2");
+		transform2 = transform.FindChild("icon");
+		if (null == transform2)
+		{
+			transform2 = NGUITools.AddChild(transform.gameObject, @object).transform;
+		}
+		transform2.name = "icon";
+		component = transform2.transform.FindChild("Icon").GetComponent<UISprite>();
+		component.atlas = ResManager.GetAtlas(facility._folder, facility._atlas);
+		component.spriteName = facility._image;
+		component2 = transform2.transform.FindChild("Name").GetComponent<UILabel>();
+		// The second card shows the level the facility would reach, which is the current level
+		// plus one.
+		component2.text = $"{string.Format(TableManager.String(66301), townFacility._level + 1)} {TableManager.String(facility._name)}";
+		// This next-level row is both the source of the supply gain and the cost handed to the
+		// consume checker.
+		DesignFacilityLevel facilityLevel = TableManager.Instance.GetFacilityLevel(townFacility._facilityId, (short)(townFacility._level + 1));
+		FacilityReportTownPramOutPutData facilityReportTownPramOutPutData = null;
+		PopupTownStatInfo._town._facility.TryGetValue(townFacility._facilityId, out facilityReportTownPramOutPutData);
+		if (facility._type == 1)
+		{
+			DesignFacilityLevel facilityLevel2 = TableManager.Instance.GetFacilityLevel(townFacility._facilityId, townFacility._level);
+			int num = facilityReportTownPramOutPutData._supply;
+			int num2 = facilityReportTownPramOutPutData._demand;
+			component2 = typeTransform.FindChild("UpgradeBenefit").FindChild("Now").GetComponent<UILabel>();
+			// The text id depends on whether supply falls short of demand. Demand is passed first
+			// and supply second.
+			component2.text = string.Format(TableManager.String((num < num2) ? 66109 : 66108), num2, num);
+			// Only the first supply entry counts toward the gain. For example, current supply 40
+			// with table supply 10 now and 15 next shows 45.
+			num = facilityReportTownPramOutPutData._supply + (facilityLevel._supply[0] - facilityLevel2._supply[0]);
+			num2 = facilityReportTownPramOutPutData._demand;
+			component2 = typeTransform.FindChild("UpgradeBenefit").FindChild("Then").GetComponent<UILabel>();
+			component2.text = string.Format(TableManager.String((num < num2) ? 66109 : 66108), num2, num);
+		}
+		else if ((facility._type == 3 || facility._type == 11) && 0 < facility._productionType)
+		{
+			Transform transform3 = typeTransform.FindChild("UpgradeBenefit").FindChild("Pub");
+			Transform transform4 = typeTransform.FindChild("UpgradeBenefit").FindChild("ProductionFacilify");
+			GameObject object2 = ResManager.GetObject("Prefab/Object/", "Prefab_ItemCard");
+			UIGrid component3 = transform4.FindChild("ItemPosition").GetComponent<UIGrid>();
+			// These are the outputs of the next level, not the current one.
+			List<DesignProduction> production = TableManager.Instance.GetProduction(facility._productionType, townFacility._level + 1);
+			// Old item cards are cleared so a refresh never mixes outputs from two levels.
+			NGUITools.DestroyChildren(component3.transform);
+			using (List<DesignProduction>.Enumerator enumerator = production.GetEnumerator())
+			{
+				while (enumerator.MoveNext())
+				{
+					DesignProduction current = enumerator.Current;
+					Transform transform5 = NGUITools.AddChild(component3.gameObject, object2).transform;
+					transform5.name = $"{current._productionItem}";
+					ItemCard component4 = transform5.GetComponent<ItemCard>();
+					Item item = new Item();
+					item._designId = current._productionItem;
+					item._count = 1L;
+					item._isCondition = true;
+					// One tooltip is made per popup, so the panel depth is added to its offset
+					// only once.
+					if (null == this._toolTipScript)
+					{
+						this._toolTipScript = base.gameObject.AddComponent<ItemCardToolTip>();
+						UIPanel component5 = base.gameObject.GetComponent<UIPanel>();
+						this._toolTipScript._panelDepth += component5.depth;
+					}
+					component4.setCard(item, BaseCard.CardType.Item_Normal, false, this._toolTipScript);
+				}
+			}
+			component3.Reposition();
+			transform3.gameObject.SetActive(false);
+			transform4.gameObject.SetActive(true);
+		}
+		else
+		{
+			Transform transform6 = typeTransform.FindChild("UpgradeBenefit").FindChild("Pub");
+			Transform transform7 = typeTransform.FindChild("UpgradeBenefit").FindChild("ProductionFacilify");
+			component2 = transform6.GetComponent<UILabel>();
+			component2.text = string.Format(TableManager.String(66104), new object[0]);
+			transform7.gameObject.SetActive(false);
+			transform6.gameObject.SetActive(true);
+		}
+		this._checkConsumeScript = typeTransform.Find("Resource").Find("CheckConsume").GetComponent<CheckConsumeFacilityUpgrade>();
+		this._checkConsumeScript.init(facilityLevel, this);
+	}
+
+	public override void Message(UIButton btn)
+	{
+		// No and Close both return to the previous screen. They only reopen it when it is not
+		// already open, so it never opens twice.
+		if (btn.gameObject.name.Equals("No") || btn.gameObject.name.Equals("Close"))
+		{
+			if (this._prevFacilityData != null)
+			{
+				// Type 11 goes back to PopupFacility2 and type 8 to PopupAlchemy. Every other type
+				// goes to PopupFacility.
+				if (this._prevFacilityData._type == 11)
+				{
+					PopupFacility2 popupScript = PopupManager.Instance.GetPopupScript<PopupFacility2>(PopupManager.PopupType.Facility2);
+					if (null == popupScript)
+					{
+						popupScript = PopupManager.Instance.Show<PopupFacility2>(PopupManager.PopupType.Facility2, Define.PopupAnimation.Open, true);
+						popupScript.InitPopup(this._prevFacilityId, this._prevSelectedItemId);
+					}
+				}
+				else if (this._prevFacilityData._type == 8)
+				{
+					PopupAlchemy popupScript2 = PopupManager.Instance.GetPopupScript<PopupAlchemy>(PopupManager.PopupType.Alchemy);
+					if (null == popupScript2)
+					{
+						popupScript2 = PopupManager.Instance.Show<PopupAlchemy>(PopupManager.PopupType.Alchemy, Define.PopupAnimation.Open, true);
+						popupScript2.InitPopup(this._prevFacilityId);
+					}
+				}
+				else
+				{
+					PopupFacility popupScript3 = PopupManager.Instance.GetPopupScript<PopupFacility>(PopupManager.PopupType.Facility);
+					if (null == popupScript3)
+					{
+						popupScript3 = PopupManager.Instance.Show<PopupFacility>(PopupManager.PopupType.Facility, Define.PopupAnimation.Open, true);
+						popupScript3.InitPopup(this._prevFacilityId, this._prevSelectedItemId);
+					}
+				}
+			}
+			PopupManager.Instance.Close(this.gameObject, Define.PopupAnimation.Close);
+		}
+		else if (btn.gameObject.name.Equals("Upgrade"))
+		{
+			// A nonzero result means the cost cannot be paid. A message is shown and no request is
+			// sent.
+			if (this._checkConsumeScript.check() != 0)
+			{
+				InstanceMsg.Instance.AddMsg(53503, InstanceMsg.Position.Center, 1f);
+				return;
+			}
+			Town townFacility = Global.Instance.GetInventory().GetTownFacility(this._slot);
+			// An index of 0 is treated as no placed facility, so nothing is requested.
+			if (townFacility == null || townFacility._idx == 0L)
+			{
+				return;
+			}
+			WWWUpgradeFacility wWWUpgradeFacility = WebConnector.Instance.Add<WWWUpgradeFacility>();
+			// The request carries a copy of the slot's current facility data.
+			townFacility.Copy(ref wWWUpgradeFacility._inputParam._data);
+			wWWUpgradeFacility._reqButton = btn;
+			wWWUpgradeFacility.Req();
+		}
+	}
+
+	private short _slot;
+
+	private int _prevFacilityId;
+
+	private int _prevSelectedItemId;
+
+	private DesignFacility _prevFacilityData;
+
+	private CheckConsumeFacilityUpgrade _checkConsumeScript;
+
+	private UILabel _moneyLabel;
+
+	private ItemCardToolTip _toolTipScript;
+}
