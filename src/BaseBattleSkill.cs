@@ -20,6 +20,19 @@ public class BaseBattleSkill{
         checkDeathCount,
     }
 
+    /// <summary>
+    /// 공격 타입입니다.. (getFightType 값, fightType1~5)
+    /// </summary>
+    public enum eSkillFightType
+    {
+        None = 0,
+        physical,
+        magic,
+        remote,
+        mind,
+        hide,
+    }
+
 
     #endregion //Enum
 

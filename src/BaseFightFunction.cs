@@ -150,8 +150,8 @@ public class BaseFightFunction {
     {
         _format = new BattleActionFormat();
         _format._time = _battleObj._player._battle._time;
-        _format._type1 = (byte)Battle.eBattleActionType.fightFunction;
-        _format._type2 = (byte)Battle.eBattleActionSubType.use;
+        _format._type1 = (byte)BattleActionFormat.ACTION_TYPE_1.ACTION_TYPE_1_ATTACK;
+        _format._type2 = (byte)BattleActionFormat.ACTION_TYPE_1_ATTACK_TYPE_2.ACTION_TYPE_1_ATTACK_TYPE_2_SKILL;
         _format._value1 = (short)_baseSkill.getDesignSkill()._index;           // 스킬 번호.
         _format._value2 = (short)_designFightFunction._index;                  // 스킬쪽 스킬 함수 번호
         _format._value4 = (byte)_baseSkill.getDesignSkill()._level;            // 스킬 레벨..

@@ -207,7 +207,7 @@ public class BattleGameObject : MonoBehaviour
             if (designSkill._actionAnimation.Length > 0)
                 _objectSpine.ChangeAnimation(Util.FindEnumValue<ObjectSpine.Animation>(designSkill._actionAnimation), false);
 
-            if (skillFightFunctioh._type == (byte)BaseFightFunction.eBattleSkillType.SLOW)
+            if (skillFightFunctioh._type == (byte)BaseFightFunction.eBattleSkillType.Buff)
             {
                 int valueType   = 0;
                 float valueAmmout = 0;
@@ -224,7 +224,7 @@ public class BattleGameObject : MonoBehaviour
                         _objectSpine.SetRunAnimationTimeScale(valueAmmout / 100);
                 }
             }
-            else if(skillFightFunctioh._type == (byte)BaseFightFunction.eBattleSkillType.HEAL)
+            else if(skillFightFunctioh._type == (byte)BaseFightFunction.eBattleSkillType.Heal)
             {
                 // Healing is shown by negating the amount, because createDamageLabel treats
                 // negative values as heals.
@@ -237,7 +237,7 @@ public class BattleGameObject : MonoBehaviour
             string log_value = (damage >= 0) ? "[FF0000]" + damage.ToString() : "[66FF00]" + damage.ToString();
             BattleScene._battleLog.setString(_battleObj._isPlayer1, string.Format("[{0}/{1}/{2}][SKILL HIT] : [[FFFF00]{5}[-]/{6}] [데미지] {3} {4}", new object[] { ((_battleObj._isPlayer1) ? "P1" : "P2"), _battleObj._data.getName(), _battleObj._slot, log_value, (isCritical) ? "[크리티컬] " : string.Empty, skillNameKey, skillFightFunctioh._index })); 
 
-            if (skillFightFunctioh._type == (byte)BaseFightFunction.eBattleSkillType.SLOW)
+            if (skillFightFunctioh._type == (byte)BaseFightFunction.eBattleSkillType.Buff)
             {
                 int valueType   = 0;
                 float valueAmmout = 0;
@@ -459,7 +459,7 @@ public class BattleGameObject : MonoBehaviour
 
     void moveJump(int amount, float jumpTime, int isOwner, BattleObject battleObj)
     {
-        Vector3 targetPos = new Vector3(battleObj._pos.x, 0.0f, 0.0f);
+        Vector3 targetPos = new Vector3((float)battleObj._pos.x, 0.0f, 0.0f);
         targetPos.y = _posY;
 
         Vector3 startPos = new Vector3(transform.localPosition.x, transform.localPosition.y, transform.localPosition.z);

@@ -569,7 +569,7 @@ public class BattleObject
     public void decreaseBuffTime(decimal timeTerm)
     {
         // Buff and debuff timers are only decreased here, with no floor at zero.
-        foreach (KeyValuePair<int, List<FightFunctionBuff.Data>> pair in _data._buffList)
+        foreach (KeyValuePair<FightFunctionBuff.eType, List<FightFunctionBuff.Data>> pair in _data._buffList)
         {
             foreach (FightFunctionBuff.Data data in pair.Value)
             {
@@ -581,7 +581,7 @@ public class BattleObject
             }
         }
 
-        foreach (KeyValuePair<int, List<FightFunctionDeBuff.Data>> pair in _data._deBuffList)
+        foreach (KeyValuePair<FightFunctionDeBuff.eType, List<FightFunctionDeBuff.Data>> pair in _data._deBuffList)
         {
             foreach (FightFunctionDeBuff.Data data in pair.Value)
             {

@@ -228,7 +228,7 @@ public class BattleScene : SceneBase
         // The combined rank is (honour level - 1) * 10 + sub level, with the level treated as at
         // least 1. For example, level 3, sub 4 gives 24. The skip button shows once this reaches
         // the BATTLESKIP config value.
-        if ((Math.Max(1, honor._honorLevel) - 1) * 10 + honor._subHonorLevel >= battleSkip)
+        if ((Math.Max(1, (int)honor._honorLevel) - 1) * 10 + honor._subHonorLevel >= battleSkip)
         {
             topTransform.Find("Menu").Find("BattleSkipBtn").gameObject.SetActive(true);
         }
@@ -1187,7 +1187,7 @@ public class BattleScene : SceneBase
         popup.InitPopup(this, _battleData._win);
 
         // Test and normal battle types report no progress.
-        if (_battleData._battleType != Battle.BattleType.Battle_PVP_TEST && _battleData._battleType != Battle.BattleType.Battle_Other_TEST && _battleData._battleType != Battle.BattleType.Type_Normal)
+        if (_battleData._battleType != Battle.BattleType.Battle_PVP_TEST && _battleData._battleType != Battle.BattleType.Battle_Other_TEST && _battleData._battleType != Battle.BattleType.Battle_None)
         {
             CheckBattleResultUnionList(_player1ObjectList, _battleData._win == 1 ? true : false);
         }

@@ -204,7 +204,7 @@ class CmopHonorVestiture : MonoBehaviour
             bool exist = 0 < baseObjectList.Count ? true : false;
             // Both conditions are needed: the cost check passes and at least one material card
             // remains.
-            _levelUp.SetActive(ret == CheckConsume.eResult.OK && exist == true);
+            _levelUp.SetActive(ret == CheckConsume.eResult.result_Completed && exist == true);
         }
         else
         {

@@ -361,9 +361,9 @@ public class CompFastSearch : MonoBehaviour
 			{
 				int intimacy = ((world != null) ? world._intimacy : 0);
 
-				int exploreTypeId = TableManager.Instance.GetWorldRandomExploreTypeByIndex(designData._index, TableManager.WorldRandomIndex.RANDOM_ITEM);
+				int exploreTypeId = TableManager.Instance.GetWorldRandomExploreTypeByIndex(designData._index, 5);
 				int IntimacyID = TableManager.Instance.GetIntimacyID(designData._index, intimacy);
-				List<DesignExplore> designExploreList = TableManager.Instance.GetExploreItemSameType(exploreTypeId);
+				List<DesignExplore> designExploreList = TableManager.Instance.GetExploreItemSameType(exploreTypeId, 1);
 				
 				Transform _Transform = _TransformResource.FindChild("RewardItem").FindChild("ItemSet");
 				// Slots are emptied before refilling. RewardCount indexes the slots, so more

@@ -361,7 +361,7 @@ public class CompMission : MonoBehaviour
 				// A new tutorial is not started while another one is running.
 				if (Tutorial.IsTutorial() == false)
 				{
-					Tutorial.Instance.StartTutorial(tutorialID);
+					Tutorial.Instance.StartTutorial(tutorialID, null);
 				}
 			}
 			

@@ -47,7 +47,7 @@ public class FightFunctionSturn : BaseFightFunction
 		decimal value = (decimal)_designFightFunction._valueList[2];
 		decimal power = (decimal)_designFightFunction._valueList[3];
 		
-		this._battleObj.addKnockBack(move, knockBack);
+		this._battleObj.addKnockBack(move, knockBack, false);
 		bool isCritical = Battle.isCritical(time, this._battleObj);
 		if (isCritical)	{ this._format._value2 = 1;	}
 		for (int i = 0; i < this._targetList.Count; i++)

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
-using ClientCommon;
 
 public class GameData
 {
@@ -805,8 +804,8 @@ public class GameData
 
     //차원의 틈
     public List<Item> _dimensionRewardList = new List<Item>();
-    public Dictionary<short, ClientCommon.GetDimensionFloorListPramOutPutData> _dimensionFloorList = new Dictionary<short, GetDimensionFloorListPramOutPutData>();
-    public List<ClientCommon.GetDimensionGuildListPramOutPutData> _dimensionGuildList = new List<ClientCommon.GetDimensionGuildListPramOutPutData>();
+    public Dictionary<short, GetDimensionFloorListPramOutPutData> _dimensionFloorList = new Dictionary<short, GetDimensionFloorListPramOutPutData>();
+    public List<GetDimensionGuildListPramOutPutData> _dimensionGuildList = new List<GetDimensionGuildListPramOutPutData>();
     public DesignDimension.Type _curDimensionType = DesignDimension.Type.dm1;
     public Dictionary<int, Item> _sumDimensionRewardList = new Dictionary<int, Item>();
     public List<int> _dimensionCompleteList = new List<int>();

@@ -1,9 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using System.Runtime.Remoting.Contexts;
 
-using SEL;
 
 
 

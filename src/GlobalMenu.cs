@@ -419,7 +419,7 @@ public class GlobalMenu : MonoBehaviour
 		{
 			
             PopupSearch popupSearch = PopupManager.Instance.Show<PopupSearch>(PopupManager.PopupType.Search, Define.PopupAnimation.Open);	
-			popupSearch.InitPopup();
+			popupSearch.InitPopup(-1);
 		}
 		else if( btn.gameObject.name.Equals("Town") )
 		{

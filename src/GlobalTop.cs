@@ -1,5 +1,4 @@
 using UnityEngine;
-using NTree;
 using TbdasDefine;
 
 public class GlobalTop : MonoBehaviour 

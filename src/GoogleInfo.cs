@@ -1,7 +1,6 @@
 using UnityEngine;
 using LitJson;
-using ConnectParamInput;
-using IntergrationResource;
+using static ConnectParamInput;
 
 /// <summary>
 /// This icon toggles a sub menu holding the Sign, SignOut and Achievement buttons.

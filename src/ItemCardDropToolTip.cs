@@ -1,9 +1,7 @@
 using UnityEngine;
 using System;
-using Base;
 using System.Xml.Serialization;
 using System.Collections.Generic;
-using ClientCommon;
 
 public class ItemCardDropToolTip : BaseCardToolTip
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Battle;
+using static Battle;
 
 /// <summary>
 /// Battle selection popup. It is opened through one of the two InitPopup overloads. It shows the
@@ -1136,10 +1136,10 @@ public class PopupBattle : PopupBase
 
             if(_checkConsumeScript != null )
             {
-                // Any result other than None means the entry cost is not met. Boss battles show
+                // Any result other than result_Completed means the entry cost is not met. Boss battles show
                 // their own message.
                 CheckConsume.eResult result = _checkConsumeScript.check();
-                if ( result != CheckConsume.eResult.None)
+                if ( result != CheckConsume.eResult.result_Completed)
                 {
                     if( _battleType == BattleType.Battle_BossMonster_Ashwood || _battleType == BattleType.Battle_BossMonster_Klaudteron)
                     {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Battle;
 
 /// <summary>
 /// Popup that lists, after a battle, each unit's attack, damage dealt and healing as bars scaled

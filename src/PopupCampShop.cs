@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Net;
-using Network;
 using UnityEngine;
 
 /// <summary>

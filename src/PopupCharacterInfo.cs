@@ -360,7 +360,7 @@ public class PopupCharacterInfo : PopupBase {
 			spValue = sLabel.transform.FindChild("PlusStat2").GetComponent<UILabel>();
 
 			if (designJob._type == 1) {
-				if (designCharacter._attackType == (int)Character.AttackType.Long)		sLabel.text = TableManager.String(25005);		// 원거리 공격력
+				if (designCharacter._attackType == (int)Character.eAttackType.Long)		sLabel.text = TableManager.String(25005);		// 원거리 공격력
 				else																	sLabel.text = TableManager.String(25006);		// 근거리 공격력
 				sValue.text = string.Format( "{0:N0}", _infoCharacter.getAttackBase() );
 				int plusStat = _infoCharacter.getAttack() - _infoCharacter.getAttackBase();

@@ -92,7 +92,7 @@ public class PopupCharacterPromotion : PopupBase
             statCount.text = string.Format(TableManager.String(52695), (afterData.getHp() + afterData.getAttack() + afterData.getDefense()) - (beforeData.getHp() + beforeData.getAttack() + beforeData.getDefense()));
             // Short-range attackers use a different detail format from other attack types; both
             // get the same three differences.
-            if(afterData.getAttackType() == (int)eAttackType.AttackType_Short)
+            if(afterData.getAttackType() == (int)BaseObject.eAttackType.Melee)
                 statDetail.text = string.Format(TableManager.String(103013), (afterData.getHp() - beforeData.getHp()), (afterData.getAttack() - beforeData.getAttack()), (afterData.getDefense() - beforeData.getDefense()));
             else
                 statDetail.text = string.Format(TableManager.String(103014), (afterData.getHp() - beforeData.getHp()), (afterData.getAttack() - beforeData.getAttack()), (afterData.getDefense() - beforeData.getDefense()));
@@ -171,7 +171,7 @@ public class PopupCharacterPromotion : PopupBase
                 DesignCharacterPromotion gradePromotion = temp.getGradePromotion();
                 _checkConsumeScript.init(gradePromotion, this);
                 CheckConsume.eResult retCheckConsume = _checkConsumeScript.check();
-                if (retCheckConsume != CheckConsume.eResult.SUCCESS)
+                if (retCheckConsume != CheckConsume.eResult.result_Completed)
                 {
                     // On failure the checker is reset to the target grade's row so the shown costs
                     // match the selection again. The message names the grade that failed.
@@ -190,7 +190,7 @@ public class PopupCharacterPromotion : PopupBase
                 _checkConsumeScript.init(gradePromotion, this);
 
                 CheckConsume.eResult retCheckConsume = _checkConsumeScript.check();
-                if (retCheckConsume != CheckConsume.eResult.SUCCESS)
+                if (retCheckConsume != CheckConsume.eResult.result_Completed)
                 {
                     InstanceMsg.Instance.AddMsg(TableManager.String(53503), InstanceMsg.Position.Center);
                     return;
@@ -200,7 +200,7 @@ public class PopupCharacterPromotion : PopupBase
             // When the loop ran, its last step set temp to the target grade, so this checks the
             // row the checker holds now.
             CheckConsume.eResult retCheck = _checkConsumeScript.check();
-            if (retCheck != CheckConsume.eResult.SUCCESS)
+            if (retCheck != CheckConsume.eResult.result_Completed)
             {
                 InstanceMsg.Instance.AddMsg(TableManager.String(53503), InstanceMsg.Position.Center);
                 return;

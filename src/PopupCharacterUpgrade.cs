@@ -376,7 +376,7 @@ public class PopupCharacterUpgrade : PopupBase
 			// 재료조건 확인
 			if (_afterCard.getState() == true)
 			{
-				if (CheckConsume.eResult.eResult_Ok != _checkConsumeScript.check())
+				if (CheckConsume.eResult.result_Completed != _checkConsumeScript.check())
 				{
 					MsgBox.Instance.Show(MsgBox.MSGBOXTYPE.MsgBox_One, TableManager.String(53503));
 					return;
@@ -409,7 +409,7 @@ public class PopupCharacterUpgrade : PopupBase
 			// 재료조건 확인
 			if (_afterCard.getState() == true)
 			{
-				if (CheckConsume.eResult.eResult_Ok != _checkConsumeMultiScript.check())
+				if (CheckConsume.eResult.result_Completed != _checkConsumeMultiScript.check())
 				{
 					MsgBox.Instance.Show(MsgBox.MSGBOXTYPE.MsgBox_One, TableManager.String(53503));
 					return;

@@ -22,8 +22,8 @@ public class PopupDeleteObjectConfirm : PopupBase
 		{
 			CheckDeleteObject.eCheckType type = (CheckDeleteObject.eCheckType)checkType[i];
 			
-			// NONE and size are not messages, so they add no row.
-			if(type == CheckDeleteObject.eCheckType.NONE || type == CheckDeleteObject.eCheckType.size)
+			// none and size are not messages, so they add no row.
+			if(type == CheckDeleteObject.eCheckType.none || type == CheckDeleteObject.eCheckType.size)
 				continue;
 
 			label = NGUITools.AddChild(grid.gameObject, obj).GetComponent<UILabel>();

@@ -190,7 +190,7 @@ public class PopupDungeonLevelUp : PopupBase {
 		else if (btn.gameObject.name.Equals("LevelUp")) {
 			// The cost check runs first, so an unaffordable request is never sent.
 			CheckConsume.eResult checkResult = _checkConsumeScript.check();
-			if (checkResult != CheckConsume.eResult.SUCCESS) {
+			if (checkResult != CheckConsume.eResult.result_Completed) {
 				InstanceMsg.Instance.AddMsg(TableManager.String(53503), InstanceMsg.Position.Center, 1.0f);
 				return;
 			}

@@ -388,7 +388,7 @@ public class PopupDungeonRemodel : PopupBase
 
 				
 				CheckConsume.eResult eRes = _checkConsumeScript.check ();
-				if(CheckConsume.eResult.Success != eRes )
+				if(CheckConsume.eResult.result_Completed != eRes )
 				{
 					MsgBox.Instance.Show(MsgBox.MSGBOXTYPE.MsgBox_One, TableManager.String (53503));			// 재화가 부족합니다.
 					return;

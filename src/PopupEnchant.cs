@@ -173,7 +173,7 @@ public class PopupEnchant : PopupBase
             DesignCharacterJob designCharJob    = TableManager.Instance.GetDesignCharacterJob((_baseCard._data as Character).getDesignData()._job);
 
             // 전투
-            if (designCharJob._type == (byte)Character.eClassType.Fight)
+            if (designCharJob._type == (byte)Character.eBaseType.charPhy)
             {
                 statTitle.text  = TableManager.String(52692);
                 statValue.text  = string.Format(TableManager.String(52695), (after.getHp() + after.getAttack() + after.getDefense()) - (before.getHp() + before.getAttack() + before.getDefense()));
@@ -186,7 +186,7 @@ public class PopupEnchant : PopupBase
                     statDetail.text = string.Format(TableManager.String(103014), (after.getHp() - before.getHp()), (after.getAttack() - before.getAttack()), (after.getDefense() - before.getDefense()));
             }
             // 이동
-            else if (designCharJob._type == (byte)Character.eClassType.Move)
+            else if (designCharJob._type == (byte)Character.eBaseType.charDex)
             {
                 statTitle.text  = TableManager.String(52693);
                 statValue.text  = string.Format(TableManager.String(52695), ((after as Character).getMobility() + (after as Character).getLucky() + (after as Character).getSearch()) - ((before as Character).getMobility() + (before as Character).getLucky() + (before as Character).getSearch()));
@@ -197,7 +197,7 @@ public class PopupEnchant : PopupBase
                                  );
             }
             // 생산
-            else if (designCharJob._type == (byte)Character.eClassType.Produce)
+            else if (designCharJob._type == (byte)Character.eBaseType.charLucky)
             {
                 statTitle.text  = TableManager.String(52694);
                 statValue.text  = string.Format(TableManager.String(52695), ((after as Character).getProduce() + (after as Character).getExcavate() + (after as Character).getTransport()) - ((before as Character).getProduce() + (before as Character).getExcavate() + (before as Character).getTransport()));

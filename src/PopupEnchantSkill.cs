@@ -199,7 +199,7 @@ public class PopupEnchantSkill : PopupBase
             return;
          }
 
-         if (_checkConsumeScript.check() != CheckConsume.eResult.e_true)
+         if (_checkConsumeScript.check() != CheckConsume.eResult.result_Completed)
          {
             InstanceMsg.Instance.AddMsg(TableManager.String(53503), InstanceMsg.Position.Center);
             return;

@@ -226,7 +226,7 @@ public class PopupEventBox : PopupBase
             return;
          }
 
-         if (_checkConsume.check() != CheckConsume.eResult.e_true)
+         if (_checkConsume.check() != CheckConsume.eResult.result_Completed)
          {
             InstanceMsg.Instance.AddMsg(53503, InstanceMsg.Position.Top);
             return;

@@ -377,7 +377,7 @@ public class PopupFacility : PopupBase
             }
 
             CheckConsume.eResult result = _checkConsumeScript.check();
-            if (result != CheckConsume.eResult.Success)
+            if (result != CheckConsume.eResult.result_Completed)
             {
                 MsgBox.Instance.Show(MsgBox.MSGBOXTYPE.MsgBox_One, TableManager.String(053503));
                 return;

@@ -299,7 +299,7 @@ public class PopupFacility2 : PopupBase
 		{
 			ItemCard itemCard = null;
 			_cardList.TryGetValue(_selectedId, out itemCard);
-			itemCard.Select(sel: true);
+			itemCard.Select(true);
 		}
 		Town townFacility = Global.Instance.GetInventory().GetTownFacility(_facilityId);
 		// Below the production's level the make button is swapped for the not-enough-level button.
@@ -327,7 +327,7 @@ public class PopupFacility2 : PopupBase
 			{
 				ItemCard itemCard = null;
 				_cardList.TryGetValue(_selectedId, out itemCard);
-				itemCard.Select(sel: false);
+				itemCard.Select(false);
 			}
 			_selectedId = num;
 			UpdateInformation();

@@ -589,7 +589,7 @@ public class PopupFacilityShop : PopupBase
             if (_tab == DesignFacility.BuildType.Special)
             {
                 CheckConsume.eResult result = _checkConsume.check();
-                if(result != CheckConsume.eResult.OK)
+                if(result != CheckConsume.eResult.result_Completed)
                 {
                     InstanceMsg.Instance.AddMsg(53690, InstanceMsg.Position.Top, 1f);
                     return;

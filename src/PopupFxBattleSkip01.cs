@@ -59,7 +59,7 @@ public class PopupFxBattleSkip01 : PopupBase
 		// When both lists are empty, the saved battle character list option is used instead.
 		if ( isNullCommand )
 		{
-			characterList = Option.GetOption(Option.OptionType.BattleCharList);
+			characterList = Option.GetOption(Option.OptionType.BattleCharList, string.Empty);
 		}
 
 		Transform tfChar = null;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using DesignTableData;
 
 /// <summary>
 /// Industry picker; changes are made on copies with a point budget and sent only when the popup is

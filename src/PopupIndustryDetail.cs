@@ -1,5 +1,4 @@
 using UnityEngine;
-using DesignTableData;
 
 /// <summary>
 /// Detail popup for one industry: level-up with item cost, and learning (enabling) it against the
@@ -174,7 +173,7 @@ public class PopupIndustryDetail : PopupBase
 		else if (btn.gameObject.name.Equals ("LevelUp"))
 		{
 			CheckConsume.eResult result = _checkConsumeScript.check ();
-			if ( result != CheckConsume.eResult.OK )
+			if ( result != CheckConsume.eResult.result_Completed )
 			{
 				InstanceMsg.Instance.AddMsg( TableManager.String(53503), InstanceMsg.Position.Center, 1.0f);
 				return ;

@@ -167,7 +167,7 @@ public class PopupLoadSkillEnchant : PopupBase {
                 return;
             }
 
-            if (_checkConsumeScript.check() != CheckConsume.eResult.Success)
+            if (_checkConsumeScript.check() != CheckConsume.eResult.result_Completed)
             {
                 InstanceMsg.Instance.AddMsg(TableManager.String(53503), InstanceMsg.Position.Center, 1.0f);
                 return;

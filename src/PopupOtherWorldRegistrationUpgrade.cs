@@ -127,7 +127,7 @@ public class PopupOtherWorldRegistrationUpgrade : PopupBase
 		{
 			// Any result other than OK shows the same message and sends no request.
 			CheckConsume.eResult result = _checkConsumeFacilityUpgrade.check();
-			if (result != CheckConsume.eResult.OK)
+			if (result != CheckConsume.eResult.result_Completed)
 			{
 				InstanceMsg.Instance.AddMsg(53625, InstanceMsg.Position.Top, 1f);
 				return;

@@ -456,7 +456,7 @@ public class PopupOtherWorldTradeCenter : PopupBase
 
             // 원료 없는지 체크
             CheckConsume.eResult eResult = _checkConsumeScript.check(_craftCountValue);
-            if (CheckConsume.eResult.ENOUGH != eResult)
+            if (CheckConsume.eResult.result_Completed != eResult)
             {
                 MsgBox.Instance.Show(MsgBox.MSGBOXTYPE.MsgBox_One, TableManager.String(53503), (MsgBox.PopupMessage)null, Define.PopupAnimation.Open);
                 return;

@@ -136,7 +136,7 @@ public class PopupOtherWorldTradeCenterUpgrade : PopupBase {
             // The upgrade is blocked locally if resources fall short. The server request carries
             // the current level, not the target level.
             CheckConsume.eResult eResult = _checkConsumeFacilityUpgrade.check();
-            if (CheckConsume.eResult.ENOUGH != eResult)
+            if (CheckConsume.eResult.result_Completed != eResult)
             {
                 InstanceMsg.Instance.AddMsg(53625, InstanceMsg.Position.Top, 1f);
                 return;

@@ -501,7 +501,7 @@ public class PopupPub : PopupBase {
 			}
 			
 			CheckConsume.eResult result = _checkConsumeScript.check();
-			if(CheckConsume.eResult.Ok != result) {
+			if(CheckConsume.eResult.result_Completed != result) {
 				MsgBox.Instance.Show(MsgBox.MSGBOXTYPE.MsgBox_One, TableManager.String(53503));
 				return;
 			}

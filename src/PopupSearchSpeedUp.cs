@@ -131,7 +131,7 @@ public class PopupSearchSpeedUp : PopupBase
 		int exploreTurn = Global.Instance.GetInventory().GetExploreTurn(_world._worldId, _world._charIdx);
 		// Remaining turns = world total + this character's explore turns - turns already shortened
 		// - scheduler elapsed turns, floored at 0. E.g. 100 + 20 - 30 - 40 = 50.
-		int worldTotalTurn = (int)(_world._totalTurn + exploreTurn) - (int)_world._shortenTurn - Scheduler.Instance._data._totalTurn;
+		int worldTotalTurn = (int)(_world._totalTurn + exploreTurn) - (int)_world._shortenTurn - (int)Scheduler.Instance._data._totalTurn;
 		worldTotalTurn = Math.Max(0, worldTotalTurn);
 
 		// 시간 단축을 위해 필요한 아이템 개수
@@ -229,7 +229,7 @@ public class PopupSearchSpeedUp : PopupBase
 
 		// 시간 단축을 위해 필요한 아이템 개수
 		int exploreTurn = Global.Instance.GetInventory().GetExploreTurn(_world._worldId, _world._charIdx);
-		int worldTotalTurn = (int)(_world._totalTurn + exploreTurn) - (int)_world._shortenTurn - Scheduler.Instance._data._totalTurn;
+		int worldTotalTurn = (int)(_world._totalTurn + exploreTurn) - (int)_world._shortenTurn - (int)Scheduler.Instance._data._totalTurn;
 		worldTotalTurn = Math.Max(0, worldTotalTurn);
 		if(0 < _selectedShortenExplore)
 		{
@@ -317,7 +317,7 @@ public class PopupSearchSpeedUp : PopupBase
 
 			// 잔여시간이 0 이상인지 체크
 			int exploreTurn = Global.Instance.GetInventory().GetExploreTurn(_world._worldId, _world._charIdx);
-			int worldTotalTurn = (int)(_world._totalTurn + exploreTurn) - (int)_world._shortenTurn - Scheduler.Instance._data._totalTurn;
+			int worldTotalTurn = (int)(_world._totalTurn + exploreTurn) - (int)_world._shortenTurn - (int)Scheduler.Instance._data._totalTurn;
 			worldTotalTurn = Math.Max(0, worldTotalTurn);
 			// With no turns left, the message is shown and, unless the inventory is full, the
 			// finish result is requested after a 1.5 s delay instead of shortening.
@@ -362,7 +362,7 @@ public class PopupSearchSpeedUp : PopupBase
 				_sellCountValue = tempValue;
 
 				int exploreTurn = Global.Instance.GetInventory().GetExploreTurn(_world._worldId, _world._charIdx);
-				int worldTotalTurn = (int)(_world._totalTurn + exploreTurn) - (int)_world._shortenTurn - Scheduler.Instance._data._totalTurn;
+				int worldTotalTurn = (int)(_world._totalTurn + exploreTurn) - (int)_world._shortenTurn - (int)Scheduler.Instance._data._totalTurn;
 				worldTotalTurn = Math.Max(0, worldTotalTurn);
 				int calcTurn = worldTotalTurn - (_selectedShortenExplore * tempValue);
 				calcTurn = Math.Max(0, calcTurn);
@@ -391,7 +391,7 @@ public class PopupSearchSpeedUp : PopupBase
 				_sellCountValue = tempValue;
 
 				int exploreTurn = Global.Instance.GetInventory().GetExploreTurn(_world._worldId, _world._charIdx);
-				int worldTotalTurn = (int)(_world._totalTurn + exploreTurn) - (int)_world._shortenTurn - Scheduler.Instance._data._totalTurn;
+				int worldTotalTurn = (int)(_world._totalTurn + exploreTurn) - (int)_world._shortenTurn - (int)Scheduler.Instance._data._totalTurn;
 				worldTotalTurn = Math.Max(0, worldTotalTurn);
 				int calcTurn = worldTotalTurn - (_selectedShortenExplore * tempValue);
 				calcTurn = Math.Max(0, calcTurn);

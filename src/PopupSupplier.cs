@@ -538,12 +538,12 @@ public class PopupSupplier : PopupBase
 			int price = designEssence._hiddenExtendPrice[_essence._owner._maxBlind-1];
 			
 			PopupBuySell popup = PopupManager.Instance.Show<PopupBuySell>(PopupManager.PopupType.BuySell, Define.PopupAnimation.Open, true);
-			popup.InitPopup(PopupBuySell.eType.extendEssenceHide, price);
+			popup.InitPopup(PopupBuySell.eType.extendEssenceHide, price, 1);
 		}
 		else if(btn.transform.parent.parent.name.Equals("CharacterPosition"))
 		{
 			PopupSupplierDefenseParty popup = PopupManager.Instance.Show<PopupSupplierDefenseParty>(PopupManager.PopupType.SupplierDefenseParty, Define.PopupAnimation.Open, true);
-			popup.InitPopup(_essence);
+			popup.InitPopup(_essence, false);
 		}
         else if (btn.transform.parent.name.Equals("CharacterPosition"))
         {

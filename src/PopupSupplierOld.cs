@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System;
 using UnityEngine;
 using Define;
-using Message;
 using UnityEngine.SceneManagement;
 
 // 점령지 팝업.

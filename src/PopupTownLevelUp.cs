@@ -198,7 +198,7 @@ public class PopupTownLevelUp : PopupBase
                 // Costs are checked before honor and industry, so when several checks fail only
                 // the cost message is shown.
                 CheckConsume.eResult result = _checkConsumeScript.check();
-                if( CheckConsume.eResult.E_SUCCESS != result)
+                if( CheckConsume.eResult.result_Completed != result)
                 {
                     InstanceMsg.Instance.AddMsg(TableManager.String(53503), InstanceMsg.Position.Center, 1.0f);
                     return;

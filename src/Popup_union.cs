@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Protocol;
 
 /// <summary>
 /// Lists the founded unions with their level and whether the next level is affordable. It opens the
@@ -324,7 +323,7 @@ public class PopupUnionDetail : PopupBase {
         } else if (btn.gameObject.name.Equals("LevelUp")) {
             // The investment request is sent only when the consume check reports COMPLETE_CHECK.
             // Otherwise a short centred message is shown and nothing is sent.
-            if (_checkConsumeScript.check() != CheckConsume.eResult.COMPLETE_CHECK) {
+            if (_checkConsumeScript.check() != CheckConsume.eResult.result_Completed) {
                 InstanceMsg.Instance.AddMsg(TableManager.String(53503), InstanceMsg.Position.Center, 1f);
 				return;
             }

@@ -567,6 +567,21 @@ public partial class TableManager
         return Instance.GetLanguageString(index);
     }
 
+    /// <summary>
+    /// A key that is not a language id is logged and shown as it is.
+    /// </summary>
+    public static string String(string key)
+    {
+        int index;
+        if (int.TryParse(key, out index))
+        {
+            return String(index);
+        }
+
+        Instance.NoData(System.Reflection.MethodBase.GetCurrentMethod().Name, key);
+        return key;
+    }
+
     public static string CommonString(int index)
     {
         return Instance.GetCommonLanguageString(index);

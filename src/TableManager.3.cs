@@ -37,7 +37,7 @@ public partial class TableManager
         // Korean, or an unknown language, uses the base file. Any other language appends "_" and
         // its enum name. For example, a language named Eng would load "CommonLanguage_Eng".
         Option.Language language = Option.GetLanguage();
-        if (Option.Language.Kor != language && Option.Language.Unknown != language)
+        if (Option.Language.Korean != language && Option.Language.Unknown != language)
         {
             ext = "_" + language.ToString();
         }
@@ -314,7 +314,7 @@ public partial class TableManager
         Option.Language language = Option.GetLanguage();
         // The file suffix is chosen the same way as in LoadCommonLanguage, but the table is read
         // from the "XML/" bundle instead of "Common/".
-        if (Option.Language.Kor != language && Option.Language.Unknown != language)
+        if (Option.Language.Korean != language && Option.Language.Unknown != language)
         {
             ext = "_" + language.ToString();
         }

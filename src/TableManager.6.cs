@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
 using GameDefine;
-using JsPath;
 
 public partial class TableManager
 {

@@ -359,8 +359,8 @@ public class Tutorial : MonoBehaviour
                     else
                     {
                         Util.RemoveChild(spineRoot);
-                        GameObject obj = ResManager.GetObject("NPC/", "Prefab_ObjectNPC");
-                        GameObject inst = NGUITools.AddChild(spineRoot.gameObject, obj);
+                        GameObject npcPrefab = ResManager.GetObject("NPC/", "Prefab_ObjectNPC");
+                        GameObject inst = NGUITools.AddChild(spineRoot.gameObject, npcPrefab);
                         _curSpine = inst.GetComponent<Spine.Unity.SkeletonAnimation>();
 
                         Spine.Unity.SkeletonDataAsset skeleton = ResManager.GetSkeletonDataAsset(data._spineFolder, data._spineData);

@@ -151,3 +151,14 @@ public class WWWAddEssenceFuel : WWWData
 		MsgBox.Instance.Close(popupObj);
 	} // end public void OnUpdateEssence(GameObject popupObj)
 } // end public class WWWAddEssenceFuel : WWWData
+
+/// <summary>
+/// Request for fuelling the essence of a world with the listed inventory items.
+/// </summary>
+public class AddEssenceFuelParamInput : WWWParamInput
+{
+	public long _worldIdx;
+	public int _worldId;
+	public int _essenceId;
+	public System.Collections.Generic.List<Item> _listData = new System.Collections.Generic.List<Item>(); // the fuel items
+}

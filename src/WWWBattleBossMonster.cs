@@ -152,6 +152,7 @@ public class WWWBattleBossMonster : WWWData
 		// Stored for the Battle scene, which reads _battleData after ChangeScene.
 		Global.Instance._battleData							= null;
 		Global.Instance._battleData							= _outputParam;
+		Global.Instance._battleWWWData						= this;
 		Global.Instance._isBossBattle						= true;
 		Global.Instance._battleBossIdx						= _outputParam._bossIdx;
 		Global.Instance._battleBossId						= _outputParam._bossId;

@@ -95,3 +95,69 @@ public class FortressReward
 	public int _itemId;
 	public int _itemCount;
 }
+
+/// <summary>
+/// Fortress battle (normal or boss) in the other world: keeps the rewards and monsters gained for the
+/// scene's reward popups and updates the fortress, tile and wait times.
+/// </summary>
+public class WWWBattleFortress : WWWData
+{
+	string _baseURL = "content/battle/battleFortress/";
+
+	public BattleFortressParamInput _inputParam = new BattleFortressParamInput();
+	public BattleFortressParamOutput _outputParam = new BattleFortressParamOutput();
+
+	public override void Req()
+	{
+		_inputParam._userId = Global.Instance._GameData._userId;
+		_inputParam._battleType = _inputParam._isboss ? Battle.BattleType.Battle_Other_Fortress_Boss : Battle.BattleType.Battle_Other_Fortress;
+
+		_webFormat = WebConnector.getWebFormat(_baseURL, _inputParam, Ack, true);
+
+		base.Req();
+	}
+
+	public WWWParamOutput Ack(string response)
+	{
+		_outputParam = JsonUtility.FromJson<BattleFortressParamOutput>(response);
+
+		if (_outputParam._result != STATE.STATE_SUCCESS)
+		{
+			Log.Error("response content error");
+			return _outputParam;
+		}
+
+		foreach (BattleOpenRegionMonsterPramOutPutData monData in _outputParam._listMonData)
+		{
+			monData._firstmetTime = (1d > monData._firstmetTimeDouble) ? new DateTime() : new DateTime(1970, 1, 1).AddMilliseconds(monData._firstmetTimeDouble);
+		}
+
+		UnionManager.Instance.CheckBattleUnionList(_outputParam);
+		UnionManager.Instance.CheckChange_Battle_Character(_outputParam);
+
+		Global.Instance._GameData._gold = _outputParam._gold;
+		Global.Instance._GameData._cash = _outputParam._cash;
+		Global.Instance._GameData._eventCash = _outputParam._eventCash;
+		Global.Instance._GameData._actionPoint = _outputParam._actionPoint;
+		Global.Instance._GameData._inventory.changeItemListData(_outputParam._itemList);
+
+		Global.Instance.GetInventory().SetFortress(_outputParam._fortressData);
+		Global.Instance.GetInventory().SetOtherWorldTile(_outputParam._tileData);
+		Global.Instance.GetInventory().SetWaitBattleTimeList(_outputParam._waitBattleTimeList);
+
+		// The other-world scene shows these in its reward and get-monster popups after the battle.
+		Global.Instance._GameData._fortressRewardList.Clear();
+		Global.Instance._GameData._fortressRewardList.AddRange(_outputParam._rewardList);
+		Global.Instance._GameData._fortressGetMonsterList.Clear();
+		if (2 != _outputParam._win)
+		{
+			Global.Instance._GameData._inventory.addMonsterListData(_outputParam._listMonData);
+			Global.Instance._GameData._fortressGetMonsterList.AddRange(_outputParam._listMonData);
+		}
+
+		Global.Instance._battleData = null;
+		Global.Instance._battleData = _outputParam;
+
+		return _outputParam;
+	}
+}

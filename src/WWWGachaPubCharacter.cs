@@ -100,10 +100,46 @@ public class WWWGachaPubCharacter : WWWData
 			GameServicesManager.Instance.ReportAchievement(DesignAchievement.eAchievementType.pub, 1);
 
 			PopupCharacterGet popup = PopupManager.Instance.Show<PopupCharacterGet>(PopupManager.PopupType.CharacterGet, Define.PopupAnimation.None, false);
-			popup.InitPopup(GachaPubCharacterResultList, toCompound: false);
+			popup.InitPopup(GachaPubCharacterResultList, isEffectShow: false);
 		}
 
 		return _outputParam;
 	}
 	#endregion
 }
+
+//-----------------------------------------------------------
+// Input
+//-----------------------------------------------------------
+public class GachaPubCharacterParamInput : WWWParamInput
+{
+	public byte _slot; // the pub slot recruited
+}
+
+//-----------------------------------------------------------
+// Output
+//-----------------------------------------------------------
+public class GachaPubCharacterParamOutput : WWWParamOutput
+{
+	public byte _slot;
+	public long _gold;
+	public int _cash;
+	public int _eventCash;
+	public short _actionPoint;
+	public List<GachaCharacterParamOutputData> _listData = new List<GachaCharacterParamOutputData>();
+	public List<Item> _itemList = new List<Item>();
+}
+
+/// <summary>
+/// A character gained by a summon or in the pub.
+/// </summary>
+[System.Serializable]
+public class GachaCharacterParamOutputData
+{
+	public long _idx;
+	public int _characterId;
+	public int _grade;
+	public int _level;
+	public byte _enchantLevel;
+}
+

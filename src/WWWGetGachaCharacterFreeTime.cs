@@ -42,3 +42,29 @@ public class WWWGetGachaCharacterFreeTime : WWWData
 		return _outputParam;
 	}
 }
+
+//-----------------------------------------------------------
+// Input
+//-----------------------------------------------------------
+public class GetGachaCharacterFreeTimeParamInput : WWWParamInput
+{
+}
+
+//-----------------------------------------------------------
+// Output
+//-----------------------------------------------------------
+public class GetGachaCharacterFreeTimeParamOutput : WWWParamOutput
+{
+	public System.Collections.Generic.List<GetGachaCharacterFreeTimeParamOutputData> _listData = new System.Collections.Generic.List<GetGachaCharacterFreeTimeParamOutputData>();
+}
+
+/// <summary>
+/// The last free summon of one gacha.
+/// </summary>
+[System.Serializable]
+public class GetGachaCharacterFreeTimeParamOutputData
+{
+	public int _gachaId;
+	public double _buyTime; // ms since 1970, JST
+}
+

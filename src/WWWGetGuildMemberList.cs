@@ -29,3 +29,51 @@ public class GetGuildMemberPramOutPutData
 	public DateTime _lastLogoutTime;
 	public double _lastLogoutTimeDouble;
 }
+
+/// <summary>
+/// Loads the members of a guild.
+/// </summary>
+public class WWWGetGuildMemberList : WWWData
+{
+	#region [Field]
+	private string _baseURL = "content/guild/getGuildMemberList/";
+
+	public GetGuildMemberListParamInput _inputParam = new GetGuildMemberListParamInput();
+	public GetGuildMemberListParamOutput _outputParam = new GetGuildMemberListParamOutput();
+	#endregion
+
+	#region [Method]
+	public override void Req()
+	{
+		_inputParam._userId = Global.Instance._GameData._userId;
+
+		_webFormat = WebConnector.getWebFormat(_baseURL, _inputParam, new WebConnector.WebResult(Ack));
+
+		base.Req();
+	}
+
+	public WWWParamOutput Ack(string response)
+	{
+		_outputParam = JsonUtility.FromJson<GetGuildMemberListParamOutput>(response);
+
+		if (_outputParam._result != STATE.STATE_SUCCESS)
+		{
+			Log.Error("response content error");
+			return _outputParam;
+		}
+
+		foreach (GetGuildMemberPramOutPutData member in _outputParam._listData)
+		{
+			member._lastLogoutTime = member._lastLogoutTimeDouble < 1 ? new DateTime() : new DateTime(1970, 1, 1).AddMilliseconds(member._lastLogoutTimeDouble);
+		}
+
+		PopupGuildDetail popup = PopupManager.Instance.GetPopupScript<PopupGuildDetail>(PopupManager.PopupType.GuildDetail);
+		if (popup != null)
+		{
+			popup.UpdateList(_outputParam);
+		}
+
+		return _outputParam;
+	}
+	#endregion
+}

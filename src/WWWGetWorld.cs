@@ -68,3 +68,51 @@ public class WWWGetWorld : WWWData
 	}
 	#endregion
 }
+
+//-----------------------------------------------------------
+// Input
+//-----------------------------------------------------------
+public class GetWorldParamInput : WWWParamInput
+{
+}
+
+//-----------------------------------------------------------
+// Output
+//-----------------------------------------------------------
+public class GetWorldParamOutput : WWWParamOutput
+{
+	public List<GetWorldPramOutPutData> _listData = new List<GetWorldPramOutPutData>();
+}
+
+/// <summary>
+/// A world of the user. The System.DateTime fields are made from the *Double ones (ms since 1970) by the request that reads them.
+/// </summary>
+[System.Serializable]
+public class GetWorldPramOutPutData
+{
+	public long _idx;
+	public int _worldId;
+	public byte _state;
+	public int _charId;
+	public long _charIdx;
+	public long _dungeonIdx;
+	public long _totalTurn;
+	public short _shortenTurn;
+	public int _intimacy;
+	public int _campId;
+	public long _suppressorIdx;
+	public byte _stabilityLevel;
+	public int _stabilityPoint;
+	public long _findBossMonsterIdx;
+	public int _findMonsterId;
+	public System.DateTime _findMonsterLimit;
+	public double _findMonsterLimitDouble;
+	public int _findDungeonId;
+	public System.DateTime _findDungeonLimit;
+	public double _findDungeonLimitDouble;
+	public long _findEssenceIdx;
+	public int _findEssenceLastOwner;
+	public System.DateTime _findEssenceUpdate;
+	public double _findEssenceUpdateDouble;
+}
+

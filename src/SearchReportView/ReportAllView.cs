@@ -369,7 +369,7 @@ namespace SearchReportView
 			DesignMonster dm = TableManager.Instance.GetMonster(world._findMonsterId);
 			// Any boss grade other than Normal asks the server for boss data instead of opening
 			// the capture popup.
-			if ((int)DesignMonster.BossGrade.Normal != dm._isBoss )
+			if (DesignMonster.BossType.None != dm._isBoss )
 			{
 				// 꾸러기다	이벤트 보스입니다.
 				WWWGetWorldBoss www = WebConnector.Instance.Add<WWWGetWorldBoss>();

@@ -1,0 +1,80 @@
+namespace Define
+{
+	// The clip order matters: PopupManager loads clip i as "Popup_" + (PopupAnimation)i.
+	public enum PopupAnimation
+	{
+		Open = 0,
+		Close,
+		None,
+	}
+
+	public enum SaleType
+	{
+		None = 0,
+		Gold,
+		Gem,
+		Cash,
+	}
+
+	public enum SceneType
+	{
+		Title = 0,
+		Login,
+		Intro,
+		World,
+		Town,
+		Shop,
+		Battle,
+		Gatcha,
+		DimensionTower,
+		DimensionCube,
+		OtherWorld,
+		Test,
+	}
+
+	public enum eScene
+	{
+		Title = 0,
+		Login,
+		Intro,
+		World,
+		Town,
+		Shop,
+		Battle,
+		Gatcha,
+		DimensionTower,
+		DimensionCube,
+		OtherWorld,
+		Test,
+	}
+
+	// Character attack types as the design data holds them: 1 physical, 2 magic.
+	public enum CharacterAttackType
+	{
+		None = 0,
+		Physics,
+		Magic,
+	}
+
+	public enum CharacterJobType
+	{
+		None = 0,
+		Battle,
+		Explorer,
+		Support,
+	}
+
+	public enum DungeonStateIndex
+	{
+		Normal = 1,
+		Damaged,
+		Collapse,
+	}
+
+	// Request types of WWWGetWorldBoss (its _reqType is a byte): 0 reads the boss, BATTLE asks before a battle.
+	public static class WWWMonsterStateType
+	{
+		public const byte NORMAL = 0;
+		public const byte BATTLE = 1;
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class DesignDimensionAdvantage
+{
+	public int			_count;
+	public int			_skillID;
+}

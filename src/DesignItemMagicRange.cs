@@ -1,0 +1,9 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class DesignItemMagicRange
+{
+	public int			_rangeMax;
+	public string			_table;
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class DesignRelic
+{
+	public int			_itemCount;
+	public int			_itemId;
+	public int			_seed;
+	public int			_stat;
+}

@@ -1,0 +1,9 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class DesignWorldGroup
+{
+	public short			_group;
+	public int			_name;
+}

@@ -1,0 +1,9 @@
+// What cash is spent on, as the buy popup reports it.
+public class FinanceManager
+{
+	public enum FinanceType
+	{
+		None = 0,
+		Expolore,
+	}
+}

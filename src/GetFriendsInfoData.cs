@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class GetFriendsInfoData
+{
+	public string _id;
+}

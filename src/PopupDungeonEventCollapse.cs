@@ -1,0 +1,16 @@
+using UnityEngine;
+
+/// <summary>
+/// Tells that the player's dungeon is collapsing: the dungeon's name.
+/// </summary>
+public class PopupDungeonEventCollapse : PopupBase
+{
+	public void InitPopup(Dungeon dungeon)
+	{
+		DesignDungeon design = dungeon.GetDesignDungeon();
+		if (design == null)
+			return;
+
+		transform.Find("Name").GetComponent<UILabel>().text = TableManager.String(design._name);
+	}
+}

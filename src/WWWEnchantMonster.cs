@@ -1,0 +1,66 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class EnchantMonsterParamInput : WWWParamInput
+{
+	public long _baseIdx;
+	public long _materialIdx;
+}
+
+public class EnchantMonsterParamOutput : WWWParamOutput
+{
+	public long _gold;
+	public int _cash;
+	public int _eventCash;
+	public List<Item> _itemList = new List<Item>();
+	public GetMonsterPramOutPutData _data = new GetMonsterPramOutPutData();
+}
+
+/// <summary>
+/// Enchants a monster with another as material; the material is removed, the enchanted monster
+/// comes back and the enchant popup shows it.
+/// </summary>
+public class WWWEnchantMonster : WWWData
+{
+	private string _baseURL = "content/monster/enchantMonster/";
+
+	public EnchantMonsterParamInput _inputParam = new EnchantMonsterParamInput();
+	public EnchantMonsterParamOutput _outputParam = new EnchantMonsterParamOutput();
+
+	public override void Req()
+	{
+		_inputParam._userId = Global.Instance._GameData._userId;
+
+		_webFormat = WebConnector.getWebFormat(_baseURL, _inputParam, Ack);
+
+		base.Req();
+	}
+
+	public WWWParamOutput Ack(string response)
+	{
+		_outputParam = JsonUtility.FromJson<EnchantMonsterParamOutput>(response);
+
+		if (_outputParam._result != STATE.STATE_SUCCESS)
+		{
+			Log.Error("response content error");
+			return _outputParam;
+		}
+
+		Global.Instance._GameData._gold = _outputParam._gold;
+		Global.Instance._GameData._cash = _outputParam._cash;
+		Global.Instance._GameData._eventCash = _outputParam._eventCash;
+		Global.Instance.GetInventory().changeItemListData(_outputParam._itemList);
+		Global.Instance.GetInventory().RemoveMonster(_inputParam._materialIdx);
+		Global.Instance.GetInventory().SetMonster(_outputParam._data);
+		SceneDirector.Instance.UpdateMoneyInfo();
+
+		PopupEnchant popup = PopupManager.Instance.GetPopupScript<PopupEnchant>(PopupManager.PopupType.Enchant);
+		if (null != popup)
+		{
+			popup.InitPopup(Global.Instance.GetInventory().GetMonsterData(_inputParam._baseIdx));
+		}
+
+		return _outputParam;
+	}
+}

@@ -1,0 +1,68 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+//-----------------------------------------------------------
+// Input
+//-----------------------------------------------------------
+public class UnionEstablishParamInput : WWWParamInput
+{
+	public int _unionId;
+}
+
+//-----------------------------------------------------------
+// Output
+//-----------------------------------------------------------
+public class UnionEstablishParamOutput : WWWParamOutput
+{
+	public long _gold;
+	public int _cash;
+	public int _eventCash;
+	public UnionDataParam _data = new UnionDataParam();
+	public List<Item> _itemList = new List<Item>();
+}
+
+/// <summary>
+/// Founds a union.
+/// </summary>
+public class WWWUnionEstablish : WWWData
+{
+	#region [Field]
+	private string _baseURL = "content/union/unionEstablish/";
+
+	public UnionEstablishParamInput _inputParam = new UnionEstablishParamInput();
+	public UnionEstablishParamOutput _outputParam = new UnionEstablishParamOutput();
+	#endregion
+
+	#region [Method]
+	public override void Req()
+	{
+		_inputParam._userId = Global.Instance._GameData._userId;
+
+		_webFormat = WebConnector.getWebFormat(_baseURL, _inputParam, new WebConnector.WebResult(Ack));
+
+		base.Req();
+	}
+
+	public WWWParamOutput Ack(string response)
+	{
+		_outputParam = JsonUtility.FromJson<UnionEstablishParamOutput>(response);
+
+		if (_outputParam._result != STATE.STATE_SUCCESS)
+		{
+			Log.Error("response content error");
+			return _outputParam;
+		}
+
+		Global.Instance._GameData._gold = _outputParam._gold;
+		Global.Instance._GameData._cash = _outputParam._cash;
+		Global.Instance._GameData._eventCash = _outputParam._eventCash;
+		Global.Instance._GameData._inventory.changeItemListData(_outputParam._itemList);
+		SceneDirector.Instance.UpdateMoneyInfo();
+
+		UnionManager.Instance.UpdateUnion(_outputParam._data);
+
+		return _outputParam;
+	}
+	#endregion
+}

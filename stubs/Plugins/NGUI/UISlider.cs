@@ -1,0 +1,4 @@
+// Stand-in for the NGUI widget kit: UISlider, a progress bar that the player can drag.
+public class UISlider : UIProgressBar
+{
+}
