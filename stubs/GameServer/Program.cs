@@ -1,8 +1,11 @@
-// Stand-in for the game's server: answers each request path with the JSON file of that path under its data folder, or with a plain success reply.
+// Stand-in for the game's server: answers each request path with the JSON file of that path under its data folder, or with a plain success reply (the request's own fields echoed in both).
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Text;
+using System.Text.Json;
+using System.Text.Json.Nodes;
 using System.Threading;
 
 namespace GameServer
@@ -98,6 +101,32 @@ namespace GameServer
 			}
 		}
 
+		// The request's own fields that the reply lacks go back in it, as the game's server echoes
+		// the ids and steps it was asked for (a request that walks steps reads them from the reply).
+		private static string Echo(string reply, string body)
+		{
+			JsonObject request;
+			JsonObject answer;
+			try
+			{
+				request = JsonNode.Parse(body) as JsonObject;
+				answer = JsonNode.Parse(reply) as JsonObject;
+			}
+			catch (JsonException)
+			{
+				return reply;
+			}
+			if (request == null || answer == null)
+				return reply;
+
+			foreach (KeyValuePair<string, JsonNode> field in request)
+			{
+				if (!answer.ContainsKey(field.Key))
+					answer[field.Key] = field.Value == null ? null : field.Value.DeepClone();
+			}
+			return answer.ToJsonString();
+		}
+
 		private static void Answer(HttpListenerContext context)
 		{
 			string path = context.Request.Url.AbsolutePath;
@@ -116,6 +145,7 @@ namespace GameServer
 				if (File.Exists(file))
 					reply = File.ReadAllText(file);
 			}
+			reply = Echo(reply, body);
 
 			byte[] bytes = Encoding.UTF8.GetBytes(reply);
 			context.Response.ContentType = "application/json; charset=utf-8";

@@ -19,10 +19,10 @@ namespace UnityEngine
 		private static readonly List<InvokeEntry> s_invokes = new List<InvokeEntry>();
 		private static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
 		private static readonly List<Object> s_destroys = new List<Object>();
-		private static readonly Dictionary<string, MethodInfo> s_methods = new Dictionary<string, MethodInfo>();
+		private static readonly Dictionary<(Type, string, int), MethodInfo> s_methods = new Dictionary<(Type, string, int), MethodInfo>();
 
-		internal static bool s_inFrame;
-		internal static bool s_inEndOfFrame;
+		private static bool s_inFrame;
+		private static bool s_inEndOfFrame;
 
 		// Exceptions thrown by scripts; the engine logs them and goes on with the frame.
 		public static readonly List<Exception> Errors = new List<Exception>();
@@ -115,7 +115,7 @@ namespace UnityEngine
 		#region Messages
 		private static MethodInfo FindMethod(Type type, string name, int argCount)
 		{
-			string key = type.AssemblyQualifiedName + ":" + name + ":" + argCount;
+			(Type, string, int) key = (type, name, argCount);
 			MethodInfo found;
 			if (s_methods.TryGetValue(key, out found))
 				return found;

@@ -1,0 +1,99 @@
+using System;
+using System.IO;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+// The engine's state is static, so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Joins the engine stand-in, the server stand-in (in-process, on a free port, with its shipped data) and the
+/// game as the host does.
+/// </summary>
+public static class TestGame
+{
+	public const float FrameTime = 1f / 30f;
+
+	public static readonly string RootFolder = FindRoot();
+
+	private static int _port;
+
+	// From this file's own place, wherever the build puts its output.
+	private static string FindRoot([System.Runtime.CompilerServices.CallerFilePath] string file = "")
+	{
+		DirectoryInfo dir = new DirectoryInfo(Path.GetDirectoryName(file));
+		while (dir != null && !File.Exists(Path.Combine(dir.FullName, "Game.sln")))
+		{
+			dir = dir.Parent;
+		}
+		return dir.FullName;
+	}
+
+	/// <summary>
+	/// A fresh engine, the Resources folder set and the server stand-in running.
+	/// </summary>
+	public static void Begin()
+	{
+		EngineLoop.Reset();
+		Resources.RootPath = Path.Combine(RootFolder, "Resources");
+
+		if (_port == 0)
+		{
+			_port = GameServer.Server.FindFreePort();
+			GameServer.Server.Start(_port, Path.Combine(RootFolder, "stubs", "GameServer", "data"));
+		}
+		Global.Instance.SetEnvironmentConfig("SERVER_ADDRESS", "localhost:" + _port);
+	}
+
+	/// <summary>
+	/// Runs frames until done() holds, giving the server's replies time to arrive between them.
+	/// </summary>
+	public static bool RunUntil(Func<bool> done, int maxFrames = 3000)
+	{
+		for (int i = 0; i < maxFrames; i++)
+		{
+			EngineLoop.Frame(FrameTime);
+			if (done())
+			{
+				return true;
+			}
+			Thread.Sleep(1);
+		}
+		return false;
+	}
+
+	public static void RunFrames(int frames)
+	{
+		RunUntil(() => false, frames);
+	}
+
+	/// <summary>
+	/// The program's start, Title → Login (guest) → game data → World, as the host runs it.
+	/// </summary>
+	public static void StartToWorld()
+	{
+		Begin();
+		SceneDirector.ChangeScene("Title");
+		Assert.True(RunUntil(() => SceneDirector.GetLastScene() == "World" && SceneDirector.GetCurScene() is WorldScene), "the start did not reach World");
+		RunFrames(10);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// A press on the button, as NGUI sends it.
+	/// </summary>
+	public static void Press(UIButton button)
+	{
+		UIButton.current = button;
+		EventDelegate.Execute(button.onClick);
+		UIButton.current = null;
+	}
+
+	public static UIButton Button(GameObject root, string path)
+	{
+		Transform t = root.transform.Find(path);
+		Assert.True(t != null, "no button " + path);
+		return t.GetComponent<UIButton>();
+	}
+}
