@@ -26,4 +26,13 @@ public class AndroidBilling
 		_payload = payload;
 		_isInit = true;
 	}
+
+	/// <summary>
+	/// Buys the store product; onResult gets the purchase's receipt, empty when nothing was paid, which is always here.
+	/// </summary>
+	public void Purchase(string productId, System.Action<string> onResult)
+	{
+		Log.Normal("billing " + productId + " not paid");
+		onResult(string.Empty);
+	}
 }

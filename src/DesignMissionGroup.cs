@@ -17,7 +17,8 @@ public class DesignMissionGroup
 	public int			_desc;
 	public Dictionary<int, DesignMission>			_designMissionList = new Dictionary<int, DesignMission>();
 	public Dictionary<int, List<DesignMission>>			_designStepMissionList = new Dictionary<int, List<DesignMission>>();
-	public DateTime			_endTime;
+	// A group without an end date stays open.
+	public DateTime			_endTime = DateTime.MaxValue;
 	public int			_id;
 	public bool			_isDailyMission;
 	public bool			_isDateShow;

@@ -96,6 +96,11 @@ public class LoginScene : SceneBase
 	{
 		Log.Normal("LoginScene.GameDataLoaded");
 
+		if (loader.isFailed)
+		{
+			return;
+		}
+
 		if (Tutorial.IsTutorialComplete(DesignTutorial.Group.Intro))
 		{
 			SceneDirector.ChangeScene("World");

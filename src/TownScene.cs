@@ -152,6 +152,27 @@ public class TownScene : SceneBase
 			SceneDirector._loadingType = SceneDirector.LoadingType.Fade;
 			SceneDirector.ChangeScene("World");
 		}
+		// The town's own menu: the popups that only the town opens.
+		else if (btn.gameObject.name.Equals("FacilityShop"))
+		{
+			PopupFacilityShop popup = PopupManager.Instance.Show<PopupFacilityShop>(PopupManager.PopupType.FacilityShop, Define.PopupAnimation.Open);
+			popup.InitPopup();
+		}
+		else if (btn.gameObject.name.Equals("TownLevelUp"))
+		{
+			PopupTownLevelUp popup = PopupManager.Instance.Show<PopupTownLevelUp>(PopupManager.PopupType.TownLevelUp, Define.PopupAnimation.Open);
+			popup.InitPopup();
+		}
+		else if (btn.gameObject.name.Equals("TownStatInfo"))
+		{
+			PopupTownStatInfo popup = PopupManager.Instance.Show<PopupTownStatInfo>(PopupManager.PopupType.TownStatInfo, Define.PopupAnimation.Open);
+			popup.InitPopup();
+		}
+		else if (btn.gameObject.name.Equals("TownCharacter"))
+		{
+			PopupTownCharacter popup = PopupManager.Instance.Show<PopupTownCharacter>(PopupManager.PopupType.TownCharacter, Define.PopupAnimation.Open);
+			popup.InitPopup();
+		}
 	}
 
 	public SelectMode GetSelectMode()

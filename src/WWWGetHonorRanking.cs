@@ -54,13 +54,19 @@ public class WWWGetHonorRanking : WWWData
 	{
 		_outputParam = JsonUtility.FromJson<GetHonorRankingParamOutput>(response);
 
+		PopupLevelRanking popup = PopupManager.Instance.GetPopupScript<PopupLevelRanking>(PopupManager.PopupType.LevelRanking);
+
 		if (_outputParam._result != STATE.STATE_SUCCESS)
 		{
+			// The popup waits for this reply; a failure frees it.
+			if (popup != null)
+			{
+				popup.ResetBlock();
+			}
 			Log.Error("response content error");
 			return _outputParam;
 		}
 
-		PopupLevelRanking popup = PopupManager.Instance.GetPopupScript<PopupLevelRanking>(PopupManager.PopupType.LevelRanking);
 		if (popup != null)
 		{
 			popup.UpdateList(_outputParam._listData);

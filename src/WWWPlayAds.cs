@@ -88,6 +88,14 @@ public class WWWPlayAds : WWWData
 					monData._firstmetTime = monData._firstmetTimeDouble < 1 ? new DateTime() : new DateTime(1970, 1, 1).AddMilliseconds(monData._firstmetTimeDouble);
 				}
 				Global.Instance._GameData._inventory.addMonsterListData(_outputParam._listMonData);
+
+				// The caught monsters are what the get popup shows next (OnAdsGet queues it).
+				Global.Instance._GameData._getMonsterIDList.Clear();
+				foreach (BattleOpenRegionMonsterPramOutPutData monData in _outputParam._listMonData)
+				{
+					Global.Instance._GameData._getMonsterIDList.Add(monData._monsterId);
+				}
+				Global.Instance._GameData._getMonsterType = PopupMonsterGet.eType.CatchMonster;
 			}
 			if (popup != null)
 			{

@@ -64,6 +64,8 @@ public class WWWUpgradeCharacter : WWWData
 		PopupCharacterUpgrade popup = PopupManager.Instance.GetPopupScript<PopupCharacterUpgrade>(PopupManager.PopupType.CharacterUpgrade);
 		if (popup != null)
 		{
+			// The popup shows the character it was opened with; the inventory now holds the replied one.
+			popup._beforeCard._data = Global.Instance._GameData._inventory.GetCharacterData(_outputParam._data._idx);
 			popup.UpdateLevel();
 		}
 

@@ -11,6 +11,7 @@ public class WorldScene : SceneBase
 	{
 		HonorChange,
 		GetMonster,
+		MissMonster,
 		CharacterUpgrade_Tutorial,
 		CharacterPromotion2_Tutorial,
 		PVP_Open,
@@ -246,6 +247,11 @@ public class WorldScene : SceneBase
 		{
 			_effectList.Add(ShowEffect.GetMonster);
 		}
+		// A monster missed in the battle just played, offered again through an ad.
+		if (Global.Instance._GameData._missMonster && 0 < Global.Instance._GameData._missMonsterId)
+		{
+			_effectList.Add(ShowEffect.MissMonster);
+		}
 		if (Global.Instance._GameData._worldOpenRegionID > 0)
 		{
 			_effectList.Add(ShowEffect.OpenRegion);
@@ -284,6 +290,11 @@ public class WorldScene : SceneBase
 		else if (showEffect == ShowEffect.GetMonster)
 		{
 			PopupMonsterGet popup = PopupManager.Instance.Show<PopupMonsterGet>(PopupManager.PopupType.MonsterGet, Define.PopupAnimation.None, true);
+			popup.InitPopup();
+		}
+		else if (showEffect == ShowEffect.MissMonster)
+		{
+			PopupMonsterGetAds popup = PopupManager.Instance.Show<PopupMonsterGetAds>(PopupManager.PopupType.MonsterGet_Ads, Define.PopupAnimation.None, true);
 			popup.InitPopup();
 		}
 		else if (showEffect == ShowEffect.PVP_Open)

@@ -36,7 +36,9 @@ namespace UnityEngine
 					if (cam != null && cam.isActiveAndEnabled)
 						return s_main = cam;
 				}
+				// It stands for the camera of the scene that isn't written, so it is a placeholder too.
 				GameObject made = new GameObject("Main Camera");
+				made.isPlaceholder = true;
 				made.tag = "MainCamera";
 				return s_main = made.AddComponent<Camera>();
 			}

@@ -60,6 +60,11 @@ namespace UnityEngine
 					if (mb._started && mb._enableSent && !mb._destroyed)
 						Send(mb, "LateUpdate");
 				}
+				foreach (MonoBehaviour mb in LiveBehaviours())
+				{
+					if (mb._started && mb._enableSent && !mb._destroyed)
+						Send(mb, "OnGUI");
+				}
 				s_inEndOfFrame = true;
 				StepCoroutines(true);
 				s_inEndOfFrame = false;

@@ -58,8 +58,11 @@ namespace UnityEngine
 			get { return _children.Count; }
 		}
 
+		// A placeholder makes the children it lacks up to the index (named by their place).
 		public Transform GetChild(int index)
 		{
+			while (gameObject.isPlaceholder && _children.Count <= index)
+				FindPath(_children.Count.ToString(), true);
 			return _children[index];
 		}
 

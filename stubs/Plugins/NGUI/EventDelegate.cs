@@ -117,11 +117,6 @@ public class EventDelegate
 		get { return _callback != null || (_target != null && _method != null); }
 	}
 
-	public bool isEnabled
-	{
-		get { return _callback != null || (_target != null && _target.enabled); }
-	}
-
 	public void Set(Callback call)
 	{
 		Clear();

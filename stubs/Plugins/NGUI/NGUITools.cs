@@ -62,17 +62,6 @@ public static class NGUITools
 		}
 	}
 
-	public static void Destroy(Object obj)
-	{
-		if (obj == null)
-			return;
-
-		GameObject go = obj as GameObject;
-		if (go != null)
-			go.transform.parent = null;
-		Object.Destroy(obj);
-	}
-
 	public static void SetActive(GameObject go, bool state)
 	{
 		if (go != null)

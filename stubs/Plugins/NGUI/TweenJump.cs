@@ -1,4 +1,4 @@
-// Stand-in for the jump tween used with the NGUI widget kit: moves an object from one point to another in arcs over a time.
+// Stand-in for the NGUI widget kit: TweenJump, a tween that moves an object from one point to another in arcs over a time.
 using UnityEngine;
 
 public class TweenJump : MonoBehaviour

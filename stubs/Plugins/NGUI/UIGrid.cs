@@ -95,11 +95,6 @@ public class UIGrid : MonoBehaviour
 		return (index >= 0 && index < list.Count) ? list[index] : null;
 	}
 
-	public int GetIndex(Transform trans)
-	{
-		return GetChildList().IndexOf(trans);
-	}
-
 	// Places each child in its cell: along a line by cellWidth (Horizontal) or cellHeight (Vertical),
 	// maxPerLine to a line, lines going down (Horizontal) or right (Vertical). The pivot sets which
 	// point of the whole block sits on the grid's origin.

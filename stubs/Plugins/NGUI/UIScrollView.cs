@@ -35,11 +35,6 @@ public class UIScrollView : MonoBehaviour
 		}
 	}
 
-	public bool isDragging
-	{
-		get { return _pressed; }
-	}
-
 	void Awake()
 	{
 		RememberStart();

@@ -1,4 +1,4 @@
-// Stand-in for the Spine runtime: SkeletonData, the animations, skins, bones and events of a skeleton.
+// Stand-in for the Spine runtime: SkeletonData, the animations, skins and events of a skeleton.
 using System.Collections.Generic;
 
 namespace Spine

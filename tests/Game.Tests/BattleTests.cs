@@ -1,0 +1,144 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class BattleTests
+{
+	// A button made after the popup was wired gets the call that the wiring would have made.
+	public static void Click(PopupBase popup, string path)
+	{
+		UIButton button = TestGame.Button(popup.gameObject, path);
+		if (button.onClick.Count == 0)
+		{
+			popup.Message(button);
+		}
+		else
+		{
+			TestGame.Press(button);
+		}
+	}
+
+	private static PopupBattleResult WaitForResult()
+	{
+		PopupBattleResult result = null;
+		Assert.True(TestGame.RunUntil(() => (result = PopupManager.Instance.GetPopupScript<PopupBattleResult>(PopupManager.PopupType.BattleResult)) != null, 6000), "no battle result");
+		Assert.Empty(EngineLoop.Errors);
+		return result;
+	}
+
+	// The party of the last battle (Option BattleCharList) is what PopupBattle offers.
+	private static PopupBattle ShowBattle(int worldId, System.Collections.Generic.List<int> enemies, Battle.BattleType type, long dungeonIdx = 0, int monsterId = 0)
+	{
+		Option.SetOption(Option.OptionType.BattleCharList, "2,3");
+		PopupBattle battle = PopupManager.Instance.Show<PopupBattle>(PopupManager.PopupType.Battle, Define.PopupAnimation.Open, true);
+		battle.InitPopup(worldId, enemies, type, dungeonIdx, 0, monsterId);
+		return battle;
+	}
+
+	[Fact]
+	public void OccupyDungeonBattlePlaysToTheResult()
+	{
+		TestGame.StartToWorld();
+		Global.Instance.GetInventory().GetWorld(2)._findDungeonId = 4001;
+		Option.SetOption(Option.OptionType.BattleCharList, "2,3");
+
+		PopupDungeonOccupy occupy = PopupManager.Instance.Show<PopupDungeonOccupy>(PopupManager.PopupType.DungeonOccupy, Define.PopupAnimation.Open, true);
+		occupy.InitPopup(2, 4001);
+		Click(occupy, "Occupy");
+		PopupBattle battle = PopupManager.Instance.GetPopupScript<PopupBattle>(PopupManager.PopupType.Battle);
+		Click(battle, "Occupy");
+		WWWBattleOccupyDungeon sent = Global.Instance._battleWWWData as WWWBattleOccupyDungeon;
+		Assert.Equal(new long[] { 2, 3 }, sent._inputParam._charIdxList.OrderBy(i => i));
+		Assert.Equal(4001, sent._inputParam._findDungeonId);
+
+		PopupBattleResult result = WaitForResult();
+
+		// The client's replay of the server's battle agrees with it, so no mismatch is reported.
+		BattleSimulationParamOutput data = Global.Instance._battleData;
+		Assert.Equal(1, data._win);
+		Assert.Null(WWWCheckBattle.www);
+		Assert.True(result.transform.Find("WinFx").gameObject.activeSelf);
+		Assert.Equal(402, Global.Instance.GetInventory().GetWorld(2)._dungeonIdx);
+
+		// The damage meter counts the slime's 30 hp as the party's damage, without overkill.
+		BattleDamageMeter meter = data._battleDamageMeter;
+		Assert.Equal(30, meter.GetData(false, 1)._damageNotOver);
+		Assert.Equal(30, meter.GetData(true, 1)._attackNotOver + meter.GetData(true, 2)._attackNotOver);
+		Click(result, "DamageMeter");
+		Assert.NotNull(PopupManager.Instance.GetPopupScript<PopupBattleResultDamageMeter>(PopupManager.PopupType.BattleResult_DamageMeter));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void ReplayThatDisagreesWithTheServerIsReported()
+	{
+		TestGame.StartToWorld();
+		Global.Instance.GetInventory().GetWorld(1)._findMonsterId = 2001;
+		PopupBattle battle = ShowBattle(1, new System.Collections.Generic.List<int> { 2001 }, Battle.BattleType.Battle_Catch_Monster, 0, 2001);
+		Click(battle, "Occupy");
+
+		PopupBattleResult result = WaitForResult();
+
+		// The server says lost; the replay of the same seed and units wins: the mismatch goes back to the server.
+		Assert.NotNull(WWWCheckBattle.www);
+		Assert.Equal(2, WWWCheckBattle.www._inputParam._winServer);
+		Assert.Equal(1, WWWCheckBattle.www._inputParam._winClient);
+		Assert.True(result.transform.Find("LoseFx").gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void LocalTestBattleWorksOutTheWinner()
+	{
+		TestGame.StartToWorld();
+		WWWBattleTest test = WebConnector.Instance.Add<WWWBattleTest>();
+		test._inputParam._charIdxList.AddRange(new long[] { 2, 3 });
+		test._inputParam._monIdxList2.Add(201);
+		Global.Instance._battleWWWData = test;
+		SceneDirector.ChangeScene("Battle");
+
+		PopupBattleResult result = WaitForResult();
+
+		// The battle is fought on the client and its result is what the request reports.
+		Assert.Equal(1, test._inputParam._player1Win);
+		Assert.Equal(2, test._inputParam._player2Win);
+		Assert.True(0 < test._inputParam._listCount);
+		Assert.Equal(1, Global.Instance._battleData._win);
+		Assert.True(result.transform.Find("WinFx").gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void BattleIsRefusedWithoutPartyOrRoom()
+	{
+		TestGame.StartToWorld();
+		Global.Instance.GetInventory().GetWorld(2)._findDungeonId = 4001;
+
+		// With no party picked nothing is sent.
+		PopupBattle battle = ShowBattle(2, new System.Collections.Generic.List<int> { 2001 }, Battle.BattleType.Battle_Occupy_Dungeon, 4001);
+		Option.SetOption(Option.OptionType.BattleCharList, string.Empty);
+		PopupManager.Instance.Close(battle.gameObject, Define.PopupAnimation.None);
+		Option.SetOption(Option.OptionType.BattleCharList, string.Empty);
+		battle = PopupManager.Instance.Show<PopupBattle>(PopupManager.PopupType.Battle, Define.PopupAnimation.Open, true);
+		battle.InitPopup(2, new System.Collections.Generic.List<int> { 2001 }, Battle.BattleType.Battle_Occupy_Dungeon, 4001);
+		Global.Instance._battleWWWData = null;
+		Click(battle, "Occupy");
+		Assert.Null(Global.Instance._battleWWWData);
+
+		// At the dungeon cap the occupy popup opens no battle.
+		PopupManager.Instance.Close(battle.gameObject, Define.PopupAnimation.None);
+		TestGame.RunFrames(2);
+		Inventory inventory = Global.Instance.GetInventory();
+		while (inventory.GetDungeonCount() < inventory.GetMaxDungeonCount())
+		{
+			GetDungeonPramOutPutData row = new GetDungeonPramOutPutData();
+			row._idx = 500 + inventory.GetDungeonCount();
+			row._dungeonId = 4002;
+			inventory.SetDungeonData(row);
+		}
+		PopupDungeonOccupy occupy = PopupManager.Instance.Show<PopupDungeonOccupy>(PopupManager.PopupType.DungeonOccupy, Define.PopupAnimation.Open, true);
+		occupy.InitPopup(2, 4001);
+		Click(occupy, "Occupy");
+		Assert.Null(PopupManager.Instance.GetPopupScript<PopupBattle>(PopupManager.PopupType.Battle));
+		Assert.Equal("World", SceneDirector.GetLastScene());
+		Assert.Empty(EngineLoop.Errors);
+	}
+}

@@ -1,0 +1,201 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class EconomyTests
+{
+	// The message box last shown, and a press on one of its buttons as NGUI sends it.
+	private static GameObject LastBox()
+	{
+		Transform root = MsgBox.Instance.transform;
+		Assert.True(0 < root.childCount, "no message box");
+		Transform parent = root.GetChild(root.childCount - 1);
+		return parent.GetChild(0).gameObject;
+	}
+
+	private static void PressBox(string button)
+	{
+		TestGame.Press(TestGame.Button(LastBox(), button));
+	}
+
+	private static string LastBoxText()
+	{
+		return LastBox().transform.Find("Message").GetComponent<UILabel>().text;
+	}
+
+	[Fact]
+	public void PubHiresTheSelectedCharacter()
+	{
+		TestGame.StartToWorld();
+		Inventory inventory = Global.Instance.GetInventory();
+		int count = inventory.GetCharacterCount();
+
+		PopupPub popup = PopupManager.Instance.Show<PopupPub>(PopupManager.PopupType.Pub, Define.PopupAnimation.Open);
+		popup.InitPopup();
+		TestGame.RunFrames(5);
+
+		// The first slot (1002) is selected; hiring asks, then the reply adds the character.
+		popup.Message(TestGame.Button(popup.gameObject, "CharacterGetBtn"));
+		PressBox("Yes");
+		Assert.True(TestGame.RunUntil(() => PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.CharacterGet)));
+
+		Assert.Equal(count + 1, inventory.GetCharacterCount());
+		Assert.Equal(1002, inventory.GetCharacterData(9101)._designId);
+		Assert.Null(inventory.GetPub(1));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void ShopGachaDrawPlaysTheSceneAndShowsTheCharacter()
+	{
+		TestGame.StartToWorld();
+		SceneDirector.ChangeScene("Shop");
+		Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is ShopScene && PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.Shop)));
+		PopupShop shop = PopupManager.Instance.GetPopupScript<PopupShop>(PopupManager.PopupType.Shop);
+		Assert.Empty(EngineLoop.Errors);
+		Assert.Equal(PopupShop.Tab.TabCharacterGacha, shop._curTab);
+
+		// Gacha 1's free draw (cooldown 1440 s) was last used long ago: the cost label reads free.
+		GameObject gacha = shop.transform.Find("CharacterGachaList/ScrollView/Grid/1").gameObject;
+		Assert.Equal(TableManager.String(60018), gacha.transform.Find("Cost/Label").GetComponent<UILabel>().text);
+		UIButton draw = gacha.GetComponent<UIButton>();
+		SceneDirector.BuildButtonMessage(gacha, gacha.GetComponent<CompCharacterGacha>(), "Message");
+		TestGame.Press(draw);
+		PopupShopGatchaConfirm confirm = PopupManager.Instance.GetPopupScript<PopupShopGatchaConfirm>(PopupManager.PopupType.ShopGatchaConfirm);
+		confirm.Message(TestGame.Button(confirm.gameObject, "Yes"));
+
+		Assert.True(TestGame.RunUntil(() => PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.CharacterGachaResult)));
+		Assert.True(SceneDirector.GetCurScene() is GatchaScene);
+		Assert.Equal(1003, Global.Instance.GetInventory().GetCharacterData(9201)._designId);
+		Assert.Equal(1, Global.Instance._GameData._gachaId);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	// The shop scene as the top bar opens it, on the given tab.
+	private static PopupShop OpenShop(PopupShop.Tab tab)
+	{
+		TestGame.StartToWorld();
+		Global.Instance._GameData._initShopTab = tab;
+		SceneDirector.ChangeScene("Shop");
+		Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is ShopScene && PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.Shop)));
+		return PopupManager.Instance.GetPopupScript<PopupShop>(PopupManager.PopupType.Shop);
+	}
+
+	// A press on a shop cell, wired to SelectShop as PopupShop wires its cells, then "Yes" on the confirm.
+	private static void BuyCell(PopupShop shop, string list)
+	{
+		GameObject cell = shop.transform.Find(list + "/ScrollView/WrapContent/0/0").gameObject;
+		UIButton button = cell.GetComponent<UIButton>();
+		SceneDirector.BuildButtonMessage(cell, shop, "SelectShop");
+		TestGame.Press(button);
+		PopupShopConfirm confirm = PopupManager.Instance.GetPopupScript<PopupShopConfirm>(PopupManager.PopupType.ShopConfirm);
+		confirm.Message(TestGame.Button(confirm.gameObject, "Yes"));
+	}
+
+	[Fact]
+	public void ShopBuysAnItemForGems()
+	{
+		PopupShop shop = OpenShop(PopupShop.Tab.TabETC);
+		Global.Instance._GameData._cash = 150;
+
+		// Potion pack (10002): 100 gems for 5 potions.
+		BuyCell(shop, "EtcList");
+		Assert.True(TestGame.RunUntil(() => Global.Instance._GameData._cash == 50));
+		Assert.Equal(10, Global.Instance.GetInventory().GetItemCount(3201));
+		Assert.Equal("50", shop.transform.Find("Cash/Count").GetComponent<UILabel>().text);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void ShopGrantsNoUnpaidStorePurchaseNorAnUnaffordableOne()
+	{
+		PopupShop shop = OpenShop(PopupShop.Tab.TabCash);
+		long gold = Global.Instance.GetInventory().GetItemCount(3301);
+
+		// Gold pouch (10001) is a store product: the store answers unpaid, so nothing is asked of the server.
+		BuyCell(shop, "CashList");
+		TestGame.RunFrames(30);
+		Assert.Equal(gold, Global.Instance.GetInventory().GetItemCount(3301));
+		Assert.False(MsgBox.Instance.IsMsgBoxOpen());
+
+		// Potion pack with 99 gems of 100: refused before the server.
+		Global.Instance._GameData._cash = 99;
+		shop.Message(TestGame.Button(shop.gameObject, "TabETC/Off"));
+		BuyCell(shop, "EtcList");
+		Assert.Equal(TableManager.String(53503), LastBoxText());
+		TestGame.RunFrames(30);
+		Assert.Equal(99, Global.Instance._GameData._cash);
+		Assert.Equal(5, Global.Instance.GetInventory().GetItemCount(3201));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	// The text of the instant message last shown.
+	private static string LastInstantText()
+	{
+		return InstanceMsg.Instance.getLastPanel().GetComponentInChildren<UILabel>(true).text;
+	}
+
+	[Fact]
+	public void PubRefreshesWhenDueAndRefusesAHireOrARefreshItCannotPay()
+	{
+		TestGame.StartToWorld();
+		Inventory inventory = Global.Instance.GetInventory();
+		inventory.setPubListData(new System.Collections.Generic.List<GetPubPramOutPutData>(), Inventory.ServerNow().AddMinutes(-1));
+
+		// A due refresh is asked for free when the pub opens; the empty pub refuses a hire meanwhile.
+		PopupPub popup = PopupManager.Instance.Show<PopupPub>(PopupManager.PopupType.Pub, Define.PopupAnimation.Open);
+		popup.InitPopup();
+		popup.Message(TestGame.Button(popup.gameObject, "CharacterGetBtn"));
+		Assert.Equal(TableManager.String(53528), LastInstantText());
+		Assert.True(TestGame.RunUntil(() => inventory.GetPub(1) != null));
+		Assert.Equal(1004, inventory.GetPub(1)._id);
+		Assert.Equal(TableManager.String(TableManager.Instance.GetDesignCharacter(1004)._name), popup.transform.Find("Infomation/On/Name/Label").GetComponent<UILabel>().text);
+
+		// A paid refresh with too few gems offers the cash shop.
+		Global.Instance._GameData._cash = 0;
+		popup.OnUseCash();
+		Assert.Equal(TableManager.String(60010), LastBoxText());
+		PressBox("Yes");
+		Assert.True(TestGame.RunUntil(() => PopupManager.Instance.GetPopupScript<PopupShop>(PopupManager.PopupType.Shop) != null));
+		Assert.Equal(PopupShop.Tab.TabCash, PopupManager.Instance.GetPopupScript<PopupShop>(PopupManager.PopupType.Shop)._curTab);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void GachaDrawIsRefusedWhileItsFreeDrawCoolsDownAndGoldIsShort()
+	{
+		PopupShop shop = OpenShop(PopupShop.Tab.TabCharacterGacha);
+		double now = (Inventory.ServerNow() - new System.DateTime(1970, 1, 1)).TotalMilliseconds;
+		Global.Instance.GetInventory().AddCharacterGachaFreeTime(new System.Collections.Generic.List<GetGachaCharacterFreeTimeParamOutputData> { new GetGachaCharacterFreeTimeParamOutputData { _gachaId = 1, _buyTime = now } });
+		shop.RefreshCharacterGachaFreeTime();
+		Global.Instance._GameData._gold = 99;
+		TestGame.RunFrames(2);
+
+		GameObject gacha = shop.transform.Find("CharacterGachaList/ScrollView/Grid/1").gameObject;
+		Assert.Equal("100", gacha.transform.Find("Cost/Label").GetComponent<UILabel>().text);
+		Assert.True(gacha.transform.Find("FreeTime").gameObject.activeSelf);
+		UIButton draw = gacha.GetComponent<UIButton>();
+		SceneDirector.BuildButtonMessage(gacha, gacha.GetComponent<CompCharacterGacha>(), "Message");
+		TestGame.Press(draw);
+		Assert.Equal(TableManager.String(53503), LastBoxText());
+		Assert.False(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.ShopGatchaConfirm));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void GeneralStoreOpensFromTheMenuAndClosesOnLeave()
+	{
+		TestGame.StartToWorld();
+		GlobalMenu menu = ((WorldScene)SceneDirector.GetCurScene())._globalMenu;
+		GameObject seller = menu.transform.Find("Background/Seller").gameObject;
+		UIButton button = seller.GetComponent<UIButton>();
+		SceneDirector.BuildButtonMessage(seller, menu, "Message");
+		TestGame.Press(button);
+
+		PopupGeneralStore store = PopupManager.Instance.GetPopupScript<PopupGeneralStore>(PopupManager.PopupType.GeneralStore);
+		Assert.Equal("00:00", store.transform.Find("EndTime").GetComponent<UILabel>().text);
+		store.Message(TestGame.Button(store.gameObject, "Leave"));
+		Assert.True(TestGame.RunUntil(() => !PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.GeneralStore)));
+		Assert.Empty(EngineLoop.Errors);
+	}
+}

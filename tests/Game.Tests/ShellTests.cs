@@ -1,0 +1,533 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Intro and tutorials, design data, options and account, menus and top bars, the test tools.
+/// </summary>
+public class ShellTests
+{
+	#region Helpers
+	// A press on the button at path under root, wired to target's Message as the scene or popup wires its buttons.
+	private static void Press(GameObject root, MonoBehaviour target, string path)
+	{
+		UIButton button = root.transform.Find(path).GetComponent<UIButton>();
+		SceneDirector.BuildButtonMessage(root, target, "Message");
+		TestGame.Press(button);
+	}
+
+	private static string LastMsgBox()
+	{
+		Transform root = MsgBox.Instance.transform;
+		if (root.childCount == 0)
+			return null;
+		Transform box = root.GetChild(root.childCount - 1).GetChild(0);
+		return box.Find("Message").GetComponent<UILabel>().text;
+	}
+
+	private static string LastInstanceMsg()
+	{
+		Transform root = InstanceMsg.Instance.transform;
+		return root.childCount == 0 ? null : root.GetChild(root.childCount - 1).GetChild(0).Find("Msg").GetComponent<UILabel>().text;
+	}
+
+	// The text of the shown speech balloon (Left, Right or Nothing) of a tutorial or scenario overlay.
+	private static string Balloon(Transform overlay)
+	{
+		foreach (string side in new[] { "Left", "Right", "Nothing" })
+		{
+			Transform t = overlay.Find(side);
+			if (t.gameObject.activeSelf)
+				return t.Find("Message").GetComponent<UILabel>().text;
+		}
+		return null;
+	}
+
+	// A finger lifted over the overlay object, after its debounce has run out.
+	private static void Tap(GameObject overlay)
+	{
+		TestGame.RunFrames(10);
+		UICamera.lastHit = new RaycastHit { collider = overlay.GetComponent<BoxCollider>() };
+		Input.SetTouches(new Touch { phase = TouchPhase.Ended });
+		TestGame.RunFrames(1);
+		Input.SetTouches();
+	}
+
+	// The server stand-in answers from a copy of its data with these replies put in, until disposed.
+	private sealed class Replies : IDisposable
+	{
+		private readonly string _folder = Path.Combine(Path.GetTempPath(), "shell-replies-" + Guid.NewGuid().ToString("N"));
+
+		public Replies(params (string path, string json)[] replies)
+		{
+			// The server runs once Begin has started it.
+			TestGame.Begin();
+			string data = Path.Combine(TestGame.RootFolder, "stubs", "GameServer", "data");
+			foreach (string file in Directory.GetFiles(data, "*", SearchOption.AllDirectories))
+			{
+				string copy = Path.Combine(_folder, Path.GetRelativePath(data, file));
+				Directory.CreateDirectory(Path.GetDirectoryName(copy));
+				File.Copy(file, copy);
+			}
+			foreach ((string path, string json) in replies)
+			{
+				string file = Path.Combine(_folder, path + ".json");
+				Directory.CreateDirectory(Path.GetDirectoryName(file));
+				File.WriteAllText(file, json);
+			}
+			GameServer.Server.Start(GameServer.Server.Port, _folder);
+		}
+
+		public void Dispose()
+		{
+			GameServer.Server.Start(GameServer.Server.Port, Path.Combine(TestGame.RootFolder, "stubs", "GameServer", "data"));
+			Directory.Delete(_folder, true);
+		}
+	}
+	#endregion
+
+	#region Intro and tutorials
+	[Fact]
+	public void ANewPlayerPlaysTheIntroAndItsTutorialThenComesToTheWorld()
+	{
+		using (new Replies(("content/account/getTutorial", "{\"_result\":1,\"_listData\":[34]}")))
+		{
+			TestGame.Begin();
+			SceneDirector.ChangeScene("Title");
+			Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is IntroScene), "the start did not go to Intro");
+			Assert.True(TestGame.RunUntil(() => Tutorial.IsTutorial()), "the intro tutorial did not start");
+
+			GameObject overlay = Tutorial.Instance.transform.Find("TutorialObject").gameObject;
+			Assert.Equal(TableManager.String(215001), Balloon(overlay.transform));
+			Tap(overlay);
+			Assert.Equal(TableManager.String(215002), Balloon(overlay.transform));
+			Tap(overlay);
+
+			Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is WorldScene), "the intro did not end in World");
+			Assert.False(Tutorial.IsTutorial());
+			Assert.True(Tutorial.IsTutorialComplete(DesignTutorial.Group.Intro));
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	[Fact]
+	public void TutorialCheckRefusesADoneGroupAndEndsAGroupWithoutSteps()
+	{
+		TestGame.StartToWorld();
+
+		// The guest has done the intro.
+		Assert.False(Tutorial.CheckTutorial(DesignTutorial.Group.Intro));
+		Assert.False(Tutorial.IsTutorial());
+
+		// A group with no rows in the table still ends, is recorded and calls back.
+		DesignTutorial.Group ended = DesignTutorial.Group.Max;
+		Assert.True(Tutorial.CheckTutorial(DesignTutorial.Group.Camp, g => ended = g));
+		Assert.False(Tutorial.CheckTutorial(DesignTutorial.Group.Industry), "a second group started while one runs");
+		TestGame.RunFrames(5);
+		Assert.Equal(DesignTutorial.Group.Camp, ended);
+		Assert.False(Tutorial.IsTutorial());
+		Assert.True(Tutorial.IsTutorialComplete(DesignTutorial.Group.Camp));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void AScenarioPlaysItsStepsAndIsRecordedOnce()
+	{
+		TestGame.StartToWorld();
+
+		// The guest has seen scenario 1.
+		Assert.False(Scenario.CheckScenario(1));
+		Global.Instance.GetInventory().ClearScenario();
+
+		int ended = 0;
+		Assert.True(Scenario.CheckScenario(1, g => ended = g));
+		GameObject overlay = Scenario.Instance.transform.Find("ScenarioObject").gameObject;
+		Assert.Equal(TableManager.String(219301), Balloon(overlay.transform));
+		Tap(overlay);
+		Assert.Equal(TableManager.String(219302), Balloon(overlay.transform));
+		Tap(overlay);
+		TestGame.RunFrames(5);
+
+		Assert.Equal(1, ended);
+		Assert.False(Scenario.IsScenario());
+		Assert.True(TestGame.RunUntil(() => Scenario.IsScenarioComplete(1), 300), "the scenario was not recorded");
+		Assert.Empty(EngineLoop.Errors);
+	}
+	#endregion
+
+	#region Design data
+	[Fact]
+	public void TheTestSceneLoadsEveryTableAndTheRowsReadBack()
+	{
+		TestGame.Begin();
+		SceneDirector.ChangeScene("Test");
+		Assert.True(TestGame.RunUntil(() => TableManager.Instance._isLoaded), "the tables did not load");
+		TestGame.RunFrames(5);
+
+		Assert.Equal("Lord Aren", TableManager.String(TableManager.Instance.GetDesignCharacter(1001)._name));
+		Assert.Equal(3301, TableManager.Instance.GetDesignItem(3301)._index);
+		Assert.Equal(2, TableManager.Instance.getTutorial((int)DesignTutorial.Group.Intro).Count);
+		Assert.Equal(2, TableManager.Instance.getScenario(1).Count);
+		Assert.Equal("100", TableManager.GameConfig("REPORT_MAXTURN"));
+		Assert.Empty(TableManager.Instance.GetTableLoadList());
+		// TestScene's own sample data.
+		Assert.Equal(1, Global.Instance.GetInventory().GetCharacterCount());
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void EveryTableLoaderRunsAndTheLanguageFileFollowsTheOption()
+	{
+		TestGame.Begin();
+		Option.Language before = Option.GetLanguage();
+		try
+		{
+			TableManager.Instance.InitData();
+			List<TableManager.TableLoadDelegate> loaders = new List<TableManager.TableLoadDelegate>(TableManager.Instance.GetTableLoadList());
+			Assert.True(100 < loaders.Count);
+			foreach (TableManager.TableLoadDelegate load in loaders)
+			{
+				System.Collections.IEnumerator e = load();
+				while (e.MoveNext())
+				{
+				}
+			}
+			TableManager.Instance.TableLoadEnd();
+			Assert.True(TableManager.Instance._isLoaded);
+
+			Option.SetLanguage(Option.Language.Chinese);
+			TableManager.Instance.LoadCommonLanguage();
+			Assert.Equal("确定", TableManager.CommonString(100012));
+
+			Option.SetLanguage(Option.Language.English);
+			TableManager.Instance.LoadCommonLanguage();
+			Assert.Equal("OK", TableManager.CommonString(100012));
+		}
+		finally
+		{
+			Option.SetLanguage(before);
+		}
+	}
+	#endregion
+
+	#region Options and account
+	[Fact]
+	public void TheMenusOptionsKeepTheChosenSettings()
+	{
+		TestGame.StartToWorld();
+		GlobalMenu menu = ((WorldScene)SceneDirector.GetCurScene())._globalMenu;
+
+		Press(menu.gameObject, menu, "Background/Menu");
+		PopupMenu popupMenu = PopupManager.Instance.GetPopupScript<PopupMenu>(PopupManager.PopupType.Menu);
+		Press(popupMenu.gameObject, popupMenu, "Option");
+		PopupOption option = PopupManager.Instance.GetPopupScript<PopupOption>(PopupManager.PopupType.Option);
+		Assert.NotNull(option);
+		Assert.Equal(Global.Instance.GetUserCode(), option.transform.Find("UserCode").GetComponent<UILabel>().text);
+
+		int before = Option.GetOption(Option.OptionType.LowQuality, 0);
+		try
+		{
+			Press(option.gameObject, option, "LowQuality");
+			Assert.Equal(before == 0, option.transform.Find("LowQuality/Check").gameObject.activeSelf);
+			Press(option.gameObject, option, "OK");
+
+			Assert.Equal(before == 0 ? 1 : 0, Option.GetOption(Option.OptionType.LowQuality, 0));
+			Assert.Equal(before == 0 ? 30 : 60, Application.targetFrameRate);
+			Assert.False(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.Option));
+		}
+		finally
+		{
+			Option.SetOption(Option.OptionType.LowQuality, before);
+		}
+		TestGame.RunFrames(10);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void PlatformSignInIsNotGivenAndTheLoginPopupCloses()
+	{
+		TestGame.StartToWorld();
+		PopupOption option = PopupManager.Instance.Show<PopupOption>(PopupManager.PopupType.Option);
+		option.InitPopup();
+		Assert.Equal(TableManager.String(55010), option.transform.Find("FacebookLogin/Label").GetComponent<UILabel>().text);
+
+		Press(option.gameObject, option, "FacebookLogin");
+		Assert.False(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.PlatformLogin));
+		Assert.Equal(TableManager.String(54813), LastMsgBox());
+		Assert.False(FacebookManager.IsLogin);
+
+		Press(option.gameObject, option, "GoogleLogin");
+		Assert.False(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.PlatformLogin));
+		Assert.False(GameServicesManager.Instance.IsAuthenticated());
+
+		// A platform login popup with a time closes itself.
+		PopupPlatformLogin wait = PopupManager.Instance.Show<PopupPlatformLogin>(PopupManager.PopupType.PlatformLogin);
+		wait.InitPopup(0.5f);
+		Assert.True(TestGame.RunUntil(() => !PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.PlatformLogin), 60));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void ANameIsCheckedThenChangedOnTheServer()
+	{
+		TestGame.StartToWorld();
+		PopupNameInput popup = PopupManager.Instance.Show<PopupNameInput>(PopupManager.PopupType.NameInput);
+		popup.InitPopup();
+		UIInput input = popup.transform.Find("Input").GetComponent<UIInput>();
+
+		foreach ((string name, int message) in new[] { ("admin1", 54863), ("A", 54864), ("Ab cd", 54865), ("Ab<cd", 54865) })
+		{
+			input.label.text = name;
+			Press(popup.gameObject, popup, "OK");
+			Assert.Equal(TableManager.String(message), LastMsgBox());
+		}
+		Assert.Equal("Guest", Global.Instance._GameData._userName);
+
+		input.label.text = "Hero7";
+		Press(popup.gameObject, popup, "OK");
+		Assert.True(TestGame.RunUntil(() => Global.Instance._GameData._userName == "Hero7", 300), "the name did not change");
+		Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is WorldScene && !PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.NameInput)));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void TheLicenceIsAgreedOnlyWithBothChecks()
+	{
+		TestGame.Begin();
+		string before = Option.GetOption(Option.OptionType.ServicesPolicy, string.Empty);
+		try
+		{
+			Option.SetOption(Option.OptionType.ServicesPolicy, string.Empty);
+			SceneDirector.ChangeScene("Login");
+			Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is LoginScene, 30));
+			PopupLicenceAgreement popup = PopupManager.Instance.Show<PopupLicenceAgreement>(PopupManager.PopupType.LicenceAgreement);
+			popup.InitPopup(3);
+
+			Press(popup.gameObject, popup, "LeftButton");
+			Assert.True(popup.transform.Find("LeftButton/CheckBack/Check").gameObject.activeSelf);
+			Assert.False(popup.transform.Find("RightButton/CheckBack/Check").gameObject.activeSelf);
+			Assert.Equal(string.Empty, Option.GetOption(Option.OptionType.ServicesPolicy, string.Empty));
+
+			Press(popup.gameObject, popup, "RightButton");
+			Assert.Equal("3", Option.GetOption(Option.OptionType.ServicesPolicy, string.Empty));
+			Assert.False(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.LicenceAgreement));
+			Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is WorldScene), "login did not go on after the agreement");
+			Assert.Empty(EngineLoop.Errors);
+		}
+		finally
+		{
+			Option.SetOption(Option.OptionType.ServicesPolicy, before);
+		}
+	}
+
+	[Fact]
+	public void PushesAreScheduledByTheOptionsAndTheHelpDeskOpensByUrl()
+	{
+		TestGame.StartToWorld();
+		VoxelBusters.NativePlugins.NotificationService service = VoxelBusters.NativePlugins.NPBinding.NotificationService;
+
+		PushHandler.Instance.LocalPush();
+		string fullReport = TableManager.String(56003);
+		Assert.Contains(service.ScheduledNotifications.Values, n => n.AlertBody == fullReport);
+
+		int before = Option.GetOption(Option.OptionType.PushFullReport, 1);
+		try
+		{
+			Option.SetOption(Option.OptionType.PushFullReport, 0);
+			PushHandler.Instance.LocalPush();
+			Assert.DoesNotContain(service.ScheduledNotifications.Values, n => n.AlertBody == fullReport);
+		}
+		finally
+		{
+			Option.SetOption(Option.OptionType.PushFullReport, before);
+		}
+
+		// PushHandler started the help desk; a url picks its page.
+		Helpshift.HelpshiftSdk sdk = Helpshift.HelpshiftSdk.getInstance();
+		Assert.True(sdk.IsInstalled);
+		HelpShiftManager.Instance.ShowUrl("sections/12");
+		Assert.Equal("12", sdk.LastShownId);
+		HelpShiftManager.Instance.ShowUrl("contact");
+		Assert.Equal("Guest", sdk.UserName);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void CrashReportsStartWithTheTitle()
+	{
+		TestGame.StartToWorld();
+		Assert.Equal("YOUR_SMARTBEAT_APP_KEY_AND_GLOBAL", SmartBeat.SmartBeat.AppKey);
+		Assert.True(SmartBeat.SmartBeat.LogEnabled);
+		CrashReportIntegration.Instance.GetComponent<UnityCrashReportIntegration>().CrashForMe();
+	}
+	#endregion
+
+	#region Menus, top bars and test tools
+	[Fact]
+	public void TheMenuSwapsItsSubMenusAndTheTopBarShowsTheMoney()
+	{
+		TestGame.StartToWorld();
+		WorldScene scene = (WorldScene)SceneDirector.GetCurScene();
+		GlobalMenu menu = scene._globalMenu;
+		Transform subMenus = menu.transform.Find("Background/SubMenus");
+
+		Press(menu.gameObject, menu, "Background/Menus/Control");
+		Assert.True(subMenus.Find("Control").gameObject.activeSelf);
+		Assert.False(subMenus.Find("Control/Industry/Lock").gameObject.activeSelf);
+		Press(menu.gameObject, menu, "Background/Menus/Domain");
+		Assert.True(subMenus.Find("Domain").gameObject.activeSelf);
+		Assert.False(subMenus.Find("Control").gameObject.activeSelf);
+
+		// A tap elsewhere closes the open submenu.
+		TestGame.RunFrames(10);
+		UICamera.lastHit = new RaycastHit { collider = scene._root.AddComponent<BoxCollider>() };
+		Input.SetTouches(new Touch { phase = TouchPhase.Ended });
+		TestGame.RunFrames(1);
+		Input.SetTouches();
+		Assert.False(subMenus.Find("Domain").gameObject.activeSelf);
+
+		GlobalTop top = scene._globalTop;
+		Global.Instance._GameData._gold = 1234567;
+		top.UpdateTop();
+		Assert.Equal("Guest", top.transform.Find("Background/Name").GetComponent<UILabel>().text);
+		Assert.Equal("1,234,567", top.transform.Find("Background/Money/Count").GetComponent<UILabel>().text);
+
+		Press(top.gameObject, top, "Background/Cash");
+		Assert.Equal(PopupShop.Tab.TabCash, Global.Instance._GameData._initShopTab);
+		Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is ShopScene), "the cash button did not open the shop");
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void TheDevelopInputSendsOnlyValidValues()
+	{
+		TestGame.StartToWorld();
+		PopupDevelopTestInput popup = PopupManager.Instance.Show<PopupDevelopTestInput>(PopupManager.PopupType.DevelopTestInput);
+		popup.InitPopup(PopupDevelopTestInput.InputType.HonorChange);
+		UIInput input = popup.transform.Find("Input").GetComponent<UIInput>();
+		long honor = Global.Instance._GameData._honorPoint;
+
+		input.value = "-5";
+		Press(popup.gameObject, popup, "OK");
+		TestGame.RunFrames(30);
+		Assert.Equal(honor, Global.Instance._GameData._honorPoint);
+
+		popup = PopupManager.Instance.Show<PopupDevelopTestInput>(PopupManager.PopupType.DevelopTestInput);
+		popup.InitPopup(PopupDevelopTestInput.InputType.HonorChange);
+		popup.transform.Find("Input").GetComponent<UIInput>().value = "300";
+		Press(popup.gameObject, popup, "OK");
+		Assert.True(TestGame.RunUntil(() => Global.Instance._GameData._honorPoint == 300, 300), "the honor change was not sent");
+		Assert.Equal(honor, Global.Instance._GameData._prevHonorPoint);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void TheSimulatorPlaysTheTestBattleAClampedNumberOfTimes()
+	{
+		TestGame.StartToWorld();
+		WWWBattleTest test = WebConnector.Instance.Add<WWWBattleTest>();
+		test._inputParam._charIdxList.AddRange(new long[] { 2, 3 });
+		test._inputParam._monIdxList2.AddRange(new long[] { 201, 202 });
+		Global.Instance._battleWWWData = test;
+		SceneDirector.ChangeScene("Simulator");
+		Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is SimulatorScene), "no Simulator scene");
+		SimulatorScene scene = (SimulatorScene)SceneDirector.GetCurScene();
+		UILabel result = scene._root.transform.Find("Result").GetComponent<UILabel>();
+
+		foreach ((string typed, int plays) in new[] { ("250", 100), ("abc", 1) })
+		{
+			Press(scene._root, scene, "Simulator");
+			PopupSimulatorInput popup = PopupManager.Instance.GetPopupScript<PopupSimulatorInput>(PopupManager.PopupType.SimulatorInput);
+			popup.transform.Find("InputSet/PlayCount").GetComponent<UIInput>().value = typed;
+			Press(popup.gameObject, popup, "OK");
+			Assert.StartsWith(plays + " : win ", result.text);
+			Assert.Equal(plays, scene._winCount + scene._loseCount + scene._drawCount);
+			TestGame.RunFrames(10);
+		}
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void TheFpsCounterShowsTheFramesOfASecond()
+	{
+		TestGame.Begin();
+		new GameObject("FPS").AddComponent<DrawFPS>();
+		TestGame.RunFrames(70);
+		Assert.Matches("^FPS : 3[01]$", GUI.lastLabel);
+	}
+	#endregion
+
+	#region Consume checks and the game data load
+	[Fact]
+	public void ADungeonLevelUpIsRefusedWithoutItsCostAndSentWithIt()
+	{
+		TestGame.StartToWorld();
+		Item gold = Global.Instance.GetInventory().GetItemData(105);
+		long held = gold._count;
+
+		gold._count = 50;
+		PopupDungeonLevelUp popup = PopupManager.Instance.Show<PopupDungeonLevelUp>(PopupManager.PopupType.DungeonLevelUp);
+		popup.InitPopup(401);
+		Press(popup.gameObject, popup, "LevelUp");
+		Assert.Equal(TableManager.String(53503), LastInstanceMsg());
+		TestGame.RunFrames(30);
+		Assert.Equal(0, Global.Instance.GetInventory().GetDungeon(401)._extend);
+
+		gold._count = held;
+		Press(popup.gameObject, popup, "LevelUp");
+		Assert.True(TestGame.RunUntil(() => Global.Instance.GetInventory().GetDungeon(401)._extend == 1, 300), "the level up was not sent");
+		Assert.False(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.DungeonLevelUp));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void ARefusedGameDataReplyStopsTheStartAtCheckNet()
+	{
+		using (new Replies(("content/character/getCharacter", "{\"_result\":2}")))
+		{
+			TestGame.Begin();
+			SceneDirector.ChangeScene("Title");
+			Assert.True(TestGame.RunUntil(() => PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.CheckNet)), "no PopupCheckNet");
+			TestGame.RunFrames(30);
+			Assert.True(SceneDirector.GetCurScene() is LoginScene, "the start went on to " + SceneDirector.GetLastScene());
+
+			PopupCheckNet checkNet = PopupManager.Instance.GetPopupScript<PopupCheckNet>(PopupManager.PopupType.CheckNet);
+			Assert.Equal(PopupCheckNet.eState.ChangeScene, checkNet.getState());
+			Assert.StartsWith(TableManager.String(53591), checkNet.transform.Find("ChangeScene/Desc").GetComponent<UILabel>().text);
+			Assert.True(SceneDirector.GetCurScene() is LoginScene);
+			Assert.Equal(0, Global.Instance.GetInventory().GetCharacterCount());
+		}
+	}
+
+	[Fact]
+	public void ARequestWithoutTheServerWaitsInCheckNetAndGoesOnWhenItAnswers()
+	{
+		TestGame.StartToWorld();
+		GameServer.Server.Stop();
+		try
+		{
+			PopupDevelopTestInput popup = PopupManager.Instance.Show<PopupDevelopTestInput>(PopupManager.PopupType.DevelopTestInput);
+			popup.InitPopup(PopupDevelopTestInput.InputType.HonorChange);
+			popup.transform.Find("Input").GetComponent<UIInput>().value = "300";
+			Press(popup.gameObject, popup, "OK");
+			Assert.True(TestGame.RunUntil(() => PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.CheckNet), 300), "no PopupCheckNet");
+
+			PopupCheckNet checkNet = PopupManager.Instance.GetPopupScript<PopupCheckNet>(PopupManager.PopupType.CheckNet);
+			Assert.Equal(PopupCheckNet.eState.CheckNet, checkNet.getState());
+			Assert.StartsWith(TableManager.String(53590) + " 3/3", checkNet.transform.Find("CheckNet/Desc").GetComponent<UILabel>().text);
+			Assert.NotEqual(300, Global.Instance._GameData._honorPoint);
+		}
+		finally
+		{
+			GameServer.Server.Start(GameServer.Server.Port, Path.Combine(TestGame.RootFolder, "stubs", "GameServer", "data"));
+		}
+
+		// The popup's own check finds the server again and the request is sent once more.
+		Assert.True(TestGame.RunUntil(() => Global.Instance._GameData._honorPoint == 300, 600), "the request was not sent again");
+		Assert.True(TestGame.RunUntil(() => !PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.CheckNet), 60));
+		Assert.Empty(EngineLoop.Errors);
+	}
+	#endregion
+}

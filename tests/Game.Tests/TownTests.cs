@@ -1,0 +1,119 @@
+using UnityEngine;
+using Xunit;
+
+public class TownTests
+{
+	// A press on the named child of root, wired to target's Message as SceneDirector.BuildButtonMessage wires the
+	// program's buttons (the placeholder prefab makes the child when it is first looked up).
+	internal static void Press(Component root, MonoBehaviour target, string path, string method = "Message")
+	{
+		UIButton button = TestGame.Button(root.gameObject, path);
+		SceneDirector.BuildButtonMessage(button.gameObject, target, method);
+		TestGame.Press(button);
+	}
+
+	internal static T Popup<T>(PopupManager.PopupType type) where T : PopupBase
+	{
+		T popup = PopupManager.Instance.GetPopupScript<T>(type);
+		Assert.True(popup != null, "no popup " + type);
+		return popup;
+	}
+
+	private static TownScene EnterTown()
+	{
+		TestGame.StartToWorld();
+		WorldScene world = (WorldScene)SceneDirector.GetCurScene();
+		Press(world._globalMenu, world._globalMenu, "Town");
+		Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is TownScene), "no Town scene");
+		TestGame.RunFrames(5);
+		return (TownScene)SceneDirector.GetCurScene();
+	}
+
+	[Fact]
+	public void TownFacilityUpgradeTakesTheNewLevelFromTheReply()
+	{
+		TownScene town = EnterTown();
+		Transform slot = town._townRoot.transform.Find("BackgroundRoot/Town/Slot/1");
+		Press(slot, slot.GetComponent<FacilityMenu>(), "Menu/info_circle");
+		PopupFacilityInfo info = Popup<PopupFacilityInfo>(PopupManager.PopupType.FacilityInfo);
+		Assert.Equal("Lv.1 Tavern", info.transform.Find("Iconposition/icon/Name").GetComponent<UILabel>().text);
+
+		info.Message(TestGame.Button(info.gameObject, "Upgrade"));
+		PopupFacilityUpgrade upgrade = Popup<PopupFacilityUpgrade>(PopupManager.PopupType.FacilityUpgrade);
+		upgrade.Message(TestGame.Button(upgrade.gameObject, "Upgrade"));
+		Assert.True(TestGame.RunUntil(() => Global.Instance.GetInventory().GetTownFacility((short)1)._level == 2), "no upgrade");
+
+		Assert.Equal("Lv.3 Tavern", upgrade.transform.Find("Normal/IconPosition2/icon/Name").GetComponent<UILabel>().text);
+		Assert.Equal(800L, Global.Instance.GetInventory().GetItemCount(3301));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void FacilityUpgradeIsRefusedWithoutItsCostAndAtMaxLevel()
+	{
+		TownScene town = EnterTown();
+		Inventory inventory = Global.Instance.GetInventory();
+		// Level 2 costs 200 of item 3301; the guest keeps 100.
+		inventory.changeItemListData(new System.Collections.Generic.List<Item> { new Item { _idx = 105, _designId = 3301, _count = 100 } });
+		Transform slot = town._townRoot.transform.Find("BackgroundRoot/Town/Slot/1");
+		Press(slot, slot.GetComponent<FacilityMenu>(), "Menu/info_circle");
+		PopupFacilityInfo info = Popup<PopupFacilityInfo>(PopupManager.PopupType.FacilityInfo);
+		info.Message(TestGame.Button(info.gameObject, "Upgrade"));
+		PopupFacilityUpgrade upgrade = Popup<PopupFacilityUpgrade>(PopupManager.PopupType.FacilityUpgrade);
+		upgrade.Message(TestGame.Button(upgrade.gameObject, "Upgrade"));
+		TestGame.RunFrames(30);
+		Assert.Equal(1, inventory.GetTownFacility((short)1)._level);
+
+		// At the table's last level (3) the info popup opens no upgrade.
+		upgrade.Message(TestGame.Button(upgrade.gameObject, "Close"));
+		TestGame.RunFrames(30);
+		inventory.SetTown(new GetTownPramOutPutData { _idx = 501, _facilityId = 7001, _slot = 1, _level = 3 });
+		info.Message(TestGame.Button(info.gameObject, "Upgrade"));
+		Assert.Null(PopupManager.Instance.GetPopupScript<PopupFacilityUpgrade>(PopupManager.PopupType.FacilityUpgrade));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void FacilityShopBuildsOnTheChosenSlotWithinItsLimits()
+	{
+		TownScene town = EnterTown();
+		Inventory inventory = Global.Instance.GetInventory();
+		Press(town._root.transform.Find("TownRoot"), town, "FacilityShop");
+		PopupFacilityShop shop = Popup<PopupFacilityShop>(PopupManager.PopupType.FacilityShop);
+
+		// The profit tab's Tavern (7001) is built already and may be built once.
+		shop.Message(TestGame.Button(shop.gameObject, "Construct"));
+		Assert.Equal(TownScene.SelectMode.None, town.GetSelectMode());
+
+		// The special tab's Shrine (7003) costs 100 of item 3301; then a slot is chosen.
+		shop.Message(TestGame.Button(shop.gameObject, "TabSpecial/Button"));
+		shop.Message(TestGame.Button(shop.gameObject, "Construct"));
+		Assert.Equal(TownScene.SelectMode.BuildSelect, town.GetSelectMode());
+		Press(town._townRoot.transform.Find("SelectRoot"), town._townRoot.transform.Find("SelectRoot").GetComponent<FacilitySelect>(), "3/Position/Marker/Select", "SelectPosition");
+		Assert.True(TestGame.RunUntil(() => inventory.GetTownFacility((short)3) != null && inventory.GetTownFacility((short)3)._facilityId == 7003), "not built");
+		Assert.Equal(TownScene.SelectMode.None, town.GetSelectMode());
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void TownLevelUpNeedsTheNextTownsHonor()
+	{
+		TownScene town = EnterTown();
+		Inventory inventory = Global.Instance.GetInventory();
+		Press(town._root.transform.Find("TownRoot"), town, "TownLevelUp");
+		PopupTownLevelUp popup = Popup<PopupTownLevelUp>(PopupManager.PopupType.TownLevelUp);
+
+		// Town 2 needs honor level 2 (100 points); the guest has none.
+		Assert.False(TownScene.ExtendAble());
+		popup.Message(TestGame.Button(popup.gameObject, "LevelUP"));
+		TestGame.RunFrames(30);
+		Assert.Equal(1, inventory.GetTownState(true)._townId);
+
+		Global.Instance._GameData._honorPoint = 100;
+		Assert.True(TownScene.ExtendAble());
+		popup.Message(TestGame.Button(popup.gameObject, "LevelUP"));
+		Assert.True(TestGame.RunUntil(() => inventory.GetTownState(true)._townId == 2), "no town level up");
+		Assert.Equal(0L, inventory.GetItemCount(3301));
+		Assert.Empty(EngineLoop.Errors);
+	}
+}
