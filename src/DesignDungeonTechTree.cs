@@ -8,12 +8,13 @@ public class DesignDungeonTechTree
 	public int			_type;
 
 	/// <summary>
-	/// Fills every position from 1 up to the highest one used with 0 (an empty slot), so the tree
-	/// lists each position in order.
+	/// Fills every position from 1 up to the highest one used, and at least the tree's 15 (five rows
+	/// of three, which DungeonRemodel reads), with 0 (an empty slot), so the tree lists each position
+	/// in order.
 	/// </summary>
 	public void Normalize()
 	{
-		int maxPosition = 0;
+		int maxPosition = 15;
 		foreach (int position in _positionList.Keys)
 		{
 			maxPosition = Math.Max(maxPosition, position);

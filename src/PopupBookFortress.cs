@@ -74,6 +74,7 @@ public class PopupBookFortress : PopupBase
 		GameObject added = NGUITools.AddChild(posList.gameObject, prefab);
 
 		_nothing = added.transform.FindChild("Nothing").gameObject;
+		GameObject listContent = added;
 
 		prefab = ResManager.GetObject("Prefab/Object/","Prefab_BookDungeonSortSet");
 		Transform posSet = added.transform.FindChild("TopButton").FindChild("PositionSortSet");
@@ -101,7 +102,7 @@ public class PopupBookFortress : PopupBase
 
 		base.transform.Find("GoDungeon").gameObject.SetActive(_isExpeditionQuickSetting);
 
-		_scrollView = added.transform.FindChild("ScrollView").GetComponent<UIScrollView>() as UIScrollView;
+		_scrollView = listContent.transform.FindChild("ScrollView").GetComponent<UIScrollView>() as UIScrollView;
 		_listRowObj = _scrollView.transform.FindChild("Col").FindChild("Row").gameObject;
 
 		// Drag

@@ -164,6 +164,12 @@ public class SceneDirector : MonoBehaviour
 	// Runs once every request of the loader is answered (after PopupCheckNet's retries too).
 	private void OnLoaderCompleted(WWWLoader loader)
 	{
+		// A failed load keeps the scene that is shown; PopupCheckNet offers the way on.
+		if (loader.isFailed)
+		{
+			return;
+		}
+
 		_isReady = true;
 	}
 

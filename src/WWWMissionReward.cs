@@ -73,10 +73,15 @@ public class WWWMissionReward : WWWData
 			Global.Instance._GameData._inventory.SetMissionGroupReward(_inputParam._missionID);
 		}
 
-		PopupMission popup = PopupManager.Instance.GetPopupScript<PopupMission>(PopupManager.PopupType.Mission);
-		if (popup != null)
+		// The group's popup is open under its own type (GlobalMenu.MissionMessage).
+		PopupManager.PopupType[] popupTypes = { PopupManager.PopupType.Mission, PopupManager.PopupType.MissionBeginner, PopupManager.PopupType.MissionDaily };
+		foreach (PopupManager.PopupType popupType in popupTypes)
 		{
-			popup.RefreshMission(_inputParam._missionID, _inputParam._isGroup);
+			PopupMission popup = PopupManager.Instance.GetPopupScript<PopupMission>(popupType);
+			if (popup != null)
+			{
+				popup.RefreshMission(_inputParam._missionID, _inputParam._isGroup);
+			}
 		}
 
 		PopupMissionRewardGet rewardPopup = PopupManager.Instance.Show<PopupMissionRewardGet>(PopupManager.PopupType.MissionRewardGet);

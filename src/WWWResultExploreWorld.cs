@@ -113,6 +113,13 @@ public class WWWResultExploreWorld : WWWData
 			worldManager.UpdateWorldState(_outputParam._worldId);
 		}
 
+		// The character is back: the search map's count frees a search.
+		PopupSearch popupSearch = PopupManager.Instance.GetPopupScript<PopupSearch>(PopupManager.PopupType.Search);
+		if (popupSearch != null)
+		{
+			popupSearch.UpdateSearchCount();
+		}
+
 		if (_inputParam._useExploreAP)
 		{
 			PopupSearchReport report = PopupManager.Instance.GetPopupScript<PopupSearchReport>(PopupManager.PopupType.SearchReport);

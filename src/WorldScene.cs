@@ -256,6 +256,13 @@ public class WorldScene : SceneBase
 		{
 			_effectList.Add(ShowEffect.OpenRegion);
 		}
+		// A dungeon destroyed by force in the battle just played shows what it left.
+		if (Global.Instance._GameData._coercionCancelOccupyDungeonWin)
+		{
+			Global.Instance._GameData._coercionCancelOccupyDungeonWin = false;
+			PopupDungeonDestroyReward popup = PopupManager.Instance.Show<PopupDungeonDestroyReward>(PopupManager.PopupType.DungeonDestroyReward);
+			popup.InitPopup(false, Global.Instance._GameData._coercionCancelOccupyDungeonID);
+		}
 
 		Invoke("NextEffect", 0.3f);
 	}

@@ -5,7 +5,7 @@ using Xunit;
 public class BattleTests
 {
 	// A button made after the popup was wired gets the call that the wiring would have made.
-	public static void Click(PopupBase popup, string path)
+	internal static void Click(PopupBase popup, string path)
 	{
 		UIButton button = TestGame.Button(popup.gameObject, path);
 		if (button.onClick.Count == 0)
@@ -56,7 +56,7 @@ public class BattleTests
 		// The client's replay of the server's battle agrees with it, so no mismatch is reported.
 		BattleSimulationParamOutput data = Global.Instance._battleData;
 		Assert.Equal(1, data._win);
-		Assert.Null(WWWCheckBattle.www);
+		Assert.True(WWWCheckBattle.www == null);
 		Assert.True(result.transform.Find("WinFx").gameObject.activeSelf);
 		Assert.Equal(402, Global.Instance.GetInventory().GetWorld(2)._dungeonIdx);
 
@@ -80,7 +80,7 @@ public class BattleTests
 		PopupBattleResult result = WaitForResult();
 
 		// The server says lost; the replay of the same seed and units wins: the mismatch goes back to the server.
-		Assert.NotNull(WWWCheckBattle.www);
+		Assert.True(WWWCheckBattle.www != null);
 		Assert.Equal(2, WWWCheckBattle.www._inputParam._winServer);
 		Assert.Equal(1, WWWCheckBattle.www._inputParam._winClient);
 		Assert.True(result.transform.Find("LoseFx").gameObject.activeSelf);
@@ -140,5 +140,69 @@ public class BattleTests
 		Assert.Null(PopupManager.Instance.GetPopupScript<PopupBattle>(PopupManager.PopupType.Battle));
 		Assert.Equal("World", SceneDirector.GetLastScene());
 		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void RefusedBattleReplyStaysInTheWorld()
+	{
+		TestGame.StartToWorld();
+		Global.Instance._battleData = null;
+		WWWBattlePvp pvp = WebConnector.Instance.Add<WWWBattlePvp>();
+		pvp._inputParam._enemyUserId = 2;
+		pvp._inputParam._charIdxList.AddRange(new long[] { 2, 3 });
+		Global.Instance._battleWWWData = pvp;
+		SceneDirector.ChangeScene("Battle");
+
+		// The server refuses the battle: nothing is played and the player is offered the way back.
+		PopupCheckNet checkNet = null;
+		Assert.True(TestGame.RunUntil(() => (checkNet = PopupManager.Instance.GetPopupScript<PopupCheckNet>(PopupManager.PopupType.CheckNet)) != null, 300));
+		Assert.Equal(PopupCheckNet.eState.ChangeScene, checkNet.getState());
+		TestGame.RunFrames(30);
+		Assert.True(SceneDirector.GetCurScene() is WorldScene);
+		Assert.Null(Global.Instance._battleData);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void HealerRestoresOnlyWhatHerSideLost()
+	{
+		TestGame.StartToWorld();
+
+		// A local battle joined as WWWBattleLoader.CalcBattle joins it: Mira (a healer) and Bran against two monsters.
+		Battle battle = new BattlePvpTest();
+		foreach (int id in new[] { 1005, 1002 })
+		{
+			Character data = new Character();
+			data._designId = id;
+			data._grade = 1;
+			data._level = 1;
+			data._skill1EnchantLevel = 1;
+			BattleObject bo = new BattleObject();
+			bo._data = data;
+			battle.getPlayer1()._battleObjectList.Add(bo);
+		}
+		foreach (int id in new[] { 2002, 2003 })
+		{
+			Monster data = new Monster();
+			data._designId = id;
+			data._skill1EnchantLevel = 1;
+			BattleObject bo = new BattleObject();
+			bo._data = data;
+			battle.getPlayer2()._battleObjectList.Add(bo);
+		}
+		battle.Initialize(0, string.Empty, 0, 0, 0, 0, 0, string.Empty, 0, 0, 0, 0, 0, 0);
+		Assert.True(battle.Start());
+
+		int healed = 0;
+		int lost = 0;
+		foreach (BattleObject bo in battle._initPlayer1ObjectList)
+		{
+			BattleDamageMeterData meter = battle._battleDamageMeter.GetData(true, bo._slot);
+			healed += meter._healNotOver;
+			lost += meter._damageNotOver;
+		}
+		Assert.True(0 < healed);
+		Assert.True(healed <= lost);
+		Assert.Contains(battle._listData, f => f._value1 == 8003);
 	}
 }

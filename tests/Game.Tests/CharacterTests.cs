@@ -81,6 +81,34 @@ public class CharacterTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	// A message NGUI's UICamera sends to the touched object's scripts.
+	private static void Send(MonoBehaviour target, string message, params object[] args)
+	{
+		for (System.Type type = target.GetType(); type != null; type = type.BaseType)
+		{
+			System.Reflection.MethodInfo method = type.GetMethod(message, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.DeclaredOnly);
+			if (method != null)
+			{
+				method.Invoke(target, args);
+				return;
+			}
+		}
+		Assert.Fail("no " + message);
+	}
+
+	private static Transform FindDeep(Transform root, string name)
+	{
+		foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
+		{
+			if (t.name == name)
+			{
+				return t;
+			}
+		}
+		Assert.Fail("no " + name);
+		return null;
+	}
+
 	private static int[] BookCards(PopupBookCharacter book)
 	{
 		System.Collections.Generic.List<int> ids = new System.Collections.Generic.List<int>();
@@ -92,5 +120,180 @@ public class CharacterTests
 			}
 		}
 		return ids.ToArray();
+	}
+
+	[Fact]
+	public void CharacterUpgradeIsRefusedWithoutGoldAndAtMaxLevel()
+	{
+		PopupCharacterInfo info = OpenCharacterInfo();
+		TestGame.Press(Card(info.getCharacterList(), 0).GetComponent<UIButton>());
+		info.Message(TestGame.Button(info.gameObject, "Upgrade"));
+		PopupCharacterUpgrade upgrade = TownTests.Popup<PopupCharacterUpgrade>(PopupManager.PopupType.CharacterUpgrade);
+		Global.Instance._GameData._gold = 0;
+		upgrade.Message(TestGame.Button(upgrade.gameObject, "Upgrade"));
+		TestGame.RunFrames(30);
+		Assert.Equal(1, Global.Instance.GetInventory().GetCharacterData(4)._level);
+		upgrade.Message(TestGame.Button(upgrade.gameObject, "Close"));
+		TestGame.RunFrames(30);
+
+		// Grade 1 ends at level 10 (characterGrade maxLevel).
+		Global.Instance.GetInventory().GetCharacterData(4)._level = 10;
+		info.Message(TestGame.Button(info.gameObject, "Upgrade"));
+		Assert.Null(PopupManager.Instance.GetPopupScript<PopupCharacterUpgrade>(PopupManager.PopupType.CharacterUpgrade));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void CharacterSellRemovesTheChosenUnlessOneIsDeployed()
+	{
+		PopupCharacterInfo info = OpenCharacterInfo();
+		Inventory inventory = Global.Instance.GetInventory();
+		int count = inventory.GetCharacterCount();
+		info.Message(TestGame.Button(info.gameObject, "Sell"));
+		PopupCharacterSell sell = TownTests.Popup<PopupCharacterSell>(PopupManager.PopupType.CharacterSell);
+		BaseCard first = Card(sell.getCharacterList(), 0);
+		BaseCard second = Card(sell.getCharacterList(), 1);
+		long firstIdx = first._data._idx;
+		long secondIdx = second._data._idx;
+		TestGame.Press(first.GetComponent<UIButton>());
+		TestGame.Press(second.GetComponent<UIButton>());
+
+		// A character working in the town may not be sold.
+		inventory._townState._charSlot1 = firstIdx;
+		sell.Message(TestGame.Button(sell.gameObject, "SellNow"));
+		Assert.Null(PopupManager.Instance.GetPopupScript<PopupCharacterSellConfirm>(PopupManager.PopupType.CharacterSellConfirm));
+
+		inventory._townState._charSlot1 = 0;
+		sell.Message(TestGame.Button(sell.gameObject, "SellNow"));
+		PopupCharacterSellConfirm confirm = TownTests.Popup<PopupCharacterSellConfirm>(PopupManager.PopupType.CharacterSellConfirm);
+		confirm.Message(TestGame.Button(confirm.gameObject, "Ok"));
+		Assert.True(TestGame.RunUntil(() => inventory.GetCharacterCount() == count - 2), "not sold");
+		Assert.Null(inventory.GetCharacterData(firstIdx));
+		Assert.Null(inventory.GetCharacterData(secondIdx));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void DungeonBookShowsTheAlbumDungeonsOfTheChosenAttribute()
+	{
+		TestGame.StartToWorld();
+		WorldScene world = (WorldScene)SceneDirector.GetCurScene();
+		TownTests.Press(world._globalMenu, world._globalMenu, "Menu");
+		PopupMenu menu = TownTests.Popup<PopupMenu>(PopupManager.PopupType.Menu);
+		// The list prefab as authored: its rows wrap under ScrollView/Col.
+		ResManager.GetObject("Prefab/Object/", "Prefab_BookDungeonList").transform.Find("ScrollView/Col").gameObject.AddComponent<UIWrapContent>();
+		menu.Message(TestGame.Button(menu.gameObject, "DungeonBook"));
+		PopupBookDungeon book = TownTests.Popup<PopupBookDungeon>(PopupManager.PopupType.BookDungeon);
+		UILabel name = book.transform.Find("Info/TopLabel/Name").GetComponent<UILabel>();
+
+		// Fire lists the attribute-1 dungeon, Water the attribute-2 one; the first card is shown.
+		Assert.Equal("Slime cave", name.text);
+		book.Message(FindDeep(book.transform, "Water").GetComponent<UIButton>());
+		Assert.Equal("Wolf den", name.text);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void FortressBookShowsTheFortsOfTheChosenAttribute()
+	{
+		TestGame.StartToWorld();
+		WorldScene world = (WorldScene)SceneDirector.GetCurScene();
+		TownTests.Press(world._globalMenu, world._globalMenu, "Menu");
+		PopupMenu menu = TownTests.Popup<PopupMenu>(PopupManager.PopupType.Menu);
+		ResManager.GetObject("Prefab/Object/", "Prefab_BookDungeonList").transform.Find("ScrollView/Col").gameObject.AddComponent<UIWrapContent>();
+		menu.Message(TestGame.Button(menu.gameObject, "FortressBook"));
+		PopupBookFortress book = TownTests.Popup<PopupBookFortress>(PopupManager.PopupType.BookFortress);
+
+		// No fort has the fire attribute; Goblin fort (4101) is of the forest.
+		Assert.True(FindDeep(book.transform, "Nothing").gameObject.activeSelf);
+		book.Message(FindDeep(book.transform, "Forest").GetComponent<UIButton>());
+		Assert.False(FindDeep(book.transform, "Nothing").gameObject.activeSelf);
+		Assert.Equal("Goblin fort", book.transform.Find("Info/TopLabel/Name").GetComponent<UILabel>().text);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void MonsterBookDetailTellsWhereTheMonsterIsFound()
+	{
+		TestGame.StartToWorld();
+		WorldScene world = (WorldScene)SceneDirector.GetCurScene();
+		TownTests.Press(world._globalMenu, world._globalMenu, "Monster");
+		PopupMonster monsters = TownTests.Popup<PopupMonster>(PopupManager.PopupType.Monster);
+		BaseCard card = Card(monsters.getMonsterList(), 0);
+		TestGame.Press(card.GetComponent<UIButton>());
+		monsters.Message(TestGame.Button(monsters.gameObject, "BookInfo"));
+		PopupBookMonsterDetail detail = TownTests.Popup<PopupBookMonsterDetail>(PopupManager.PopupType.BookMonsterDetail);
+		Assert.Equal("x", detail.transform.Find("Info/Name").GetComponent<UILabel>().text);
+
+		detail.Message(TestGame.Button(detail.gameObject, "DropInfoBtn"));
+		PopupBookMonsterDrop drop = TownTests.Popup<PopupBookMonsterDrop>(PopupManager.PopupType.BookMonsterDrop);
+		Assert.Equal("y", drop.transform.Find("ScrollView/Label").GetComponent<UILabel>().text);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void EnchantOffersOnlyTheSameCharacterAndNeedsOne()
+	{
+		PopupCharacterInfo info = OpenCharacterInfo();
+		TestGame.Press(Card(info.getCharacterList(), 0).GetComponent<UIButton>());
+		info.Message(TestGame.Button(info.gameObject, "Enchant"));
+		PopupEnchant enchant = TownTests.Popup<PopupEnchant>(PopupManager.PopupType.Enchant);
+
+		// The guest has one Kato: no material is offered and the enchant is refused.
+		Assert.Equal(0, enchant.GetComponentInChildren<CharacterList>(true).GetViewListCount());
+		Assert.True(enchant.transform.Find("CharacterEnchant/NoData").gameObject.activeSelf);
+		enchant.Message(TestGame.Button(enchant.gameObject, "Enchant"));
+		TestGame.RunFrames(30);
+		Assert.Null(PopupManager.Instance.GetPopupScript<PopupDeleteObjectConfirm>(PopupManager.PopupType.DeleteObjectConfirm));
+		Assert.Equal(0, Global.Instance.GetInventory().GetCharacterData(4)._enchantLevel);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void HonorVestitureListsEachWorldAndOpensThePromotionThatExists()
+	{
+		PopupCharacterInfo info = OpenCharacterInfo();
+		TestGame.Press(Card(info.getCharacterList(), 0).GetComponent<UIButton>());
+		info.Message(TestGame.Button(info.gameObject, "HonorVestiture"));
+		PopupHonorVestiture popup = TownTests.Popup<PopupHonorVestiture>(PopupManager.PopupType.HonorVestiture);
+		TestGame.RunFrames(2);
+
+		// The main world is named after the town; it has a level-1 title (paid with 3101 and a Bran), Akeatalos none.
+		Transform main = popup.transform.Find("ScrollView/Grid/Default");
+		Transform other = popup.transform.Find("ScrollView/Grid/Akeatalos");
+		Assert.Equal("Guest Town", main.Find("Name").GetComponent<UILabel>().text);
+		Assert.True(main.Find("LevelUp").gameObject.activeSelf);
+		Assert.False(main.Find("Max").gameObject.activeSelf);
+		Assert.True(other.Find("Max").gameObject.activeSelf);
+
+		TestGame.Press(other.GetComponent<UIButton>());
+		Assert.Null(PopupManager.Instance.GetPopupScript<PopupHonorVestiturePromotion>(PopupManager.PopupType.HonorVestiturePromotion));
+		TestGame.Press(main.GetComponent<UIButton>());
+		TownTests.Popup<PopupHonorVestiturePromotion>(PopupManager.PopupType.HonorVestiturePromotion);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void HoldingAnItemCardShowsWhereItDrops()
+	{
+		TestGame.StartToWorld();
+		WorldScene world = (WorldScene)SceneDirector.GetCurScene();
+		TownTests.Press(world._globalMenu, world._globalMenu, "Item");
+		PopupItemInfo popup = TownTests.Popup<PopupItemInfo>(PopupManager.PopupType.ItemInfo);
+		BaseCard card = Card(popup.GetComponentInChildren<ItemList>(), 0);
+
+		// A hold on the card (Small potion, first by the sort), then a tap on the drop text's link.
+		Send(card, "OnPress", true);
+		TestGame.RunFrames(3);
+		ItemCardDropToolTip tip = popup.GetComponent<ItemCardDropToolTip>();
+		Assert.True(tip._isActive);
+		Assert.Equal("Small potion", tip._toolTipObj.transform.Find("Info/Name").GetComponent<UILabel>().text);
+		UILabel drop = tip._toolTipObj.transform.Find("Info/ScrollView/Label").GetComponent<UILabel>();
+		// Shop 10002 (category Etc = 2) sells it.
+		Assert.Contains("[url=10,2]", drop.text);
+		Send(drop.GetComponent<TextLink>(), "OnClick");
+		Assert.Equal((PopupShop.Tab)2, Global.Instance._GameData._initShopTab);
+		Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is ShopScene), "no Shop scene");
+		Assert.Empty(EngineLoop.Errors);
 	}
 }

@@ -1,45 +1,272 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 public class DungeonTests
 {
-	private readonly ITestOutputHelper _out;
-	public DungeonTests(ITestOutputHelper o) { _out = o; }
+	private static T Popup<T>(PopupManager.PopupType type) where T : PopupBase
+	{
+		return PopupManager.Instance.GetPopupScript<T>(type);
+	}
 
-	private void Dump() { foreach (var e in EngineLoop.Errors) _out.WriteLine(e.ToString()); _out.WriteLine("scene " + SceneDirector.GetLastScene()); }
+	// A button of the world map, wired as the world's own are.
+	private static void PressWorldButton(string name)
+	{
+		WorldManager manager = (SceneDirector.GetCurScene() as WorldScene).GetWorldManager();
+		UIButton button = TestGame.Button(manager.gameObject, name);
+		SceneDirector.BuildButtonMessage(manager.gameObject, manager, "Message");
+		TestGame.Press(button);
+	}
 
-	[Fact]
-	public void ProbeTower()
+	// The guest's dungeon 401 (Slime cave) stands in world 1, as the world map shows it.
+	private static PopupDungeon OpenDungeon()
 	{
 		TestGame.StartToWorld();
-		SceneDirector.ChangeScene("DimensionTower");
-		bool ok = TestGame.RunUntil(() => SceneDirector.GetCurScene() is DimensionTowerScene, 600);
-		TestGame.RunFrames(30);
-		Dump();
-		Assert.True(ok);
+		Global.Instance.GetInventory().GetWorld(1)._dungeonIdx = 401;
+		PopupDungeon popup = PopupManager.Instance.Show<PopupDungeon>(PopupManager.PopupType.Dungeon, Define.PopupAnimation.Open, true);
+		popup.InitPopup(401, false);
+		return popup;
 	}
 
 	[Fact]
-	public void ProbeCube()
+	public void DungeonLevelsUp()
 	{
-		TestGame.StartToWorld();
-		SceneDirector.ChangeScene("DimensionCube");
-		bool ok = TestGame.RunUntil(() => SceneDirector.GetCurScene() is DimensionCubeScene, 600);
-		TestGame.RunFrames(30);
-		Dump();
-		Assert.True(ok);
+		PopupDungeon dungeon = OpenDungeon();
+		BattleTests.Click(dungeon, "LevelUp");
+		PopupDungeonLevelUp levelUp = Popup<PopupDungeonLevelUp>(PopupManager.PopupType.DungeonLevelUp);
+		BattleTests.Click(levelUp, "LevelUp");
+
+		Assert.True(TestGame.RunUntil(() => Global.Instance.GetInventory().GetDungeon(401)._extend == 1, 300));
+		Assert.Equal(1000, Global.Instance._GameData._gold);
+		Assert.Empty(EngineLoop.Errors);
 	}
 
 	[Fact]
-	public void ProbeOther()
+	public void DungeonLevelUpIsRefusedAtTheGradeCap()
+	{
+		PopupDungeon dungeon = OpenDungeon();
+		Dungeon data = Global.Instance.GetInventory().GetDungeon(401);
+		data._extend = (short)data.GetDesignDungeon().GetDesignDungeonGrade()._maxExtend;
+		BattleTests.Click(dungeon, "LevelUp");
+		PopupDungeonLevelUp levelUp = Popup<PopupDungeonLevelUp>(PopupManager.PopupType.DungeonLevelUp);
+		BattleTests.Click(levelUp, "LevelUp");
+
+		Assert.True(WebConnector.Instance.GetComponent<WWWExtendDungeon>() == null);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void DungeonIsRemodelledOnlyIntoItsTree()
+	{
+		PopupDungeon dungeon = OpenDungeon();
+		BattleTests.Click(dungeon, "Evolution");
+		PopupDungeonRemodel remodel = Popup<PopupDungeonRemodel>(PopupManager.PopupType.DungeonRemodel);
+
+		// Itself is no target; the Wolf den is one of the cave's.
+		remodel.DungeonSelect(4001);
+		BattleTests.Click(remodel, "Change");
+		Assert.True(WebConnector.Instance.GetComponent<WWWChangeDungeon>() == null);
+		remodel.DungeonSelect(4002);
+		BattleTests.Click(remodel, "Change");
+		Assert.Equal(4002, WebConnector.Instance.GetComponent<WWWChangeDungeon>()._inputParam._changeDungeonId);
+
+		Assert.True(TestGame.RunUntil(() => Global.Instance.GetInventory().GetDungeon(401)._dungeonId == 4002, 300));
+		Assert.Equal(9, Global.Instance.GetInventory().GetItemData(103)._count);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void FoundDungeonIsDestroyedByBattle()
 	{
 		TestGame.StartToWorld();
-		SceneDirector.ChangeScene("OtherWorld");
-		bool ok = TestGame.RunUntil(() => SceneDirector.GetCurScene() is OtherWorldScene, 600);
+		Global.Instance.GetInventory().GetWorld(2)._findDungeonId = 4001;
+		Option.SetOption(Option.OptionType.BattleCharList, "2,3");
+		PopupDungeonOccupy occupy = PopupManager.Instance.Show<PopupDungeonOccupy>(PopupManager.PopupType.DungeonOccupy, Define.PopupAnimation.Open, true);
+		occupy.InitPopup(2, 4001);
+		BattleTests.Click(occupy, "Destroy");
+		BattleTests.Click(Popup<PopupDungeonDestroy>(PopupManager.PopupType.DungeonDestroy), "Destroy");
+		BattleTests.Click(Popup<PopupBattle>(PopupManager.PopupType.Battle), "Occupy");
+		Assert.True(Global.Instance._battleWWWData is WWWBattleCoercionCancelOccupyDungeon);
+
+		PopupBattleResult result = null;
+		Assert.True(TestGame.RunUntil(() => (result = Popup<PopupBattleResult>(PopupManager.PopupType.BattleResult)) != null, 6000));
+		Assert.True(TestGame.RunUntil(() => result.transform.Find("Close").gameObject.activeSelf, 300));
+		BattleTests.Click(result, "Close");
+
+		// Back in the world the dungeon is gone and what it left is shown.
+		Assert.True(TestGame.RunUntil(() => Popup<PopupDungeonDestroyReward>(PopupManager.PopupType.DungeonDestroyReward) != null, 3000));
+		Assert.Equal(0, Global.Instance.GetInventory().GetWorld(2)._findDungeonId);
+		Assert.Equal(12, Global.Instance.GetInventory().GetItemData(103)._count);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void AttackedDungeonIsDefendedWhileTheEventLasts()
+	{
+		PopupDungeon dungeon = OpenDungeon();
+		PopupManager.Instance.Close(dungeon.gameObject, Define.PopupAnimation.None);
+		Option.SetOption(Option.OptionType.BattleCharList, "2,3");
+		DungeonEventAttacked attacked = new DungeonEventAttacked();
+		attacked._dungeonIdx = 401;
+		attacked._dungeonId = 4001;
+		attacked._monster1Id = 2002;
+		attacked._startTime = System.DateTime.UtcNow.AddHours(9).AddHours(-2);
+		attacked._endTime = attacked._startTime.AddHours(1);
+		Global.Instance.GetInventory()._dicDungeonEvent[401] = attacked;
+
+		// Over already: no battle, the dungeon is shown instead.
+		PopupDungeonEventAttacked popup = PopupManager.Instance.Show<PopupDungeonEventAttacked>(PopupManager.PopupType.DungeonEvent_Attacked, Define.PopupAnimation.Open, true);
+		popup.InitPopup(Global.Instance.GetInventory().GetDungeon(401));
+		BattleTests.Click(popup, "Battle");
+		BattleTests.Click(Popup<PopupBattle>(PopupManager.PopupType.Battle), "Occupy");
+		Assert.True(WebConnector.Instance.GetComponent<WWWBattleDungeonEventAttacked>() == null);
+		Assert.NotNull(Popup<PopupDungeon>(PopupManager.PopupType.Dungeon));
+
+		// While it lasts the attackers are fought, and the event ends with the win.
+		attacked._endTime = attacked._startTime.AddHours(4);
+		PopupManager.Instance.Close(PopupManager.PopupType.Dungeon, Define.PopupAnimation.None);
+		popup = PopupManager.Instance.Show<PopupDungeonEventAttacked>(PopupManager.PopupType.DungeonEvent_Attacked, Define.PopupAnimation.Open, true);
+		popup.InitPopup(Global.Instance.GetInventory().GetDungeon(401));
+		BattleTests.Click(popup, "Battle");
+		BattleTests.Click(Popup<PopupBattle>(PopupManager.PopupType.Battle), "Occupy");
+		WWWBattleDungeonEventAttacked sent = Global.Instance._battleWWWData as WWWBattleDungeonEventAttacked;
+		Assert.Equal(new[] { 2002 }, sent._inputParam._enemyMonsterIDList);
+
+		Assert.True(TestGame.RunUntil(() => Popup<PopupBattleResult>(PopupManager.PopupType.BattleResult) != null, 6000));
+		Assert.False(Global.Instance.GetInventory()._dicDungeonEvent.ContainsKey(401));
+		Assert.Equal(401, Global.Instance._GameData._dungeonEventAttackedIdx);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void DeletedDungeonLeavesTheWorldForItsReward()
+	{
+		PopupDungeon dungeon = OpenDungeon();
+		BattleTests.Click(dungeon, "Delete");
+		PopupDungeonDelete delete = Popup<PopupDungeonDelete>(PopupManager.PopupType.DungeonDelete);
+		BattleTests.Click(delete, "Delete");
+
+		Assert.True(TestGame.RunUntil(() => Global.Instance.GetInventory().GetDungeon(401) == null, 300));
+		Assert.Equal(0, Global.Instance.GetInventory().GetWorld(1)._dungeonIdx);
+		Assert.Equal(12, Global.Instance.GetInventory().GetItemData(103)._count);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void DimensionTowerFloorIsFoughtAndTheTowerShowsAgain()
+	{
+		TestGame.StartToWorld();
+		Option.SetOption(Option.OptionType.BattleDimensionCharList, "2,3");
+		PressWorldButton("DimensionTower");
+		DimensionTowerScene tower = null;
+		Assert.True(TestGame.RunUntil(() => (tower = SceneDirector.GetCurScene() as DimensionTowerScene) != null, 300));
+		TestGame.RunFrames(10);
+
+		// One floor cleared: the next one is picked; 3 tickets counted from long ago have refilled to the cap.
+		Assert.Equal(2, Global.Instance._GameData._lastDimensionFloor);
+		Assert.Equal("[519BFFFF] 5 / 5", tower._dimensionTowerRoot.transform.Find("TopInfo/Ticket/Count").GetComponent<UILabel>().text);
+
+		UIButton start = TestGame.Button(tower._dimensionTowerRoot, "RightInfo/StartBtn");
+		SceneDirector.BuildButtonMessage(tower._dimensionTowerRoot, tower, "Message");
+		TestGame.Press(start);
+		PopupBattle battle = Popup<PopupBattle>(PopupManager.PopupType.Battle);
+		BattleTests.Click(battle, "DimensionTower/DimensionTowerStart");
+		// Fewer than five picks are asked about first.
+		TestGame.Press(TestGame.Button(MsgBox.Instance.gameObject, "MsgBox_Two_Parent/MsgBox_Two/Yes"));
+		Assert.Equal(2, (Global.Instance._battleWWWData as WWWBattleDimension)._inputParam._dimensionId);
+
+		PopupBattleResult result = null;
+		Assert.True(TestGame.RunUntil(() => (result = Popup<PopupBattleResult>(PopupManager.PopupType.BattleResult)) != null, 6000));
+		Assert.Equal(3, Global.Instance._GameData._openDimensionFloor);
+		Assert.True(TestGame.RunUntil(() => result.transform.Find("Close").gameObject.activeSelf, 300));
+		BattleTests.Click(result, "Close");
+		Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is DimensionTowerScene, 3000));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void DimensionCubeIsFoughtAndMarkedDone()
+	{
+		TestGame.StartToWorld();
+		Option.SetOption(Option.OptionType.BattleDemensionCubeCharList, "2,3");
+		PressWorldButton("DimensionCube");
+		DimensionCubeScene cube = null;
+		Assert.True(TestGame.RunUntil(() => (cube = SceneDirector.GetCurScene() as DimensionCubeScene) != null, 300));
+		TestGame.RunFrames(10);
+		Assert.Equal(5, Global.Instance._GameData._dimensionCubeAP);
+
+		UIButton start = TestGame.Button(cube._dimensionCubeRoot, "StartBtn");
+		SceneDirector.BuildButtonMessage(cube._dimensionCubeRoot, cube, "Message");
+		TestGame.Press(start);
+		PopupDimensionCubeBattle battle = Popup<PopupDimensionCubeBattle>(PopupManager.PopupType.DimensionCubeBattle);
+		BattleTests.Click(battle, "Occupy");
+		// Fewer than eight picks are asked about first.
+		TestGame.Press(TestGame.Button(MsgBox.Instance.gameObject, "MsgBox_Two_Parent/MsgBox_Two/Yes"));
+		WWWBattleDimensionCube sent = Global.Instance._battleWWWData as WWWBattleDimensionCube;
+		Assert.Equal(System.DayOfWeek.Monday, sent._inputParam._dayOfWeek);
+		Assert.Equal(new long[] { 2, 3 }, sent._inputParam._charIdxList.OrderBy(i => i));
+
+		PopupBattleResult result = null;
+		Assert.True(TestGame.RunUntil(() => (result = Popup<PopupBattleResult>(PopupManager.PopupType.BattleResult)) != null, 6000));
+		Assert.Equal(4, Global.Instance._GameData._dimensionCubeAP);
+		Assert.Contains(1, Global.Instance._GameData._dimensionCompleteList);
+		Assert.True(TestGame.RunUntil(() => result.transform.Find("Close").gameObject.activeSelf, 300));
+		BattleTests.Click(result, "Close");
+		Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is DimensionCubeScene, 3000));
 		TestGame.RunFrames(30);
-		Dump();
-		Assert.True(ok);
+		Assert.Empty(EngineLoop.Errors);
+
+		// A cube done today is not fought again.
+		cube = SceneDirector.GetCurScene() as DimensionCubeScene;
+		start = TestGame.Button(cube._dimensionCubeRoot, "StartBtn");
+		SceneDirector.BuildButtonMessage(cube._dimensionCubeRoot, cube, "Message");
+		PopupManager.Instance.Close(PopupManager.PopupType.DimensionCubeBattle, Define.PopupAnimation.None);
+		TestGame.Press(start);
+		Assert.Null(Popup<PopupDimensionCubeBattle>(PopupManager.PopupType.DimensionCubeBattle));
+	}
+
+	[Fact]
+	public void OtherWorldIsReachedFromTheWorldMap()
+	{
+		TestGame.StartToWorld();
+		Global.Instance._GameData._honorPoint = 1000;
+		// The world's prefab holds its town, as the engine's prefab would.
+		GameObject prefab = ResManager.GetObject("OtherWorld/", "Prefab_OtherWorld_1");
+		prefab.transform.Find("WorldRoot/World/Town").gameObject.AddComponent<CompOtherWorldTown>()._cityID = 1;
+		PressWorldButton("GoOtherWorld");
+		PopupWorldMap map = Popup<PopupWorldMap>(PopupManager.PopupType.WorldMap);
+		UIButton go = TestGame.Button(map.gameObject, "OtherWorld1/GoOtherWorld");
+		Assert.True(go.isEnabled);
+		TestGame.Press(go);
+
+		OtherWorldScene scene = null;
+		Assert.True(TestGame.RunUntil(() => (scene = SceneDirector.GetCurScene() as OtherWorldScene) != null, 600));
+		TestGame.RunFrames(30);
+		Assert.Empty(EngineLoop.Errors);
+		Assert.Equal(1, Global.Instance._GameData._otherWorldCityID);
+		Assert.Equal(901, Global.Instance._GameData._otherWorldIdx);
+		UILabel town = scene.GetOtherWorldManager().transform.Find("WorldRoot/World/Town/Info/Label").GetComponent<UILabel>();
+		Assert.Equal(TableManager.String(218001), town.text);
+
+		// Closing goes back to the main world and forgets the other one.
+		UIButton close = TestGame.Button(scene._globalMenu.gameObject, "Close");
+		SceneDirector.BuildButtonMessage(scene._globalMenu.gameObject, scene._globalMenu, "Message");
+		TestGame.Press(close);
+		Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is WorldScene, 600));
+		Assert.Equal(0, Global.Instance._GameData._otherWorldID);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void OtherWorldIsLockedBelowItsHonor()
+	{
+		TestGame.StartToWorld();
+		PressWorldButton("GoOtherWorld");
+		PopupWorldMap map = Popup<PopupWorldMap>(PopupManager.PopupType.WorldMap);
+
+		// The guest's honor (level 2) is below the level 5 the world asks for.
+		Assert.False(TestGame.Button(map.gameObject, "OtherWorld1/GoOtherWorld").isEnabled);
+		Assert.True(map.transform.Find("OtherWorld1/GoOtherWorld/Lock").gameObject.activeSelf);
+		Assert.Empty(EngineLoop.Errors);
 	}
 }

@@ -84,7 +84,9 @@ public class EconomyTests
 	// A press on a shop cell, wired to SelectShop as PopupShop wires its cells, then "Yes" on the confirm.
 	private static void BuyCell(PopupShop shop, string list)
 	{
-		GameObject cell = shop.transform.Find(list + "/ScrollView/WrapContent/0/0").gameObject;
+		Transform rows = shop.transform.Find(list + "/ScrollView");
+		Assert.Equal(1, rows.childCount);
+		GameObject cell = rows.GetChild(0).GetChild(0).gameObject;
 		UIButton button = cell.GetComponent<UIButton>();
 		SceneDirector.BuildButtonMessage(cell, shop, "SelectShop");
 		TestGame.Press(button);
@@ -196,6 +198,142 @@ public class EconomyTests
 		Assert.Equal("00:00", store.transform.Find("EndTime").GetComponent<UILabel>().text);
 		store.Message(TestGame.Button(store.gameObject, "Leave"));
 		Assert.True(TestGame.RunUntil(() => !PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.GeneralStore)));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	// The world menu's button, wired as the menu wires its buttons.
+	private static void PressMenu(string path)
+	{
+		GlobalMenu menu = ((WorldScene)SceneDirector.GetCurScene())._globalMenu;
+		GameObject obj = menu.transform.Find(path).gameObject;
+		UIButton button = obj.GetComponent<UIButton>();
+		SceneDirector.BuildButtonMessage(obj, menu, "Message");
+		TestGame.Press(button);
+	}
+
+	// The auction opened from the menu, switched to its buy tab, with the server's listings in.
+	private static PopupAuction OpenAuctionBuyTab()
+	{
+		TestGame.StartToWorld();
+		PressMenu("Auction");
+		PopupAuction auction = PopupManager.Instance.GetPopupScript<PopupAuction>(PopupManager.PopupType.Auction);
+		Transform rows = auction.transform.Find("PositionList");
+		Assert.True(TestGame.RunUntil(() => rows.childCount == 3));
+		auction.Message(TestGame.Button(auction.gameObject, "TabBuy/Off"));
+		Assert.True(TestGame.RunUntil(() => rows.childCount == 3 && auction.transform.Find("Info").gameObject.activeSelf));
+		return auction;
+	}
+
+	[Fact]
+	public void AuctionBuysTheSelectedListing()
+	{
+		PopupAuction auction = OpenAuctionBuyTab();
+		Global.Instance._GameData._gold = 5000;
+		long swords = Global.Instance.GetInventory().GetItemCount(3001);
+
+		// The first listing (701, an iron sword for 300) is selected; Buy asks, Ok buys.
+		auction.Message(TestGame.Button(auction.gameObject, "Info/Buy"));
+		PopupBuySell confirm = PopupManager.Instance.GetPopupScript<PopupBuySell>(PopupManager.PopupType.BuySell);
+		confirm.Message(TestGame.Button(confirm.gameObject, "Ok"));
+		Assert.True(TestGame.RunUntil(() => Global.Instance._GameData._gold == 4700));
+		Assert.Equal(swords + 1, Global.Instance.GetInventory().GetItemCount(3001));
+		Assert.Equal(TableManager.String(54502), LastBoxText());
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void AuctionRefusesOwnOrUnaffordableListingsAndPagesPastTheLast()
+	{
+		PopupAuction auction = OpenAuctionBuyTab();
+		Transform rows = auction.transform.Find("PositionList");
+		UIButton buy = TestGame.Button(auction.gameObject, "Info/Buy");
+
+		Global.Instance._GameData._gold = 299;
+		auction.Message(buy);
+		Assert.Equal(TableManager.String(54503), LastInstantText());
+
+		// Listing 703 is the player's own.
+		auction.Message(rows.GetChild(2).Find("Info").GetComponent<UIButton>());
+		auction.Message(buy);
+		Assert.Equal(TableManager.String(54514), LastInstantText());
+		Assert.False(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.BuySell));
+
+		auction.Message(TestGame.Button(auction.gameObject, "Page/Next/Button"));
+		Assert.Equal(TableManager.String(53587), LastInstantText());
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void ExpeditionMatchesARivalAndLoadsTheirWorld()
+	{
+		TestGame.StartToWorld();
+		Global.Instance._GameData._gold = 5000;
+		Global.Instance._GameData._actionPoint = 10;
+		PressMenu("Background/Expedition");
+		PopupExpedition popup = PopupManager.Instance.GetPopupScript<PopupExpedition>(PopupManager.PopupType.Expedition);
+		popup.Message(TestGame.Button(popup.gameObject, "Search"));
+
+		// Matching pays, then the rival's world comes in eight steps and the world reopens on it.
+		ExpeditionInfo info = Global.Instance._GameData._expeditionInfo;
+		Assert.True(TestGame.RunUntil(() => info._isExpedition && SceneDirector.GetCurScene() is WorldScene && !PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.Expedition)));
+		Assert.Equal(4990, Global.Instance._GameData._gold);
+		Assert.Equal(2, info._userId);
+		Assert.Equal("Rival", info._userName);
+		Assert.Equal(ExpeditionInfo.eType.expedition, info._type);
+		Assert.Single(info.getDungeonList());
+		Assert.Equal(4001, info.getDungeonList()[0]._dungeonId);
+		TestGame.RunFrames(10);
+		Assert.Empty(EngineLoop.Errors);
+		// The game data outlives the test; the next start must not land in the rival's world.
+		info.Clear();
+	}
+
+	[Fact]
+	public void ExpeditionIsRefusedWithoutTicketsOrGold()
+	{
+		TestGame.StartToWorld();
+		PopupExpedition popup = PopupManager.Instance.Show<PopupExpedition>(PopupManager.PopupType.Expedition, Define.PopupAnimation.Open);
+		popup.InitPopup();
+		UIButton search = TestGame.Button(popup.gameObject, "Search");
+
+		Global.Instance._GameData._gold = 5000;
+		Global.Instance._GameData._actionPoint = 0;
+		popup.Message(search);
+		Assert.Equal(TableManager.String(62201), LastBoxText());
+
+		Global.Instance._GameData._actionPoint = 10;
+		Global.Instance._GameData._gold = 5;
+		popup.InitPopup();
+		Assert.Equal(Color.red, popup.transform.Find("Search/Cost").GetComponent<UILabel>().color);
+		popup.Message(search);
+		Assert.Equal(TableManager.String(62202), LastBoxText());
+
+		TestGame.RunFrames(30);
+		Assert.False(Global.Instance._GameData._expeditionInfo._isExpedition);
+		Assert.Equal(5, Global.Instance._GameData._gold);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void ShopPromotionBannerTakesPressesOnlyWithALink()
+	{
+		PopupShop shop = OpenShop(PopupShop.Tab.TabPackage);
+		// The banner as the package list's prefab holds it: a texture, a button and the promotion.
+		GameObject banner = NGUITools.AddChild(shop.transform.Find("PackageList").gameObject);
+		banner.AddComponent<UITexture>();
+		UIButton button = banner.AddComponent<UIButton>();
+		banner.AddComponent<CompShopPromotion>();
+		TestGame.RunFrames(10);
+		Assert.False(button.isEnabled);
+
+		Global.Instance.SetEnvironmentConfig("PROMOTION_LINK", "event1");
+		banner = NGUITools.AddChild(shop.transform.Find("PackageList").gameObject);
+		banner.AddComponent<UITexture>();
+		button = banner.AddComponent<UIButton>();
+		banner.AddComponent<CompShopPromotion>();
+		TestGame.RunFrames(10);
+		Global.Instance.SetEnvironmentConfig("PROMOTION_LINK", string.Empty);
+		Assert.True(button.isEnabled);
 		Assert.Empty(EngineLoop.Errors);
 	}
 }

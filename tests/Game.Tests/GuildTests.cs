@@ -56,4 +56,224 @@ public class GuildTests
 		Assert.Equal("Hello", Text(guild, "Chatting/ScrollView/Grid/5/Other/Chatting"));
 		Assert.Empty(EngineLoop.Errors);
 	}
+
+	[Fact]
+	public void GuildFoundingIsRefusedForABadNameOrTooLittleGold()
+	{
+		TestGame.StartToWorld();
+		Global.Instance._GameData._gold = 5000;
+		PopupGuildCreate create = PopupManager.Instance.Show<PopupGuildCreate>(PopupManager.PopupType.GuildCreate, Define.PopupAnimation.Open);
+		create.InitPopup();
+		UIInput input = create.transform.Find("NameInput").GetComponent<UIInput>();
+		UIButton ok = TestGame.Button(create.gameObject, "OK");
+
+		create.Message(ok);
+		Assert.Equal(TableManager.String(60402), InstanceMsg.Instance.getLastPanel().GetComponentInChildren<UILabel>(true).text);
+		input.value = "F";
+		create.Message(ok);
+		Assert.Equal(TableManager.String(60404), MsgBoxText());
+		input.value = "Fal cons";
+		create.Message(ok);
+		Assert.Equal(TableManager.String(60405), MsgBoxText());
+		input.value = "Falcons";
+		Global.Instance._GameData._gold = 999;
+		create.Message(ok);
+		Assert.Equal(TableManager.String(53503), InstanceMsg.Instance.getLastPanel().GetComponentInChildren<UILabel>(true).text);
+
+		TestGame.RunFrames(30);
+		Assert.Equal(0, Global.Instance._GameData._guildId);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	private static string MsgBoxText()
+	{
+		Transform root = MsgBox.Instance.transform;
+		return root.GetChild(root.childCount - 1).GetChild(0).Find("Message").GetComponent<UILabel>().text;
+	}
+
+	[Fact]
+	public void GuildDetailListsMembersJoinsOnceAndRefusesASecondGuild()
+	{
+		TestGame.StartToWorld();
+		PopupGuildSearch search = PopupManager.Instance.Show<PopupGuildSearch>(PopupManager.PopupType.GuildSearch, Define.PopupAnimation.Open);
+		search.InitPopup();
+		Transform rows = search.transform.Find("ScrollView/Grid");
+		Assert.True(TestGame.RunUntil(() => rows.childCount == 1));
+		search.Message(rows.GetChild(0).GetComponent<UIButton>());
+
+		PopupGuildDetail detail = Popup<PopupGuildDetail>(PopupManager.PopupType.GuildDetail);
+		Transform members = detail.transform.Find("ScrollView/Grid");
+		Assert.True(TestGame.RunUntil(() => members.childCount == 2));
+		Assert.Equal("Kato", Text(members.GetChild(0), "Name"));
+		// Another guild's members can't be banned.
+		Assert.False(members.GetChild(1).Find("Ban").gameObject.activeSelf);
+
+		UIButton join = TestGame.Button(detail.gameObject, "Join");
+		detail.Message(join);
+		Assert.True(TestGame.RunUntil(() => Global.Instance._GameData._guildId == 31));
+		Assert.Equal("IronWolves", Global.Instance._GameData._guildName);
+		detail.Message(join);
+		Assert.Equal(TableManager.String(60416), MsgBoxText());
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void GuildPopupSendsChatAndCastsAVote()
+	{
+		TestGame.StartToWorld();
+		PopupGuild guild = PopupManager.Instance.Show<PopupGuild>(PopupManager.PopupType.Guild, Define.PopupAnimation.Open, true);
+		guild.InitPopup(77);
+		Transform chat = guild.transform.Find("Chatting/ScrollView/Grid");
+		Assert.True(TestGame.RunUntil(() => chat.childCount == 1));
+
+		// A vote is running and the member hasn't voted: the button asks; the vote's reply shows the tally.
+		UIButton vote = TestGame.Button(guild.gameObject, "Buttons/Vote");
+		Assert.True(vote.gameObject.activeSelf);
+		Assert.Equal(TableManager.String(60555), Text(vote, "Label"));
+		guild.Message(vote);
+		PopupGuildVote popup = Popup<PopupGuildVote>(PopupManager.PopupType.GuildVote);
+		Assert.True(popup.transform.Find("Background/BeforeButton").gameObject.activeSelf);
+		popup.Message(TestGame.Button(popup.gameObject, "Background/BeforeButton/Yes"));
+		Assert.True(TestGame.RunUntil(() => !PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.GuildVote)));
+		Assert.Equal(string.Format(TableManager.String(60556), 2, 3), Text(vote, "Label"));
+
+		// Chat typed in the input is sent; its reply asks the chat tab again (at most once a second).
+		TestGame.RunFrames(31);
+		guild.Message(TestGame.Button(guild.gameObject, "Buttons/ChatBtn"));
+		InstanceInput.Instance.GetInput().value = "Hi all";
+		InstanceInput.Instance.GetInput().Submit();
+		Assert.True(TestGame.RunUntil(() => chat.childCount == 2));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void UnionIsRaisedALevelFromTheMenu()
+	{
+		TestGame.StartToWorld();
+		PressMenu("Union");
+		PopupUnion_New unions = Popup<PopupUnion_New>(PopupManager.PopupType.Union_New);
+		Assert.Equal("1", Text(unions, "Established"));
+		unions.Message(TestGame.Button(unions.gameObject, "Union"));
+
+		// Union 1 (level 1 of 3) can be raised for 200 gold items; its card opens the detail, which invests.
+		PopupUnion list = Popup<PopupUnion>(PopupManager.PopupType.Union);
+		Transform card = list.transform.Find("ScrollView/Grid/1");
+		Assert.Equal("1/3", Text(card, "LV"));
+		Assert.True(card.Find("LevelUp").gameObject.activeSelf);
+		UIButton cardButton = card.GetComponent<UIButton>();
+		SceneDirector.BuildButtonMessage(card.gameObject, list, "SelectUnionCard");
+		TestGame.Press(cardButton);
+		PopupUnionDetail detail = Popup<PopupUnionDetail>(PopupManager.PopupType.UnionDetail);
+		detail.Message(TestGame.Button(detail.gameObject, "AfterMake/LevelUp"));
+		Assert.True(TestGame.RunUntil(() => UnionManager.Instance.GetUnion(1)._level == 2));
+		Assert.Equal(800, Global.Instance.GetInventory().GetItemCount(3301));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void CampIsBuiltFromTheCampShopAndTakenDown()
+	{
+		TestGame.StartToWorld();
+		Global.Instance._GameData._gold = 5000;
+		PopupCampShop shop = PopupManager.Instance.Show<PopupCampShop>(PopupManager.PopupType.CampShop, Define.PopupAnimation.Open, true);
+		shop.InitPopup(1);
+
+		// Camp 6001, the first card, is built in world 1; its build effect then opens its info.
+		shop.Message(TestGame.Button(shop.gameObject, "Construct"));
+		PopupCampInfo info = Popup<PopupCampInfo>(PopupManager.PopupType.CampInfo);
+		WorldCamp camp = Global.Instance.GetInventory().GetWorldCamp(1);
+		Assert.Equal(801, camp._campIdx);
+		Assert.Equal(4900, Global.Instance._GameData._gold);
+		Assert.False(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.CampShop));
+		Assert.Equal("1", Text(info, "CampIconPosition/Camp/CampIcon/Lv"));
+
+		// An empty camp is taken down after asking.
+		info.Message(TestGame.Button(info.gameObject, "Demolish"));
+		Assert.Equal(TableManager.String(53631), MsgBoxText());
+		TestGame.Press(TestGame.Button(MsgBox.Instance.transform.GetChild(MsgBox.Instance.transform.childCount - 1).GetChild(0).gameObject, "Yes"));
+		Assert.True(TestGame.RunUntil(() => Global.Instance.GetInventory().GetWorldCamp(1) == null));
+		Assert.False(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.CampInfo));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void SuppressorIsBuiltFromTheCampShopAndTakenDown()
+	{
+		TestGame.StartToWorld();
+		Global.Instance._GameData._gold = 5000;
+		PopupCampShop shop = PopupManager.Instance.Show<PopupCampShop>(PopupManager.PopupType.CampShop, Define.PopupAnimation.Open, true);
+		shop.InitPopup(1);
+		Assert.True(shop.transform.Find("TabETC").gameObject.activeSelf);
+		shop.Message(TestGame.Button(shop.gameObject, "TabETC/Off"));
+		shop.Message(TestGame.Button(shop.gameObject, "Construct"));
+		Assert.True(TestGame.RunUntil(() => Global.Instance.GetInventory().GetWorldSuppressor(1) != null));
+		Assert.Equal(4900, Global.Instance._GameData._gold);
+		Assert.False(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.CampShop));
+
+		// Opened from the world as its icon opens it: with no character sent it can't start; it is taken down after asking.
+		PopupSuppressor popup = PopupManager.Instance.Show<PopupSuppressor>(PopupManager.PopupType.Suppressor, Define.PopupAnimation.Open, true);
+		popup.InitPopup(1);
+		popup.Message(TestGame.Button(popup.gameObject, "Ready"));
+		Assert.Equal(TableManager.String(53692), InstanceMsg.Instance.getLastPanel().GetComponentInChildren<UILabel>(true).text);
+		popup.Message(TestGame.Button(popup.gameObject, "Cancel"));
+		Assert.Equal(TableManager.String(53713), MsgBoxText());
+		TestGame.Press(TestGame.Button(MsgBox.Instance.transform.GetChild(MsgBox.Instance.transform.childCount - 1).GetChild(0).gameObject, "Yes"));
+		Assert.True(TestGame.RunUntil(() => Global.Instance.GetInventory().GetWorldSuppressor(1) == null));
+		Assert.False(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.Suppressor));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void OwnSupplierOpensOnItsDataShowingWhatWasTaken()
+	{
+		TestGame.StartToWorld();
+		WWWGetEssence www = WebConnector.Instance.Add<WWWGetEssence>();
+		www._inputParam._openPopup = true;
+		www._inputParam._idxList.Add(601);
+		www.Req();
+
+		// The guest owns supplier 601: 75 of its 100 essence are taken.
+		PopupSupplier popup = Popup<PopupSupplier>(PopupManager.PopupType.Supplier);
+		Assert.Equal(0.75f, popup.transform.Find("SupplierInfo/Slider").GetComponent<UISlider>().value);
+		Assert.Equal(25, Global.Instance.GetInventory().GetEssence(601)._essence);
+		Assert.False(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.SupplierOccupy));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void SanctumShowsItsSiteAndRefusesToAttendWithoutACharacter()
+	{
+		TestGame.StartToWorld();
+		PopupSanctum popup = PopupManager.Instance.Show<PopupSanctum>(PopupManager.PopupType.Sanctum, Define.PopupAnimation.Open, true);
+		popup.InitPopup(701);
+		Assert.Equal(TableManager.String(218041), Text(popup.transform.Find("SanctumIcon").GetChild(0), "Name"));
+
+		// The player's own slot (0 of 4) joins through its button, which wants a character sent first.
+		UIButton join = TestGame.Button(popup.gameObject, "BottomInfo/4/Player1/JoinBtn");
+		TestGame.Press(join);
+		Assert.Equal(TableManager.String(53692), InstanceMsg.Instance.getLastPanel().GetComponentInChildren<UILabel>(true).text);
+		Assert.False(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.SanctumJoin));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void GuildBossTabListsBossesAndTheirRecord()
+	{
+		TestGame.StartToWorld();
+		PopupGuild guild = PopupManager.Instance.Show<PopupGuild>(PopupManager.PopupType.Guild, Define.PopupAnimation.Open, true);
+		guild.InitPopup(77);
+		TestGame.RunFrames(31);
+		guild.Message(TestGame.Button(guild.gameObject, "Buttons/ChattingBoss/Boss"));
+
+		// Bran's Ancient golem (2101, 450 hp) has 300 left; its record lowers that to 200 and opens.
+		Transform rows = guild.transform.Find("Boss/ScrollView");
+		Assert.True(TestGame.RunUntil(() => rows.childCount == 1));
+		Transform boss = rows.GetChild(0);
+		Assert.Equal("300 / 450", Text(boss, "Hp/Label"));
+		Assert.False(boss.Find("MyBoss").gameObject.activeSelf);
+		boss.GetComponent<GuildMonster>().Message(TestGame.Button(boss.gameObject, "BattleBtn"));
+		Popup<PopupGuildBossRecord>(PopupManager.PopupType.GuildBossRecord);
+		Assert.Equal("200 / 450", Text(rows.GetChild(0), "Hp/Label"));
+		Assert.Empty(EngineLoop.Errors);
+	}
 }

@@ -133,7 +133,42 @@ public class ShellTests
 	}
 
 	[Fact]
-	public void AScenarioPlaysItsStepsAndIsRecordedOnce()
+	public void AStepWithAnActionWaitsForAButtonAndSkipEndsTheTutorial()
+	{
+		TestGame.StartToWorld();
+		WorldScene scene = (WorldScene)SceneDirector.GetCurScene();
+		UIScrollView scroll = NGUITools.AddChild<UIScrollView>(scene._root);
+		Global.Instance.GetInventory().ClearTutorial();
+
+		Assert.True(Tutorial.CheckTutorial(DesignTutorial.Group.FirstWorldMap));
+		GameObject overlay = Tutorial.Instance.transform.Find("TutorialObject").gameObject;
+		Assert.Equal(TableManager.String(215003), Balloon(overlay.transform));
+		Assert.False(scroll.enabled);
+
+		// The step's action holds the taps; a button of the scene moves it on.
+		Tap(overlay);
+		Assert.Equal(TableManager.String(215003), Balloon(overlay.transform));
+		Press(scene._globalMenu.gameObject, scene._globalMenu, "Background/Menus/Domain");
+		Assert.Equal(TableManager.String(215004), Balloon(overlay.transform));
+		Assert.True(scroll.enabled);
+
+		Press(overlay, Tutorial.Instance, "Skip");
+		Assert.Equal("Is Skip??", LastMsgBox());
+		Transform box = MsgBox.Instance.transform.GetChild(0).GetChild(0);
+		TestGame.Press(TestGame.Button(box.gameObject, "Close"));
+		TestGame.RunFrames(10);
+		Assert.True(Tutorial.IsTutorial());
+
+		Press(overlay, Tutorial.Instance, "Skip");
+		box = MsgBox.Instance.transform.GetChild(MsgBox.Instance.transform.childCount - 1).GetChild(0);
+		TestGame.Press(TestGame.Button(box.gameObject, "Yes"));
+		Assert.True(TestGame.RunUntil(() => !Tutorial.IsTutorial(), 60), "skip did not end the tutorial");
+		Assert.True(Tutorial.IsTutorialComplete(DesignTutorial.Group.FirstWorldMap));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void AScenarioPlaysItsStepsAndIsRecorded()
 	{
 		TestGame.StartToWorld();
 
@@ -246,6 +281,39 @@ public class ShellTests
 	}
 
 	[Fact]
+	public void ALanguageChangeIsAskedAndRestartsAtTheTitle()
+	{
+		TestGame.StartToWorld();
+		bool push = Global.Instance._GameData._pushEnable;
+		PopupOption option = PopupManager.Instance.Show<PopupOption>(PopupManager.PopupType.Option);
+		option.InitPopup();
+		try
+		{
+			// The combo box's second entry, Chinese.
+			option.SelectLanguage(1);
+			Press(option.gameObject, option, "EventNotice");
+			Press(option.gameObject, option, "OK");
+			Assert.Equal(!push, Global.Instance._GameData._pushEnable);
+			Assert.Equal(TableManager.String(53546), LastMsgBox());
+			Assert.Equal(Option.Language.English, Option.GetLanguage());
+
+			Transform box = MsgBox.Instance.transform.GetChild(0).GetChild(0);
+			TestGame.Press(TestGame.Button(box.gameObject, "Yes"));
+			Assert.Equal(Option.Language.Chinese, Option.GetLanguage());
+			Assert.False(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.Option));
+			Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is TitleScene, 60), "no restart at Title");
+			Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is WorldScene), "the restart did not reach World");
+			Assert.Equal("确定", TableManager.CommonString(100012));
+			Assert.Empty(EngineLoop.Errors);
+		}
+		finally
+		{
+			Option.SetLanguage(Option.Language.English);
+			Global.Instance._GameData._pushEnable = push;
+		}
+	}
+
+	[Fact]
 	public void PlatformSignInIsNotGivenAndTheLoginPopupCloses()
 	{
 		TestGame.StartToWorld();
@@ -272,20 +340,26 @@ public class ShellTests
 	[Fact]
 	public void ANameIsCheckedThenChangedOnTheServer()
 	{
-		TestGame.StartToWorld();
-		PopupNameInput popup = PopupManager.Instance.Show<PopupNameInput>(PopupManager.PopupType.NameInput);
-		popup.InitPopup();
-		UIInput input = popup.transform.Find("Input").GetComponent<UIInput>();
-
-		foreach ((string name, int message) in new[] { ("admin1", 54863), ("A", 54864), ("Ab cd", 54865), ("Ab<cd", 54865) })
+		PopupNameInput popup;
+		UIInput input;
+		using (new Replies(("content/account/changeName", "{\"_result\":4}")))
 		{
-			input.label.text = name;
-			Press(popup.gameObject, popup, "OK");
-			Assert.Equal(TableManager.String(message), LastMsgBox());
-		}
-		Assert.Equal("Guest", Global.Instance._GameData._userName);
+			TestGame.StartToWorld();
+			popup = PopupManager.Instance.Show<PopupNameInput>(PopupManager.PopupType.NameInput);
+			popup.InitPopup();
+			input = popup.transform.Find("Input").GetComponent<UIInput>();
 
-		input.label.text = "Hero7";
+			// "Hero7" passes the client's checks and the server refuses it.
+			foreach ((string name, int message) in new[] { ("admin1", 54863), ("A", 54864), ("Ab cd", 54865), ("Ab<cd", 54865), ("Hero7", 54863) })
+			{
+				input.label.text = name;
+				Press(popup.gameObject, popup, "OK");
+				TestGame.RunFrames(30);
+				Assert.Equal(TableManager.String(message), LastMsgBox());
+			}
+			Assert.Equal("Guest", Global.Instance._GameData._userName);
+		}
+
 		Press(popup.gameObject, popup, "OK");
 		Assert.True(TestGame.RunUntil(() => Global.Instance._GameData._userName == "Hero7", 300), "the name did not change");
 		Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is WorldScene && !PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.NameInput)));
@@ -416,9 +490,9 @@ public class ShellTests
 
 		popup = PopupManager.Instance.Show<PopupDevelopTestInput>(PopupManager.PopupType.DevelopTestInput);
 		popup.InitPopup(PopupDevelopTestInput.InputType.HonorChange);
-		popup.transform.Find("Input").GetComponent<UIInput>().value = "300";
+		popup.transform.Find("Input").GetComponent<UIInput>().value = (honor + 100).ToString();
 		Press(popup.gameObject, popup, "OK");
-		Assert.True(TestGame.RunUntil(() => Global.Instance._GameData._honorPoint == 300, 300), "the honor change was not sent");
+		Assert.True(TestGame.RunUntil(() => Global.Instance._GameData._honorPoint == honor + 100, 300), "the honor change was not sent");
 		Assert.Equal(honor, Global.Instance._GameData._prevHonorPoint);
 		Assert.Empty(EngineLoop.Errors);
 	}
@@ -505,19 +579,20 @@ public class ShellTests
 	public void ARequestWithoutTheServerWaitsInCheckNetAndGoesOnWhenItAnswers()
 	{
 		TestGame.StartToWorld();
+		long honor = Global.Instance._GameData._honorPoint;
 		GameServer.Server.Stop();
 		try
 		{
 			PopupDevelopTestInput popup = PopupManager.Instance.Show<PopupDevelopTestInput>(PopupManager.PopupType.DevelopTestInput);
 			popup.InitPopup(PopupDevelopTestInput.InputType.HonorChange);
-			popup.transform.Find("Input").GetComponent<UIInput>().value = "300";
+			popup.transform.Find("Input").GetComponent<UIInput>().value = (honor + 100).ToString();
 			Press(popup.gameObject, popup, "OK");
 			Assert.True(TestGame.RunUntil(() => PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.CheckNet), 300), "no PopupCheckNet");
 
 			PopupCheckNet checkNet = PopupManager.Instance.GetPopupScript<PopupCheckNet>(PopupManager.PopupType.CheckNet);
 			Assert.Equal(PopupCheckNet.eState.CheckNet, checkNet.getState());
 			Assert.StartsWith(TableManager.String(53590) + " 3/3", checkNet.transform.Find("CheckNet/Desc").GetComponent<UILabel>().text);
-			Assert.NotEqual(300, Global.Instance._GameData._honorPoint);
+			Assert.Equal(honor, Global.Instance._GameData._honorPoint);
 		}
 		finally
 		{
@@ -525,7 +600,7 @@ public class ShellTests
 		}
 
 		// The popup's own check finds the server again and the request is sent once more.
-		Assert.True(TestGame.RunUntil(() => Global.Instance._GameData._honorPoint == 300, 600), "the request was not sent again");
+		Assert.True(TestGame.RunUntil(() => Global.Instance._GameData._honorPoint == honor + 100, 600), "the request was not sent again");
 		Assert.True(TestGame.RunUntil(() => !PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.CheckNet), 60));
 		Assert.Empty(EngineLoop.Errors);
 	}

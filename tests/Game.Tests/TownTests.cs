@@ -104,6 +104,7 @@ public class TownTests
 		PopupTownLevelUp popup = Popup<PopupTownLevelUp>(PopupManager.PopupType.TownLevelUp);
 
 		// Town 2 needs honor level 2 (100 points); the guest has none.
+		Global.Instance._GameData._honorPoint = 0;
 		Assert.False(TownScene.ExtendAble());
 		popup.Message(TestGame.Button(popup.gameObject, "LevelUP"));
 		TestGame.RunFrames(30);
@@ -114,6 +115,62 @@ public class TownTests
 		popup.Message(TestGame.Button(popup.gameObject, "LevelUP"));
 		Assert.True(TestGame.RunUntil(() => inventory.GetTownState(true)._townId == 2), "no town level up");
 		Assert.Equal(0L, inventory.GetItemCount(3301));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void IndustryLevelUpTakesTheLevelsFromTheReply()
+	{
+		TestGame.StartToWorld();
+		PopupIndustry popup = PopupManager.Instance.Show<PopupIndustry>(PopupManager.PopupType.Industry, Define.PopupAnimation.Open);
+		// The prefab's authored research entry for industry 1 (Trade).
+		CompIndustry trade = popup.transform.Find("ScrollView/IndustrSet0/1").gameObject.AddComponent<CompIndustry>();
+		trade._industryID = 1;
+		popup.InitPopup();
+
+		Press(trade, trade, trade.transform.GetChild(0).name);
+		PopupIndustryDetail detail = Popup<PopupIndustryDetail>(PopupManager.PopupType.IndustryDetail);
+		detail.Message(TestGame.Button(detail.gameObject, "LevelUp"));
+		Assert.True(TestGame.RunUntil(() => Global.Instance.GetInventory().GetIndustry(1)._level == 2), "no level up");
+		Assert.Null(PopupManager.Instance.GetPopupScript<PopupIndustryDetail>(PopupManager.PopupType.IndustryDetail));
+		Assert.Same(Global.Instance.GetInventory().GetIndustry(1), trade._industry);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void TownStatsGraphTheProfitFacilitiesSupply()
+	{
+		TownScene town = EnterTown();
+		Press(town._root.transform.Find("TownRoot"), town, "TownStatInfo");
+		PopupTownStatInfo stats = Popup<PopupTownStatInfo>(PopupManager.PopupType.TownStatInfo);
+
+		// Only the Tavern (type 1) is graphed: level-1 supply 10 on a scale of at least 10.
+		UILabel[] rows = System.Array.FindAll(stats.GetComponentsInChildren<UILabel>(true), l => l.name == "FacilityLabel");
+		Assert.Equal(new[] { "Tavern" }, System.Array.ConvertAll(rows, l => l.text));
+		Assert.Equal(10, PopupTownStatInfo._town._facility[7001]._supply);
+		Assert.Equal(1f, rows[0].transform.parent.Find("FacilityGraph/FacilitySlider").GetComponent<UISlider>().value);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void AFailedReplyLeavesTheTownAsItWasAndLaterRequestsGoOn()
+	{
+		TownScene town = EnterTown();
+		Inventory inventory = Global.Instance.GetInventory();
+		Transform slot = town._townRoot.transform.Find("BackgroundRoot/Town/Slot/1");
+		FacilityMenu menu = slot.GetComponent<FacilityMenu>();
+
+		// The server refuses the rotation (STATE_FAIL); its facility data is not taken.
+		Press(slot, menu, "Menu/flip_circle");
+		TestGame.RunFrames(30);
+		Assert.Equal(1, inventory.GetTownFacility((short)1)._level);
+
+		Press(slot, menu, "Menu/info_circle");
+		PopupFacilityInfo info = Popup<PopupFacilityInfo>(PopupManager.PopupType.FacilityInfo);
+		info.Message(TestGame.Button(info.gameObject, "Upgrade"));
+		PopupFacilityUpgrade upgrade = Popup<PopupFacilityUpgrade>(PopupManager.PopupType.FacilityUpgrade);
+		upgrade.Message(TestGame.Button(upgrade.gameObject, "Upgrade"));
+		Assert.True(TestGame.RunUntil(() => inventory.GetTownFacility((short)1)._level == 2), "no upgrade after the failed reply");
 		Assert.Empty(EngineLoop.Errors);
 	}
 }

@@ -30,7 +30,19 @@ public class WorldMapTests
 		tile.AddComponent<CompSearchWorld>()._worldID = worldId;
 	}
 
-	private static T Popup<T>(PopupManager.PopupType type) where T : PopupBase
+	// The text of the last instance message shown.
+	public static string LastInstanceMsg()
+	{
+		return InstanceMsg.Instance.getLastPanel().GetComponentInChildren<InstanceMsgData>().transform.Find("Msg").GetComponent<UILabel>().text;
+	}
+
+	// A world of the world list reply.
+	private static string WorldJson(int idx, int worldId, long essenceIdx)
+	{
+		return "{\"_idx\":" + idx + ",\"_worldId\":" + worldId + ",\"_state\":1,\"_findEssenceIdx\":" + essenceIdx + "}";
+	}
+
+	public static T Popup<T>(PopupManager.PopupType type) where T : PopupBase
 	{
 		T popup = PopupManager.Instance.GetPopupScript<T>(type);
 		Assert.True(popup != null, type + " is not open");
@@ -53,6 +65,8 @@ public class WorldMapTests
 
 		PopupSearchCharacter choose = Popup<PopupSearchCharacter>(PopupManager.PopupType.SearchCharacter);
 		TestGame.RunFrames(10);
+		// An explore request within a second of the last one is dropped (a search report sends them).
+		System.Threading.Thread.Sleep(1000);
 		choose.Message(TestGame.Button(choose.gameObject, "Searching"));
 		Assert.True(TestGame.RunUntil(() => inventory.GetWorld(3) != null, 300));
 
@@ -60,11 +74,6 @@ public class WorldMapTests
 		Assert.Equal(string.Format(TableManager.String(51013), 1, inventory.GetMaxSearchWorldCount()),
 			search.transform.Find("SearchCountLabel").GetComponent<UILabel>().text);
 		Assert.Empty(EngineLoop.Errors);
-	}
-
-	private static string LastInstanceMsg()
-	{
-		return InstanceMsg.Instance.getLastPanel().GetComponentInChildren<InstanceMsgData>().transform.Find("Msg").GetComponent<UILabel>().text;
 	}
 
 	[Fact]
@@ -138,6 +147,302 @@ public class WorldMapTests
 		// The popup shows the rewarded mission last now.
 		CompMission[] rows = mission.GetComponentsInChildren<CompMission>(true);
 		Assert.Equal("102", rows[0].name);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void TodaysLoginRewardIsTakenFromTheDailyLoginEvent()
+	{
+		TestGame.StartToWorld();
+		Inventory inventory = Global.Instance.GetInventory();
+
+		PressMenu("DailyLoginEvent");
+		PopupDailyLoginEvent popup = Popup<PopupDailyLoginEvent>(PopupManager.PopupType.DailyLoginEvent);
+		CompLoginEvent day3 = popup.transform.Find("RewardList/ScrollView/Grid/Day3").GetComponent<CompLoginEvent>();
+		CompLoginEvent day4 = popup.transform.Find("RewardList/ScrollView/Grid/Day4").GetComponent<CompLoginEvent>();
+		Assert.True(day3.transform.Find("CompleteMark").gameObject.activeSelf);
+		Assert.True(day4.transform.Find("Today").gameObject.activeSelf);
+		Assert.False(day4.transform.Find("CompleteMark").gameObject.activeSelf);
+		Assert.True(day4.transform.Find("GetRewardBtn").gameObject.activeSelf);
+
+		PressChild(day4, "GetRewardBtn");
+		Assert.True(TestGame.RunUntil(() => inventory.GetLoginEventReward(4)._checkDayReward, 300));
+
+		Assert.Equal(1600, Global.Instance._GameData._gold);
+		Assert.True(day4.transform.Find("CompleteMark").gameObject.activeSelf);
+		Assert.False(day4.transform.Find("GetRewardBtn").gameObject.activeSelf);
+		Assert.True(day4.transform.Find("AfterRewardBtn").gameObject.activeSelf);
+		Assert.NotNull(PopupManager.Instance.GetPopupScript<PopupDailyLoginEventGetReward>(PopupManager.PopupType.DailyLoginEventGetReward));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void AWorldListReplacesTheWorldsAndAsksForTheEssencesFoundInThem()
+	{
+		TestGame.StartToWorld();
+		Inventory inventory = Global.Instance.GetInventory();
+		Assert.NotNull(inventory.GetWorld(1));
+
+		// Worlds 2 and 3 found the same essence, world 1 is gone.
+		WWWGetWorld www = WebConnector.Instance.Add<WWWGetWorld>();
+		www.Ack("{\"_result\":1,\"_listData\":[" + WorldJson(302, 2, 501) + "," + WorldJson(303, 3, 501) + "," + WorldJson(304, 4, 0) + "]}");
+
+		Assert.Null(inventory.GetWorld(1));
+		Assert.Equal(303, inventory.GetWorld(3)._idx);
+		Assert.Equal(new List<long> { 501 }, inventory.GetEssenceIdxListFromWorld());
+		WWWGetEssence essence = WebConnector.Instance.GetComponent<WWWGetEssence>();
+		Assert.NotNull(essence);
+		Assert.Equal(new List<long> { 501 }, essence._inputParam._idxList);
+		Assert.False(essence._inputParam._openPopup);
+
+		// No essence found: nothing asked.
+		UnityEngine.Object.DestroyImmediate(essence);
+		WebConnector.Instance.Add<WWWGetWorld>().Ack("{\"_result\":1,\"_listData\":[" + WorldJson(302, 2, 0) + "]}");
+		Assert.Empty(inventory.GetEssenceIdxListFromWorld());
+		Assert.Null(WebConnector.Instance.GetComponent<WWWGetEssence>());
+	}
+
+	[Fact]
+	public void TheSearchReportTakesTheFinishedExplorationsResult()
+	{
+		TestGame.StartToWorld();
+		Inventory inventory = Global.Instance.GetInventory();
+		inventory.AddTutorial((int)DesignTutorial.Group.SearchReport);
+
+		// World 3 explored by Kato since the first turn, its turns run out.
+		WebConnector.Instance.Add<WWWGetWorld>().Ack("{\"_result\":1,\"_listData\":[{\"_idx\":303,\"_worldId\":3,\"_state\":3,\"_charId\":1004,\"_charIdx\":4,\"_totalTurn\":0}]}");
+		Assert.Single(inventory.GetSearchCompleteWorldList());
+		Assert.True(0 < Global.Instance._GameData._exploreActionPoint);
+
+		PressMenu("SearchReport");
+		PopupSearchReport report = Popup<PopupSearchReport>(PopupManager.PopupType.SearchReport);
+		Assert.True(TestGame.RunUntil(() => Global.Instance._searchReportDataManager.Count == 1, 300));
+
+		SearchReportData data = Global.Instance._searchReportDataManager.Get(3);
+		Assert.True(data._findMonster);
+		Assert.Equal(2003, inventory.GetWorld(3)._findMonsterId);
+		// The character is sent out again on the same world.
+		Assert.True(TestGame.RunUntil(() => inventory.GetWorld(3)._charIdx == 4, 300));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void FastSearchOffersOnlyTheScoutsNotExploring()
+	{
+		TestGame.StartToWorld();
+
+		// Kato (1004) is the guest's only scout (job type 2).
+		PressMenu("FastSearch");
+		PopupFastSearch fast = Popup<PopupFastSearch>(PopupManager.PopupType.FastSearch);
+		CharacterCard[] cards = fast.transform.Find("Info/ScrollView/Grid").GetComponentsInChildren<CharacterCard>(true);
+		Assert.Single(cards);
+		Assert.Equal(1004, cards[0]._data._designId);
+		PopupManager.Instance.Close(fast.gameObject, Define.PopupAnimation.None);
+		TestGame.RunFrames(2);
+
+		// Out exploring, he is not offered.
+		WebConnector.Instance.Add<WWWGetWorld>().Ack("{\"_result\":1,\"_listData\":[{\"_idx\":303,\"_worldId\":3,\"_state\":3,\"_charId\":1004,\"_charIdx\":4,\"_totalTurn\":1}]}");
+		PressMenu("FastSearch");
+		fast = Popup<PopupFastSearch>(PopupManager.PopupType.FastSearch);
+		Assert.Empty(fast.transform.Find("Info/ScrollView/Grid").GetComponentsInChildren<CharacterCard>(true));
+		Assert.Equal(string.Format(TableManager.String(51013), 1, 2), fast.transform.Find("Info/SearchCountLabel").GetComponent<UILabel>().text);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void AnEventBoxOpensOncePerEvent()
+	{
+		TestGame.StartToWorld();
+		Dictionary<int, RandomboxEventPramOutPutData> opened = Global.Instance._GameData._randomboxEventOpenList;
+		Assert.True(opened.ContainsKey(1));
+
+		// Box 1 is sold on its sale day; the guest has opened it.
+		PopupEventBox box = PopupManager.Instance.Show<PopupEventBox>(PopupManager.PopupType.EventBox, Define.PopupAnimation.Open);
+		box.InitPopup(new DateTime(2020, 1, 1, 12, 0, 0));
+		UILabel count = box.transform.Find("BoxCountLabel").GetComponent<UILabel>();
+		Assert.Equal(string.Format(TableManager.String(100306), 0, 1), count.text);
+		box.Message(TestGame.Button(box.gameObject, "BoxOpen"));
+		Assert.Equal(TableManager.String(53675), LastInstanceMsg());
+		Assert.Null(WebConnector.Instance.GetComponent<WWWEventRandomboxOpen>());
+
+		// Not yet opened: the box opens for its items.
+		opened.Clear();
+		box.UpdateBox();
+		Assert.Equal(string.Format(TableManager.String(100306), 1, 1), count.text);
+		box.Message(TestGame.Button(box.gameObject, "BoxOpen"));
+		Assert.True(TestGame.RunUntil(() => opened.ContainsKey(1), 300));
+
+		Assert.Equal(string.Format(TableManager.String(100306), 0, 1), count.text);
+		Assert.Equal(900, Global.Instance.GetInventory().GetItemCount(3301));
+		Assert.NotNull(PopupManager.Instance.GetPopupScript<PopupEventBoxReward>(PopupManager.PopupType.EventBoxReward));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void WithoutAGuildTheGuildRankingListsTheOthersOnly()
+	{
+		TestGame.StartToWorld();
+		Assert.True(Global.Instance._GameData._guildId < 1);
+
+		PopupGuildRanking ranking = PopupManager.Instance.Show<PopupGuildRanking>(PopupManager.PopupType.GuildRanking);
+		ranking.InitPopup(Global.Instance._GameData._guildId);
+		Transform grid = ranking.transform.Find("ScrollView/Grid");
+		Assert.True(TestGame.RunUntil(() => grid.childCount == 2, 300));
+
+		Assert.Equal("Dawn", grid.GetChild(0).Find("On/Info/Name").GetComponent<UILabel>().text);
+		Assert.Equal(string.Format("{0:N0}", 4200L), grid.GetChild(0).Find("On/Info/Record").GetComponent<UILabel>().text);
+		Assert.Equal("nation_2", grid.GetChild(1).Find("On/Info/Nation").GetComponent<UISprite>().spriteName);
+		Assert.Equal("-", ranking.transform.Find("MyRecord/Name").GetComponent<UILabel>().text);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void OnADesktopTheFriendsListHasNoInvite()
+	{
+		TestGame.StartToWorld();
+
+		PressMenu("Friends");
+		PopupFriends friends = Popup<PopupFriends>(PopupManager.PopupType.Friends);
+
+		// Not signed in to the platform: no friends, nothing to invite or refresh.
+		Assert.Equal(string.Format(TableManager.String(63003), 0), friends.transform.Find("Count/Label").GetComponent<UILabel>().text);
+		Assert.False(friends.transform.Find("Invite").GetComponent<UIButton>().isEnabled);
+		Assert.False(friends.transform.Find("RefreshFriends").gameObject.activeSelf);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void AFinishedExplorationIsCompletedFromTheSearchMap()
+	{
+		TestGame.StartToWorld();
+		AddSearchTile(3);
+		Inventory inventory = Global.Instance.GetInventory();
+		// World 3 explored by Kato since the first turn, its turns run out.
+		WebConnector.Instance.Add<WWWGetWorld>().Ack("{\"_result\":1,\"_listData\":[" + WorldJson(301, 1, 0) + ",{\"_idx\":303,\"_worldId\":3,\"_state\":3,\"_charId\":1004,\"_charIdx\":4,\"_totalTurn\":0}]}");
+
+		PressMenu("Search");
+		PopupSearch search = Popup<PopupSearch>(PopupManager.PopupType.Search);
+		TestGame.Press(search.transform.Find("SearchWorld/SearchWorldRoot_1/Scroll/World3").GetComponent<UIButton>());
+		Assert.True(search.transform.Find("SearchComplete").gameObject.activeSelf);
+		Assert.False(search.transform.Find("SearchCancel").gameObject.activeSelf);
+		search.Message(TestGame.Button(search.gameObject, "SearchComplete"));
+		Assert.True(TestGame.RunUntil(() => PopupManager.Instance.GetPopupScript<PopupSearchResult>(PopupManager.PopupType.SearchResult) != null, 300));
+
+		Assert.Equal(0, inventory.GetWorld(3)._charIdx);
+		Assert.Equal(2003, inventory.GetWorld(3)._findMonsterId);
+		PopupSearchResult result = Popup<PopupSearchResult>(PopupManager.PopupType.SearchResult);
+		ItemCard card = result.transform.Find("RewardItem/ItemSet/Position1").GetComponentInChildren<ItemCard>();
+		Assert.Equal(3101, card._data._designId);
+		Assert.Equal(string.Format(TableManager.String(51013), 0, 2), search.transform.Find("SearchCountLabel").GetComponent<UILabel>().text);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void NoExploreIsSentWhenAllSearchesAreOut()
+	{
+		TestGame.StartToWorld();
+		AddSearchTile(3);
+		// Lord and Bran explore worlds 1 and 2: the guest's honor allows two searches.
+		WebConnector.Instance.Add<WWWGetWorld>().Ack("{\"_result\":1,\"_listData\":[{\"_idx\":301,\"_worldId\":1,\"_state\":3,\"_charId\":1001,\"_charIdx\":1,\"_totalTurn\":1},{\"_idx\":302,\"_worldId\":2,\"_state\":3,\"_charId\":1002,\"_charIdx\":2,\"_totalTurn\":1}]}");
+		Assert.Equal(2, Global.Instance.GetInventory().GetMaxSearchWorldCount());
+
+		PressMenu("Search");
+		PopupSearch search = Popup<PopupSearch>(PopupManager.PopupType.Search);
+		Assert.Equal(string.Format(TableManager.String(51015), 2, 2), search.transform.Find("SearchCountLabel").GetComponent<UILabel>().text);
+		TestGame.Press(search.transform.Find("SearchWorld/SearchWorldRoot_1/Scroll/World3").GetComponent<UIButton>());
+		search.Message(TestGame.Button(search.gameObject, "Search"));
+		PopupSearchCharacter choose = Popup<PopupSearchCharacter>(PopupManager.PopupType.SearchCharacter);
+		TestGame.RunFrames(10);
+		choose.Message(TestGame.Button(choose.gameObject, "Searching"));
+
+		Assert.Equal(TableManager.String(53541), LastInstanceMsg());
+		Assert.Null(WebConnector.Instance.GetComponent<WWWExploreWorld>());
+		Assert.NotNull(PopupManager.Instance.GetPopupScript<PopupSearchCharacter>(PopupManager.PopupType.SearchCharacter));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void AMonsterFoundInAWorldShowsOnTheMapAndOpensItsFind()
+	{
+		TestGame.StartToWorld();
+		// The world map prefab holds an area of each world; a blank placeholder has none.
+		GameObject map = ResManager.GetObject("World/", "Prefab_World");
+		GameObject area = map.transform.Find("WorldRoot/World/World2").gameObject;
+		area.transform.Find("Colliders/Box").GetComponent<BoxCollider>();
+		area.AddComponent<CompWorld>()._worldID = 2;
+		DateTime limit = DateTime.UtcNow.AddHours(9).AddMinutes(90);
+		WebConnector.Instance.Add<WWWGetWorld>().Ack("{\"_result\":1,\"_listData\":[" + WorldJson(301, 1, 0) + ",{\"_idx\":302,\"_worldId\":2,\"_state\":1,\"_findMonsterId\":2002,\"_findMonsterLimitDouble\":" + (limit - new DateTime(1970, 1, 1)).TotalMilliseconds + "}]}");
+
+		// Back on the map, as after a battle.
+		SceneDirector.ChangeScene("World");
+		Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is WorldScene && null != ((WorldScene)SceneDirector.GetCurScene()).GetWorldManager(), 300));
+		TestGame.RunFrames(30);
+		CompWorld world = ((WorldScene)SceneDirector.GetCurScene()).GetWorldManager().FindCompWorld(2);
+		Transform monster = world.transform.Find("EtcPosition/Etc/Monster");
+		Assert.True(monster.gameObject.activeSelf);
+		Assert.Equal("01:29", monster.Find("LimitTime").GetComponent<UILabel>().text);
+
+		PressChild(world, "EtcPosition/Etc/Monster", "WorldMessage");
+		PopupFindMonster find = Popup<PopupFindMonster>(PopupManager.PopupType.FindMonster);
+		Assert.Equal(TableManager.String(TableManager.Instance.GetMonster(2002)._name), find.transform.Find("Name").GetComponent<UILabel>().text);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void AnAreaIsBuiltWhenTheMapBringsItIntoTheViewTrigger()
+	{
+		TestGame.StartToWorld();
+		// The view trigger and an area of world 2 far off the view, as the map prefabs hold them.
+		GameObject trigger = ResManager.GetObject("World/", "Prefab_WorldAreaTrigger");
+		trigger.GetComponent<BoxCollider>().isTrigger = true;
+		trigger.AddComponent<Rigidbody>();
+		trigger.AddComponent<WorldAreaTrigger>();
+		GameObject map = ResManager.GetObject("World/", "Prefab_World");
+		GameObject area = map.transform.Find("WorldRoot/World/World2").gameObject;
+		area.transform.localPosition = new Vector3(5000f, 0f, 0f);
+		GameObject colliders = new GameObject("Colliders");
+		colliders.transform.parent = area.transform;
+		colliders.transform.localPosition = Vector3.zero;
+		colliders.AddComponent<BoxCollider>();
+		colliders.tag = "Area";
+		area.AddComponent<CompWorld>()._worldID = 2;
+
+		SceneDirector.ChangeScene("World");
+		Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is WorldScene && null != ((WorldScene)SceneDirector.GetCurScene()).GetWorldManager(), 300));
+		TestGame.RunFrames(5);
+		CompWorld world = ((WorldScene)SceneDirector.GetCurScene()).GetWorldManager().FindCompWorld(2);
+		Assert.False(world.IsInitialize());
+		Assert.False(world.IsShow());
+
+		// Scrolled into view: built and shown; out again: hidden.
+		world.transform.position = Vector3.zero;
+		TestGame.RunFrames(2);
+		Assert.True(world.IsInitialize());
+		Assert.True(world.IsShow());
+		Assert.True(world.transform.Find("Info").gameObject.activeSelf);
+		world.transform.position = new Vector3(5000f, 0f, 0f);
+		TestGame.RunFrames(2);
+		Assert.False(world.IsShow());
+		Assert.False(world.transform.Find("Info").gameObject.activeSelf);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void AMissionCompletedAwayFromTheMapIsNoticedBackOnIt()
+	{
+		TestGame.StartToWorld();
+		SceneDirector.ChangeScene("Gatcha");
+		Assert.True(TestGame.RunUntil(() => SceneDirector.GetLastScene() == "Gatcha", 300));
+
+		WebConnector.Instance.Add<WWWMissionProgress>().Ack("{\"_result\":1,\"_listData\":[{\"_missionId\":101,\"_curValue\":3,\"_isReward\":false}],\"_completeList\":[101]}");
+		Assert.Single(Global.Instance._GameData._missionQuickNoticeData);
+		Assert.Null(QuickNotice.Instance.GetComponentInChildren<MissionQuickNoticeInfo>());
+
+		SceneDirector.ChangeScene("World");
+		Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is WorldScene && Global.Instance._GameData._missionQuickNoticeData.Count == 0, 300));
+		MissionQuickNoticeInfo notice = QuickNotice.Instance.GetComponentInChildren<MissionQuickNoticeInfo>();
+		Assert.NotNull(notice);
+		Assert.Equal(TableManager.Instance.GetMission(101).GetDesc(), notice.transform.Find("Root/Desc").GetComponent<UILabel>().text);
 		Assert.Empty(EngineLoop.Errors);
 	}
 }

@@ -239,7 +239,9 @@ public class EventDelegate
 
 	#region Lists
 
-	// Calls each delegate of the list in order; one-shot delegates leave the list once called.
+	// Calls each delegate of the list in order; one-shot delegates leave the list once called. An
+	// exception in one is logged and kept in EngineLoop.Errors, as the engine does with a script's,
+	// and the rest still run.
 	public static void Execute(List<EventDelegate> list)
 	{
 		if (list == null)
@@ -250,7 +252,15 @@ public class EventDelegate
 			EventDelegate del = list[i];
 			if (del != null)
 			{
-				del.Execute();
+				try
+				{
+					del.Execute();
+				}
+				catch (Exception e)
+				{
+					EngineLoop.Errors.Add(e);
+					Debug.LogException(e);
+				}
 
 				// The callee may have changed the list.
 				if (i >= list.Count)
