@@ -30,11 +30,6 @@ public class AnalyticsIntegration
 		_isInit = true;
 	}
 
-	public List<string> GetEventList()
-	{
-		return _eventList;
-	}
-
 	private void AddEvent(string eventName)
 	{
 		if (!_isInit)

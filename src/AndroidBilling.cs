@@ -18,13 +18,11 @@ public class AndroidBilling
 
 	private string _publicKey = string.Empty;
 	private string _payload = string.Empty;
-	private bool _isInit;
 
 	public void InAppInit(string publicKey, string payload)
 	{
 		_publicKey = publicKey;
 		_payload = payload;
-		_isInit = true;
 	}
 
 	/// <summary>

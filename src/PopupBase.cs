@@ -8,11 +8,6 @@ public class PopupBase : MonoBehaviour
 {
 	protected bool _isOpen;
 
-	public bool IsOpen()
-	{
-		return _isOpen;
-	}
-
 	// A popup without its own handling closes on its Close or Back button.
 	public virtual void Message(UIButton btn)
 	{

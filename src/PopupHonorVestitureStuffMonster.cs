@@ -1,6 +1,5 @@
 using BackEnd;
 using CodeStage.AntiCheat.ObscuredTypes;
-using DynamicOTA;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -367,7 +367,7 @@ namespace SearchReportView
 			Global.Instance._searchReportDataManager._selectedId = world._worldId;
 			// 여기서 조건몬스터의 가치가 있다
 			DesignMonster dm = TableManager.Instance.GetMonster(world._findMonsterId);
-			// Any boss grade other than Normal asks the server for boss data instead of opening
+			// Any boss type other than None asks the server for boss data instead of opening
 			// the capture popup.
 			if (DesignMonster.BossType.None != dm._isBoss )
 			{

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine: Application, Screen and the platform enums of a desktop player.
 using System.Collections.Generic;
-using System.IO;
 
 namespace UnityEngine
 {
@@ -23,8 +22,6 @@ namespace UnityEngine
 
 	public static class Application
 	{
-		private static string s_persistentDataPath;
-
 		// The URLs given to OpenURL, in order.
 		public static readonly List<string> openedURLs = new List<string>();
 
@@ -49,29 +46,9 @@ namespace UnityEngine
 
 		public static string version { get; set; } = "1.0.0";
 
-		public static bool isQuitting { get; private set; }
-
-		public static string persistentDataPath
-		{
-			get
-			{
-				if (s_persistentDataPath == null)
-				{
-					s_persistentDataPath = Path.Combine(Path.GetTempPath(), "unity-standin-persistent");
-					Directory.CreateDirectory(s_persistentDataPath);
-				}
-				return s_persistentDataPath;
-			}
-		}
-
 		public static void OpenURL(string url)
 		{
 			openedURLs.Add(url);
-		}
-
-		public static void Quit()
-		{
-			isQuitting = true;
 		}
 	}
 

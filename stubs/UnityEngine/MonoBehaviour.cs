@@ -60,21 +60,6 @@ namespace UnityEngine
 			return EngineLoop.StartCoroutine(this, routine, methodName);
 		}
 
-		public void StopCoroutine(IEnumerator routine)
-		{
-			EngineLoop.StopCoroutines(this, c => c._routine == routine);
-		}
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			EngineLoop.StopCoroutines(this, c => c == routine);
-		}
-
-		public void StopCoroutine(string methodName)
-		{
-			EngineLoop.StopCoroutines(this, c => c._methodName == methodName);
-		}
-
 		public void StopAllCoroutines()
 		{
 			EngineLoop.StopCoroutines(this, c => true);

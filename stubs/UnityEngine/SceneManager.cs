@@ -30,12 +30,6 @@ namespace UnityEngine.SceneManagement
 			s_activeName = name;
 		}
 
-		public static void LoadScene(string sceneName)
-		{
-			s_activeName = sceneName;
-			Time.timeSinceLevelLoad = 0f;
-		}
-
 		internal static void ResetScene()
 		{
 			s_activeName = "";

@@ -1,7 +1,6 @@
-// Stand-in for the Unity engine: WWW and WWWForm, real HTTP requests through HttpClient.
+// Stand-in for the Unity engine: WWW, real HTTP requests through HttpClient.
 using System;
 using System.Collections.Generic;
-using System.Net;
 using System.Net.Http;
 using System.Text;
 using System.Threading;
@@ -17,13 +16,8 @@ namespace UnityEngine
 		private readonly Task _task;
 		private byte[] _bytes = new byte[0];
 		private string _error;
-		private Dictionary<string, string> _responseHeaders = new Dictionary<string, string>();
 
 		public WWW(string url) : this(url, null, null)
-		{
-		}
-
-		public WWW(string url, WWWForm form) : this(url, form.data, form.headers)
 		{
 		}
 
@@ -60,14 +54,7 @@ namespace UnityEngine
 				using (HttpResponseMessage response = await s_client.SendAsync(request, _cancel.Token).ConfigureAwait(false))
 				{
 					byte[] body = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-					Dictionary<string, string> headers = new Dictionary<string, string>();
-					headers["STATUS"] = "HTTP/" + response.Version + " " + (int)response.StatusCode + " " + response.ReasonPhrase;
-					foreach (KeyValuePair<string, IEnumerable<string>> h in response.Headers)
-						headers[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-					foreach (KeyValuePair<string, IEnumerable<string>> h in response.Content.Headers)
-						headers[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
 					_bytes = body;
-					_responseHeaders = headers;
 					if (!response.IsSuccessStatusCode)
 						_error = (int)response.StatusCode + " " + response.ReasonPhrase;
 				}
@@ -153,57 +140,10 @@ namespace UnityEngine
 			return false;
 		}
 
-		public Dictionary<string, string> responseHeaders
-		{
-			get { return isDone ? _responseHeaders : new Dictionary<string, string>(); }
-		}
-
 		public void Dispose()
 		{
 			if (!_task.IsCompleted)
 				_cancel.Cancel();
-		}
-
-	}
-
-	public class WWWForm
-	{
-		private readonly List<KeyValuePair<string, string>> _fields = new List<KeyValuePair<string, string>>();
-
-		public void AddField(string fieldName, string value)
-		{
-			_fields.Add(new KeyValuePair<string, string>(fieldName, value ?? ""));
-		}
-
-		public void AddField(string fieldName, int i)
-		{
-			AddField(fieldName, i.ToString());
-		}
-
-		public Dictionary<string, string> headers
-		{
-			get
-			{
-				Dictionary<string, string> h = new Dictionary<string, string>();
-				h["Content-Type"] = "application/x-www-form-urlencoded";
-				return h;
-			}
-		}
-
-		// The fields url-encoded (name=value&...).
-		public byte[] data
-		{
-			get
-			{
-				StringBuilder sb = new StringBuilder();
-				foreach (KeyValuePair<string, string> f in _fields)
-				{
-					if (sb.Length > 0)
-						sb.Append('&');
-					sb.Append(WebUtility.UrlEncode(f.Key)).Append('=').Append(WebUtility.UrlEncode(f.Value));
-				}
-				return Encoding.UTF8.GetBytes(sb.ToString());
-			}
 		}
 	}
 }

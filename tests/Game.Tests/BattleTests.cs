@@ -26,15 +26,6 @@ public class BattleTests
 		return result;
 	}
 
-	// The party of the last battle (Option BattleCharList) is what PopupBattle offers.
-	private static PopupBattle ShowBattle(int worldId, System.Collections.Generic.List<int> enemies, Battle.BattleType type, long dungeonIdx = 0, int monsterId = 0)
-	{
-		Option.SetOption(Option.OptionType.BattleCharList, "2,3");
-		PopupBattle battle = PopupManager.Instance.Show<PopupBattle>(PopupManager.PopupType.Battle, Define.PopupAnimation.Open, true);
-		battle.InitPopup(worldId, enemies, type, dungeonIdx, 0, monsterId);
-		return battle;
-	}
-
 	[Fact]
 	public void OccupyDungeonBattlePlaysToTheResult()
 	{
@@ -74,8 +65,12 @@ public class BattleTests
 	{
 		TestGame.StartToWorld();
 		Global.Instance.GetInventory().GetWorld(1)._findMonsterId = 2001;
-		PopupBattle battle = ShowBattle(1, new System.Collections.Generic.List<int> { 2001 }, Battle.BattleType.Battle_Catch_Monster, 0, 2001);
-		Click(battle, "Occupy");
+		Option.SetOption(Option.OptionType.BattleCharList, "2,3");
+		PopupFindMonster find = PopupManager.Instance.Show<PopupFindMonster>(PopupManager.PopupType.FindMonster, Define.PopupAnimation.Open, true);
+		find.InitPopup(Global.Instance.GetInventory().GetWorld(1), null);
+		Click(find, "MoveDungeon");
+		Click(PopupManager.Instance.GetPopupScript<PopupBattle>(PopupManager.PopupType.Battle), "Occupy");
+		Assert.True(Global.Instance._battleWWWData is WWWBattleCatchMonster);
 
 		PopupBattleResult result = WaitForResult();
 
@@ -113,11 +108,8 @@ public class BattleTests
 		Global.Instance.GetInventory().GetWorld(2)._findDungeonId = 4001;
 
 		// With no party picked nothing is sent.
-		PopupBattle battle = ShowBattle(2, new System.Collections.Generic.List<int> { 2001 }, Battle.BattleType.Battle_Occupy_Dungeon, 4001);
 		Option.SetOption(Option.OptionType.BattleCharList, string.Empty);
-		PopupManager.Instance.Close(battle.gameObject, Define.PopupAnimation.None);
-		Option.SetOption(Option.OptionType.BattleCharList, string.Empty);
-		battle = PopupManager.Instance.Show<PopupBattle>(PopupManager.PopupType.Battle, Define.PopupAnimation.Open, true);
+		PopupBattle battle = PopupManager.Instance.Show<PopupBattle>(PopupManager.PopupType.Battle, Define.PopupAnimation.Open, true);
 		battle.InitPopup(2, new System.Collections.Generic.List<int> { 2001 }, Battle.BattleType.Battle_Occupy_Dungeon, 4001);
 		Global.Instance._battleWWWData = null;
 		Click(battle, "Occupy");

@@ -81,6 +81,14 @@ public class CharacterTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	// A button as the prefab has it, with no card script (a placeholder child would attach one when asked).
+	private static UIButton PlainButton(Component parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go.AddComponent<UIButton>();
+	}
+
 	// A message NGUI's UICamera sends to the touched object's scripts.
 	private static void Send(MonoBehaviour target, string message, params object[] args)
 	{
@@ -140,6 +148,73 @@ public class CharacterTests
 		Global.Instance.GetInventory().GetCharacterData(4)._level = 10;
 		info.Message(TestGame.Button(info.gameObject, "Upgrade"));
 		Assert.Null(PopupManager.Instance.GetPopupScript<PopupCharacterUpgrade>(PopupManager.PopupType.CharacterUpgrade));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void PromotionNeedsItsCostAndTakesTheGradeFromTheReply()
+	{
+		PopupCharacterInfo info = OpenCharacterInfo();
+		TestGame.Press(Card(info.getCharacterList(), 0).GetComponent<UIButton>());
+		info.Message(TestGame.Button(info.gameObject, "Promotion"));
+		PopupCharacterPromotion promotion = TownTests.Popup<PopupCharacterPromotion>(PopupManager.PopupType.CharacterPromotion);
+
+		// Grade 2 costs 200 gold and two of item 3101: refused without the gold.
+		Global.Instance._GameData._gold = 0;
+		promotion.Message(TestGame.Button(promotion.gameObject, "Promotion"));
+		TestGame.RunFrames(30);
+		Assert.Equal(1, Global.Instance.GetInventory().GetCharacterData(4)._grade);
+
+		Global.Instance._GameData._gold = 1000;
+		promotion.Message(TestGame.Button(promotion.gameObject, "Promotion"));
+		Assert.True(TestGame.RunUntil(() => Global.Instance.GetInventory().GetCharacterData(4)._grade == 2), "no promotion");
+		Assert.Equal(8L, Global.Instance.GetInventory().GetItemCount(3101));
+		Assert.Equal(800, Global.Instance._GameData._gold);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void SkillEnchantStopsAtTheTablesLastSkillLevel()
+	{
+		PopupCharacterInfo info = OpenCharacterInfo();
+		TestGame.Press(Card(info.getCharacterList(), 0).GetComponent<UIButton>());
+		// The card prefab as authored: its card script is a CharacterCard.
+		ResManager.GetObject("Prefab/Object/", "Prefab_CharacterCard").AddComponent<CharacterCard>();
+		TownTests.Press(info, info, "Info/Skill/Grid/skillCard1", "onSkillEnchant");
+		PopupEnchantSkill popup = TownTests.Popup<PopupEnchantSkill>(PopupManager.PopupType.EnchantSkill);
+
+		// The skills have level 1 rows only: the first slot is at its last level and is not enchanted.
+		Assert.True(popup.transform.Find("SkillEnchantInfo/BottomInfo/MaxLevel").gameObject.activeSelf);
+		popup.Message(TestGame.Button(popup.gameObject, "SkillEnchant"));
+		TestGame.RunFrames(30);
+		Assert.Equal(0, Global.Instance.GetInventory().GetCharacterData(4)._skill1EnchantLevel);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void CombineTakesExactlyItsSlotsOfMaterialAndGivesTheRepliedCharacter()
+	{
+		PopupCharacterInfo info = OpenCharacterInfo();
+		Inventory inventory = Global.Instance.GetInventory();
+		int count = inventory.GetCharacterCount();
+		info.Message(TestGame.Button(info.gameObject, "Combine"));
+		PopupCharacterCombine combine = TownTests.Popup<PopupCharacterCombine>(PopupManager.PopupType.CharacterCombine);
+		BaseCard[] cards = { Card(combine.getCharacterList(), 0), Card(combine.getCharacterList(), 1), Card(combine.getCharacterList(), 2) };
+		long[] idx = System.Array.ConvertAll(cards, c => c._data._idx);
+
+		// Job grade 1 needs three materials (characterCombine): two are refused.
+		TestGame.Press(cards[0].GetComponent<UIButton>());
+		TestGame.Press(cards[1].GetComponent<UIButton>());
+		combine.Message(PlainButton(combine, "Combine"));
+		TestGame.Press(TestGame.Button(MsgBox.Instance.gameObject, "MsgBox_One_Parent/MsgBox_One/Yes"));
+		Assert.Null(MsgBox.Instance.transform.Find("MsgBox_Two_Parent"));
+
+		TestGame.Press(cards[2].GetComponent<UIButton>());
+		combine.Message(PlainButton(combine, "Combine"));
+		TestGame.Press(TestGame.Button(MsgBox.Instance.gameObject, "MsgBox_Two_Parent/MsgBox_Two/Yes"));
+		Assert.True(TestGame.RunUntil(() => inventory.GetCharacterData(11) != null), "no combine");
+		Assert.Equal(count - 2, inventory.GetCharacterCount());
+		Assert.All(idx, i => Assert.Null(inventory.GetCharacterData(i)));
 		Assert.Empty(EngineLoop.Errors);
 	}
 
@@ -223,11 +298,12 @@ public class CharacterTests
 		TestGame.Press(card.GetComponent<UIButton>());
 		monsters.Message(TestGame.Button(monsters.gameObject, "BookInfo"));
 		PopupBookMonsterDetail detail = TownTests.Popup<PopupBookMonsterDetail>(PopupManager.PopupType.BookMonsterDetail);
-		Assert.Equal("x", detail.transform.Find("Info/Name").GetComponent<UILabel>().text);
+		Assert.Equal("LV.1 Wyvern", detail.transform.Find("Info/Name").GetComponent<UILabel>().text);
 
 		detail.Message(TestGame.Button(detail.gameObject, "DropInfoBtn"));
 		PopupBookMonsterDrop drop = TownTests.Popup<PopupBookMonsterDrop>(PopupManager.PopupType.BookMonsterDrop);
-		Assert.Equal("y", drop.transform.Find("ScrollView/Label").GetComponent<UILabel>().text);
+		// The Wyvern (2004) is explored in Stone pass (world 3), which the guest has not visited.
+		Assert.StartsWith("Found in [u][url=1,3]Stone pass[/url][/u]", drop.transform.Find("ScrollView/Label").GetComponent<UILabel>().text);
 		Assert.Empty(EngineLoop.Errors);
 	}
 
@@ -289,11 +365,12 @@ public class CharacterTests
 		Assert.True(tip._isActive);
 		Assert.Equal("Small potion", tip._toolTipObj.transform.Find("Info/Name").GetComponent<UILabel>().text);
 		UILabel drop = tip._toolTipObj.transform.Find("Info/ScrollView/Label").GetComponent<UILabel>();
-		// Shop 10002 (category Etc = 2) sells it.
+		// Explored in the Meadow (world 1, where the guest has been) and sold by shop 10002 (category Etc = 2); the
+		// open places come first, and a tap follows the first link.
+		Assert.StartsWith("Lately found in [u][url=1,1]Meadow[/url][/u]", drop.text);
 		Assert.Contains("[url=10,2]", drop.text);
 		Send(drop.GetComponent<TextLink>(), "OnClick");
-		Assert.Equal((PopupShop.Tab)2, Global.Instance._GameData._initShopTab);
-		Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is ShopScene), "no Shop scene");
+		TownTests.Popup<PopupSearch>(PopupManager.PopupType.Search);
 		Assert.Empty(EngineLoop.Errors);
 	}
 }

@@ -185,6 +185,32 @@ public class DungeonTests
 	}
 
 	[Fact]
+	public void ClearedTowerFloorIsSkippedForItsReward()
+	{
+		TestGame.StartToWorld();
+		PressWorldButton("DimensionTower");
+		DimensionTowerScene tower = null;
+		Assert.True(TestGame.RunUntil(() => (tower = SceneDirector.GetCurScene() as DimensionTowerScene) != null, 300));
+		TestGame.RunFrames(10);
+		UIButton skip = TestGame.Button(tower._dimensionTowerRoot, "RightInfo/SkipBtn");
+		SceneDirector.BuildButtonMessage(tower._dimensionTowerRoot, tower, "Message");
+
+		// Floor 1 is cleared: all the tickets go into skipping it.
+		tower.SelectFloor(tower._dimensionTowerRoot.transform.Find("Tower/ScrollView/Grid/Floor1").GetComponent<DimensionFloor>());
+		TestGame.Press(skip);
+		PopupDimensionTowerAutoCount count = Popup<PopupDimensionTowerAutoCount>(PopupManager.PopupType.DimensionTower_AutoCount);
+		BattleTests.Click(count, "Yes");
+		WWWBattleDimensionSkip sent = WebConnector.Instance.GetComponent<WWWBattleDimensionSkip>();
+		Assert.Equal(1, sent._inputParam._dimensionId);
+		Assert.Equal(5, sent._inputParam._skipCount);
+
+		Assert.True(TestGame.RunUntil(() => Popup<PopupFxBattleSkip01>(PopupManager.PopupType.Fx_Battle_Skip01) != null, 300));
+		Assert.Equal(1050, Global.Instance._GameData._gold);
+		Assert.Equal(1050, Global.Instance.GetInventory().GetItemData(105)._count);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
 	public void DimensionCubeIsFoughtAndMarkedDone()
 	{
 		TestGame.StartToWorld();

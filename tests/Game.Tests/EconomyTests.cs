@@ -336,4 +336,26 @@ public class EconomyTests
 		Assert.True(button.isEnabled);
 		Assert.Empty(EngineLoop.Errors);
 	}
+
+	[Fact]
+	public void AuctionClosesUnderMaintenanceAndAFailedBuyChangesNothing()
+	{
+		PopupAuction auction = OpenAuctionBuyTab();
+		Global.Instance._GameData._gold = 5000;
+
+		// A buy the server refuses: the money stays, the list is asked again.
+		Transform rows = auction.transform.Find("PositionList");
+		Transform first = rows.GetChild(0);
+		WWWBuyAuction buy = WebConnector.Instance.Add<WWWBuyAuction>();
+		Assert.Equal(WWWData.STATE.STATE_SUCCESS, buy.Ack("{\"_result\":" + (int)WWWData.STATE.STATE_FAIL + ",\"_gold\":1}")._result);
+		Assert.Equal(5000, Global.Instance._GameData._gold);
+		Assert.True(TestGame.RunUntil(() => rows.childCount == 3 && rows.GetChild(0) != first));
+
+		// Under maintenance the auction says so and closes.
+		WWWGetAuction list = WebConnector.Instance.Add<WWWGetAuction>();
+		list.Ack("{\"_result\":" + (int)WWWData.STATE.STATE_AUCTION_MAINTERNANCE + "}");
+		Assert.Equal(TableManager.String(53588), LastBoxText());
+		Assert.True(TestGame.RunUntil(() => !PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.Auction)));
+		Assert.Empty(EngineLoop.Errors);
+	}
 }

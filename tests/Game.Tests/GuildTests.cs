@@ -187,6 +187,19 @@ public class GuildTests
 		Assert.False(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.CampShop));
 		Assert.Equal("1", Text(info, "CampIconPosition/Camp/CampIcon/Lv"));
 
+		// Its character card opens the character pick; the chosen one (explore stat 28 of the 10 needed) is sent.
+		Transform card = info.transform.Find("CharacterCard").GetChild(0);
+		UIButton cardButton = card.GetComponent<UIButton>();
+		SceneDirector.BuildButtonMessage(card.gameObject, info, "SelectCharacterCard");
+		TestGame.Press(cardButton);
+		PopupCampCharacter pick = Popup<PopupCampCharacter>(PopupManager.PopupType.CampCharacter);
+		CharacterCard lord = System.Array.Find(pick.GetComponentsInChildren<CharacterCard>(true), c => c._data != null && c._data._idx == 1);
+		TestGame.Press(lord.GetComponent<UIButton>());
+		Assert.Equal(1, pick.transform.Find("Character/Card/CharacterSpine").GetComponent<CharacterCard>()._data._idx);
+		pick.Message(TestGame.Button(pick.gameObject, "Setting"));
+		Assert.True(TestGame.RunUntil(() => Global.Instance.GetInventory().GetWorldCamp(1)._characterIdx == 1));
+		Assert.False(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.CampCharacter));
+
 		// An empty camp is taken down after asking.
 		info.Message(TestGame.Button(info.gameObject, "Demolish"));
 		Assert.Equal(TableManager.String(53631), MsgBoxText());
@@ -274,6 +287,30 @@ public class GuildTests
 		boss.GetComponent<GuildMonster>().Message(TestGame.Button(boss.gameObject, "BattleBtn"));
 		Popup<PopupGuildBossRecord>(PopupManager.PopupType.GuildBossRecord);
 		Assert.Equal("200 / 450", Text(rows.GetChild(0), "Hp/Label"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void GuildRepliesRefusingAProhibitedNameOrChatShowItAndChangeNothing()
+	{
+		TestGame.StartToWorld();
+		Global.Instance._GameData._guildId = 0;
+		PopupGuildCreate create = PopupManager.Instance.Show<PopupGuildCreate>(PopupManager.PopupType.GuildCreate, Define.PopupAnimation.Open);
+		create.InitPopup();
+
+		// The server's answer (STATE_USERNAME_PROHIBITION) to a founding and to a chat line.
+		string prohibited = "{\"_result\":" + (int)WWWData.STATE.STATE_USERNAME_PROHIBITION + "}";
+		WWWCreateGuild found = WebConnector.Instance.Add<WWWCreateGuild>();
+		Assert.Equal(WWWData.STATE.STATE_SUCCESS, found.Ack(prohibited)._result);
+		Assert.Equal(TableManager.String(54863), MsgBoxText());
+		Assert.Equal(0, Global.Instance._GameData._guildId);
+		Assert.True(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.GuildCreate));
+		Assert.False(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.Guild));
+
+		MsgBox.Instance.Close(MsgBox.Instance.transform.GetChild(0).GetChild(0).gameObject);
+		WWWAddGuildChat chat = WebConnector.Instance.Add<WWWAddGuildChat>();
+		Assert.Equal(WWWData.STATE.STATE_SUCCESS, chat.Ack(prohibited)._result);
+		Assert.Equal(TableManager.String(54863), MsgBoxText());
 		Assert.Empty(EngineLoop.Errors);
 	}
 }

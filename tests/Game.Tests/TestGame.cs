@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -31,11 +32,14 @@ public static class TestGame
 	}
 
 	/// <summary>
-	/// A fresh engine, the Resources folder set and the server stand-in running.
+	/// A fresh engine and game state (as a new run of the program has), the Resources folder set and the server
+	/// stand-in running. The design tables stay loaded.
 	/// </summary>
 	public static void Begin()
 	{
 		EngineLoop.Reset();
+		Forget(typeof(Global));
+		Forget(typeof(UnionManager));
 		Resources.RootPath = Path.Combine(RootFolder, "Resources");
 
 		if (_port == 0)
@@ -44,6 +48,11 @@ public static class TestGame
 			GameServer.Server.Start(_port, Path.Combine(RootFolder, "stubs", "GameServer", "data"));
 		}
 		Global.Instance.SetEnvironmentConfig("SERVER_ADDRESS", "localhost:" + _port);
+	}
+
+	private static void Forget(Type singleton)
+	{
+		singleton.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 	}
 
 	/// <summary>

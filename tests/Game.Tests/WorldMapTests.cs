@@ -91,6 +91,14 @@ public class WorldMapTests
 		Assert.Equal("Sela", grid.GetChild(0).Find("On/Info/Name").GetComponent<UILabel>().text);
 		Assert.Equal(string.Format(TableManager.String(63509), 150), ranking.transform.Find("MyRecord/Ranking").GetComponent<UILabel>().text);
 		Assert.Equal("Guest", ranking.transform.Find("MyRecord/Name").GetComponent<UILabel>().text);
+
+		// Opened again, it draws the week's ranking it holds, with no request.
+		PopupManager.Instance.Close(ranking.gameObject, Define.PopupAnimation.None);
+		TestGame.RunFrames(2);
+		ranking = PopupManager.Instance.Show<PopupLevelRanking>(PopupManager.PopupType.LevelRanking, Define.PopupAnimation.Open, true);
+		ranking.InitPopup();
+		Assert.Null(WebConnector.Instance.GetComponent<WWWGetHonorRanking>());
+		Assert.Equal(2, ranking.transform.Find("ScrollView/Grid").childCount);
 		Assert.Empty(EngineLoop.Errors);
 	}
 

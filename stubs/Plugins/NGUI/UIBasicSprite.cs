@@ -25,7 +25,6 @@ public class UIBasicSprite : UIWidget
 	protected float _fillAmount = 1f;
 
 	public FillDirection fillDirection = FillDirection.Radial360;
-	public bool invert = false;
 
 	public Type type
 	{

@@ -24,11 +24,6 @@ public class UICamera : MonoBehaviour
 		}
 	}
 
-	public static bool isOverUI
-	{
-		get { return hoveredObject != null; }
-	}
-
 	Camera _camera;
 
 	public Camera cachedCamera

@@ -36,16 +36,6 @@ public class UIGrid : MonoBehaviour
 	public OnReposition onReposition;
 	public System.Comparison<Transform> onCustomSort;
 
-	// Setting it lays the grid out again on the next frame.
-	public bool repositionNow
-	{
-		set
-		{
-			if (value)
-				enabled = true;
-		}
-	}
-
 	// The grid lays itself out on its first frame and whenever it is enabled again, then rests.
 	protected virtual void Start()
 	{

@@ -92,11 +92,6 @@ public class UIInput : MonoBehaviour
 		Execute(onSubmit);
 	}
 
-	public void RemoveFocus()
-	{
-		isSelected = false;
-	}
-
 	void UpdateLabel()
 	{
 		string shown = _value.Length > 0 ? _value : defaultText;

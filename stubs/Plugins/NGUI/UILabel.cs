@@ -11,20 +11,11 @@ public class UILabel : UIWidget
 		Outline8,
 	}
 
-	public enum Overflow
-	{
-		ShrinkContent,
-		ClampContent,
-		ResizeFreely,
-		ResizeHeight,
-	}
-
 	string _text = string.Empty;
 
 	public int fontSize = 16;
 	public Effect effectStyle = Effect.None;
 	public Color effectColor = Color.black;
-	public Overflow overflowMethod = Overflow.ShrinkContent;
 	public bool autoResizeBoxCollider = false;
 
 	public string text

@@ -5,7 +5,6 @@ public class UIPanel : MonoBehaviour
 {
 	public int depth = 0;
 	public float alpha = 1f;
-	public int sortingOrder = 0;
 
 	// Centre and size of the clip rectangle, and its offset as the content scrolls.
 	public Vector4 baseClipRegion = Vector4.zero;

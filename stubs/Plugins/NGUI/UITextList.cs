@@ -10,11 +10,6 @@ public class UITextList : MonoBehaviour
 
 	List<string> _paragraphs = new List<string>();
 
-	public List<string> paragraphs
-	{
-		get { return _paragraphs; }
-	}
-
 	public void Add(string text)
 	{
 		_paragraphs.Add(text ?? string.Empty);

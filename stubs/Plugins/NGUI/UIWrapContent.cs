@@ -69,16 +69,6 @@ public class UIWrapContent : MonoBehaviour
 		ResetChildPositions();
 	}
 
-	public virtual void SortAlphabetically()
-	{
-		if (!CacheScrollView())
-			return;
-
-		CollectChildren();
-		_children.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
-		ResetChildPositions();
-	}
-
 	protected virtual void ResetChildPositions()
 	{
 		for (int i = 0; i < _children.Count; ++i)

@@ -10,8 +10,6 @@ namespace VoxelBusters.NativePlugins
 		{
 			public string AlertAction { get; set; }
 			public bool HasAction { get; set; }
-			public int BadgeCount { get; set; }
-			public string LaunchImage { get; set; }
 		}
 
 		public class AndroidSpecificProperties
@@ -19,7 +17,6 @@ namespace VoxelBusters.NativePlugins
 			public string ContentTitle { get; set; }
 			public string TickerText { get; set; }
 			public string Tag { get; set; }
-			public string CustomSound { get; set; }
 			public string LargeIcon { get; set; }
 		}
 

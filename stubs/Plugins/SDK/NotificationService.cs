@@ -44,11 +44,6 @@ namespace VoxelBusters.NativePlugins
 				DidFinishRegisterForRemoteNotificationEvent(string.Empty, RemoteNotAvailable);
 		}
 
-		public void UnregisterForRemoteNotifications()
-		{
-			IsRegisteredForRemote = false;
-		}
-
 		public string ScheduleLocalNotification(CrossPlatformNotification notification)
 		{
 			string id = (++_lastId).ToString();

@@ -4,7 +4,6 @@ namespace Spine.Unity
 	public class SkeletonDataAsset : UnityEngine.Object
 	{
 		public float scale = 0.01f;
-		public float defaultMix = 0f;
 
 		SkeletonData _skeletonData;
 

@@ -39,20 +39,6 @@ namespace Spine
 			get { return AnimationEnd - AnimationStart; }
 		}
 
-		// Where in the animation the entry is: wrapped for a loop, held at the end otherwise.
-		public float AnimationTime
-		{
-			get
-			{
-				float duration = Duration;
-				if (duration <= 0f)
-					return AnimationStart;
-				if (Loop)
-					return AnimationStart + TrackTime % duration;
-				return AnimationStart + System.Math.Min(TrackTime, duration);
-			}
-		}
-
 		public bool IsComplete
 		{
 			get { return TrackTime >= Duration; }

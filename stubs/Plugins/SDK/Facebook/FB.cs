@@ -33,18 +33,8 @@ namespace Facebook.Unity
 				onInitComplete();
 		}
 
-		public static void ActivateApp()
-		{
-		}
-
 		// The sign-in is cancelled: no account is available here.
 		public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
-		{
-			if (callback != null)
-				callback(FacebookResult.MakeCancelled());
-		}
-
-		public static void LogInWithPublishPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
 		{
 			if (callback != null)
 				callback(FacebookResult.MakeCancelled());
