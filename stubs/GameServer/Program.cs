@@ -97,7 +97,14 @@ namespace GameServer
 					// Stop closed the listener.
 					return;
 				}
-				Answer(context);
+				try
+				{
+					Answer(context);
+				}
+				catch (Exception e) when (e is HttpListenerException || e is ObjectDisposedException || e is IOException)
+				{
+					// The client went away, or Stop closed the listener, before the reply was written.
+				}
 			}
 		}
 

@@ -96,6 +96,22 @@ public class TownTests
 	}
 
 	[Fact]
+	public void WorldTownTileShowsTheTownAndWhenItCanGrow()
+	{
+		TestGame.StartToWorld();
+		WorldScene world = (WorldScene)SceneDirector.GetCurScene();
+		CompTown tile = world._root.GetComponentsInChildren<CompTown>(true)[0];
+		Assert.Equal("Guest Town", tile.transform.Find("Info/Label").GetComponent<UILabel>().text);
+		Assert.False(tile.transform.Find("UpgradeNew").gameObject.activeSelf);
+
+		// Honor level 2 (100 points) opens town 2: the tile marks it at its next refresh (once a second).
+		Global.Instance._GameData._honorPoint = 100;
+		TestGame.RunFrames(40);
+		Assert.True(tile.transform.Find("UpgradeNew").gameObject.activeSelf);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
 	public void TownLevelUpNeedsTheNextTownsHonor()
 	{
 		TownScene town = EnterTown();
