@@ -2,13 +2,11 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Ranked PVP battle against a matched user; matching is paid for as the consume type says.
+/// Ranked PVP battle against a matched user.
 /// </summary>
 public class BattlePvpParamInput : BattleSimulationParamInput
 {
 	public int _enemyUserId;
-	public PvpMatchingInput.eConsumeType _consumeType = PvpMatchingInput.eConsumeType.none;
-	public int _price;
 }
 
 /// <summary>

@@ -193,8 +193,8 @@ public class GuildTests
 		SceneDirector.BuildButtonMessage(card.gameObject, info, "SelectCharacterCard");
 		TestGame.Press(cardButton);
 		PopupCampCharacter pick = Popup<PopupCampCharacter>(PopupManager.PopupType.CampCharacter);
-		CharacterCard lord = System.Array.Find(pick.GetComponentsInChildren<CharacterCard>(true), c => c._data != null && c._data._idx == 1);
-		TestGame.Press(lord.GetComponent<UIButton>());
+		CharacterCard first = System.Array.Find(pick.GetComponentsInChildren<CharacterCard>(true), c => c._data != null && c._data._idx == 1);
+		TestGame.Press(first.GetComponent<UIButton>());
 		Assert.Equal(1, pick.transform.Find("Character/Card/CharacterSpine").GetComponent<CharacterCard>()._data._idx);
 		pick.Message(TestGame.Button(pick.gameObject, "Setting"));
 		Assert.True(TestGame.RunUntil(() => Global.Instance.GetInventory().GetWorldCamp(1)._characterIdx == 1));

@@ -350,8 +350,8 @@ public class WorldMapTests
 	{
 		TestGame.StartToWorld();
 		AddSearchTile(3);
-		// Lord and Bran explore worlds 1 and 2: the guest's honor allows two searches.
-		WebConnector.Instance.Add<WWWGetWorld>().Ack("{\"_result\":1,\"_listData\":[{\"_idx\":301,\"_worldId\":1,\"_state\":3,\"_charId\":1001,\"_charIdx\":1,\"_totalTurn\":1},{\"_idx\":302,\"_worldId\":2,\"_state\":3,\"_charId\":1002,\"_charIdx\":2,\"_totalTurn\":1}]}");
+		// Characters 1 and 2 explore worlds 1 and 2: the guest's honor allows two searches.
+		WebConnector.Instance.Add<WWWGetWorld>().Ack("{\"_result\":1,\"_listData\":[{\"_idx\":301,\"_worldId\":1,\"_state\":3,\"_charId\":1002,\"_charIdx\":1,\"_totalTurn\":1},{\"_idx\":302,\"_worldId\":2,\"_state\":3,\"_charId\":1002,\"_charIdx\":2,\"_totalTurn\":1}]}");
 		Assert.Equal(2, Global.Instance.GetInventory().GetMaxSearchWorldCount());
 
 		PressMenu("Search");
