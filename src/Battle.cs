@@ -125,7 +125,8 @@ public class Battle
 			return false;
 		
 		CalcBattleReward();
-		_battleDamageMeter.InitData(_battleType, _initPlayer1ObjectList, _initPlayer2ObjectList, _listData);
+		// The actions' sides are flipped under _order (BattleObject.Copy), so the meter's sides are too.
+		_battleDamageMeter.InitData(_battleType, _order ? _initPlayer2ObjectList : _initPlayer1ObjectList, _order ? _initPlayer1ObjectList : _initPlayer2ObjectList, _listData);
 		
 		return true;
 	}

@@ -160,7 +160,7 @@ public class CompOtherWorld : MonoBehaviour
 		}
 		else
 		{
-			SceneDirector.ChangeScene(Define.SceneType.OtherWorld.ToString());
+			SceneDirector.ChangeScene(Define.SceneType.World.ToString());
 		}
 	}
 	

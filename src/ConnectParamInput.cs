@@ -12,6 +12,6 @@ public class ConnectParamInput : WWWParamInput
 	}
 
 	public LoginType				_loginType;
-	public string					_guestId;		// 게스트 아이디
-	public string					_platformId;	// 플랫폼 아이디
+	public string					_guestId;
+	public string					_platformId;
 } // end public class ConnectParamInput : WWWParamInput

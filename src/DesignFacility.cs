@@ -12,11 +12,11 @@ public class DesignFacility
 		Special,
 	}
 
-	// Values of "type" in facility.xml.
+	// Values of "type" in facility.xml (FacilityMenu opens the alchemy popup for 8, the second facility popup for 11).
 	public enum TownFacilityType
 	{
-		Factory = 2,
-		Alien = 3,
+		Factory = 8,
+		Alien = 11,
 	}
 
 	public string			_atlas;

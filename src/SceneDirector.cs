@@ -79,6 +79,12 @@ public class SceneDirector : MonoBehaviour
 
 	private void StartChangeScene(string sceneName, bool isForce)
 	{
+		// While an other world is visited, the world to go back to is that one (its menu's Close clears the id first).
+		if (sceneName.Equals("World") && Global.Instance._GameData._otherWorldID > 0)
+		{
+			sceneName = "OtherWorld";
+		}
+
 		// A change whose loader failed no longer holds the next one back.
 		if (_isChanging && !isForce && !IsLoaderFailed())
 		{

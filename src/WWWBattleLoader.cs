@@ -664,8 +664,8 @@ public class WWWBattleLoader : WWWLoader
 
             // A mismatch is reported when the winners differ or the action list counts differ by
             // more than 100. Example: 1200 server entries against 1050 client entries differ by
-            // 150 and are reported.
-            if (System.Math.Abs(outData._listDataCount - battleSimulation._listData.Count) > 100 || outData._win != battleSimulation._player1._win)
+            // 150 and are reported. The server's _win is the user's, who is player 2 when _order is set.
+            if (System.Math.Abs(outData._listDataCount - battleSimulation._listData.Count) > 100 || outData._win != (battleSimulation._order ? battleSimulation._player2 : battleSimulation._player1)._win)
             {
                 WWWCheckBattle.www = WebConnector.Instance.Add<WWWCheckBattle>();
                 WWWCheckBattle.www._inputParam._battleTypeServer = outData._battleType;

@@ -33,7 +33,6 @@ namespace UnityEngine
 			return s_values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue;
 		}
 
-		public static bool HasKey(string key) { return s_values.ContainsKey(key); }
 		public static void DeleteKey(string key) { s_values.Remove(key); }
 		public static void DeleteAll() { s_values.Clear(); }
 
