@@ -375,6 +375,17 @@ public class BaseCard : MonoBehaviour {
         }
     }
 
+    // Shows or hides a marker child of the card's On or Off face; null when the card has none.
+    protected Transform setChild(string name, bool active)
+    {
+        Transform child = transform.Find("On").Find(name);
+        if (child == null)
+            child = transform.Find("Off").Find(name);
+        if (child != null)
+            child.gameObject.SetActive(active);
+        return child;
+    }
+
     public virtual bool isSell()
     {
         if(getState() == false)

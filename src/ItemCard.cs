@@ -77,16 +77,6 @@ public class ItemCard : BaseCard
 		setChild("New", _data._isNew);
 	}
 
-	private Transform setChild(string name, bool active)
-	{
-		Transform child = transform.Find("On").Find(name);
-		if (child == null)
-			child = transform.Find("Off").Find(name);
-		if (child != null)
-			child.gameObject.SetActive(active);
-		return child;
-	}
-
 	public override void Select(bool isSelect)
 	{
 		setChild("Select", isSelect);

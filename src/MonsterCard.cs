@@ -71,16 +71,6 @@ public class MonsterCard : BaseCard
 		setChild("Hidden", (_data as Monster)._isBlind);
 	}
 
-	private Transform setChild(string name, bool active)
-	{
-		Transform child = transform.Find("On").Find(name);
-		if (child == null)
-			child = transform.Find("Off").Find(name);
-		if (child != null)
-			child.gameObject.SetActive(active);
-		return child;
-	}
-
 	public override void Select(bool isSelect)
 	{
 		setChild("Select", isSelect);
