@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -17,6 +18,7 @@ public class BattlePvpParamOutput : BattleSimulationParamOutput
 	public int _rankPoint;
 	public long _gold;
 	public short _pvpActionPoint;
+	public double _pvpActionPointUpdateTimeDouble;
 	public List<Item> _itemList = new List<Item>();
 }
 
@@ -55,6 +57,7 @@ public class WWWBattlePvp : WWWData
 		Global.Instance._GameData._eventCash = _outputParam._eventCash;
 		Global.Instance._GameData._actionPoint = _outputParam._actionPoint;
 		Global.Instance._GameData._pvpActionPoint = _outputParam._pvpActionPoint;
+		Global.Instance._GameData._pvpActionPointUpdateTime = _outputParam._pvpActionPointUpdateTimeDouble < 1 ? new DateTime() : new DateTime(1970, 1, 1).AddMilliseconds(_outputParam._pvpActionPointUpdateTimeDouble);
 		Global.Instance._GameData._inventory.changeItemListData(_outputParam._itemList);
 
 		// The result popup shows the points before the battle beside the points gained.

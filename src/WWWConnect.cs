@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 
 /// <summary>
@@ -33,8 +34,32 @@ public class WWWConnect : WWWData
 			return _outputParam;
 		}
 
-		Global.Instance._GameData._userId = _outputParam._userId;
-		Global.Instance._GameData._userName = _outputParam._userName;
+		GameData gameData = Global.Instance._GameData;
+		gameData._userId = _outputParam._userId;
+		gameData._userName = _outputParam._userName;
+		gameData._gold = _outputParam._gold;
+		gameData._cash = _outputParam._cash;
+		gameData._eventCash = _outputParam._eventCash;
+		gameData._honorPoint = _outputParam._honorPoint;
+		gameData._maxHonorPoint = _outputParam._maxHonorPoint;
+		gameData._industryPoint = _outputParam._industryPoint;
+		gameData._maxIndustryPoint = _outputParam._maxIndustryPoint;
+		gameData._actionPoint = _outputParam._actionPoint;
+		gameData._pvpActionPoint = _outputParam._pvpActionPoint;
+		gameData._pvpActionPointUpdateTime = ToTime(_outputParam._pvpActionPointUpdateTimeDouble);
+		gameData._dimensionAP = _outputParam._dimensionAP;
+		gameData._dimensionAPUpdateTime = ToTime(_outputParam._dimensionAPUpdateTimeDouble);
+		gameData._auctionActionPoint = _outputParam._auctionActionPoint;
+		gameData._auctionActionPointUpdateTime = ToTime(_outputParam._auctionActionPointUpdateTimeDouble);
+		gameData._exploreActionPoint = _outputParam._exploreActionPoint;
+		gameData._exploreActionPointUpdateTime = ToTime(_outputParam._exploreActionPointUpdateTimeDouble);
+		gameData._industryActionPoint = _outputParam._industryActionPoint;
+		gameData._characterStorageMax = _outputParam._characterStorageMax;
+		gameData._monsterStorageMax = _outputParam._monsterStorageMax;
+		gameData._itemStorageMax = _outputParam._itemStorageMax;
+		gameData._guildId = _outputParam._guildId;
+		gameData._guildName = _outputParam._guildName;
+		gameData._createTime = ToTime(_outputParam._createTimeDouble);
 		WebConnector.Instance._requestKey = _outputParam._requestKey;
 
 		if (!string.IsNullOrEmpty(_outputParam._guestId))
@@ -45,5 +70,11 @@ public class WWWConnect : WWWData
 		LoginManager.Instance.ConnectAck(this, true);
 
 		return _outputParam;
+	}
+
+	// Times arrive as milliseconds since 1970; none is the default time.
+	private static DateTime ToTime(double milliseconds)
+	{
+		return milliseconds < 1 ? new DateTime() : new DateTime(1970, 1, 1).AddMilliseconds(milliseconds);
 	}
 }

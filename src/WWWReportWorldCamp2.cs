@@ -21,6 +21,7 @@ public class ReportWorldCamp2ParamOutput : WWWParamOutput
 	public WorldCamp _camp = new WorldCamp();
 	public int _resultCount;
 	public int _exploreActionPoint;
+	public double _exploreActionPointUpdateTimeDouble;
 	public List<ItemReportTownPramOutPutData> _resultItemList = new List<ItemReportTownPramOutPutData>();
 	public List<Item> _itemList = new List<Item>();
 }
@@ -59,6 +60,7 @@ public class WWWReportWorldCamp2 : WWWData
 
 		_outputParam._camp._endTime = _outputParam._camp._endTimeDouble < 1 ? new DateTime() : new DateTime(1970, 1, 1).AddMilliseconds(_outputParam._camp._endTimeDouble);
 		Global.Instance._GameData._exploreActionPoint = _outputParam._exploreActionPoint;
+		Global.Instance._GameData._exploreActionPointUpdateTime = _outputParam._exploreActionPointUpdateTimeDouble < 1 ? new DateTime() : new DateTime(1970, 1, 1).AddMilliseconds(_outputParam._exploreActionPointUpdateTimeDouble);
 		Global.Instance._GameData._inventory.changeItemListData(_outputParam._itemList);
 		Global.Instance._GameData._inventory.SetWorldCamp(_outputParam._camp);
 

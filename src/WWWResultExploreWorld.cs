@@ -29,6 +29,7 @@ public class ResultExploreWorldParamOutput : WWWParamOutput
 	public bool _isFirstExplore;
 	public int _cash;
 	public int _exploreActionPoint;
+	public double _exploreActionPointUpdateTimeDouble;
 	public GetWorldPramOutPutData _data = new GetWorldPramOutPutData();
 	public List<ItemReportTownPramOutPutData> _resultItemList = new List<ItemReportTownPramOutPutData>();
 	public List<Item> _itemList = new List<Item>();
@@ -94,6 +95,7 @@ public class WWWResultExploreWorld : WWWData
 
 		Global.Instance._GameData._cash = _outputParam._cash;
 		Global.Instance._GameData._exploreActionPoint = _outputParam._exploreActionPoint;
+		Global.Instance._GameData._exploreActionPointUpdateTime = _outputParam._exploreActionPointUpdateTimeDouble < 1 ? new DateTime() : new DateTime(1970, 1, 1).AddMilliseconds(_outputParam._exploreActionPointUpdateTimeDouble);
 		Global.Instance._GameData._inventory.changeItemListData(_outputParam._itemList);
 		Global.Instance._GameData._inventory.SetWorld(_outputParam._data);
 		SceneDirector.Instance.UpdateMoneyInfo();

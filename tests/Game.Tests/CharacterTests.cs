@@ -32,14 +32,13 @@ public class CharacterTests
 		TestGame.Press(Card(info.getCharacterList(), 0).GetComponent<UIButton>());
 		Assert.Equal("LV.1. Kato", info.transform.Find("Info/TopLabel/Name").GetComponent<UILabel>().text);
 
-		// The guest starts without gold; level 1 → 2 costs 10 (characterUpgradePrice, job grade 1).
-		Global.Instance._GameData._gold = 1000;
+		// Level 1 → 2 costs 10 of the guest's 5000 gold (characterUpgradePrice, job grade 1).
 		info.Message(TestGame.Button(info.gameObject, "Upgrade"));
 		PopupCharacterUpgrade upgrade = TownTests.Popup<PopupCharacterUpgrade>(PopupManager.PopupType.CharacterUpgrade);
 		upgrade.Message(TestGame.Button(upgrade.gameObject, "Upgrade"));
 		Assert.True(TestGame.RunUntil(() => Global.Instance.GetInventory().GetCharacterData(4)._level == 2), "no upgrade");
 
-		Assert.Equal(990, Global.Instance._GameData._gold);
+		Assert.Equal(4990, Global.Instance._GameData._gold);
 		Assert.Equal("2", upgrade.transform.Find("BeforeInfo/TopLabel/Level").GetComponent<UILabel>().text);
 		Assert.Equal("3", upgrade.transform.Find("AfterInfo/TopLabel/Level").GetComponent<UILabel>().text);
 		Assert.Empty(EngineLoop.Errors);
@@ -133,44 +132,54 @@ public class CharacterTests
 	[Fact]
 	public void CharacterUpgradeIsRefusedWithoutGoldAndAtMaxLevel()
 	{
-		PopupCharacterInfo info = OpenCharacterInfo();
-		TestGame.Press(Card(info.getCharacterList(), 0).GetComponent<UIButton>());
-		info.Message(TestGame.Button(info.gameObject, "Upgrade"));
-		PopupCharacterUpgrade upgrade = TownTests.Popup<PopupCharacterUpgrade>(PopupManager.PopupType.CharacterUpgrade);
-		Global.Instance._GameData._gold = 0;
-		upgrade.Message(TestGame.Button(upgrade.gameObject, "Upgrade"));
-		TestGame.RunFrames(30);
-		Assert.Equal(1, Global.Instance.GetInventory().GetCharacterData(4)._level);
-		upgrade.Message(TestGame.Button(upgrade.gameObject, "Close"));
-		TestGame.RunFrames(30);
+		using (new TestGame.Replies(TestGame.Record("\"_gold\":0")))
+		{
+			PopupCharacterInfo info = OpenCharacterInfo();
+			TestGame.Press(Card(info.getCharacterList(), 0).GetComponent<UIButton>());
+			info.Message(TestGame.Button(info.gameObject, "Upgrade"));
+			PopupCharacterUpgrade upgrade = TownTests.Popup<PopupCharacterUpgrade>(PopupManager.PopupType.CharacterUpgrade);
+			upgrade.Message(TestGame.Button(upgrade.gameObject, "Upgrade"));
+			TestGame.RunFrames(30);
+			Assert.Equal(1, Global.Instance.GetInventory().GetCharacterData(4)._level);
+			upgrade.Message(TestGame.Button(upgrade.gameObject, "Close"));
+			TestGame.RunFrames(30);
 
-		// Grade 1 ends at level 10 (characterGrade maxLevel).
-		Global.Instance.GetInventory().GetCharacterData(4)._level = 10;
-		info.Message(TestGame.Button(info.gameObject, "Upgrade"));
-		Assert.Null(PopupManager.Instance.GetPopupScript<PopupCharacterUpgrade>(PopupManager.PopupType.CharacterUpgrade));
-		Assert.Empty(EngineLoop.Errors);
+			// Grade 1 ends at level 10 (characterGrade maxLevel).
+			Global.Instance.GetInventory().GetCharacterData(4)._level = 10;
+			info.Message(TestGame.Button(info.gameObject, "Upgrade"));
+			Assert.Null(PopupManager.Instance.GetPopupScript<PopupCharacterUpgrade>(PopupManager.PopupType.CharacterUpgrade));
+			Assert.Empty(EngineLoop.Errors);
+		}
 	}
 
 	[Fact]
 	public void PromotionNeedsItsCostAndTakesTheGradeFromTheReply()
 	{
-		PopupCharacterInfo info = OpenCharacterInfo();
-		TestGame.Press(Card(info.getCharacterList(), 0).GetComponent<UIButton>());
-		info.Message(TestGame.Button(info.gameObject, "Promotion"));
-		PopupCharacterPromotion promotion = TownTests.Popup<PopupCharacterPromotion>(PopupManager.PopupType.CharacterPromotion);
+		// Grade 2 costs 200 gold and two of item 3101: refused with 199 gold.
+		PopupCharacterPromotion promotion;
+		using (new TestGame.Replies(TestGame.Record("\"_gold\":199")))
+		{
+			promotion = OpenPromotion();
+			promotion.Message(TestGame.Button(promotion.gameObject, "Promotion"));
+			TestGame.RunFrames(30);
+			Assert.Equal(1, Global.Instance.GetInventory().GetCharacterData(4)._grade);
+		}
 
-		// Grade 2 costs 200 gold and two of item 3101: refused without the gold.
-		Global.Instance._GameData._gold = 0;
-		promotion.Message(TestGame.Button(promotion.gameObject, "Promotion"));
-		TestGame.RunFrames(30);
-		Assert.Equal(1, Global.Instance.GetInventory().GetCharacterData(4)._grade);
-
-		Global.Instance._GameData._gold = 1000;
+		promotion = OpenPromotion();
 		promotion.Message(TestGame.Button(promotion.gameObject, "Promotion"));
 		Assert.True(TestGame.RunUntil(() => Global.Instance.GetInventory().GetCharacterData(4)._grade == 2), "no promotion");
 		Assert.Equal(8L, Global.Instance.GetInventory().GetItemCount(3101));
-		Assert.Equal(800, Global.Instance._GameData._gold);
+		Assert.Equal(4800, Global.Instance._GameData._gold);
 		Assert.Empty(EngineLoop.Errors);
+	}
+
+	// The promotion popup of the guest's first character, from the start.
+	private static PopupCharacterPromotion OpenPromotion()
+	{
+		PopupCharacterInfo info = OpenCharacterInfo();
+		TestGame.Press(Card(info.getCharacterList(), 0).GetComponent<UIButton>());
+		info.Message(TestGame.Button(info.gameObject, "Promotion"));
+		return TownTests.Popup<PopupCharacterPromotion>(PopupManager.PopupType.CharacterPromotion);
 	}
 
 	[Fact]

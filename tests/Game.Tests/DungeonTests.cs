@@ -254,33 +254,35 @@ public class DungeonTests
 	[Fact]
 	public void OtherWorldIsReachedFromTheWorldMap()
 	{
-		TestGame.StartToWorld();
-		Global.Instance._GameData._honorPoint = 1000;
-		// The world's prefab holds its town, as the engine's prefab would.
-		GameObject prefab = ResManager.GetObject("OtherWorld/", "Prefab_OtherWorld_1");
-		prefab.transform.Find("WorldRoot/World/Town").gameObject.AddComponent<CompOtherWorldTown>()._cityID = 1;
-		PressWorldButton("GoOtherWorld");
-		PopupWorldMap map = Popup<PopupWorldMap>(PopupManager.PopupType.WorldMap);
-		UIButton go = TestGame.Button(map.gameObject, "OtherWorld1/GoOtherWorld");
-		Assert.True(go.isEnabled);
-		TestGame.Press(go);
+		using (new TestGame.Replies(TestGame.Record("\"_honorPoint\":1000")))
+		{
+			TestGame.StartToWorld();
+			// The world's prefab holds its town, as the engine's prefab would.
+			GameObject prefab = ResManager.GetObject("OtherWorld/", "Prefab_OtherWorld_1");
+			prefab.transform.Find("WorldRoot/World/Town").gameObject.AddComponent<CompOtherWorldTown>()._cityID = 1;
+			PressWorldButton("GoOtherWorld");
+			PopupWorldMap map = Popup<PopupWorldMap>(PopupManager.PopupType.WorldMap);
+			UIButton go = TestGame.Button(map.gameObject, "OtherWorld1/GoOtherWorld");
+			Assert.True(go.isEnabled);
+			TestGame.Press(go);
 
-		OtherWorldScene scene = null;
-		Assert.True(TestGame.RunUntil(() => (scene = SceneDirector.GetCurScene() as OtherWorldScene) != null, 600));
-		TestGame.RunFrames(30);
-		Assert.Empty(EngineLoop.Errors);
-		Assert.Equal(1, Global.Instance._GameData._otherWorldCityID);
-		Assert.Equal(901, Global.Instance._GameData._otherWorldIdx);
-		UILabel town = scene.GetOtherWorldManager().transform.Find("WorldRoot/World/Town/Info/Label").GetComponent<UILabel>();
-		Assert.Equal(TableManager.String(218001), town.text);
+			OtherWorldScene scene = null;
+			Assert.True(TestGame.RunUntil(() => (scene = SceneDirector.GetCurScene() as OtherWorldScene) != null, 600));
+			TestGame.RunFrames(30);
+			Assert.Empty(EngineLoop.Errors);
+			Assert.Equal(1, Global.Instance._GameData._otherWorldCityID);
+			Assert.Equal(901, Global.Instance._GameData._otherWorldIdx);
+			UILabel town = scene.GetOtherWorldManager().transform.Find("WorldRoot/World/Town/Info/Label").GetComponent<UILabel>();
+			Assert.Equal(TableManager.String(218001), town.text);
 
-		// Closing goes back to the main world and forgets the other one.
-		UIButton close = TestGame.Button(scene._globalMenu.gameObject, "Close");
-		SceneDirector.BuildButtonMessage(scene._globalMenu.gameObject, scene._globalMenu, "Message");
-		TestGame.Press(close);
-		Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is WorldScene, 600));
-		Assert.Equal(0, Global.Instance._GameData._otherWorldID);
-		Assert.Empty(EngineLoop.Errors);
+			// Closing goes back to the main world and forgets the other one.
+			UIButton close = TestGame.Button(scene._globalMenu.gameObject, "Close");
+			SceneDirector.BuildButtonMessage(scene._globalMenu.gameObject, scene._globalMenu, "Message");
+			TestGame.Press(close);
+			Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is WorldScene, 600));
+			Assert.Equal(0, Global.Instance._GameData._otherWorldID);
+			Assert.Empty(EngineLoop.Errors);
+		}
 	}
 
 	[Fact]

@@ -98,9 +98,8 @@ public class EconomyTests
 	public void ShopBuysAnItemForGems()
 	{
 		PopupShop shop = OpenShop(PopupShop.Tab.TabETC);
-		Global.Instance._GameData._cash = 150;
 
-		// Potion pack (10002): 100 gems for 5 potions.
+		// Potion pack (10002): 100 of the guest's 150 gems for 5 potions.
 		BuyCell(shop, "EtcList");
 		Assert.True(TestGame.RunUntil(() => Global.Instance._GameData._cash == 50));
 		Assert.Equal(10, Global.Instance.GetInventory().GetItemCount(3201));
@@ -111,24 +110,26 @@ public class EconomyTests
 	[Fact]
 	public void ShopGrantsNoUnpaidStorePurchaseNorAnUnaffordableOne()
 	{
-		PopupShop shop = OpenShop(PopupShop.Tab.TabCash);
-		long gold = Global.Instance.GetInventory().GetItemCount(3301);
+		using (new TestGame.Replies(TestGame.Record("\"_cash\":99")))
+		{
+			PopupShop shop = OpenShop(PopupShop.Tab.TabCash);
+			long gold = Global.Instance.GetInventory().GetItemCount(3301);
 
-		// Gold pouch (10001) is a store product: the store answers unpaid, so nothing is asked of the server.
-		BuyCell(shop, "CashList");
-		TestGame.RunFrames(30);
-		Assert.Equal(gold, Global.Instance.GetInventory().GetItemCount(3301));
-		Assert.False(MsgBox.Instance.IsMsgBoxOpen());
+			// Gold pouch (10001) is a store product: the store answers unpaid, so nothing is asked of the server.
+			BuyCell(shop, "CashList");
+			TestGame.RunFrames(30);
+			Assert.Equal(gold, Global.Instance.GetInventory().GetItemCount(3301));
+			Assert.False(MsgBox.Instance.IsMsgBoxOpen());
 
-		// Potion pack with 99 gems of 100: refused before the server.
-		Global.Instance._GameData._cash = 99;
-		shop.Message(TestGame.Button(shop.gameObject, "TabETC/Off"));
-		BuyCell(shop, "EtcList");
-		Assert.Equal(TableManager.String(53503), LastBoxText());
-		TestGame.RunFrames(30);
-		Assert.Equal(99, Global.Instance._GameData._cash);
-		Assert.Equal(5, Global.Instance.GetInventory().GetItemCount(3201));
-		Assert.Empty(EngineLoop.Errors);
+			// Potion pack with 99 gems of 100: refused before the server.
+			shop.Message(TestGame.Button(shop.gameObject, "TabETC/Off"));
+			BuyCell(shop, "EtcList");
+			Assert.Equal(TableManager.String(53503), LastBoxText());
+			TestGame.RunFrames(30);
+			Assert.Equal(99, Global.Instance._GameData._cash);
+			Assert.Equal(5, Global.Instance.GetInventory().GetItemCount(3201));
+			Assert.Empty(EngineLoop.Errors);
+		}
 	}
 
 	// The text of the instant message last shown.
@@ -140,48 +141,52 @@ public class EconomyTests
 	[Fact]
 	public void PubRefreshesWhenDueAndRefusesAHireOrARefreshItCannotPay()
 	{
-		TestGame.StartToWorld();
-		Inventory inventory = Global.Instance.GetInventory();
-		inventory.setPubListData(new System.Collections.Generic.List<GetPubPramOutPutData>(), Inventory.ServerNow().AddMinutes(-1));
+		using (new TestGame.Replies(TestGame.Record("\"_cash\":0")))
+		{
+			TestGame.StartToWorld();
+			Inventory inventory = Global.Instance.GetInventory();
+			inventory.setPubListData(new System.Collections.Generic.List<GetPubPramOutPutData>(), Inventory.ServerNow().AddMinutes(-1));
 
-		// A due refresh is asked for free when the pub opens; the empty pub refuses a hire meanwhile.
-		PopupPub popup = PopupManager.Instance.Show<PopupPub>(PopupManager.PopupType.Pub, Define.PopupAnimation.Open);
-		popup.InitPopup();
-		popup.Message(TestGame.Button(popup.gameObject, "CharacterGetBtn"));
-		Assert.Equal(TableManager.String(53528), LastInstantText());
-		Assert.True(TestGame.RunUntil(() => inventory.GetPub(1) != null));
-		Assert.Equal(1004, inventory.GetPub(1)._id);
-		Assert.Equal(TableManager.String(TableManager.Instance.GetDesignCharacter(1004)._name), popup.transform.Find("Infomation/On/Name/Label").GetComponent<UILabel>().text);
+			// A due refresh is asked for free when the pub opens; the empty pub refuses a hire meanwhile.
+			PopupPub popup = PopupManager.Instance.Show<PopupPub>(PopupManager.PopupType.Pub, Define.PopupAnimation.Open);
+			popup.InitPopup();
+			popup.Message(TestGame.Button(popup.gameObject, "CharacterGetBtn"));
+			Assert.Equal(TableManager.String(53528), LastInstantText());
+			Assert.True(TestGame.RunUntil(() => inventory.GetPub(1) != null));
+			Assert.Equal(1004, inventory.GetPub(1)._id);
+			Assert.Equal(TableManager.String(TableManager.Instance.GetDesignCharacter(1004)._name), popup.transform.Find("Infomation/On/Name/Label").GetComponent<UILabel>().text);
 
-		// A paid refresh with too few gems offers the cash shop.
-		Global.Instance._GameData._cash = 0;
-		popup.OnUseCash();
-		Assert.Equal(TableManager.String(60010), LastBoxText());
-		PressBox("Yes");
-		Assert.True(TestGame.RunUntil(() => PopupManager.Instance.GetPopupScript<PopupShop>(PopupManager.PopupType.Shop) != null));
-		Assert.Equal(PopupShop.Tab.TabCash, PopupManager.Instance.GetPopupScript<PopupShop>(PopupManager.PopupType.Shop)._curTab);
-		Assert.Empty(EngineLoop.Errors);
+			// A paid refresh with too few gems offers the cash shop.
+			popup.OnUseCash();
+			Assert.Equal(TableManager.String(60010), LastBoxText());
+			PressBox("Yes");
+			Assert.True(TestGame.RunUntil(() => PopupManager.Instance.GetPopupScript<PopupShop>(PopupManager.PopupType.Shop) != null));
+			Assert.Equal(PopupShop.Tab.TabCash, PopupManager.Instance.GetPopupScript<PopupShop>(PopupManager.PopupType.Shop)._curTab);
+			Assert.Empty(EngineLoop.Errors);
+		}
 	}
 
 	[Fact]
 	public void GachaDrawIsRefusedWhileItsFreeDrawCoolsDownAndGoldIsShort()
 	{
-		PopupShop shop = OpenShop(PopupShop.Tab.TabCharacterGacha);
-		double now = (Inventory.ServerNow() - new System.DateTime(1970, 1, 1)).TotalMilliseconds;
-		Global.Instance.GetInventory().AddCharacterGachaFreeTime(new System.Collections.Generic.List<GetGachaCharacterFreeTimeParamOutputData> { new GetGachaCharacterFreeTimeParamOutputData { _gachaId = 1, _buyTime = now } });
-		shop.RefreshCharacterGachaFreeTime();
-		Global.Instance._GameData._gold = 99;
-		TestGame.RunFrames(2);
+		using (new TestGame.Replies(TestGame.Record("\"_gold\":99")))
+		{
+			PopupShop shop = OpenShop(PopupShop.Tab.TabCharacterGacha);
+			double now = (Inventory.ServerNow() - new System.DateTime(1970, 1, 1)).TotalMilliseconds;
+			Global.Instance.GetInventory().AddCharacterGachaFreeTime(new System.Collections.Generic.List<GetGachaCharacterFreeTimeParamOutputData> { new GetGachaCharacterFreeTimeParamOutputData { _gachaId = 1, _buyTime = now } });
+			shop.RefreshCharacterGachaFreeTime();
+			TestGame.RunFrames(2);
 
-		GameObject gacha = shop.transform.Find("CharacterGachaList/ScrollView/Grid/1").gameObject;
-		Assert.Equal("100", gacha.transform.Find("Cost/Label").GetComponent<UILabel>().text);
-		Assert.True(gacha.transform.Find("FreeTime").gameObject.activeSelf);
-		UIButton draw = gacha.GetComponent<UIButton>();
-		SceneDirector.BuildButtonMessage(gacha, gacha.GetComponent<CompCharacterGacha>(), "Message");
-		TestGame.Press(draw);
-		Assert.Equal(TableManager.String(53503), LastBoxText());
-		Assert.False(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.ShopGatchaConfirm));
-		Assert.Empty(EngineLoop.Errors);
+			GameObject gacha = shop.transform.Find("CharacterGachaList/ScrollView/Grid/1").gameObject;
+			Assert.Equal("100", gacha.transform.Find("Cost/Label").GetComponent<UILabel>().text);
+			Assert.True(gacha.transform.Find("FreeTime").gameObject.activeSelf);
+			UIButton draw = gacha.GetComponent<UIButton>();
+			SceneDirector.BuildButtonMessage(gacha, gacha.GetComponent<CompCharacterGacha>(), "Message");
+			TestGame.Press(draw);
+			Assert.Equal(TableManager.String(53503), LastBoxText());
+			Assert.False(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.ShopGatchaConfirm));
+			Assert.Empty(EngineLoop.Errors);
+		}
 	}
 
 	[Fact]
@@ -228,7 +233,6 @@ public class EconomyTests
 	public void AuctionBuysTheSelectedListing()
 	{
 		PopupAuction auction = OpenAuctionBuyTab();
-		Global.Instance._GameData._gold = 5000;
 		long swords = Global.Instance.GetInventory().GetItemCount(3001);
 
 		// The first listing (701, an iron sword for 300) is selected; Buy asks, Ok buys.
@@ -244,31 +248,31 @@ public class EconomyTests
 	[Fact]
 	public void AuctionRefusesOwnOrUnaffordableListingsAndPagesPastTheLast()
 	{
-		PopupAuction auction = OpenAuctionBuyTab();
-		Transform rows = auction.transform.Find("PositionList");
-		UIButton buy = TestGame.Button(auction.gameObject, "Info/Buy");
+		using (new TestGame.Replies(TestGame.Record("\"_gold\":299")))
+		{
+			PopupAuction auction = OpenAuctionBuyTab();
+			Transform rows = auction.transform.Find("PositionList");
+			UIButton buy = TestGame.Button(auction.gameObject, "Info/Buy");
 
-		Global.Instance._GameData._gold = 299;
-		auction.Message(buy);
-		Assert.Equal(TableManager.String(54503), LastInstantText());
+			auction.Message(buy);
+			Assert.Equal(TableManager.String(54503), LastInstantText());
 
-		// Listing 703 is the player's own.
-		auction.Message(rows.GetChild(2).Find("Info").GetComponent<UIButton>());
-		auction.Message(buy);
-		Assert.Equal(TableManager.String(54514), LastInstantText());
-		Assert.False(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.BuySell));
+			// Listing 703 is the player's own.
+			auction.Message(rows.GetChild(2).Find("Info").GetComponent<UIButton>());
+			auction.Message(buy);
+			Assert.Equal(TableManager.String(54514), LastInstantText());
+			Assert.False(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.BuySell));
 
-		auction.Message(TestGame.Button(auction.gameObject, "Page/Next/Button"));
-		Assert.Equal(TableManager.String(53587), LastInstantText());
-		Assert.Empty(EngineLoop.Errors);
+			auction.Message(TestGame.Button(auction.gameObject, "Page/Next/Button"));
+			Assert.Equal(TableManager.String(53587), LastInstantText());
+			Assert.Empty(EngineLoop.Errors);
+		}
 	}
 
 	[Fact]
 	public void ExpeditionMatchesARivalAndLoadsTheirWorld()
 	{
 		TestGame.StartToWorld();
-		Global.Instance._GameData._gold = 5000;
-		Global.Instance._GameData._actionPoint = 10;
 		PressMenu("Background/Expedition");
 		PopupExpedition popup = PopupManager.Instance.GetPopupScript<PopupExpedition>(PopupManager.PopupType.Expedition);
 		popup.Message(TestGame.Button(popup.gameObject, "Search"));
@@ -291,27 +295,33 @@ public class EconomyTests
 	[Fact]
 	public void ExpeditionIsRefusedWithoutTicketsOrGold()
 	{
+		using (new TestGame.Replies(TestGame.Record("\"_actionPoint\":0")))
+		{
+			PopupExpedition popup = OpenExpedition();
+			popup.Message(TestGame.Button(popup.gameObject, "Search"));
+			Assert.Equal(TableManager.String(62201), LastBoxText());
+		}
+
+		using (new TestGame.Replies(TestGame.Record("\"_gold\":5")))
+		{
+			PopupExpedition popup = OpenExpedition();
+			Assert.Equal(Color.red, popup.transform.Find("Search/Cost").GetComponent<UILabel>().color);
+			popup.Message(TestGame.Button(popup.gameObject, "Search"));
+			Assert.Equal(TableManager.String(62202), LastBoxText());
+
+			TestGame.RunFrames(30);
+			Assert.False(Global.Instance._GameData._expeditionInfo._isExpedition);
+			Assert.Equal(5, Global.Instance._GameData._gold);
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	private static PopupExpedition OpenExpedition()
+	{
 		TestGame.StartToWorld();
 		PopupExpedition popup = PopupManager.Instance.Show<PopupExpedition>(PopupManager.PopupType.Expedition, Define.PopupAnimation.Open);
 		popup.InitPopup();
-		UIButton search = TestGame.Button(popup.gameObject, "Search");
-
-		Global.Instance._GameData._gold = 5000;
-		Global.Instance._GameData._actionPoint = 0;
-		popup.Message(search);
-		Assert.Equal(TableManager.String(62201), LastBoxText());
-
-		Global.Instance._GameData._actionPoint = 10;
-		Global.Instance._GameData._gold = 5;
-		popup.InitPopup();
-		Assert.Equal(Color.red, popup.transform.Find("Search/Cost").GetComponent<UILabel>().color);
-		popup.Message(search);
-		Assert.Equal(TableManager.String(62202), LastBoxText());
-
-		TestGame.RunFrames(30);
-		Assert.False(Global.Instance._GameData._expeditionInfo._isExpedition);
-		Assert.Equal(5, Global.Instance._GameData._gold);
-		Assert.Empty(EngineLoop.Errors);
+		return popup;
 	}
 
 	[Fact]
@@ -341,7 +351,6 @@ public class EconomyTests
 	public void AuctionClosesUnderMaintenanceAndAFailedBuyChangesNothing()
 	{
 		PopupAuction auction = OpenAuctionBuyTab();
-		Global.Instance._GameData._gold = 5000;
 
 		// A buy the server refuses: the money stays, the list is asked again.
 		Transform rows = auction.transform.Find("PositionList");

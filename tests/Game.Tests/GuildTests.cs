@@ -28,7 +28,6 @@ public class GuildTests
 	public void GuildlessPlayerSearchesThenFoundsAGuild()
 	{
 		TestGame.StartToWorld();
-		Global.Instance._GameData._gold = 5000;
 
 		// No guild: the menu's guild button opens the search, listing the server's guilds.
 		PressMenu("Guild");
@@ -60,13 +59,9 @@ public class GuildTests
 	[Fact]
 	public void GuildFoundingIsRefusedForABadNameOrTooLittleGold()
 	{
-		TestGame.StartToWorld();
-		Global.Instance._GameData._gold = 5000;
-		PopupGuildCreate create = PopupManager.Instance.Show<PopupGuildCreate>(PopupManager.PopupType.GuildCreate, Define.PopupAnimation.Open);
-		create.InitPopup();
+		PopupGuildCreate create = OpenGuildCreate();
 		UIInput input = create.transform.Find("NameInput").GetComponent<UIInput>();
 		UIButton ok = TestGame.Button(create.gameObject, "OK");
-
 		create.Message(ok);
 		Assert.Equal(TableManager.String(60402), InstanceMsg.Instance.getLastPanel().GetComponentInChildren<UILabel>(true).text);
 		input.value = "F";
@@ -75,14 +70,27 @@ public class GuildTests
 		input.value = "Fal cons";
 		create.Message(ok);
 		Assert.Equal(TableManager.String(60405), MsgBoxText());
-		input.value = "Falcons";
-		Global.Instance._GameData._gold = 999;
-		create.Message(ok);
-		Assert.Equal(TableManager.String(53503), InstanceMsg.Instance.getLastPanel().GetComponentInChildren<UILabel>(true).text);
 
-		TestGame.RunFrames(30);
-		Assert.Equal(0, Global.Instance._GameData._guildId);
-		Assert.Empty(EngineLoop.Errors);
+		// A guild costs 1000 gold.
+		using (new TestGame.Replies(TestGame.Record("\"_gold\":999")))
+		{
+			create = OpenGuildCreate();
+			create.transform.Find("NameInput").GetComponent<UIInput>().value = "Falcons";
+			create.Message(TestGame.Button(create.gameObject, "OK"));
+			Assert.Equal(TableManager.String(53503), InstanceMsg.Instance.getLastPanel().GetComponentInChildren<UILabel>(true).text);
+
+			TestGame.RunFrames(30);
+			Assert.Equal(0, Global.Instance._GameData._guildId);
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	private static PopupGuildCreate OpenGuildCreate()
+	{
+		TestGame.StartToWorld();
+		PopupGuildCreate create = PopupManager.Instance.Show<PopupGuildCreate>(PopupManager.PopupType.GuildCreate, Define.PopupAnimation.Open);
+		create.InitPopup();
+		return create;
 	}
 
 	private static string MsgBoxText()
@@ -174,7 +182,6 @@ public class GuildTests
 	public void CampIsBuiltFromTheCampShopAndTakenDown()
 	{
 		TestGame.StartToWorld();
-		Global.Instance._GameData._gold = 5000;
 		PopupCampShop shop = PopupManager.Instance.Show<PopupCampShop>(PopupManager.PopupType.CampShop, Define.PopupAnimation.Open, true);
 		shop.InitPopup(1);
 
@@ -213,7 +220,6 @@ public class GuildTests
 	public void SuppressorIsBuiltFromTheCampShopAndTakenDown()
 	{
 		TestGame.StartToWorld();
-		Global.Instance._GameData._gold = 5000;
 		PopupCampShop shop = PopupManager.Instance.Show<PopupCampShop>(PopupManager.PopupType.CampShop, Define.PopupAnimation.Open, true);
 		shop.InitPopup(1);
 		Assert.True(shop.transform.Find("TabETC").gameObject.activeSelf);
@@ -294,7 +300,6 @@ public class GuildTests
 	public void GuildRepliesRefusingAProhibitedNameOrChatShowItAndChangeNothing()
 	{
 		TestGame.StartToWorld();
-		Global.Instance._GameData._guildId = 0;
 		PopupGuildCreate create = PopupManager.Instance.Show<PopupGuildCreate>(PopupManager.PopupType.GuildCreate, Define.PopupAnimation.Open);
 		create.InitPopup();
 

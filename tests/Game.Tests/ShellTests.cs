@@ -55,44 +55,13 @@ public class ShellTests
 		Input.SetTouches();
 	}
 
-	// The server stand-in answers from a copy of its data with these replies put in, until disposed.
-	private sealed class Replies : IDisposable
-	{
-		private readonly string _folder = Path.Combine(Path.GetTempPath(), "shell-replies-" + Guid.NewGuid().ToString("N"));
-
-		public Replies(params (string path, string json)[] replies)
-		{
-			// The server runs once Begin has started it.
-			TestGame.Begin();
-			string data = Path.Combine(TestGame.RootFolder, "stubs", "GameServer", "data");
-			foreach (string file in Directory.GetFiles(data, "*", SearchOption.AllDirectories))
-			{
-				string copy = Path.Combine(_folder, Path.GetRelativePath(data, file));
-				Directory.CreateDirectory(Path.GetDirectoryName(copy));
-				File.Copy(file, copy);
-			}
-			foreach ((string path, string json) in replies)
-			{
-				string file = Path.Combine(_folder, path + ".json");
-				Directory.CreateDirectory(Path.GetDirectoryName(file));
-				File.WriteAllText(file, json);
-			}
-			GameServer.Server.Start(GameServer.Server.Port, _folder);
-		}
-
-		public void Dispose()
-		{
-			GameServer.Server.Start(GameServer.Server.Port, Path.Combine(TestGame.RootFolder, "stubs", "GameServer", "data"));
-			Directory.Delete(_folder, true);
-		}
-	}
 	#endregion
 
 	#region Intro and tutorials
 	[Fact]
 	public void ANewPlayerPlaysTheIntroAndItsTutorialThenComesToTheWorld()
 	{
-		using (new Replies(("content/account/getTutorial", "{\"_result\":1,\"_listData\":[34]}")))
+		using (new TestGame.Replies(("content/account/getTutorial", "{\"_result\":1,\"_listData\":[34]}")))
 		{
 			TestGame.Begin();
 			SceneDirector.ChangeScene("Title");
@@ -342,7 +311,7 @@ public class ShellTests
 	{
 		PopupNameInput popup;
 		UIInput input;
-		using (new Replies(("content/account/changeName", "{\"_result\":4}")))
+		using (new TestGame.Replies(("content/account/changeName", "{\"_result\":4}")))
 		{
 			TestGame.StartToWorld();
 			popup = PopupManager.Instance.Show<PopupNameInput>(PopupManager.PopupType.NameInput);
@@ -463,10 +432,8 @@ public class ShellTests
 		Assert.False(subMenus.Find("Domain").gameObject.activeSelf);
 
 		GlobalTop top = scene._globalTop;
-		Global.Instance._GameData._gold = 1234567;
-		top.UpdateTop();
 		Assert.Equal("Guest", top.transform.Find("Background/Name").GetComponent<UILabel>().text);
-		Assert.Equal("1,234,567", top.transform.Find("Background/Money/Count").GetComponent<UILabel>().text);
+		Assert.Equal("5,000", top.transform.Find("Background/Money/Count").GetComponent<UILabel>().text);
 
 		Press(top.gameObject, top, "Background/Cash");
 		Assert.Equal(PopupShop.Tab.TabCash, Global.Instance._GameData._initShopTab);
@@ -559,7 +526,7 @@ public class ShellTests
 	[Fact]
 	public void ARefusedGameDataReplyStopsTheStartAtCheckNet()
 	{
-		using (new Replies(("content/character/getCharacter", "{\"_result\":2}")))
+		using (new TestGame.Replies(("content/character/getCharacter", "{\"_result\":2}")))
 		{
 			TestGame.Begin();
 			SceneDirector.ChangeScene("Title");

@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Text.Json.Nodes;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -53,6 +55,54 @@ public static class TestGame
 	private static void Forget(Type singleton)
 	{
 		singleton.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+	}
+
+	/// <summary>
+	/// The guest's connect reply with these of its fields changed, e.g. "\"_gold\":0".
+	/// </summary>
+	public static (string path, string json) Record(string fields)
+	{
+		string path = "content/user/connect";
+		JsonObject reply = (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(RootFolder, "stubs", "GameServer", "data", path + ".json")));
+		foreach (KeyValuePair<string, JsonNode> field in (JsonObject)JsonNode.Parse("{" + fields + "}"))
+		{
+			reply[field.Key] = field.Value == null ? null : field.Value.DeepClone();
+		}
+		return (path, reply.ToJsonString());
+	}
+
+	/// <summary>
+	/// The server stand-in answers from a copy of its data with these replies put in, until disposed.
+	/// </summary>
+	public sealed class Replies : IDisposable
+	{
+		private readonly string _folder = Path.Combine(Path.GetTempPath(), "replies-" + Guid.NewGuid().ToString("N"));
+
+		public Replies(params (string path, string json)[] replies)
+		{
+			// The server runs once Begin has started it.
+			Begin();
+			string data = Path.Combine(RootFolder, "stubs", "GameServer", "data");
+			foreach (string file in Directory.GetFiles(data, "*", SearchOption.AllDirectories))
+			{
+				string copy = Path.Combine(_folder, Path.GetRelativePath(data, file));
+				Directory.CreateDirectory(Path.GetDirectoryName(copy));
+				File.Copy(file, copy);
+			}
+			foreach ((string path, string json) in replies)
+			{
+				string file = Path.Combine(_folder, path + ".json");
+				Directory.CreateDirectory(Path.GetDirectoryName(file));
+				File.WriteAllText(file, json);
+			}
+			GameServer.Server.Start(GameServer.Server.Port, _folder);
+		}
+
+		public void Dispose()
+		{
+			GameServer.Server.Start(GameServer.Server.Port, Path.Combine(RootFolder, "stubs", "GameServer", "data"));
+			Directory.Delete(_folder, true);
+		}
 	}
 
 	/// <summary>

@@ -99,39 +99,52 @@ public class TownTests
 	public void WorldTownTileShowsTheTownAndWhenItCanGrow()
 	{
 		TestGame.StartToWorld();
-		WorldScene world = (WorldScene)SceneDirector.GetCurScene();
-		CompTown tile = world._root.GetComponentsInChildren<CompTown>(true)[0];
-		Assert.Equal("Guest Town", tile.transform.Find("Info/Label").GetComponent<UILabel>().text);
-		Assert.False(tile.transform.Find("UpgradeNew").gameObject.activeSelf);
+		Assert.Equal("Guest Town", WorldTownTile().transform.Find("Info/Label").GetComponent<UILabel>().text);
+		TestGame.RunFrames(40);
+		Assert.False(WorldTownTile().transform.Find("UpgradeNew").gameObject.activeSelf);
 
 		// Honor level 2 (100 points) opens town 2: the tile marks it at its next refresh (once a second).
-		Global.Instance._GameData._honorPoint = 100;
-		TestGame.RunFrames(40);
-		Assert.True(tile.transform.Find("UpgradeNew").gameObject.activeSelf);
-		Assert.Empty(EngineLoop.Errors);
+		using (new TestGame.Replies(TestGame.Record("\"_honorPoint\":100")))
+		{
+			TestGame.StartToWorld();
+			TestGame.RunFrames(40);
+			Assert.True(WorldTownTile().transform.Find("UpgradeNew").gameObject.activeSelf);
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	private static CompTown WorldTownTile()
+	{
+		return ((WorldScene)SceneDirector.GetCurScene())._root.GetComponentsInChildren<CompTown>(true)[0];
 	}
 
 	[Fact]
 	public void TownLevelUpNeedsTheNextTownsHonor()
 	{
-		TownScene town = EnterTown();
-		Inventory inventory = Global.Instance.GetInventory();
-		Press(town._root.transform.Find("TownRoot"), town, "TownLevelUp");
-		PopupTownLevelUp popup = Popup<PopupTownLevelUp>(PopupManager.PopupType.TownLevelUp);
-
 		// Town 2 needs honor level 2 (100 points); the guest has none.
-		Global.Instance._GameData._honorPoint = 0;
+		PopupTownLevelUp popup = OpenTownLevelUp();
 		Assert.False(TownScene.ExtendAble());
 		popup.Message(TestGame.Button(popup.gameObject, "LevelUP"));
 		TestGame.RunFrames(30);
-		Assert.Equal(1, inventory.GetTownState(true)._townId);
+		Assert.Equal(1, Global.Instance.GetInventory().GetTownState(true)._townId);
 
-		Global.Instance._GameData._honorPoint = 100;
-		Assert.True(TownScene.ExtendAble());
-		popup.Message(TestGame.Button(popup.gameObject, "LevelUP"));
-		Assert.True(TestGame.RunUntil(() => inventory.GetTownState(true)._townId == 2), "no town level up");
-		Assert.Equal(0L, inventory.GetItemCount(3301));
-		Assert.Empty(EngineLoop.Errors);
+		using (new TestGame.Replies(TestGame.Record("\"_honorPoint\":100")))
+		{
+			popup = OpenTownLevelUp();
+			Inventory inventory = Global.Instance.GetInventory();
+			Assert.True(TownScene.ExtendAble());
+			popup.Message(TestGame.Button(popup.gameObject, "LevelUP"));
+			Assert.True(TestGame.RunUntil(() => inventory.GetTownState(true)._townId == 2), "no town level up");
+			Assert.Equal(0L, inventory.GetItemCount(3301));
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	private static PopupTownLevelUp OpenTownLevelUp()
+	{
+		TownScene town = EnterTown();
+		Press(town._root.transform.Find("TownRoot"), town, "TownLevelUp");
+		return Popup<PopupTownLevelUp>(PopupManager.PopupType.TownLevelUp);
 	}
 
 	[Fact]
