@@ -568,7 +568,8 @@ public partial class TableManager
     }
 
     /// <summary>
-    /// A key that is not a language id is logged and shown as it is.
+    /// A number is a language id; a text key is the id of a row that names it. A key with no row is
+    /// logged and shown as it is.
     /// </summary>
     public static string String(string key)
     {
@@ -576,6 +577,12 @@ public partial class TableManager
         if (int.TryParse(key, out index))
         {
             return String(index);
+        }
+
+        DesignLanguage temp = null;
+        if (Instance._dicDesignLanguageKey.TryGetValue(key, out temp))
+        {
+            return temp._string;
         }
 
         Instance.NoData(System.Reflection.MethodBase.GetCurrentMethod().Name, key);

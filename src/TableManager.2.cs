@@ -23,6 +23,7 @@ public partial class TableManager
     /// </summary>
     public List<DesignGuildVote> _lstGuildVote;
     private Dictionary<int, DesignLanguage> _dicDesignLanguage;
+    private Dictionary<string, DesignLanguage> _dicDesignLanguageKey;
     private Dictionary<int, DesignMonster> _dicDesignMonster;
     /// <summary>
     /// The list and _dicDesignMonster are separate stores. A monster is in both only if it is added
@@ -303,6 +304,7 @@ public partial class TableManager
         this._dicDesignGameConfig = new Dictionary<string, DesignGameConfig>();
         this._lstGuildVote = new List<DesignGuildVote>();
         this._dicDesignLanguage = new Dictionary<int, DesignLanguage>();
+        this._dicDesignLanguageKey = new Dictionary<string, DesignLanguage>();
         this._dicDesignMonster = new Dictionary<int, DesignMonster>();
         this._lstDesignMonster = new List<DesignMonster>();
         this._dicDesignMonsterFromAttribute = new Dictionary<int, List<DesignMonster>>();

@@ -324,14 +324,19 @@ public partial class TableManager
         XmlNodeList langNodeList = rootNode.ChildNodes;
 
         _dicDesignLanguage.Clear();
+        _dicDesignLanguageKey.Clear();
         foreach (XmlNode subNode in langNodeList)
         {
             DesignLanguage Temp = new DesignLanguage();
 
-            Temp._index = UtilXml.GetAttrVal_I(subNode, "id");
             Temp._string = UtilXml.GetAttrVal_S(subNode, "value");
+            // A row whose id is a text key (UI_TOWN_652), not a number, is for String(string).
+            if (false == UtilXml.GetAttrVal_I(subNode, "id", out Temp._index))
+            {
+                _dicDesignLanguageKey[UtilXml.GetAttrVal_S(subNode, "id")] = Temp;
+            }
             // The first occurrence of an id is kept, and later duplicates are only logged.
-            if (false == _dicDesignLanguage.ContainsKey(Temp._index))
+            else if (false == _dicDesignLanguage.ContainsKey(Temp._index))
             {
                 _dicDesignLanguage.Add(Temp._index, Temp);
             }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -244,6 +245,43 @@ public class ShellTests
 		{
 			Option.SetLanguage(before);
 		}
+	}
+
+	[Fact]
+	public void EveryStringIdAndKeyThatTheCodeNamesHasItsText()
+	{
+		TestGame.Begin();
+		SceneDirector.ChangeScene("Test");
+		Assert.True(TestGame.RunUntil(() => TableManager.Instance._isLoaded), "the tables did not load");
+
+		// String(n), AddMsg(n, ...), MsgBox.Instance.Show(type, n, ...), also as "cond ? n : m", and String("KEY").
+		Regex idCall = new Regex(@"(?:TableManager\.String|(?<![\w.])String|AddMsg|MsgBox\.Instance\.Show\s*\([^,()]+,)\s*\(?\s*(?:/\*.*?\*/)?\s*(?:\(?[^()?;,]*\)?\s*\?\s*)?(\d+)\s*(?::\s*(\d+)\s*)?\)?\s*[,)]");
+		Regex keyCall = new Regex(@"TableManager\.String\(""(\w+)""\)");
+		List<string> missing = new List<string>();
+		int count = 0;
+		foreach (string file in Directory.GetFiles(Path.Combine(TestGame.RootFolder, "src"), "*.cs", SearchOption.AllDirectories))
+		{
+			foreach (string line in File.ReadLines(file))
+			{
+				if (line.TrimStart().StartsWith("//"))
+					continue;
+				foreach (Match m in idCall.Matches(line))
+				{
+					for (int g = 1; g <= 2 && m.Groups[g].Success; g++, count++)
+					{
+						if (TableManager.String(int.Parse(m.Groups[g].Value)).Length == 0)
+							missing.Add(m.Groups[g].Value);
+					}
+				}
+				foreach (Match m in keyCall.Matches(line))
+				{
+					if (TableManager.String(m.Groups[1].Value) == m.Groups[1].Value)
+						missing.Add(m.Groups[1].Value);
+				}
+			}
+		}
+		Assert.True(1000 < count, "the scan found too few calls");
+		Assert.Empty(missing);
 	}
 	#endregion
 
