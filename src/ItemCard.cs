@@ -77,6 +77,23 @@ public class ItemCard : BaseCard
 		setChild("New", _data._isNew);
 	}
 
+	/// <summary>
+	/// A card of the sell list held long enough makes its sell copy, which grows to its end scale by
+	/// scaleTime and is dragged onto the sell area; the copy removes itself on release.
+	/// </summary>
+	protected override void duplicateCard(bool isValid, float scaleTime)
+	{
+		if (isValid == false || _cardType != CardType.Item_Sell_SelectItem)
+			return;
+
+		ItemSellDuplicate duplicate = GetComponent<ItemSellDuplicate>();
+		if (duplicate == null)
+			duplicate = gameObject.AddComponent<ItemSellDuplicate>();
+		duplicate._data = _data as Item;
+		duplicate.Copy(new Vector3(1.2f, 1.2f, 0f));
+		duplicate.updateScale(scaleTime);
+	}
+
 	public override void Select(bool isSelect)
 	{
 		setChild("Select", isSelect);

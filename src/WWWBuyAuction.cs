@@ -65,6 +65,8 @@ public class WWWBuyAuction : WWWData
 		PopupAuction popup = PopupManager.Instance.GetPopupScript<PopupAuction>(PopupManager.PopupType.Auction);
 		if (null != popup)
 		{
+			popup.UpdateMoney();
+			popup.UpdateCash();
 			popup.OnCompleteBuy();
 		}
 

@@ -60,6 +60,7 @@ public class WWWCancelAuction : WWWData
 		PopupAuction popup = PopupManager.Instance.GetPopupScript<PopupAuction>(PopupManager.PopupType.Auction);
 		if (null != popup)
 		{
+			popup.UpdateMoney();
 			popup.OnCompleteCancel();
 		}
 

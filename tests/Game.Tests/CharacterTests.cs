@@ -382,4 +382,43 @@ public class CharacterTests
 		TownTests.Popup<PopupSearch>(PopupManager.PopupType.Search);
 		Assert.Empty(EngineLoop.Errors);
 	}
+
+	[Fact]
+	public void ItemSellSellsTheStackDraggedOntoTheSellArea()
+	{
+		TestGame.StartToWorld();
+		// The prefabs as authored: a card is a button with its collider, the sell area a trigger beside the list.
+		ResManager.GetObject("Prefab/Object/", "Prefab_ItemCard").GetComponent<BoxCollider>();
+		Transform area = ResManager.GetObject("Popup/", "Prefab_Popup_ItemSell").transform.Find("SellArea");
+		area.GetComponent<BoxCollider>().isTrigger = true;
+		area.localPosition = new Vector3(1.5f, 0f, 0f);
+		WorldScene world = (WorldScene)SceneDirector.GetCurScene();
+		TownTests.Press(world._globalMenu, world._globalMenu, "Item");
+		PopupItemInfo items = TownTests.Popup<PopupItemInfo>(PopupManager.PopupType.ItemInfo);
+		items.Message(TestGame.Button(items.gameObject, "Sell"));
+		PopupItemSell sell = TownTests.Popup<PopupItemSell>(PopupManager.PopupType.ItemSell);
+		BaseCard card = Card(sell.GetComponentInChildren<ItemList>(), 0);
+		Assert.Equal(104, card._data._idx);
+
+		// Held on the card (the screen's middle) until the copy has grown, dragged onto the area and let go.
+		Input.SetTouches(new Touch { position = new Vector2(640f, 360f) });
+		Send(card, "OnPress", true);
+		TestGame.RunFrames(25);
+		Input.SetTouches(new Touch { position = new Vector2(1180f, 360f) });
+		TestGame.RunFrames(2);
+		Input.SetTouches();
+		Send(card, "OnPress", false);
+		Send(card.GetComponent<ItemSellDuplicate>(), "OnPress", false);
+		TestGame.RunFrames(5);
+
+		// The five small potions sell for 10 each.
+		PopupBuySell confirm = TownTests.Popup<PopupBuySell>(PopupManager.PopupType.BuySell);
+		Assert.Equal("50", confirm.transform.Find("Price/Label2").GetComponent<UILabel>().text);
+		confirm.Message(TestGame.Button(confirm.gameObject, "Ok"));
+		Assert.True(TestGame.RunUntil(() => Global.Instance._GameData._gold == 5050), "not sold");
+		Assert.Null(Global.Instance.GetInventory().GetItemData(104));
+		Assert.NotEqual(104, Card(sell.GetComponentInChildren<ItemList>(), 0)._data._idx);
+		Assert.NotEqual("Small potion", items.transform.Find("Info/Name").GetComponent<UILabel>().text);
+		Assert.Empty(EngineLoop.Errors);
+	}
 }

@@ -242,7 +242,78 @@ public class EconomyTests
 		Assert.True(TestGame.RunUntil(() => Global.Instance._GameData._gold == 4700));
 		Assert.Equal(swords + 1, Global.Instance.GetInventory().GetItemCount(3001));
 		Assert.Equal(TableManager.String(54502), LastBoxText());
+		Assert.Equal("4,700", auction.transform.Find("Money/Count").GetComponent<UILabel>().text);
 		Assert.Empty(EngineLoop.Errors);
+	}
+
+	// The auction opened from the menu on its own-listings tab, with the server's listings in.
+	private static PopupAuction OpenAuctionStateTab()
+	{
+		TestGame.StartToWorld();
+		PressMenu("Auction");
+		PopupAuction auction = PopupManager.Instance.GetPopupScript<PopupAuction>(PopupManager.PopupType.Auction);
+		Transform rows = auction.transform.Find("PositionList");
+		Assert.True(TestGame.RunUntil(() => rows.childCount == 3));
+		auction.Message(TestGame.Button(auction.gameObject, "TabSell/Off"));
+		Assert.True(TestGame.RunUntil(() => rows.childCount == 3 && auction.transform.Find("Info/Cancel").gameObject.activeSelf));
+		return auction;
+	}
+
+	[Fact]
+	public void AuctionPutsThePickedItemUpForThePriceAndCountChosen()
+	{
+		PopupAuction auction = OpenAuctionStateTab();
+		Transform first = auction.transform.Find("PositionList").GetChild(0);
+		auction.Message(TestGame.Button(auction.gameObject, "ItemSellect"));
+		PopupItemInfo items = PopupManager.Instance.GetPopupScript<PopupItemInfo>(PopupManager.PopupType.ItemInfo);
+
+		// The small potions (104, five held) are picked; the server offers 10 each.
+		items.Message(TestGame.Button(items.gameObject, "Sell"));
+		Assert.True(TestGame.RunUntil(() => PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.AuctionSell)));
+		PopupAuctionSell sell = PopupManager.Instance.GetPopupScript<PopupAuctionSell>(PopupManager.PopupType.AuctionSell);
+		UIInput price = sell.transform.Find("Price").GetComponent<UIInput>();
+		UIInput count = sell.transform.Find("Count").GetComponent<UIInput>();
+		Assert.Equal("10", price.value);
+		Assert.Equal("5", count.value);
+
+		// More than are held is refused; two at 12 each are asked, then put up.
+		count.value = "6";
+		sell.Message(TestGame.Button(sell.gameObject, "Sell"));
+		Assert.False(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.BuySell));
+		price.value = "12";
+		count.value = "2";
+		sell.Message(TestGame.Button(sell.gameObject, "Sell"));
+		PopupBuySell confirm = PopupManager.Instance.GetPopupScript<PopupBuySell>(PopupManager.PopupType.BuySell);
+		confirm.Message(TestGame.Button(confirm.gameObject, "Ok"));
+		WWWSellAuction request = WebConnector.Instance.GetComponent<WWWSellAuction>();
+		Assert.Equal(104, request._inputParam._itemIdx);
+		Assert.Equal(2, request._inputParam._itemCount);
+		Assert.Equal(24, request._inputParam._itemPrice);
+
+		// The reply leaves three; the item list and the auction's listings are laid again.
+		Assert.True(TestGame.RunUntil(() => Global.Instance.GetInventory().GetItemData(104)._count == 3));
+		Assert.Equal("3", items.transform.Find("Info/Count").GetComponent<UILabel>().text);
+		Assert.True(TestGame.RunUntil(() => auction.transform.Find("PositionList").childCount == 3 && auction.transform.Find("PositionList").GetChild(0) != first));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void AuctionCancelGivesTheItemBackAndShowsTheRepliedGold()
+	{
+		using (new TestGame.Replies(TestGame.Record("\"_gold\":4000")))
+		{
+			PopupAuction auction = OpenAuctionStateTab();
+			UILabel money = auction.transform.Find("Money/Count").GetComponent<UILabel>();
+			Assert.Equal("4,000", money.text);
+
+			// The first listing (701) is selected; the reply gives back a leather armor (107) and the gold.
+			auction.Message(TestGame.Button(auction.gameObject, "Info/Cancel"));
+			PressBox("Yes");
+			Assert.True(TestGame.RunUntil(() => Global.Instance.GetInventory().GetItemData(107) != null));
+			Assert.Equal("5,000", money.text);
+			Assert.Equal(TableManager.String(54511), LastBoxText());
+			Assert.Empty(EngineLoop.Errors);
+		}
 	}
 
 	[Fact]
