@@ -34,6 +34,8 @@ public class WWWConnect : WWWData
 			return _outputParam;
 		}
 
+		// The requests that the record's setters send (mission progress) go with the session's key.
+		WebConnector.Instance._requestKey = _outputParam._requestKey;
 		GameData gameData = Global.Instance._GameData;
 		gameData._userId = _outputParam._userId;
 		gameData._userName = _outputParam._userName;
@@ -60,7 +62,6 @@ public class WWWConnect : WWWData
 		gameData._guildId = _outputParam._guildId;
 		gameData._guildName = _outputParam._guildName;
 		gameData._createTime = ToTime(_outputParam._createTimeDouble);
-		WebConnector.Instance._requestKey = _outputParam._requestKey;
 
 		if (!string.IsNullOrEmpty(_outputParam._guestId))
 		{
