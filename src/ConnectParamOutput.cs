@@ -29,4 +29,5 @@ public class ConnectParamOutput : WWWParamOutput
 	public int						_guildId;
 	public string					_guildName;
 	public double					_createTimeDouble;
+	public PvpParty					_pvpParty = new PvpParty();
 } // end public class ConnectParamOutput : WWWParamOutput

@@ -479,6 +479,10 @@ public class WWWBattleLoader : WWWLoader
             else if (outData._battleType == Battle.BattleType.Battle_PVP)
             {
                 battleSimulation = new BattlePvp();
+                // The rewards depend on how the match was paid for, which the request carries.
+                WWWBattlePvp pvp = Global.Instance._battleWWWData as WWWBattlePvp;
+                if (pvp != null)
+                    (battleSimulation as BattlePvp)._matchingConsumeType = pvp._inputParam._matchingConsumeType;
             }
             else if (outData._battleType == Battle.BattleType.Battle_PVP_TEST)
             {

@@ -3,11 +3,12 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Ranked PVP battle against a matched user.
+/// Ranked PVP battle against a matched user, and how that match was paid for.
 /// </summary>
 public class BattlePvpParamInput : BattleSimulationParamInput
 {
 	public int _enemyUserId;
+	public PvpMatchingInput.eConsumeType _matchingConsumeType;
 }
 
 /// <summary>

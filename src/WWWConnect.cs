@@ -60,6 +60,7 @@ public class WWWConnect : WWWData
 		gameData._guildId = _outputParam._guildId;
 		gameData._guildName = _outputParam._guildName;
 		gameData._createTime = ToTime(_outputParam._createTimeDouble);
+		gameData._pvpParty = _outputParam._pvpParty;
 		WebConnector.Instance._requestKey = _outputParam._requestKey;
 
 		if (!string.IsNullOrEmpty(_outputParam._guestId))

@@ -137,22 +137,25 @@ public class BattleTests
 	[Fact]
 	public void RefusedBattleReplyStaysInTheWorld()
 	{
-		TestGame.StartToWorld();
-		Global.Instance._battleData = null;
-		WWWBattlePvp pvp = WebConnector.Instance.Add<WWWBattlePvp>();
-		pvp._inputParam._enemyUserId = 2;
-		pvp._inputParam._charIdxList.AddRange(new long[] { 2, 3 });
-		Global.Instance._battleWWWData = pvp;
-		SceneDirector.ChangeScene("Battle");
+		using (new TestGame.Replies(("content/battle/battlePvp", "{\"_result\":2}")))
+		{
+			TestGame.StartToWorld();
+			Global.Instance._battleData = null;
+			WWWBattlePvp pvp = WebConnector.Instance.Add<WWWBattlePvp>();
+			pvp._inputParam._enemyUserId = 2;
+			pvp._inputParam._charIdxList.AddRange(new long[] { 2, 3 });
+			Global.Instance._battleWWWData = pvp;
+			SceneDirector.ChangeScene("Battle");
 
-		// The server refuses the battle: nothing is played and the player is offered the way back.
-		PopupCheckNet checkNet = null;
-		Assert.True(TestGame.RunUntil(() => (checkNet = PopupManager.Instance.GetPopupScript<PopupCheckNet>(PopupManager.PopupType.CheckNet)) != null, 300));
-		Assert.Equal(PopupCheckNet.eState.ChangeScene, checkNet.getState());
-		TestGame.RunFrames(30);
-		Assert.True(SceneDirector.GetCurScene() is WorldScene);
-		Assert.Null(Global.Instance._battleData);
-		Assert.Empty(EngineLoop.Errors);
+			// The server refuses the battle: nothing is played and the player is offered the way back.
+			PopupCheckNet checkNet = null;
+			Assert.True(TestGame.RunUntil(() => (checkNet = PopupManager.Instance.GetPopupScript<PopupCheckNet>(PopupManager.PopupType.CheckNet)) != null, 300));
+			Assert.Equal(PopupCheckNet.eState.ChangeScene, checkNet.getState());
+			TestGame.RunFrames(30);
+			Assert.True(SceneDirector.GetCurScene() is WorldScene);
+			Assert.Null(Global.Instance._battleData);
+			Assert.Empty(EngineLoop.Errors);
+		}
 	}
 
 	[Fact]

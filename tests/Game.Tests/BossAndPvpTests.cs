@@ -92,41 +92,121 @@ public class BossAndPvpTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	private static PopupPvp OpenPvpFromTheWorld()
+	{
+		GlobalMenu menu = ((WorldScene)SceneDirector.GetCurScene())._globalMenu;
+		GameObject button = menu.transform.Find("Background/Pvp").gameObject;
+		SceneDirector.BuildButtonMessage(button, menu, "Message");
+		TestGame.Press(button.GetComponent<UIButton>());
+		return Popup<PopupPvp>(PopupManager.PopupType.Pvp);
+	}
+
+	private static string Text(Component root, string path)
+	{
+		return root.transform.Find(path).GetComponent<UILabel>().text;
+	}
+
 	[Fact]
-	public void FriendlyPvpWithTheOrderFlagShowsTheUserAsPlayerOne()
+	public void RankedMatchByGoldRunsFromTheWorldToTheRankPointsOfTheResult()
 	{
 		TestGame.StartToWorld();
 
-		// The PVP screen shows the rank points the start loaded (getPvpMyRank).
-		PopupPvp screen = PopupManager.Instance.Show<PopupPvp>(PopupManager.PopupType.Pvp, Define.PopupAnimation.Open, true);
-		screen.InitPopup();
-		Assert.Equal("1,000", screen.transform.Find("RankPoint").GetComponent<UILabel>().text);
-		Assert.Equal(100, Global.Instance._GameData._curPvpInfo._rank);
+		// The PVP screen shows the rank points the start loaded (getPvpMyRank); rank 3 plays for 100 gold.
+		PopupPvp screen = OpenPvpFromTheWorld();
+		Assert.Equal("1,000", Text(screen, "RankPoint"));
+		Assert.Equal("100", Text(screen, "Gold/Price"));
+		BattleTests.Click(screen, "Gold");
+		BattleTests.Click(Popup<PopupBuySell>(PopupManager.PopupType.BuySell), "Ok");
 
-		// As a PVP match starts it: against a user, not a monster.
-		Global.Instance._GameData._isBattlePVE = false;
-		WWWBattlePvpFriendShip pvp = WebConnector.Instance.Add<WWWBattlePvpFriendShip>();
-		pvp._inputParam._enemyUserId = 2;
-		pvp._inputParam._charIdxList.AddRange(new long[] { 2, 3 });
-		Global.Instance._battleWWWData = pvp;
-		SceneDirector.ChangeScene("Battle");
+		// The server's opponent, paid for with the gold, is kept among the last opponents.
+		PopupPvpReady ready = Popup<PopupPvpReady>(PopupManager.PopupType.PvpReady);
+		Assert.Equal("Bran", Text(ready, "Enemy/Name"));
+		Assert.Equal(4900, Global.Instance._GameData._gold);
+		Assert.Equal(new long[] { 2 }, Global.Instance._GameData._pvpMatchingQueue);
 
-		// The server fought Bran as player 1 (_order set); the replay swaps the sides so the guest is shown first.
+		// The party saved for PVP fights him.
+		BattleTests.Click(ready, "Battle");
+		WWWBattlePvp sent = Assert.IsType<WWWBattlePvp>(Global.Instance._battleWWWData);
+		Assert.Equal(2, sent._inputParam._enemyUserId);
+		Assert.Equal(PvpMatchingInput.eConsumeType.money, sent._inputParam._matchingConsumeType);
+		Assert.Equal(new long[] { 2, 3 }, sent._inputParam._charIdxList);
+
+		// The result shows the rank points the reply gives: 1,020 after the 20 won.
 		PopupBattleResult result = Popup<PopupBattleResult>(PopupManager.PopupType.BattleResult);
 		Assert.Empty(EngineLoop.Errors);
-		BattleSimulationParamOutput data = Global.Instance._battleData;
-		Assert.Equal(Battle.BattleType.Battle_PVP_FriendShip, data._battleType);
-		Assert.Equal(1, data._player1);
-		Assert.Equal("Guest", result.transform.Find("MyTeam/Name").GetComponent<UILabel>().text);
-		Assert.Equal("Bran", result.transform.Find("EnemyTeam/Name").GetComponent<UILabel>().text);
-		Assert.Equal(2, data._initPlayer1ObjectList.Count);
+		Assert.Equal(Battle.BattleType.Battle_PVP, Global.Instance._battleData._battleType);
+		Assert.Equal(1020, Global.Instance._GameData._curPvpInfo._rankPoint);
+		Assert.Equal(TableManager.String(58023), Text(result, "Reward/RewardTxt1"));
+		Assert.Equal(string.Format(TableManager.String(58561), 1020, 20), Text(result, "Reward/RewardScore1"));
 		Assert.True(WWWCheckBattle.www == null);
-		Assert.True(result.transform.Find("WinFx").gameObject.activeSelf);
-		Assert.False(result.transform.Find("Exp").gameObject.activeSelf);
+	}
 
-		// The damage meter counts from the shown sides too: the guest's party did Bran's slime's 30 hp.
-		BattleDamageMeter meter = data._battleDamageMeter;
-		Assert.Equal(30, meter.GetData(false, 1)._damageNotOver);
-		Assert.Equal(30, meter.GetData(true, 1)._attackNotOver + meter.GetData(true, 2)._attackNotOver);
+	[Fact]
+	public void RankedMatchIsRefusedWithoutTicketsOrGold()
+	{
+		// Tickets spent just now: none has come back yet.
+		double now = (Util.ServerNow() - new System.DateTime(1970, 1, 1)).TotalMilliseconds;
+		using (new TestGame.Replies(TestGame.Record("\"_gold\":99,\"_pvpActionPoint\":0,\"_pvpActionPointUpdateTimeDouble\":" + now)))
+		{
+			TestGame.StartToWorld();
+			PopupPvp screen = OpenPvpFromTheWorld();
+			Assert.Equal("0", Text(screen, "Ticket/Count"));
+			BattleTests.Click(screen, "Ticket");
+			Assert.Equal(TableManager.String(53503), InstanceMsg.Instance.getLastPanel().GetComponentInChildren<UILabel>(true).text);
+
+			BattleTests.Click(screen, "Gold");
+			BattleTests.Click(Popup<PopupBuySell>(PopupManager.PopupType.BuySell), "Ok");
+			Assert.Equal(TableManager.String(58508), InstanceMsg.Instance.getLastPanel().GetComponentInChildren<UILabel>(true).text);
+
+			TestGame.RunFrames(30);
+			Assert.Null(PopupManager.Instance.GetPopupScript<PopupPvpSearching>(PopupManager.PopupType.PvpSearching));
+			Assert.Null(PopupManager.Instance.GetPopupScript<PopupPvpReady>(PopupManager.PopupType.PvpReady));
+			Assert.Equal(99, Global.Instance._GameData._gold);
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	[Fact]
+	public void GuildFriendshipMatchWithTheOrderFlagShowsTheUserAsPlayerOne()
+	{
+		using (new TestGame.Replies(TestGame.Record("\"_guildId\":77")))
+		{
+			TestGame.StartToWorld();
+			PopupGuild guild = PopupManager.Instance.Show<PopupGuild>(PopupManager.PopupType.Guild, Define.PopupAnimation.Open, true);
+			guild.InitPopup(77);
+			TestGame.RunFrames(31);
+			guild.Message(TestGame.Button(guild.gameObject, "DetailBtn"));
+			PopupGuildDetail detail = Popup<PopupGuildDetail>(PopupManager.PopupType.GuildDetail);
+			Transform members = detail.transform.Find("ScrollView/Grid");
+			Assert.True(TestGame.RunUntil(() => members.childCount == 2));
+
+			// A fellow member's VS asks the server for him as a friendly opponent: nothing is paid or kept.
+			detail.Message(TestGame.Button(members.Find("2").gameObject, "VS"));
+			PopupPvpReady ready = Popup<PopupPvpReady>(PopupManager.PopupType.PvpReady);
+			Assert.Equal("Bran", Text(ready, "Enemy/Name"));
+			BattleTests.Click(ready, "Battle");
+			WWWBattlePvpFriendShip sent = Assert.IsType<WWWBattlePvpFriendShip>(Global.Instance._battleWWWData);
+			Assert.Equal(2, sent._inputParam._enemyUserId);
+
+			// The server fought Bran as player 1 (_order set); the replay swaps the sides so the guest is shown first.
+			PopupBattleResult result = Popup<PopupBattleResult>(PopupManager.PopupType.BattleResult);
+			Assert.Empty(EngineLoop.Errors);
+			Assert.Equal(5000, Global.Instance._GameData._gold);
+			Assert.Empty(Global.Instance._GameData._pvpMatchingQueue);
+			BattleSimulationParamOutput data = Global.Instance._battleData;
+			Assert.Equal(Battle.BattleType.Battle_PVP_FriendShip, data._battleType);
+			Assert.Equal(1, data._player1);
+			Assert.Equal("Guest", Text(result, "MyTeam/Name"));
+			Assert.Equal("Bran", Text(result, "EnemyTeam/Name"));
+			Assert.Equal(2, data._initPlayer1ObjectList.Count);
+			Assert.True(WWWCheckBattle.www == null);
+			Assert.True(result.transform.Find("WinFx").gameObject.activeSelf);
+			Assert.False(result.transform.Find("Exp").gameObject.activeSelf);
+
+			// The damage meter counts from the shown sides too: the guest's party did Bran's slime's 30 hp.
+			BattleDamageMeter meter = data._battleDamageMeter;
+			Assert.Equal(30, meter.GetData(false, 1)._damageNotOver);
+			Assert.Equal(30, meter.GetData(true, 1)._attackNotOver + meter.GetData(true, 2)._attackNotOver);
+		}
 	}
 }

@@ -11,6 +11,14 @@ public class CharacterTests
 		return TownTests.Popup<PopupCharacterInfo>(PopupManager.PopupType.CharacterInfo);
 	}
 
+	// Characters 2 and 3 are in the party the connect reply registers for PVP: their loss is warned of first.
+	private static void ConfirmPvpPartyWarning()
+	{
+		PopupDeleteObjectConfirm warning = TownTests.Popup<PopupDeleteObjectConfirm>(PopupManager.PopupType.DeleteObjectConfirm);
+		Assert.Equal(TableManager.String((int)CheckDeleteObject.eCheckType.pvpPartyCharacter), warning.transform.Find("Grid").GetChild(0).GetComponent<UILabel>().text);
+		warning.Message(TestGame.Button(warning.gameObject, "Yes"));
+	}
+
 	// The list's card at the index, as ObjectList.initList names it.
 	internal static BaseCard Card(ObjectList list, int index)
 	{
@@ -221,6 +229,7 @@ public class CharacterTests
 		TestGame.Press(cards[2].GetComponent<UIButton>());
 		combine.Message(PlainButton(combine, "Combine"));
 		TestGame.Press(TestGame.Button(MsgBox.Instance.gameObject, "MsgBox_Two_Parent/MsgBox_Two/Yes"));
+		ConfirmPvpPartyWarning();
 		Assert.True(TestGame.RunUntil(() => inventory.GetCharacterData(11) != null), "no combine");
 		Assert.Equal(count - 2, inventory.GetCharacterCount());
 		Assert.All(idx, i => Assert.Null(inventory.GetCharacterData(i)));
@@ -251,6 +260,7 @@ public class CharacterTests
 		sell.Message(TestGame.Button(sell.gameObject, "SellNow"));
 		PopupCharacterSellConfirm confirm = TownTests.Popup<PopupCharacterSellConfirm>(PopupManager.PopupType.CharacterSellConfirm);
 		confirm.Message(TestGame.Button(confirm.gameObject, "Ok"));
+		ConfirmPvpPartyWarning();
 		Assert.True(TestGame.RunUntil(() => inventory.GetCharacterCount() == count - 2), "not sold");
 		Assert.Null(inventory.GetCharacterData(firstIdx));
 		Assert.Null(inventory.GetCharacterData(secondIdx));
