@@ -62,6 +62,7 @@ public class WWWConnect : WWWData
 		gameData._guildId = _outputParam._guildId;
 		gameData._guildName = _outputParam._guildName;
 		gameData._createTime = ToTime(_outputParam._createTimeDouble);
+		gameData._pvpParty = _outputParam._pvpParty;
 
 		if (!string.IsNullOrEmpty(_outputParam._guestId))
 		{
