@@ -66,6 +66,20 @@ public class CharacterCard : BaseCard
 		}
 	}
 
+	// Held long enough in the fast search list, the card is picked up to be dragged onto a world.
+	protected override void duplicateCard(bool isValid, float scaleTime)
+	{
+		if (isValid == false || _validDuplicateCheck || _cardType != CardType.Character_FastSearch_SelectItem)
+			return;
+
+		PopupFastSearch popup = PopupManager.Instance.GetPopupScript<PopupFastSearch>(PopupManager.PopupType.FastSearch);
+		if (popup != null)
+		{
+			_validDuplicateCheck = true;
+			popup.SetupFastSearchData(_data as Character, this);
+		}
+	}
+
 	public override void Select(bool isSelect)
 	{
 		setChild("Select", isSelect);

@@ -233,6 +233,16 @@ public class PopupFastSearch : PopupBase
 		}
 	}
 
+	// A character back from exploring is offered again when it is a scout (job type 2), as the list offers them.
+	public void ReturnCard(long charIdx)
+	{
+		Character character = Global.Instance.GetInventory().GetCharacterData(charIdx);
+		if (character != null && TableManager.Instance.GetDesignCharacterJob(character.getDesignData()._job)._type == 2)
+		{
+			this.AddCard(charIdx);
+		}
+	}
+
 	public void SetupFastSearchData(Character data, CharacterCard card)
 	{
 		this._scrollView.Press(false);

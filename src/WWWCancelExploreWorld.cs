@@ -56,6 +56,11 @@ public class WWWCancelExploreWorld : WWWData
 		{
 			popupSearch.UpdateSearchCount();
 		}
+		PopupFastSearch popupFastSearch = PopupManager.Instance.GetPopupScript<PopupFastSearch>(PopupManager.PopupType.FastSearch);
+		if (null != popupFastSearch)
+		{
+			popupFastSearch.ReturnCard(_inputParam._charIdx);
+		}
 		PopupCharacterInfo popupCharacter = PopupManager.Instance.GetPopupScript<PopupCharacterInfo>(PopupManager.PopupType.CharacterInfo);
 		if (null != popupCharacter)
 		{

@@ -77,6 +77,11 @@ public class WWWExploreWorld : WWWData
 		{
 			popupSearch.UpdateSearchCount();
 		}
+		PopupFastSearch popupFastSearch = PopupManager.Instance.GetPopupScript<PopupFastSearch>(PopupManager.PopupType.FastSearch);
+		if (null != popupFastSearch)
+		{
+			popupFastSearch.RemoveList(_inputParam._charIdx);
+		}
 
 		return _outputParam;
 	}

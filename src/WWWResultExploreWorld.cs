@@ -121,6 +121,11 @@ public class WWWResultExploreWorld : WWWData
 		{
 			popupSearch.UpdateSearchCount();
 		}
+		PopupFastSearch popupFastSearch = PopupManager.Instance.GetPopupScript<PopupFastSearch>(PopupManager.PopupType.FastSearch);
+		if (null != popupFastSearch)
+		{
+			popupFastSearch.ReturnCard(_inputParam._charIdx);
+		}
 
 		if (_inputParam._useExploreAP)
 		{

@@ -258,6 +258,43 @@ public class WorldMapTests
 	}
 
 	[Fact]
+	public void AScoutHeldInTheFastSearchIsDroppedOnAWorldToExploreIt()
+	{
+		TestGame.StartToWorld();
+		// World 3's area on the map, with the drop area that the map prefab gives it, under the finger.
+		Vector2 finger = new Vector2(Screen.width * 0.5f, Screen.height * 0.25f);
+		GameObject map = ResManager.GetObject("World/", "Prefab_World");
+		GameObject area = map.transform.Find("WorldRoot/World/World3").gameObject;
+		area.GetComponent<UISprite>();
+		area.AddComponent<CompWorld>()._worldID = 3;
+		GameObject drop = area.transform.Find("FastSearch").gameObject;
+		drop.tag = "FastSearchArea";
+		drop.AddComponent<BoxCollider>().isTrigger = true;
+		drop.transform.position = UICamera.mainCamera.ScreenToWorldPoint(finger);
+		SceneDirector.ChangeScene("World");
+		Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is WorldScene && null != ((WorldScene)SceneDirector.GetCurScene()).GetWorldManager(), 300));
+		TestGame.RunFrames(10);
+
+		PressMenu("FastSearch");
+		PopupFastSearch fast = Popup<PopupFastSearch>(PopupManager.PopupType.FastSearch);
+		CharacterCard card = fast.transform.Find("Info/ScrollView/Grid").GetComponentInChildren<CharacterCard>(true);
+		// A finger held on Kato's card picks him up; moved over world 3 and lifted, he explores it.
+		Input.SetTouches(new Touch { position = new Vector2(Screen.width * 0.5f, Screen.height * 0.75f), phase = TouchPhase.Began });
+		typeof(BaseCard).GetMethod("OnPress", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(card, new object[] { true });
+		TestGame.RunFrames(12);
+		Assert.NotNull(CompFastSearch._characterCardObj);
+		Input.SetTouches(new Touch { position = finger, phase = TouchPhase.Began });
+		TestGame.RunFrames(2);
+		Input.SetTouches();
+		Assert.True(TestGame.RunUntil(() => Global.Instance.GetInventory().GetWorld(3) != null && Global.Instance.GetInventory().GetWorld(3)._charIdx == 4, 300), "no explore");
+
+		Assert.Null(CompFastSearch._characterCardObj);
+		Assert.Empty(fast.transform.Find("Info/ScrollView/Grid").GetComponentsInChildren<CharacterCard>(true));
+		Assert.Equal(string.Format(TableManager.String(51013), 1, 2), fast.transform.Find("Info/SearchCountLabel").GetComponent<UILabel>().text);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
 	public void AnEventBoxOpensOncePerEvent()
 	{
 		TestGame.StartToWorld();
