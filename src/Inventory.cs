@@ -1082,14 +1082,19 @@ public class Inventory
 	#endregion
 
 	#region Camp
+	// The world keeps the id of its camp, which the map and the camp shop read.
 	public void SetWorldCamp(WorldCamp camp)
 	{
 		_worldCampList[camp._worldId] = camp;
+		World world = GetWorld(camp._worldId);
+		if (world != null) { world._campId = camp._campId; }
 	}
 
 	public void RemoveWorldCamp(int worldId)
 	{
 		_worldCampList.Remove(worldId);
+		World world = GetWorld(worldId);
+		if (world != null) { world._campId = 0; }
 	}
 
 	public WorldCamp GetWorldCamp(int worldId)

@@ -295,6 +295,48 @@ public class WorldMapTests
 	}
 
 	[Fact]
+	public void ACampBuiltFromTheSearchShowsOnTheMapAndASecondIsRefused()
+	{
+		TestGame.StartToWorld();
+		AddSearchTile(1);
+		// World 1's area on the map, as the map prefab holds it.
+		GameObject map = ResManager.GetObject("World/", "Prefab_World");
+		GameObject area = map.transform.Find("WorldRoot/World/World1").gameObject;
+		area.transform.Find("Colliders/Box").GetComponent<BoxCollider>();
+		area.AddComponent<CompWorld>()._worldID = 1;
+		SceneDirector.ChangeScene("World");
+		Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is WorldScene && null != ((WorldScene)SceneDirector.GetCurScene()).GetWorldManager(), 300));
+		TestGame.RunFrames(10);
+
+		PopupCampShop shop = OpenCampShop();
+		shop.Message(TestGame.Button(shop.gameObject, "Construct"));
+		Assert.True(TestGame.RunUntil(() => Global.Instance.GetInventory().GetWorldCamp(1) != null, 300));
+		TestGame.RunFrames(30);
+		Assert.Equal(6001, Global.Instance.GetInventory().GetWorld(1)._campId);
+		CompWorld world = ((WorldScene)SceneDirector.GetCurScene()).GetWorldManager().FindCompWorld(1);
+		Assert.True(world.transform.Find("Camp").gameObject.activeSelf);
+
+		PopupManager.Instance.Close(PopupManager.PopupType.CampInfo, Define.PopupAnimation.None);
+		PopupManager.Instance.Close(PopupManager.PopupType.Search, Define.PopupAnimation.None);
+		TestGame.RunFrames(2);
+		shop = OpenCampShop();
+		shop.Message(TestGame.Button(shop.gameObject, "Construct"));
+		Assert.Equal(TableManager.String(53622), LastInstanceMsg());
+		Assert.Null(WebConnector.Instance.GetComponent<WWWConstructWorldCamp>());
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	// The camp shop of world 1, from the search map.
+	private static PopupCampShop OpenCampShop()
+	{
+		PressMenu("Search");
+		PopupSearch search = Popup<PopupSearch>(PopupManager.PopupType.Search);
+		TestGame.Press(search.transform.Find("SearchWorld/SearchWorldRoot_1/Scroll/World1").GetComponent<UIButton>());
+		search.Message(TestGame.Button(search.gameObject, "Camp"));
+		return Popup<PopupCampShop>(PopupManager.PopupType.CampShop);
+	}
+
+	[Fact]
 	public void AnEventBoxOpensOncePerEvent()
 	{
 		TestGame.StartToWorld();
