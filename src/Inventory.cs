@@ -982,6 +982,8 @@ public class Inventory
 		_dicDungeonEvent.Clear();
 		foreach (DungeonEvent dungeonEvent in list)
 		{
+			dungeonEvent._startTime = Convert.ToDateTime(dungeonEvent._strStartTime);
+			dungeonEvent._endTime = Convert.ToDateTime(dungeonEvent._strEndTime);
 			_dicDungeonEvent[dungeonEvent._dungeonIdx] = dungeonEvent;
 		}
 	}

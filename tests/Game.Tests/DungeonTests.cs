@@ -100,41 +100,64 @@ public class DungeonTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	[Fact]
-	public void AttackedDungeonIsDefendedWhileTheEventLasts()
+	// The guest's dungeon 401 stands in world 2 and is attacked from `from` to `to` hours from now (the server's
+	// times are JST); the world map prefab holds the area of world 2.
+	private static CompWorld StartWithAttackedDungeon(double from, double to)
 	{
-		PopupDungeon dungeon = OpenDungeon();
-		PopupManager.Instance.Close(dungeon.gameObject, Define.PopupAnimation.None);
+		System.Func<double, string> time = hours => System.DateTime.UtcNow.AddHours(9 + hours).ToString("yyyy-MM-dd HH:mm:ss");
+		string events = "{\"_result\":1,\"_attackedList\":[{\"_strStartTime\":\"" + time(from) + "\",\"_strEndTime\":\"" + time(to)
+			+ "\",\"_dungeonIdx\":401,\"_dungeonId\":4001,\"_monster1Id\":2002}],\"_collapseList\":[],\"_strikeList\":[]}";
+		using (new TestGame.Replies(("content/world/getDungeonEvent", events),
+			("content/world/getWorld", "{\"_result\":1,\"_listData\":[{\"_idx\":301,\"_worldId\":1,\"_state\":1},{\"_idx\":302,\"_worldId\":2,\"_state\":1,\"_dungeonIdx\":401}]}")))
+		{
+			TestGame.StartToWorld();
+		}
+		GameObject area = ResManager.GetObject("World/", "Prefab_World").transform.Find("WorldRoot/World/World2").gameObject;
+		area.transform.Find("Colliders/Box").GetComponent<BoxCollider>();
+		area.AddComponent<CompWorld>()._worldID = 2;
+		SceneDirector.ChangeScene("World");
+		Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is WorldScene && null != ((WorldScene)SceneDirector.GetCurScene()).GetWorldManager(), 300));
+		TestGame.RunFrames(30);
 		Option.SetOption(Option.OptionType.BattleCharList, "2,3");
-		DungeonEventAttacked attacked = new DungeonEventAttacked();
-		attacked._dungeonIdx = 401;
-		attacked._dungeonId = 4001;
-		attacked._monster1Id = 2002;
-		attacked._startTime = System.DateTime.UtcNow.AddHours(9).AddHours(-2);
-		attacked._endTime = attacked._startTime.AddHours(1);
-		Global.Instance.GetInventory()._dicDungeonEvent[401] = attacked;
+		return ((WorldScene)SceneDirector.GetCurScene()).GetWorldManager().FindCompWorld(2);
+	}
 
-		// Over already: no battle, the dungeon is shown instead.
+	[Fact]
+	public void AttackedDungeonShowsOnTheMapAndIsDefended()
+	{
+		CompWorld world = StartWithAttackedDungeon(-1, 2);
+		Assert.True(world.transform.Find("DungeonPosition/Dungeon/Dungeon/Attacked").gameObject.activeSelf);
+		Assert.True(((WorldScene)SceneDirector.GetCurScene())._globalMenu.transform.Find("Background/SuddenEvent").gameObject.activeSelf);
+
+		WorldMapTests.PressChild(world, "DungeonPosition/Dungeon/Dungeon", "WorldMessage");
+		BattleTests.Click(Popup<PopupDungeonEventAttacked>(PopupManager.PopupType.DungeonEvent_Attacked), "Battle");
+		BattleTests.Click(Popup<PopupBattle>(PopupManager.PopupType.Battle), "Occupy");
+		WWWBattleDungeonEventAttacked sent = Global.Instance._battleWWWData as WWWBattleDungeonEventAttacked;
+		Assert.Equal(new[] { 2002 }, sent._inputParam._enemyMonsterIDList);
+
+		// The event ends with the win.
+		Assert.True(TestGame.RunUntil(() => Popup<PopupBattleResult>(PopupManager.PopupType.BattleResult) != null, 6000));
+		Assert.False(Global.Instance.GetInventory()._dicDungeonEvent.ContainsKey(401));
+		Assert.Equal(401, Global.Instance._GameData._dungeonEventAttackedIdx);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void AttackedDungeonIsNotFoughtOnceTheEventIsOver()
+	{
+		CompWorld world = StartWithAttackedDungeon(-3, -1);
+		Assert.False(world.transform.Find("DungeonPosition/Dungeon/Dungeon/Attacked").gameObject.activeSelf);
+		WorldMapTests.PressChild(world, "DungeonPosition/Dungeon/Dungeon", "WorldMessage");
+		Assert.Null(Popup<PopupDungeonEventAttacked>(PopupManager.PopupType.DungeonEvent_Attacked));
+		PopupManager.Instance.Close(PopupManager.PopupType.Dungeon, Define.PopupAnimation.None);
+
+		// Over while its popup was open: no battle, the dungeon is shown instead.
 		PopupDungeonEventAttacked popup = PopupManager.Instance.Show<PopupDungeonEventAttacked>(PopupManager.PopupType.DungeonEvent_Attacked, Define.PopupAnimation.Open, true);
 		popup.InitPopup(Global.Instance.GetInventory().GetDungeon(401));
 		BattleTests.Click(popup, "Battle");
 		BattleTests.Click(Popup<PopupBattle>(PopupManager.PopupType.Battle), "Occupy");
 		Assert.True(WebConnector.Instance.GetComponent<WWWBattleDungeonEventAttacked>() == null);
 		Assert.NotNull(Popup<PopupDungeon>(PopupManager.PopupType.Dungeon));
-
-		// While it lasts the attackers are fought, and the event ends with the win.
-		attacked._endTime = attacked._startTime.AddHours(4);
-		PopupManager.Instance.Close(PopupManager.PopupType.Dungeon, Define.PopupAnimation.None);
-		popup = PopupManager.Instance.Show<PopupDungeonEventAttacked>(PopupManager.PopupType.DungeonEvent_Attacked, Define.PopupAnimation.Open, true);
-		popup.InitPopup(Global.Instance.GetInventory().GetDungeon(401));
-		BattleTests.Click(popup, "Battle");
-		BattleTests.Click(Popup<PopupBattle>(PopupManager.PopupType.Battle), "Occupy");
-		WWWBattleDungeonEventAttacked sent = Global.Instance._battleWWWData as WWWBattleDungeonEventAttacked;
-		Assert.Equal(new[] { 2002 }, sent._inputParam._enemyMonsterIDList);
-
-		Assert.True(TestGame.RunUntil(() => Popup<PopupBattleResult>(PopupManager.PopupType.BattleResult) != null, 6000));
-		Assert.False(Global.Instance.GetInventory()._dicDungeonEvent.ContainsKey(401));
-		Assert.Equal(401, Global.Instance._GameData._dungeonEventAttackedIdx);
 		Assert.Empty(EngineLoop.Errors);
 	}
 
