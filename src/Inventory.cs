@@ -757,8 +757,13 @@ public class Inventory
 		}
 	}
 
+	// During an expedition the map is the visited user's.
 	public World GetWorld(int worldId)
 	{
+		if (Global.Instance._GameData._expeditionInfo._isExpedition)
+		{
+			return Global.Instance._GameData._expeditionInfo.GetWorld(worldId);
+		}
 		World world = null;
 		_worldList.TryGetValue(worldId, out world);
 		return world;

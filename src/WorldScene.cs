@@ -26,7 +26,10 @@ public class WorldScene : SceneBase
 
 	private WorldManager _worldManager;
 
+	// The player's own menu, or during an expedition the visited user's (the other is null).
 	public GlobalMenu _globalMenu;
+
+	public GlobalFriendMenu _globalFriendMenu;
 
 	public GlobalTop _globalTop;
 
@@ -38,18 +41,29 @@ public class WorldScene : SceneBase
 	{
 		InitSceneStart();
 
-		// Leaving an expedition ends expedition mode here.
-		if (Global.Instance._GameData._expeditionInfo._isExpeditionExit)
+		// Leaving an expedition (its Back, or its battle) ends expedition mode here, as in OtherWorldScene.
+		if (Global.Instance._GameData._expeditionInfo._isExpeditionChange)
 		{
 			Global.Instance._GameData._expeditionInfo._isExpeditionExit = false;
 			Global.Instance._GameData._expeditionInfo._isExpeditionChange = false;
 			Global.Instance._GameData._expeditionInfo._isExpedition = false;
 		}
 
-		GameObject original = ResManager.GetObject("World/", "Prefab_GlobalMenu");
-		GameObject menuObj = NGUITools.AddChild(_root, original);
-		menuObj.name = "GlobalMenu";
-		_globalMenu = menuObj.AddComponent<GlobalMenu>();
+		GameObject original;
+		if (Global.Instance._GameData._expeditionInfo._isExpedition)
+		{
+			original = ResManager.GetObject("World/", "Prefab_GlobalFriendMenu");
+			GameObject friendMenuObj = NGUITools.AddChild(_root, original);
+			friendMenuObj.name = "GlobalFriendMenu";
+			_globalFriendMenu = friendMenuObj.AddComponent<GlobalFriendMenu>();
+		}
+		else
+		{
+			original = ResManager.GetObject("World/", "Prefab_GlobalMenu");
+			GameObject menuObj = NGUITools.AddChild(_root, original);
+			menuObj.name = "GlobalMenu";
+			_globalMenu = menuObj.AddComponent<GlobalMenu>();
+		}
 
 		original = ResManager.GetObject("World/", "Prefab_GlobalTop");
 		GameObject topObj = NGUITools.AddChild(_root, original);
@@ -174,19 +188,29 @@ public class WorldScene : SceneBase
 		_globalMenu.gameObject.SetActive(isShow);
 	}
 
+	// The menu's marks: there are none while an expedition shows the visited user's menu.
 	public void CheckNewIndustryPoint()
 	{
-		_globalMenu.checkNewIndustryPoint();
+		if (_globalMenu != null)
+		{
+			_globalMenu.checkNewIndustryPoint();
+		}
 	}
 
 	public void CheckDungeonEvent()
 	{
-		_globalMenu.checkSuddenDungeon();
+		if (_globalMenu != null)
+		{
+			_globalMenu.checkSuddenDungeon();
+		}
 	}
 
 	public void CheckGeneralStore()
 	{
-		_globalMenu.checkGeneralStore();
+		if (_globalMenu != null)
+		{
+			_globalMenu.checkGeneralStore();
+		}
 	}
 
 	public void CheckBossCount()
@@ -203,12 +227,18 @@ public class WorldScene : SceneBase
 
 	public void CheckNewUnion()
 	{
-		_globalMenu.UpdateUnionIconNew();
+		if (_globalMenu != null)
+		{
+			_globalMenu.UpdateUnionIconNew();
+		}
 	}
 
 	public void UpdateBossCount(short rewardCount, short bossCount, short myBossCount)
 	{
-		_globalMenu.updateBossCount(rewardCount, bossCount, myBossCount);
+		if (_globalMenu != null)
+		{
+			_globalMenu.updateBossCount(rewardCount, bossCount, myBossCount);
+		}
 	}
 
 	public void UpdateTopInfo()
@@ -262,6 +292,15 @@ public class WorldScene : SceneBase
 			Global.Instance._GameData._coercionCancelOccupyDungeonWin = false;
 			PopupDungeonDestroyReward popup = PopupManager.Instance.Show<PopupDungeonDestroyReward>(PopupManager.PopupType.DungeonDestroyReward);
 			popup.InitPopup(false, Global.Instance._GameData._coercionCancelOccupyDungeonID);
+		}
+		// The expedition battle just played shows its rewards, and on a win the turns its dungeon's visit skips.
+		if (Global.Instance._GameData._isExepdition)
+		{
+			Global.Instance._GameData._isExepdition = false;
+			BattleExpeditionParamOutput battle = Global.Instance._battleData as BattleExpeditionParamOutput;
+			Dungeon dungeon = Global.Instance._GameData._expeditionInfo.GetDungeon(battle._dungeonIdx);
+			PopupExpeditionBattleResult popup = PopupManager.Instance.Show<PopupExpeditionBattleResult>(PopupManager.PopupType.ExpeditionBattleResult);
+			popup.InitPopup(battle._win != 2 ? dungeon.GetDesignDungeon()._visitSkipTurn : 0);
 		}
 
 		Invoke("NextEffect", 0.3f);

@@ -269,10 +269,13 @@ public class EconomyTests
 		}
 	}
 
-	[Fact]
-	public void ExpeditionMatchesARivalAndLoadsTheirWorld()
+	// Matched with the rival from the player's world; the world map prefab holds the area of world 2.
+	private static WorldScene MatchARival()
 	{
 		TestGame.StartToWorld();
+		GameObject area = ResManager.GetObject("World/", "Prefab_World").transform.Find("WorldRoot/World/World2").gameObject;
+		area.transform.Find("Colliders/Box").GetComponent<BoxCollider>();
+		area.AddComponent<CompWorld>()._worldID = 2;
 		PressMenu("Background/Expedition");
 		PopupExpedition popup = PopupManager.Instance.GetPopupScript<PopupExpedition>(PopupManager.PopupType.Expedition);
 		popup.Message(TestGame.Button(popup.gameObject, "Search"));
@@ -280,16 +283,110 @@ public class EconomyTests
 		// Matching pays, then the rival's world comes in eight steps and the world reopens on it.
 		ExpeditionInfo info = Global.Instance._GameData._expeditionInfo;
 		Assert.True(TestGame.RunUntil(() => info._isExpedition && SceneDirector.GetCurScene() is WorldScene && !PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.Expedition)));
+		TestGame.RunFrames(30);
+		return (WorldScene)SceneDirector.GetCurScene();
+	}
+
+	// The area is a placeholder, whose Find makes what it lacks: only a dungeon icon that was put there counts.
+	private static bool ShowsDungeonInWorld2(WorldScene scene)
+	{
+		Transform position = scene.GetWorldManager().FindCompWorld(2).transform.Find("DungeonPosition");
+		for (int i = 0; i < position.childCount; i++)
+		{
+			if (position.GetChild(i).name == "Dungeon")
+			{
+				return position.GetChild(i).Find("Dungeon").gameObject.activeSelf;
+			}
+		}
+		return false;
+	}
+
+	[Fact]
+	public void ExpeditionMatchesARivalAndLoadsTheirWorld()
+	{
+		WorldScene scene = MatchARival();
+		ExpeditionInfo info = Global.Instance._GameData._expeditionInfo;
 		Assert.Equal(4990, Global.Instance._GameData._gold);
 		Assert.Equal(2, info._userId);
 		Assert.Equal("Rival", info._userName);
 		Assert.Equal(ExpeditionInfo.eType.expedition, info._type);
-		Assert.Single(info.getDungeonList());
-		Assert.Equal(4001, info.getDungeonList()[0]._dungeonId);
-		TestGame.RunFrames(10);
+		Assert.Equal(4001, info.getDungeonList().Single()._dungeonId);
 		Assert.Empty(EngineLoop.Errors);
-		// The game data outlives the test; the next start must not land in the rival's world.
-		info.Clear();
+
+		// The rival's menu and map: their dungeon stands in world 2.
+		Assert.Null(scene._globalMenu);
+		Assert.True(ShowsDungeonInWorld2(scene));
+		WorldMapTests.PressChild(scene._globalFriendMenu, "DungeonList");
+		Assert.True(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.ExpeditionDungeonList));
+		PopupManager.Instance.Close(PopupManager.PopupType.ExpeditionDungeonList, Define.PopupAnimation.None);
+
+		// Another rival is searched for, and the world reopens on them.
+		WorldMapTests.PressChild(scene._globalFriendMenu, "AgainSearch");
+		Assert.NotNull(WebConnector.Instance.GetComponent<WWWExpeditionMatching>());
+		Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() != scene && SceneDirector.GetCurScene() is WorldScene && info._isExpedition));
+		TestGame.RunFrames(30);
+		scene = (WorldScene)SceneDirector.GetCurScene();
+		Assert.NotNull(scene._globalFriendMenu);
+
+		// Back home: the player's own menu and world.
+		WorldMapTests.PressChild(scene._globalFriendMenu, "Back");
+		Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() != scene && SceneDirector.GetCurScene() is WorldScene));
+		TestGame.RunFrames(30);
+		scene = (WorldScene)SceneDirector.GetCurScene();
+		Assert.False(info._isExpedition);
+		Assert.NotNull(scene._globalMenu);
+		Assert.False(ShowsDungeonInWorld2(scene));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void ExpeditionBattleShowsItsRewardsBackInThePlayersWorld()
+	{
+		WorldScene scene = MatchARival();
+		Option.SetOption(Option.OptionType.BattleCharList, "2,3");
+		WorldMapTests.PressChild(scene._globalFriendMenu, "DungeonList");
+		PopupExpeditionDungeonList list = PopupManager.Instance.GetPopupScript<PopupExpeditionDungeonList>(PopupManager.PopupType.ExpeditionDungeonList);
+		list.Message(TestGame.Button(list.gameObject, "MoveDungeon"));
+		PopupExpeditionDungeon dungeon = null;
+		Assert.True(TestGame.RunUntil(() => (dungeon = PopupManager.Instance.GetPopupScript<PopupExpeditionDungeon>(PopupManager.PopupType.ExpeditionDungeon)) != null, 300));
+		BattleTests.Click(dungeon, "Ready");
+		BattleTests.Click(PopupManager.Instance.GetPopupScript<PopupBattle>(PopupManager.PopupType.Battle), "ExpeditionStart");
+		Assert.Equal(2401, (Global.Instance._battleWWWData as WWWBattleExpedition)._inputParam._dungeonIdx);
+
+		PopupBattleResult result = null;
+		Assert.True(TestGame.RunUntil(() => (result = PopupManager.Instance.GetPopupScript<PopupBattleResult>(PopupManager.PopupType.BattleResult)) != null, 6000));
+		Assert.True(TestGame.RunUntil(() => result.transform.Find("Close").gameObject.activeSelf, 300));
+		BattleTests.Click(result, "Close");
+
+		// Home again, the visit's reward is shown.
+		PopupExpeditionBattleResult reward = null;
+		Assert.True(TestGame.RunUntil(() => (reward = PopupManager.Instance.GetPopupScript<PopupExpeditionBattleResult>(PopupManager.PopupType.ExpeditionBattleResult)) != null, 3000));
+		Assert.False(Global.Instance._GameData._expeditionInfo._isExpedition);
+		Assert.NotNull(((WorldScene)SceneDirector.GetCurScene())._globalMenu);
+		Assert.True(reward.transform.Find("WinLabel").gameObject.activeSelf);
+		Assert.Equal(3101, reward.transform.Find("Reward/Grid").GetComponentInChildren<ItemCard>()._data._designId);
+		Assert.Equal(string.Format(TableManager.String(62251), 1), reward.transform.Find("TurnLabel").GetComponent<UILabel>().text);
+		Assert.Equal(11, Global.Instance.GetInventory().GetItemData(103)._count);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void RivalsDungeonIsNotVisitedWhileItsEventLasts()
+	{
+		// The rival's dungeon is attacked from an hour ago to two hours ahead (the server's times are JST).
+		System.Func<double, string> time = hours => System.DateTime.UtcNow.AddHours(9 + hours).ToString("yyyy-MM-dd HH:mm:ss");
+		string path = "content/world/getWorldUser";
+		System.Text.Json.Nodes.JsonNode rival = System.Text.Json.Nodes.JsonNode.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(TestGame.RootFolder, "stubs", "GameServer", "data", path + ".json")));
+		rival["_attackedList"] = System.Text.Json.Nodes.JsonNode.Parse("[{\"_strStartTime\":\"" + time(-1) + "\",\"_strEndTime\":\"" + time(2) + "\",\"_dungeonIdx\":2401,\"_dungeonId\":4001,\"_monster1Id\":2002}]");
+		using (new TestGame.Replies((path, rival.ToJsonString())))
+		{
+			CompWorld world = MatchARival().GetWorldManager().FindCompWorld(2);
+			Assert.True(world.transform.Find("DungeonPosition/Dungeon/Dungeon/Attacked").gameObject.activeSelf);
+			WorldMapTests.PressChild(world, "DungeonPosition/Dungeon/Dungeon", "WorldMessage");
+			Assert.Equal(TableManager.String(60702), LastInstantText());
+			Assert.Null(WebConnector.Instance.GetComponent<WWWExpeditionGetDungeon>());
+			Assert.Empty(EngineLoop.Errors);
+		}
 	}
 
 	[Fact]
