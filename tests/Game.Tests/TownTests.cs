@@ -92,6 +92,13 @@ public class TownTests
 		Press(town._townRoot.transform.Find("SelectRoot"), town._townRoot.transform.Find("SelectRoot").GetComponent<FacilitySelect>(), "3/Position/Marker/Select", "SelectPosition");
 		Assert.True(TestGame.RunUntil(() => inventory.GetTownFacility((short)3) != null && inventory.GetTownFacility((short)3)._facilityId == 7003), "not built");
 		Assert.Equal(TownScene.SelectMode.None, town.GetSelectMode());
+
+		// Its info is a special facility's: the reward every 10 turns, none of them gone (the reply's period 0).
+		Transform slot = town._townRoot.transform.Find("BackgroundRoot/Town/Slot/3");
+		Press(slot, slot.GetComponent<FacilityMenu>(), "Menu/info_circle");
+		PopupFacilityInfoSpecial info = Popup<PopupFacilityInfoSpecial>(PopupManager.PopupType.FacilityInfo_Special);
+		Assert.Equal(TableManager.String(210103), info.transform.Find("Iconposition/icon/Name").GetComponent<UILabel>().text);
+		Assert.Equal(string.Format(TableManager.String(52655), 10, 10), info.transform.Find("RewardItemFacility/ProgressLabel").GetComponent<UILabel>().text);
 		Assert.Empty(EngineLoop.Errors);
 	}
 
