@@ -19,7 +19,7 @@ public class EnchantCharacterParamOutput : WWWParamOutput
 
 /// <summary>
 /// Enchants a character with another as material; the material is removed, the enchanted character
-/// comes back and the enchant popup shows it.
+/// comes back and the enchant popup shows it, or closes at the last enchant level.
 /// </summary>
 public class WWWEnchantCharacter : WWWData
 {
@@ -58,7 +58,15 @@ public class WWWEnchantCharacter : WWWData
 		PopupEnchant popup = PopupManager.Instance.GetPopupScript<PopupEnchant>(PopupManager.PopupType.Enchant);
 		if (null != popup)
 		{
-			popup.InitPopup(Global.Instance.GetInventory().GetCharacterData(_inputParam._baseIdx));
+			Character character = Global.Instance.GetInventory().GetCharacterData(_inputParam._baseIdx);
+			if (character.isNextEnchant())
+			{
+				popup.InitPopup(character);
+			}
+			else
+			{
+				PopupManager.Instance.Close(popup.gameObject, Define.PopupAnimation.Close);
+			}
 		}
 
 		return _outputParam;

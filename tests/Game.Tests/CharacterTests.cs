@@ -74,9 +74,62 @@ public class CharacterTests
 		PopupBookCharacter book = TownTests.Popup<PopupBookCharacter>(PopupManager.PopupType.BookCharacter);
 
 		// 1001 (the lord) is not in the album; 1002..1005 are, in their order.
-		Assert.Equal(new[] { 1002, 1003, 1004, 1005 }, BookCards(book));
+		Assert.Equal(new[] { 1002, 1003, 1004, 1005 }, BookCards<CharacterCard>(book));
 		book.Message(TestGame.Button(book.gameObject, "Filter/Management"));
-		Assert.Equal(new[] { 1005 }, BookCards(book));
+		Assert.Equal(new[] { 1005 }, BookCards<CharacterCard>(book));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	// The menu's book of that name.
+	private static T OpenBook<T>(string name, PopupManager.PopupType type) where T : PopupBase
+	{
+		TestGame.StartToWorld();
+		WorldScene world = (WorldScene)SceneDirector.GetCurScene();
+		TownTests.Press(world._globalMenu, world._globalMenu, "Menu");
+		PopupMenu menu = TownTests.Popup<PopupMenu>(PopupManager.PopupType.Menu);
+		menu.Message(TestGame.Button(menu.gameObject, name));
+		return TownTests.Popup<T>(type);
+	}
+
+	[Fact]
+	public void MonsterBookListsTheAlbumMonstersByFightTypeAndOpensTheirDetail()
+	{
+		PopupBookMonster book = OpenBook<PopupBookMonster>("MonsterBook", PopupManager.PopupType.BookMonster);
+
+		// Fight type 1: the album's four (not the golem); the first is shown with the one the guest holds.
+		Assert.Equal(new[] { 2001, 2002, 2003, 2004 }, BookCards<MonsterCard>(book));
+		Assert.Equal("LV.1 Slime", book.transform.Find("Info/Name").GetComponent<UILabel>().text);
+		Assert.Equal("1", book.transform.Find("Info/Count").GetComponent<UILabel>().text);
+
+		// A card, as the card prefab holds its button, chooses; the detail hides the book's spine until it closes.
+		MonsterCard wyvern = System.Array.Find(book.GetComponentsInChildren<MonsterCard>(), c => c._data._designId == 2004);
+		SceneDirector.BuildButtonMessage(wyvern.gameObject, book, "SelectObject");
+		TestGame.Press(wyvern.GetComponent<UIButton>());
+		Assert.Equal("LV.1 Wyvern", book.transform.Find("Info/Name").GetComponent<UILabel>().text);
+		book.Message(TestGame.Button(book.gameObject, "BookInfo"));
+		PopupBookMonsterDetail detail = TownTests.Popup<PopupBookMonsterDetail>(PopupManager.PopupType.BookMonsterDetail);
+		Assert.False(book.transform.Find("SpinePosition").gameObject.activeSelf);
+		detail.Message(TestGame.Button(detail.gameObject, "Close"));
+		Assert.True(book.transform.Find("SpinePosition").gameObject.activeSelf);
+
+		book.Message(FindDeep(book.transform, "Filter").Find("2").GetComponent<UIButton>());
+		Assert.Empty(BookCards<MonsterCard>(book));
+		Assert.False(book.transform.Find("Info").gameObject.activeSelf);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void ItemBookListsTheAlbumItemsByKindWithTheCountHeld()
+	{
+		PopupBookItem book = OpenBook<PopupBookItem>("ItemBook", PopupManager.PopupType.BookItem);
+
+		// All: the album's five (not the currencies); Ore (type 2) holds the guest's ten of 3101.
+		Assert.Equal(new[] { 3001, 3002, 3101, 3201, 3301 }, BookCards<ItemCard>(book));
+		Assert.Equal(TableManager.String(206001), book.transform.Find("Info/Name").GetComponent<UILabel>().text);
+		book.Message(TestGame.Button(book.gameObject, "Filter/Ore"));
+		Assert.Equal(new[] { 3101 }, BookCards<ItemCard>(book));
+		Assert.Equal(TableManager.String(206101), book.transform.Find("Info/Name").GetComponent<UILabel>().text);
+		Assert.Equal("10", book.transform.Find("Info/Count").GetComponent<UILabel>().text);
 		Assert.Empty(EngineLoop.Errors);
 	}
 
@@ -116,10 +169,10 @@ public class CharacterTests
 		return null;
 	}
 
-	private static int[] BookCards(PopupBookCharacter book)
+	private static int[] BookCards<T>(PopupBase book) where T : BaseCard
 	{
 		System.Collections.Generic.List<int> ids = new System.Collections.Generic.List<int>();
-		foreach (CharacterCard card in book.GetComponentsInChildren<CharacterCard>())
+		foreach (T card in book.GetComponentsInChildren<T>())
 		{
 			if (card._data != null)
 			{
@@ -331,6 +384,26 @@ public class CharacterTests
 		TestGame.RunFrames(30);
 		Assert.Null(PopupManager.Instance.GetPopupScript<PopupDeleteObjectConfirm>(PopupManager.PopupType.DeleteObjectConfirm));
 		Assert.Equal(0, Global.Instance.GetInventory().GetCharacterData(4)._enchantLevel);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void EnchantTakesTheMaterialAndClosesAtTheLastEnchantLevel()
+	{
+		PopupCharacterInfo info = OpenCharacterInfo();
+		Inventory inventory = Global.Instance.GetInventory();
+		TestGame.Press(System.Array.Find(info.getCharacterList().GetComponentsInChildren<BaseCard>(true), c => c._data != null && c._data._idx == 1).GetComponent<UIButton>());
+		info.Message(TestGame.Button(info.gameObject, "Enchant"));
+		PopupEnchant enchant = TownTests.Popup<PopupEnchant>(PopupManager.PopupType.Enchant);
+
+		// The guest's other Bran (2) is the material; level 1 is the table's last enchant of 1002.
+		TestGame.Press(Card(enchant.GetComponentInChildren<CharacterList>(true), 0).GetComponent<UIButton>());
+		enchant.Message(TestGame.Button(enchant.gameObject, "Enchant"));
+		Assert.True(TestGame.RunUntil(() => inventory.GetCharacterData(1)._enchantLevel == 1), "no enchant");
+		Assert.Null(inventory.GetCharacterData(2));
+		Assert.Equal(8L, inventory.GetItemCount(3101));
+		TestGame.RunFrames(30);
+		Assert.Null(PopupManager.Instance.GetPopupScript<PopupEnchant>(PopupManager.PopupType.Enchant));
 		Assert.Empty(EngineLoop.Errors);
 	}
 
