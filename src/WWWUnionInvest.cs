@@ -24,7 +24,7 @@ public class UnionInvestParamOutput : WWWParamOutput
 }
 
 /// <summary>
-/// Invests in a union to raise its level.
+/// Invests in a union to raise its level; the open union detail shows the new level.
 /// </summary>
 public class WWWUnionInvest : WWWData
 {
@@ -62,6 +62,12 @@ public class WWWUnionInvest : WWWData
 		SceneDirector.Instance.UpdateMoneyInfo();
 
 		UnionManager.Instance.UpdateUnion(_outputParam._data);
+
+		PopupUnionDetail popup = PopupManager.Instance.GetPopupScript<PopupUnionDetail>(PopupManager.PopupType.UnionDetail);
+		if (popup != null)
+		{
+			popup.UpdateUnionDetail(_outputParam._data);
+		}
 
 		return _outputParam;
 	}

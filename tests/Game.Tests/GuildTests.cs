@@ -157,25 +157,36 @@ public class GuildTests
 	[Fact]
 	public void UnionIsRaisedALevelFromTheMenu()
 	{
-		TestGame.StartToWorld();
-		PressMenu("Union");
-		PopupUnion_New unions = Popup<PopupUnion_New>(PopupManager.PopupType.Union_New);
-		Assert.Equal("1", Text(unions, "Established"));
-		unions.Message(TestGame.Button(unions.gameObject, "Union"));
+		// The investment leaves 250 of item 3301.
+		string reply = System.IO.File.ReadAllText(System.IO.Path.Combine(TestGame.RootFolder, "stubs/GameServer/data/content/union/unionInvest.json")).Replace("800", "250");
+		using (new TestGame.Replies(("content/union/unionInvest", reply)))
+		{
+			TestGame.StartToWorld();
+			PressMenu("Union");
+			PopupUnion_New unions = Popup<PopupUnion_New>(PopupManager.PopupType.Union_New);
+			Assert.Equal("1", Text(unions, "Established"));
+			unions.Message(TestGame.Button(unions.gameObject, "Union"));
 
-		// Union 1 (level 1 of 3) can be raised for 200 gold items; its card opens the detail, which invests.
-		PopupUnion list = Popup<PopupUnion>(PopupManager.PopupType.Union);
-		Transform card = list.transform.Find("ScrollView/Grid/1");
-		Assert.Equal("1/3", Text(card, "LV"));
-		Assert.True(card.Find("LevelUp").gameObject.activeSelf);
-		UIButton cardButton = card.GetComponent<UIButton>();
-		SceneDirector.BuildButtonMessage(card.gameObject, list, "SelectUnionCard");
-		TestGame.Press(cardButton);
-		PopupUnionDetail detail = Popup<PopupUnionDetail>(PopupManager.PopupType.UnionDetail);
-		detail.Message(TestGame.Button(detail.gameObject, "AfterMake/LevelUp"));
-		Assert.True(TestGame.RunUntil(() => UnionManager.Instance.GetUnion(1)._level == 2));
-		Assert.Equal(800, Global.Instance.GetInventory().GetItemCount(3301));
-		Assert.Empty(EngineLoop.Errors);
+			// Union 1 (level 1 of 3) can be raised for 200 gold items; its card opens the detail, which invests.
+			PopupUnion list = Popup<PopupUnion>(PopupManager.PopupType.Union);
+			Transform card = list.transform.Find("ScrollView/Grid/1");
+			Assert.Equal("1/3", Text(card, "LV"));
+			Assert.True(card.Find("LevelUp").gameObject.activeSelf);
+			UIButton cardButton = card.GetComponent<UIButton>();
+			SceneDirector.BuildButtonMessage(card.gameObject, list, "SelectUnionCard");
+			TestGame.Press(cardButton);
+			PopupUnionDetail detail = Popup<PopupUnionDetail>(PopupManager.PopupType.UnionDetail);
+			detail.Message(TestGame.Button(detail.gameObject, "AfterMake/LevelUp"));
+			Assert.True(TestGame.RunUntil(() => UnionManager.Instance.GetUnion(1)._level == 2));
+			Assert.Equal(250, Global.Instance.GetInventory().GetItemCount(3301));
+
+			// The detail shows the new level, and level 3 (300 of 3301) is refused.
+			TestGame.RunFrames(2);
+			Assert.Equal(string.Format(TableManager.String(90302), 1, 2), Text(detail, "AfterMake/Level"));
+			detail.Message(TestGame.Button(detail.gameObject, "AfterMake/LevelUp"));
+			Assert.Null(WebConnector.Instance.GetComponent<WWWUnionInvest>());
+			Assert.Empty(EngineLoop.Errors);
+		}
 	}
 
 	[Fact]
