@@ -198,6 +198,23 @@ public class FacebookManager
 		return null;
 	}
 
+	// The friend's game data from the server (WWWGetFriendsInfo); once loaded it is not asked for again.
+	public void SetFriendServerData(GetFriendsInfoData data)
+	{
+		Friend friend = GetAppFriend(data._id);
+		if (friend == null)
+		{
+			return;
+		}
+
+		friend._isLoadServerData = true;
+		friend._userID = data._userId;
+		friend._userName = data._userName;
+		friend._honorPoint = data._honorPoint;
+		friend._lastLogoutTime = (data._lastLogoutTimeDouble < 1) ? new DateTime() : new DateTime(1970, 1, 1).AddMilliseconds(data._lastLogoutTimeDouble);
+		friend._ranking = data._ranking;
+	}
+
 	public void RequestFriendInvite()
 	{
 		if (!IsLogin)

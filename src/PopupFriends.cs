@@ -127,6 +127,7 @@ public class PopupFriends : PopupBase
 		
 		foreach( GetFriendsInfoData responseData in outputData._dataList )
 		{
+			FacebookManager.Instance.SetFriendServerData( responseData );
 			tfFriend = _grid.FindChild( responseData._id );
 			
 			if( tfFriend != null )

@@ -44,13 +44,19 @@ public class WWWGetIncomeEachTurnRanking : WWWData
 	{
 		_outputParam = JsonUtility.FromJson<GetIncomeEachTurnRankingParamOutput>(response);
 
+		PopupIncomeRanking popup = PopupManager.Instance.GetPopupScript<PopupIncomeRanking>(PopupManager.PopupType.IncomeRanking);
+
 		if (_outputParam._result != STATE.STATE_SUCCESS)
 		{
+			// The popup waits for this reply; a failure frees it.
+			if (popup != null)
+			{
+				popup.ResetBlock();
+			}
 			Log.Error("response content error");
 			return _outputParam;
 		}
 
-		PopupIncomeRanking popup = PopupManager.Instance.GetPopupScript<PopupIncomeRanking>(PopupManager.PopupType.IncomeRanking);
 		if (popup != null)
 		{
 			popup.UpdateList(_outputParam._listData);

@@ -105,21 +105,34 @@ public class WorldMapTests
 	[Fact]
 	public void AFailedRankingReplyFreesTheRankingPopups()
 	{
-		TestGame.StartToWorld();
+		// The server refuses the income of each turn.
+		using (new TestGame.Replies(("content/rank/getIncomeEachTurnRanking", "{\"_result\":2}")))
+		{
+			TestGame.StartToWorld();
 
-		PopupLevelRanking level = PopupManager.Instance.Show<PopupLevelRanking>(PopupManager.PopupType.LevelRanking, Define.PopupAnimation.Open, true);
-		level.InitPopup();
-		WebConnector.Instance.Add<WWWGetHonorRanking>().Ack("{\"_result\":2}");
-		Assert.Equal(TableManager.String(63510), LastInstanceMsg());
-		Assert.Equal("", level.transform.Find("MyRecord/Name").GetComponent<UILabel>().text);
+			PopupLevelRanking level = PopupManager.Instance.Show<PopupLevelRanking>(PopupManager.PopupType.LevelRanking, Define.PopupAnimation.Open, true);
+			level.InitPopup();
+			WebConnector.Instance.Add<WWWGetHonorRanking>().Ack("{\"_result\":2}");
+			Assert.Equal(TableManager.String(63510), LastInstanceMsg());
+			Assert.Equal("", level.transform.Find("MyRecord/Name").GetComponent<UILabel>().text);
 
-		PopupIncomeRanking income = PopupManager.Instance.Show<PopupIncomeRanking>(PopupManager.PopupType.IncomeRanking, Define.PopupAnimation.Open, true);
-		income.InitPopup();
-		WebConnector.Instance.Add<WWWGetIncomeRanking>().Ack("{\"_result\":2}");
-		Assert.Equal(TableManager.String(63510), LastInstanceMsg());
-		// Freed, the popup takes the other tab's request.
-		income.UpdateTab(PopupIncomeRanking.eWeek.prev);
-		Assert.True(income.transform.Find("TabLastWeek/On").gameObject.activeSelf);
+			PopupIncomeRanking income = PopupManager.Instance.Show<PopupIncomeRanking>(PopupManager.PopupType.IncomeRanking, Define.PopupAnimation.Open, true);
+			income.InitPopup();
+			WebConnector.Instance.Add<WWWGetIncomeRanking>().Ack("{\"_result\":2}");
+			Assert.Equal(TableManager.String(63510), LastInstanceMsg());
+			// Freed, the popup takes the other tab's request.
+			income.UpdateTab(PopupIncomeRanking.eWeek.prev);
+			Assert.True(income.transform.Find("TabLastWeek/On").gameObject.activeSelf);
+
+			// Once the weeks' lists are in (only the request made above is left), the each-turn tab asks; its refusal
+			// frees the tabs too.
+			Assert.True(TestGame.RunUntil(() => WebConnector.Instance.GetComponents<WWWGetIncomeRanking>().Length == 1));
+			income.UpdateTab(PopupIncomeRanking.eWeek.cur_turn);
+			Assert.True(TestGame.RunUntil(() => WebConnector.Instance.GetComponent<WWWGetIncomeEachTurnRanking>() == null));
+			income.UpdateTab(PopupIncomeRanking.eWeek.prev);
+			Assert.True(income.transform.Find("TabLastWeek/On").gameObject.activeSelf);
+			Assert.Empty(EngineLoop.Errors);
+		}
 	}
 
 	[Fact]
@@ -317,6 +330,42 @@ public class WorldMapTests
 		Assert.False(friends.transform.Find("Invite").GetComponent<UIButton>().isEnabled);
 		Assert.False(friends.transform.Find("RefreshFriends").gameObject.activeSelf);
 		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void AFriendsGameDataFillsTheirRowOnce()
+	{
+		string reply = "{\"_result\":1,\"_dataList\":[{\"_id\":\"fb1\",\"_userId\":7,\"_userName\":\"Ann\",\"_honorPoint\":0,\"_lastLogoutTimeDouble\":0,\"_ranking\":3}]}";
+		using (new TestGame.Replies(("content/account/getFriendsInfo", reply)))
+		{
+			TestGame.StartToWorld();
+			// A friend of the platform's list (the stand-in signs no one in); the popup's rows wrap under its grid.
+			FacebookManager.Friend friend = new FacebookManager.Friend { _userKey = "fb1", _nickname = "Ann F.", _imageUrl = "" };
+			FacebookManager.Instance.GetAppFriendList().Add(friend);
+			ResManager.GetObject("Popup/", "Prefab_Popup_Friends").transform.Find("ScrollView/Grid").gameObject.AddComponent<UIWrapContent>();
+			try
+			{
+				PressMenu("Friends");
+				PopupFriends friends = Popup<PopupFriends>(PopupManager.PopupType.Friends);
+				WWWGetFriendsInfo www = WebConnector.Instance.Add<WWWGetFriendsInfo>();
+				www._inputParam._idList.Add("fb1");
+				www.Req();
+
+				// The row shows the friend's game data; loaded, the friend is not asked for again.
+				Transform data = friends.transform.Find("ScrollView/Grid/fb1/FriendsData");
+				Assert.True(TestGame.RunUntil(() => data.gameObject.activeSelf), "no friend data");
+				Assert.Equal("Ann", data.Find("Name2").GetComponent<UILabel>().text);
+				Assert.Equal(string.Format(TableManager.String(63104), 3), data.Find("Ranking").GetComponent<UILabel>().text);
+				Assert.True(friend._isLoadServerData);
+				TestGame.RunFrames(20);
+				Assert.Null(WebConnector.Instance.GetComponent<WWWGetFriendsInfo>());
+				Assert.Empty(EngineLoop.Errors);
+			}
+			finally
+			{
+				FacebookManager.Instance.Logout(true);
+			}
+		}
 	}
 
 	[Fact]
