@@ -70,14 +70,11 @@ public class WWWNegotiationCancelOccupyDungeon : WWWData
 		_outputParam._data._findDungeonLimit = _outputParam._data._findDungeonLimitDouble < 1 ? new DateTime() : new DateTime(1970, 1, 1).AddMilliseconds(_outputParam._data._findDungeonLimitDouble);
 		_outputParam._data._findEssenceUpdate = _outputParam._data._findEssenceUpdateDouble < 1 ? new DateTime() : new DateTime(1970, 1, 1).AddMilliseconds(_outputParam._data._findEssenceUpdateDouble);
 
-		World prevWorld = Global.Instance._GameData._inventory.GetWorld(_inputParam._worldId);
-		long dungeonIdx = (prevWorld != null) ? prevWorld._dungeonIdx : 0;
-		Dungeon dungeon = Global.Instance._GameData._inventory.GetDungeon(dungeonIdx);
-		int dungeonId = (dungeon != null) ? dungeon._dungeonId : 0;
+		// The found dungeon given up, read before the world is overwritten.
+		int dungeonId = Global.Instance._GameData._inventory.GetWorld(_inputParam._worldId)._findDungeonId;
 
 		Global.Instance._GameData._gold = _outputParam._gold;
 		Global.Instance._GameData._inventory.changeItemListData(_outputParam._itemList);
-		Global.Instance._GameData._inventory.RemoveDungeon(dungeonIdx);
 		Global.Instance._GameData._inventory.SetWorld(_outputParam._data);
 		Global.Instance._GameData._dungeonAdsList.Remove(_inputParam._worldId);
 		SceneDirector.Instance.UpdateMoneyInfo();

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
@@ -75,29 +76,64 @@ public class DungeonTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	[Fact]
-	public void FoundDungeonIsDestroyedByBattle()
+	// The world list with the Slime cave (4001) found in world 2.
+	private static (string, string) FoundDungeonWorlds()
+	{
+		JsonObject worlds = (JsonObject)JsonNode.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(TestGame.RootFolder, "stubs/GameServer/data/content/world/getWorld.json")));
+		worlds["_listData"][1]["_findDungeonId"] = 4001;
+		return ("content/world/getWorld", worlds.ToJsonString());
+	}
+
+	// The found dungeon's destroy popup, from its occupy popup.
+	private static PopupDungeonDestroy OpenFoundDungeonDestroy()
 	{
 		TestGame.StartToWorld();
-		Global.Instance.GetInventory().GetWorld(2)._findDungeonId = 4001;
-		Option.SetOption(Option.OptionType.BattleCharList, "2,3");
 		PopupDungeonOccupy occupy = PopupManager.Instance.Show<PopupDungeonOccupy>(PopupManager.PopupType.DungeonOccupy, Define.PopupAnimation.Open, true);
 		occupy.InitPopup(2, 4001);
 		BattleTests.Click(occupy, "Destroy");
-		BattleTests.Click(Popup<PopupDungeonDestroy>(PopupManager.PopupType.DungeonDestroy), "Destroy");
-		BattleTests.Click(Popup<PopupBattle>(PopupManager.PopupType.Battle), "Occupy");
-		Assert.True(Global.Instance._battleWWWData is WWWBattleCoercionCancelOccupyDungeon);
+		return Popup<PopupDungeonDestroy>(PopupManager.PopupType.DungeonDestroy);
+	}
 
-		PopupBattleResult result = null;
-		Assert.True(TestGame.RunUntil(() => (result = Popup<PopupBattleResult>(PopupManager.PopupType.BattleResult)) != null, 6000));
-		Assert.True(TestGame.RunUntil(() => result.transform.Find("Close").gameObject.activeSelf, 300));
-		BattleTests.Click(result, "Close");
+	[Fact]
+	public void FoundDungeonIsDestroyedByBattle()
+	{
+		using (new TestGame.Replies(FoundDungeonWorlds()))
+		{
+			PopupDungeonDestroy destroy = OpenFoundDungeonDestroy();
+			Option.SetOption(Option.OptionType.BattleCharList, "2,3");
+			BattleTests.Click(destroy, "Destroy");
+			BattleTests.Click(Popup<PopupBattle>(PopupManager.PopupType.Battle), "Occupy");
+			Assert.True(Global.Instance._battleWWWData is WWWBattleCoercionCancelOccupyDungeon);
 
-		// Back in the world the dungeon is gone and what it left is shown.
-		Assert.True(TestGame.RunUntil(() => Popup<PopupDungeonDestroyReward>(PopupManager.PopupType.DungeonDestroyReward) != null, 3000));
-		Assert.Equal(0, Global.Instance.GetInventory().GetWorld(2)._findDungeonId);
-		Assert.Equal(12, Global.Instance.GetInventory().GetItemData(103)._count);
-		Assert.Empty(EngineLoop.Errors);
+			PopupBattleResult result = null;
+			Assert.True(TestGame.RunUntil(() => (result = Popup<PopupBattleResult>(PopupManager.PopupType.BattleResult)) != null, 6000));
+			Assert.True(TestGame.RunUntil(() => result.transform.Find("Close").gameObject.activeSelf, 300));
+			BattleTests.Click(result, "Close");
+
+			// Back in the world the dungeon is gone and what it left is shown.
+			Assert.True(TestGame.RunUntil(() => Popup<PopupDungeonDestroyReward>(PopupManager.PopupType.DungeonDestroyReward) != null, 3000));
+			Assert.Equal(0, Global.Instance.GetInventory().GetWorld(2)._findDungeonId);
+			Assert.Equal(12, Global.Instance.GetInventory().GetItemData(103)._count);
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	[Fact]
+	public void FoundDungeonIsDestroyedByNegotiation()
+	{
+		using (new TestGame.Replies(FoundDungeonWorlds()))
+		{
+			// Its close gold is 10; the reward is the cave's close items.
+			BattleTests.Click(OpenFoundDungeonDestroy(), "Nagotiate");
+			BattleTests.Click(Popup<PopupBuySell>(PopupManager.PopupType.BuySell), "Ok");
+			PopupDungeonDestroyReward reward = null;
+			Assert.True(TestGame.RunUntil(() => (reward = Popup<PopupDungeonDestroyReward>(PopupManager.PopupType.DungeonDestroyReward)) != null, 300));
+			Assert.Equal(3101, reward.transform.Find("Reward/Grid").GetComponentInChildren<ItemCard>()._data._designId);
+			Assert.Equal(0, Global.Instance.GetInventory().GetWorld(2)._findDungeonId);
+			Assert.Equal(4990, Global.Instance._GameData._gold);
+			Assert.Equal(12, Global.Instance.GetInventory().GetItemData(103)._count);
+			Assert.Empty(EngineLoop.Errors);
+		}
 	}
 
 	[Fact]
