@@ -81,6 +81,28 @@ public class CharacterTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	[Fact]
+	public void CharacterBookDetailShowsTheGradeColouredNameAndEveryGrade()
+	{
+		TestGame.StartToWorld();
+		WorldScene world = (WorldScene)SceneDirector.GetCurScene();
+		TownTests.Press(world._globalMenu, world._globalMenu, "Menu");
+		PopupMenu menu = TownTests.Popup<PopupMenu>(PopupManager.PopupType.Menu);
+		menu.Message(TestGame.Button(menu.gameObject, "CharacterBook"));
+		PopupBookCharacter book = TownTests.Popup<PopupBookCharacter>(PopupManager.PopupType.BookCharacter);
+		CharacterCard lia = System.Linq.Enumerable.First(book.GetComponentsInChildren<CharacterCard>(), card => card.name == "1");
+		SceneDirector.BuildButtonMessage(lia.transform.parent.gameObject, book, "SelectObject");
+		TestGame.Press(lia.GetComponent<UIButton>());
+
+		// Lia (1003), the second card, in her job grade's colour; grades 1 to 7 with their promotions.
+		PopupBookCharacterDetail detail = TownTests.Popup<PopupBookCharacterDetail>(PopupManager.PopupType.BookCharacterDetail);
+		Assert.Equal("LV1. [FFFFFF]Lia[-]", detail.transform.Find("Info/Name").GetComponent<UILabel>().text);
+		Transform grades = detail.transform.Find("Info/PromotionGrid");
+		Assert.Equal(7, grades.childCount);
+		Assert.Equal("[FFFFFF]" + TableManager.String(203007) + "[-]", grades.Find("Promotion7/Label").GetComponent<UILabel>().text);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	// A button as the prefab has it, with no card script (a placeholder child would attach one when asked).
 	private static UIButton PlainButton(Component parent, string name)
 	{

@@ -185,6 +185,37 @@ public class DungeonTests
 	}
 
 	[Fact]
+	public void TheCurrentDimensionEventIsOfferedAndItsTowerFought()
+	{
+		TestGame.StartToWorld();
+		PressWorldButton("DimensionTower");
+		DimensionTowerScene tower = null;
+		Assert.True(TestGame.RunUntil(() => (tower = SceneDirector.GetCurScene() as DimensionTowerScene) != null, 300));
+		TestGame.RunFrames(10);
+		Assert.False(TestGame.Button(tower._dimensionTowerRoot, "TopInfo/BasicTowerButton").gameObject.activeSelf);
+		UIButton eventTower = TestGame.Button(tower._dimensionTowerRoot, "TopInfo/EventTowerButton");
+		Assert.True(eventTower.gameObject.activeSelf);
+
+		SceneDirector.BuildButtonMessage(tower._dimensionTowerRoot, tower, "Message");
+		TestGame.Press(eventTower);
+		DimensionTowerScene basic = tower;
+		Assert.True(TestGame.RunUntil(() => (tower = SceneDirector.GetCurScene() as DimensionTowerScene) != null && tower != basic, 300));
+		TestGame.RunFrames(10);
+		Assert.Equal(TableManager.String(218301), tower._dimensionTowerRoot.transform.Find("TopInfo/Title").GetComponent<UILabel>().text);
+		Assert.True(TestGame.Button(tower._dimensionTowerRoot, "TopInfo/BasicTowerButton").gameObject.activeSelf);
+
+		// The event's own floors: the one after the cleared floor (102) is picked, its wolf fought for event keys.
+		Assert.Equal(102, tower._dimensionTowerRoot.transform.Find("Tower/ScrollView/Grid/Floor2").GetComponent<DimensionFloor>()._designDimension._id);
+		UIButton start = TestGame.Button(tower._dimensionTowerRoot, "RightInfo/StartBtn");
+		SceneDirector.BuildButtonMessage(tower._dimensionTowerRoot, tower, "Message");
+		TestGame.Press(start);
+		PopupBattle battle = Popup<PopupBattle>(PopupManager.PopupType.Battle);
+		Assert.Equal(new[] { 2002 }, battle._monIdList.Select(monster => monster._designId).ToArray());
+		Assert.Equal("resourceicon-eventdkey", battle.transform.Find("DimensionTower/DimensionTowerTicket").GetComponent<UISprite>().spriteName);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
 	public void ClearedTowerFloorIsSkippedForItsReward()
 	{
 		TestGame.StartToWorld();

@@ -131,6 +131,22 @@ public class EconomyTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	[Fact]
+	public void ShopShowsTheMonthlyPassesDaysLeftToday()
+	{
+		PopupShop shop = OpenShop(PopupShop.Tab.TabPackage);
+
+		// The guest's 30-day pass (10003) has been drawn on once today; a press asks before buying it.
+		Transform cell = shop.transform.Find("PackageList/ScrollView").GetChild(0).GetChild(0);
+		Assert.Equal(string.Format(TableManager.String(60096), 29), cell.Find("Limit/Label").GetComponent<UILabel>().text);
+		Assert.True(cell.Find("Limit").gameObject.activeSelf);
+		UIButton button = cell.GetComponent<UIButton>();
+		SceneDirector.BuildButtonMessage(cell.gameObject, shop, "SelectShop");
+		TestGame.Press(button);
+		Assert.True(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.ShopMonthlyConfirm));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	// The text of the instant message last shown.
 	private static string LastInstantText()
 	{
@@ -231,7 +247,8 @@ public class EconomyTests
 		Global.Instance._GameData._gold = 5000;
 		long swords = Global.Instance.GetInventory().GetItemCount(3001);
 
-		// The first listing (701, an iron sword for 300) is selected; Buy asks, Ok buys.
+		// The first listing (701, an iron sword with an attack option, for 300) is selected; Buy asks, Ok buys.
+		Assert.Equal("Attack +10 \n[5bcfff]Attack +5[-]", auction.transform.Find("Info/ItemDescInfo/Equip/Label").GetComponent<UILabel>().text);
 		auction.Message(TestGame.Button(auction.gameObject, "Info/Buy"));
 		PopupBuySell confirm = PopupManager.Instance.GetPopupScript<PopupBuySell>(PopupManager.PopupType.BuySell);
 		confirm.Message(TestGame.Button(confirm.gameObject, "Ok"));

@@ -213,7 +213,33 @@ public class ShellTests
 	}
 
 	[Fact]
-	public void EveryTableLoaderRunsAndTheLanguageFileFollowsTheOption()
+	public void TheTestScenesButtonsOpenTheirPopupsOnItsSampleData()
+	{
+		TestGame.Begin();
+		SceneDirector.ChangeScene("Test");
+		Assert.True(TestGame.RunUntil(() => TableManager.Instance._isLoaded && Global.Instance.GetInventory().GetCharacterCount() == 1), "the test scene did not load");
+		TestScene scene = (TestScene)SceneDirector.GetCurScene();
+
+		foreach ((string button, PopupManager.PopupType popup) in new[] {
+			("RankUp", PopupManager.PopupType.RankUp), ("HonorDown", PopupManager.PopupType.RankUp),
+			("DungeonAttacked", PopupManager.PopupType.FX_DungeonEvent_Attacked), ("DungeonCollapse", PopupManager.PopupType.FX_DungeonEvent_Collapse),
+			("DungeonStrike", PopupManager.PopupType.FX_DungeonEvent_Strike), ("CharacterPromotion", PopupManager.PopupType.LevelUp),
+			("IndustryComplete", PopupManager.PopupType.FX_Industry_Complete), ("ItemCrafting", PopupManager.PopupType.FX_Item_Crafting),
+			("ScrollCrafting", PopupManager.PopupType.FX_Scroll_Crafting), ("MailGetAll", PopupManager.PopupType.MailGetAll),
+			("CharacterGacha", PopupManager.PopupType.CharacterGet) })
+		{
+			Press(scene._root, scene, button);
+			Assert.True(PopupManager.Instance.IsOpenPopup(popup), button + " opened no " + popup);
+			Assert.Empty(EngineLoop.Errors);
+			PopupManager.Instance.Close(popup);
+		}
+		Press(scene._root, scene, "NoticeMsg");
+		Assert.Equal(TableManager.String(500037), LastInstanceMsg());
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void EveryTableLoaderFillsRowsAndTheLanguageFileFollowsTheOption()
 	{
 		TestGame.Begin();
 		Option.Language before = Option.GetLanguage();
@@ -239,6 +265,17 @@ public class ShellTests
 			Option.SetLanguage(Option.Language.English);
 			TableManager.Instance.LoadCommonLanguage();
 			Assert.Equal("OK", TableManager.CommonString(100012));
+
+			// Every table a loader fills has rows: all but the spent loader list, the other worlds' scenarios (none
+			// are written) and the old camp levels (their loader is not listed).
+			string[] unfilled = { "_tableLoadList", "_dicDesignScenarioOtherWorld", "_dicDesignWorldCampLevel_old" };
+			foreach (System.Reflection.FieldInfo field in typeof(TableManager).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+			{
+				if (field.GetValue(TableManager.Instance) is System.Collections.ICollection table && Array.IndexOf(unfilled, field.Name) < 0)
+				{
+					Assert.True(0 < table.Count, field.Name + " is empty");
+				}
+			}
 		}
 		finally
 		{
