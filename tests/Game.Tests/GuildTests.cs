@@ -254,6 +254,27 @@ public class GuildTests
 	}
 
 	[Fact]
+	public void OwnSupplierIsGivenUpForTheWorldItStandsIn()
+	{
+		TestGame.StartToWorld();
+		WWWGetEssence www = WebConnector.Instance.Add<WWWGetEssence>();
+		www._inputParam._openPopup = true;
+		www._inputParam._idxList.Add(601);
+		www.Req();
+		PopupSupplier popup = Popup<PopupSupplier>(PopupManager.PopupType.Supplier);
+
+		// Supplier 601 stands in world 2; giving it up names that world in the protocol's byte.
+		popup.Message(TestGame.Button(popup.gameObject, "Cancel"));
+		TestGame.Press(TestGame.Button(MsgBox.Instance.transform.GetChild(MsgBox.Instance.transform.childCount - 1).GetChild(0).gameObject, "Yes"));
+		WWWGiveUpEssence sent = WebConnector.Instance.GetComponent<WWWGiveUpEssence>();
+		Assert.Equal(Global.Instance.GetInventory().GetWorld(2)._idx, sent._inputParam._worldIdx);
+		Assert.True(TestGame.RunUntil(() => Global.Instance.GetInventory().GetEssence(601) == null));
+		Assert.Equal(0, Global.Instance.GetInventory().GetWorld(2)._findEssenceIdx);
+		Assert.False(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.Supplier));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
 	public void SanctumShowsItsSiteAndRefusesToAttendWithoutACharacter()
 	{
 		TestGame.StartToWorld();

@@ -67,7 +67,7 @@ public class MonsterTests
 		// The worlds as the server gives them: a wolf (grade 1) in world 2, a wyvern (grade 2) in world 3,
 		// a goblin in world 1 whose time is up.
 		DateTime now = DateTime.UtcNow.AddHours(9);
-		WebConnector.Instance.Add<WWWGetWorld>().Ack("{\"_result\":1,\"_listData\":[" + FoundMonsterWorld(301, 1, 2003, now.AddHours(-1)) + "," + FoundMonsterWorld(302, 2, 2002, now.AddHours(1)) + "," + FoundMonsterWorld(303, 3, 2004, now.AddHours(1)) + "]}");
+		WebConnector.Instance.Add<WWWGetWorld>().Ack("{\"_result\":1,\"_listData\":[" + FoundMonsterWorld(31, 1, 2003, now.AddHours(-1)) + "," + FoundMonsterWorld(32, 2, 2002, now.AddHours(1)) + "," + FoundMonsterWorld(33, 3, 2004, now.AddHours(1)) + "]}");
 
 		WorldMapTests.PressChild(((WorldScene)SceneDirector.GetCurScene())._globalMenu, "MonsterReport");
 		PopupMonsterReport report = WorldMapTests.Popup<PopupMonsterReport>(PopupManager.PopupType.MonsterReport);
@@ -104,7 +104,7 @@ public class MonsterTests
 		TestGame.StartToWorld();
 		Inventory inventory = Global.Instance.GetInventory();
 		int count = inventory.GetMonsterCount();
-		WebConnector.Instance.Add<WWWGetWorld>().Ack("{\"_result\":1,\"_listData\":[" + FoundMonsterWorld(302, 2, 2002, DateTime.UtcNow.AddHours(10)) + "]}");
+		WebConnector.Instance.Add<WWWGetWorld>().Ack("{\"_result\":1,\"_listData\":[" + FoundMonsterWorld(32, 2, 2002, DateTime.UtcNow.AddHours(10)) + "]}");
 
 		WorldMapTests.PressChild(((WorldScene)SceneDirector.GetCurScene())._globalMenu, "MonsterReport");
 		PopupMonsterReport report = WorldMapTests.Popup<PopupMonsterReport>(PopupManager.PopupType.MonsterReport);

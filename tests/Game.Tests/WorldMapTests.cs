@@ -193,10 +193,10 @@ public class WorldMapTests
 
 		// Worlds 2 and 3 found the same essence, world 1 is gone.
 		WWWGetWorld www = WebConnector.Instance.Add<WWWGetWorld>();
-		www.Ack("{\"_result\":1,\"_listData\":[" + WorldJson(302, 2, 501) + "," + WorldJson(303, 3, 501) + "," + WorldJson(304, 4, 0) + "]}");
+		www.Ack("{\"_result\":1,\"_listData\":[" + WorldJson(32, 2, 501) + "," + WorldJson(33, 3, 501) + "," + WorldJson(34, 4, 0) + "]}");
 
 		Assert.Null(inventory.GetWorld(1));
-		Assert.Equal(303, inventory.GetWorld(3)._idx);
+		Assert.Equal(33, inventory.GetWorld(3)._idx);
 		Assert.Equal(new List<long> { 501 }, inventory.GetEssenceIdxListFromWorld());
 		WWWGetEssence essence = WebConnector.Instance.GetComponent<WWWGetEssence>();
 		Assert.NotNull(essence);
@@ -205,7 +205,7 @@ public class WorldMapTests
 
 		// No essence found: nothing asked.
 		UnityEngine.Object.DestroyImmediate(essence);
-		WebConnector.Instance.Add<WWWGetWorld>().Ack("{\"_result\":1,\"_listData\":[" + WorldJson(302, 2, 0) + "]}");
+		WebConnector.Instance.Add<WWWGetWorld>().Ack("{\"_result\":1,\"_listData\":[" + WorldJson(32, 2, 0) + "]}");
 		Assert.Empty(inventory.GetEssenceIdxListFromWorld());
 		Assert.Null(WebConnector.Instance.GetComponent<WWWGetEssence>());
 	}
@@ -218,7 +218,7 @@ public class WorldMapTests
 		inventory.AddTutorial((int)DesignTutorial.Group.SearchReport);
 
 		// World 3 explored by Kato since the first turn, its turns run out.
-		WebConnector.Instance.Add<WWWGetWorld>().Ack("{\"_result\":1,\"_listData\":[{\"_idx\":303,\"_worldId\":3,\"_state\":3,\"_charId\":1004,\"_charIdx\":4,\"_totalTurn\":0}]}");
+		WebConnector.Instance.Add<WWWGetWorld>().Ack("{\"_result\":1,\"_listData\":[{\"_idx\":33,\"_worldId\":3,\"_state\":3,\"_charId\":1004,\"_charIdx\":4,\"_totalTurn\":0}]}");
 		Assert.Single(inventory.GetSearchCompleteWorldList());
 		Assert.True(0 < Global.Instance._GameData._exploreActionPoint);
 
@@ -249,7 +249,7 @@ public class WorldMapTests
 		TestGame.RunFrames(2);
 
 		// Out exploring, he is not offered.
-		WebConnector.Instance.Add<WWWGetWorld>().Ack("{\"_result\":1,\"_listData\":[{\"_idx\":303,\"_worldId\":3,\"_state\":3,\"_charId\":1004,\"_charIdx\":4,\"_totalTurn\":1}]}");
+		WebConnector.Instance.Add<WWWGetWorld>().Ack("{\"_result\":1,\"_listData\":[{\"_idx\":33,\"_worldId\":3,\"_state\":3,\"_charId\":1004,\"_charIdx\":4,\"_totalTurn\":1}]}");
 		PressMenu("FastSearch");
 		fast = Popup<PopupFastSearch>(PopupManager.PopupType.FastSearch);
 		Assert.Empty(fast.transform.Find("Info/ScrollView/Grid").GetComponentsInChildren<CharacterCard>(true));
@@ -326,7 +326,7 @@ public class WorldMapTests
 		AddSearchTile(3);
 		Inventory inventory = Global.Instance.GetInventory();
 		// World 3 explored by Kato since the first turn, its turns run out.
-		WebConnector.Instance.Add<WWWGetWorld>().Ack("{\"_result\":1,\"_listData\":[" + WorldJson(301, 1, 0) + ",{\"_idx\":303,\"_worldId\":3,\"_state\":3,\"_charId\":1004,\"_charIdx\":4,\"_totalTurn\":0}]}");
+		WebConnector.Instance.Add<WWWGetWorld>().Ack("{\"_result\":1,\"_listData\":[" + WorldJson(31, 1, 0) + ",{\"_idx\":33,\"_worldId\":3,\"_state\":3,\"_charId\":1004,\"_charIdx\":4,\"_totalTurn\":0}]}");
 
 		PressMenu("Search");
 		PopupSearch search = Popup<PopupSearch>(PopupManager.PopupType.Search);
@@ -351,7 +351,7 @@ public class WorldMapTests
 		TestGame.StartToWorld();
 		AddSearchTile(3);
 		// Characters 1 and 2 explore worlds 1 and 2: the guest's honor allows two searches.
-		WebConnector.Instance.Add<WWWGetWorld>().Ack("{\"_result\":1,\"_listData\":[{\"_idx\":301,\"_worldId\":1,\"_state\":3,\"_charId\":1002,\"_charIdx\":1,\"_totalTurn\":1},{\"_idx\":302,\"_worldId\":2,\"_state\":3,\"_charId\":1002,\"_charIdx\":2,\"_totalTurn\":1}]}");
+		WebConnector.Instance.Add<WWWGetWorld>().Ack("{\"_result\":1,\"_listData\":[{\"_idx\":31,\"_worldId\":1,\"_state\":3,\"_charId\":1002,\"_charIdx\":1,\"_totalTurn\":1},{\"_idx\":32,\"_worldId\":2,\"_state\":3,\"_charId\":1002,\"_charIdx\":2,\"_totalTurn\":1}]}");
 		Assert.Equal(2, Global.Instance.GetInventory().GetMaxSearchWorldCount());
 
 		PressMenu("Search");
@@ -379,7 +379,7 @@ public class WorldMapTests
 		area.transform.Find("Colliders/Box").GetComponent<BoxCollider>();
 		area.AddComponent<CompWorld>()._worldID = 2;
 		DateTime limit = DateTime.UtcNow.AddHours(9).AddMinutes(90);
-		WebConnector.Instance.Add<WWWGetWorld>().Ack("{\"_result\":1,\"_listData\":[" + WorldJson(301, 1, 0) + ",{\"_idx\":302,\"_worldId\":2,\"_state\":1,\"_findMonsterId\":2002,\"_findMonsterLimitDouble\":" + (limit - new DateTime(1970, 1, 1)).TotalMilliseconds + "}]}");
+		WebConnector.Instance.Add<WWWGetWorld>().Ack("{\"_result\":1,\"_listData\":[" + WorldJson(31, 1, 0) + ",{\"_idx\":32,\"_worldId\":2,\"_state\":1,\"_findMonsterId\":2002,\"_findMonsterLimitDouble\":" + (limit - new DateTime(1970, 1, 1)).TotalMilliseconds + "}]}");
 
 		// Back on the map, as after a battle.
 		SceneDirector.ChangeScene("World");
