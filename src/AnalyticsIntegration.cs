@@ -1,8 +1,9 @@
+// Stand-in for the analytics SDK (Adjust): it keeps the events it is given, in order, and sends none.
 using System.Collections.Generic;
 
 /// <summary>
-/// Game analytics: screens, first-time steps, retention events and cohorts. Steps and retention events are sent
-/// under the tokens of the Adjust tables; with no analytics service joined, the events are kept in order.
+/// Game analytics: screens, first-time steps, retention events and cohorts. Steps and retention events go under the
+/// tokens of the Adjust tables.
 /// </summary>
 public class AnalyticsIntegration
 {

@@ -125,7 +125,7 @@ public class PopupOtherWorldRegistrationUpgrade : PopupBase
 		}
 		else if(btn.gameObject.name.Equals("Upgrade") == true)
 		{
-			// Any result other than OK shows the same message and sends no request.
+			// Any result other than result_Completed shows the same message and sends no request.
 			CheckConsume.eResult result = _checkConsumeFacilityUpgrade.check();
 			if (result != CheckConsume.eResult.result_Completed)
 			{

@@ -321,7 +321,7 @@ public class PopupUnionDetail : PopupBase {
         if (btn.gameObject.name.Equals("Close")) {
             PopupManager.Instance.Close(gameObject, Define.PopupAnimation.Close);
         } else if (btn.gameObject.name.Equals("LevelUp")) {
-            // The investment request is sent only when the consume check reports COMPLETE_CHECK.
+            // The investment request is sent only when the consume check reports result_Completed.
             // Otherwise a short centred message is shown and nothing is sent.
             if (_checkConsumeScript.check() != CheckConsume.eResult.result_Completed) {
                 InstanceMsg.Instance.AddMsg(TableManager.String(53503), InstanceMsg.Position.Center, 1f);

@@ -19,6 +19,9 @@ namespace UnityEngine
 		// A stand-in for a prefab that no engine file describes: Find of a missing child makes it,
 		// GetComponent of a missing component attaches it.
 		public bool isPlaceholder;
+		// The Resources path of the prefab that a placeholder and its copies stand for, for the
+		// stand-ins of plug-ins that read a data file shipped there.
+		public string placeholderPath;
 
 		public int layer;
 
@@ -282,8 +285,10 @@ namespace UnityEngine
 			s_sceneObjects.Remove(this);
 		}
 
-		// Copies the tree of original: each component by a shallow copy of its fields, references to
-		// objects of the tree pointed at their copies. Returns the copy of the root.
+		// Copies the tree of original: each component by a copy of its fields, references to objects
+		// of the tree pointed at their copies. As the engine's serialization does, the copy gets its
+		// own lists, arrays and [Serializable] objects (an NGUI button's click list among them), and
+		// a delegate on a component of the tree calls the copy. Returns the copy of the root.
 		internal static GameObject CloneTree(GameObject original, Component match, out Component matchClone)
 		{
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>();
@@ -291,8 +296,9 @@ namespace UnityEngine
 			GameObject root = CopyNode(original, map, clones);
 			root.name = original.name + "(Clone)";
 
+			Dictionary<object, object> copies = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			foreach (Component c in clones)
-				RemapFields(c, map);
+				RemapFields(c, map, copies);
 
 			matchClone = (object)match != null ? (Component)map[match] : null;
 			EngineLoop.RefreshTree(root);
@@ -307,6 +313,7 @@ namespace UnityEngine
 			go._tag = src._tag;
 			go.layer = src.layer;
 			go.isPlaceholder = src.isPlaceholder;
+			go.placeholderPath = src.placeholderPath;
 			go._transform.CopyLocal(src._transform);
 			map[src._transform] = go._transform;
 			foreach (Component c in src._components)
@@ -328,22 +335,84 @@ namespace UnityEngine
 			return go;
 		}
 
-		private static void RemapFields(Component c, Dictionary<Object, Object> map)
+		private static void RemapFields(Component c, Dictionary<Object, Object> map, Dictionary<object, object> copies)
 		{
 			for (Type t = c.GetType(); t != null && t != typeof(Component); t = t.BaseType)
 			{
 				if (t.Assembly == typeof(GameObject).Assembly && t.Namespace == "UnityEngine" && (t == typeof(MonoBehaviour) || t == typeof(Behaviour)))
 					continue;
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				{
-					if (!typeof(Object).IsAssignableFrom(f.FieldType) && f.FieldType != typeof(object))
-						continue;
-					Object value = f.GetValue(c) as Object;
-					Object mapped;
-					if ((object)value != null && map.TryGetValue(value, out mapped))
-						f.SetValue(c, mapped);
-				}
+				RemapDeclaredFields(c, t, map, copies);
 			}
+		}
+
+		private static void RemapDeclaredFields(object owner, Type t, Dictionary<Object, Object> map, Dictionary<object, object> copies)
+		{
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (f.FieldType.IsValueType || f.FieldType == typeof(string))
+					continue;
+				object value = f.GetValue(owner);
+				object copy = CopyValue(value, map, copies);
+				if (!ReferenceEquals(copy, value))
+					f.SetValue(owner, copy);
+			}
+		}
+
+		private static readonly MethodInfo s_memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
+
+		private static object CopyValue(object value, Dictionary<Object, Object> map, Dictionary<object, object> copies)
+		{
+			if (value == null)
+				return null;
+			Object obj = value as Object;
+			if ((object)obj != null)
+			{
+				Object mapped;
+				return map.TryGetValue(obj, out mapped) ? mapped : value;
+			}
+			Delegate del = value as Delegate;
+			if (del != null)
+			{
+				Object target = del.Target as Object;
+				Object mapped;
+				if ((object)target == null || del.GetInvocationList().Length != 1 || !map.TryGetValue(target, out mapped))
+					return value;
+				return Delegate.CreateDelegate(del.GetType(), mapped, del.Method);
+			}
+
+			Type type = value.GetType();
+			bool list = type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>);
+			bool serializable = !type.IsValueType && type != typeof(string) && type.Assembly != typeof(object).Assembly && type.IsDefined(typeof(SerializableAttribute), false);
+			if (!list && !type.IsArray && !serializable)
+				return value;
+
+			object copy;
+			if (copies.TryGetValue(value, out copy))
+				return copy;
+			if (type.IsArray)
+			{
+				Array array = (Array)((Array)value).Clone();
+				copies[value] = array;
+				if (!type.GetElementType().IsValueType)
+				{
+					for (int i = 0; i < array.Length; i++)
+						array.SetValue(CopyValue(array.GetValue(i), map, copies), i);
+				}
+				return array;
+			}
+			if (list)
+			{
+				System.Collections.IList items = (System.Collections.IList)Activator.CreateInstance(type);
+				copies[value] = items;
+				foreach (object item in (System.Collections.IList)value)
+					items.Add(CopyValue(item, map, copies));
+				return items;
+			}
+			copy = s_memberwiseClone.Invoke(value, null);
+			copies[value] = copy;
+			for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
+				RemapDeclaredFields(copy, t, map, copies);
+			return copy;
 		}
 		#endregion
 	}

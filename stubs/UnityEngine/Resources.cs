@@ -74,6 +74,7 @@ namespace UnityEngine
 				{
 					GameObject go = new GameObject("", true);
 					go.isPlaceholder = true;
+					go.placeholderPath = path;
 					asset = go;
 				}
 				else

@@ -255,8 +255,9 @@ public class CharacterTests
 		WorldScene world = (WorldScene)SceneDirector.GetCurScene();
 		TownTests.Press(world._globalMenu, world._globalMenu, "Menu");
 		PopupMenu menu = TownTests.Popup<PopupMenu>(PopupManager.PopupType.Menu);
-		// The list prefab as authored: its rows wrap under ScrollView/Col.
+		// The prefabs as authored: the list's rows wrap under ScrollView/Col, and a card holds its button.
 		ResManager.GetObject("Prefab/Object/", "Prefab_BookDungeonList").transform.Find("ScrollView/Col").gameObject.AddComponent<UIWrapContent>();
+		ResManager.GetObject("Prefab/Object/", "Prefab_DungeonCard").GetComponent<UIButton>();
 		menu.Message(TestGame.Button(menu.gameObject, "DungeonBook"));
 		PopupBookDungeon book = TownTests.Popup<PopupBookDungeon>(PopupManager.PopupType.BookDungeon);
 		UILabel name = book.transform.Find("Info/TopLabel/Name").GetComponent<UILabel>();
@@ -265,6 +266,12 @@ public class CharacterTests
 		Assert.Equal("Slime cave", name.text);
 		book.Message(FindDeep(book.transform, "Water").GetComponent<UIButton>());
 		Assert.Equal("Wolf den", name.text);
+
+		// A card of a row copied from the template that the book wired presses as itself.
+		Transform card = book.transform.Find("PositionList").GetComponentInChildren<UIWrapContent>().transform.GetChild(0).GetChild(0);
+		Assert.Equal("0", card.name);
+		TestGame.Press(card.GetComponent<UIButton>());
+		Assert.True(card.Find("Select").gameObject.activeSelf);
 		Assert.Empty(EngineLoop.Errors);
 	}
 

@@ -109,7 +109,7 @@ public class EconomyTests
 	}
 
 	[Fact]
-	public void ShopGrantsNoUnpaidStorePurchaseNorAnUnaffordableOne()
+	public void ShopSendsOnlyAPaidStorePurchaseWithItsReceiptAndRefusesAnUnaffordableOne()
 	{
 		PopupShop shop = OpenShop(PopupShop.Tab.TabCash);
 		long gold = Global.Instance.GetInventory().GetItemCount(3301);
@@ -120,14 +120,26 @@ public class EconomyTests
 		Assert.Equal(gold, Global.Instance.GetInventory().GetItemCount(3301));
 		Assert.False(MsgBox.Instance.IsMsgBoxOpen());
 
+		// Paid through the billing stand-in's test switch, it goes to the server with the store's receipt.
+		AndroidBilling.GetInstance().SetNextPurchasePaid();
+		BuyCell(shop, "CashList");
+		WWWBuyItem paid = WebConnector.Instance.GetComponent<WWWBuyItem>();
+		Assert.True(paid != null, "no buyItem request");
+		Assert.Equal(10001, paid._inputParam._shopId);
+		Assert.Equal(BuyItemParamInput.ePlatform.aos, paid._inputParam._ePlatForm);
+		Assert.Equal("gold_pouch", paid._inputParam._iap._productId);
+		Assert.Contains("\"productId\":\"gold_pouch\"", paid._inputParam._iap._strReceipt);
+		Assert.True(TestGame.RunUntil(() => WebConnector.Instance.GetComponent<WWWBuyItem>() == null));
+
 		// Potion pack with 99 gems of 100: refused before the server.
 		Global.Instance._GameData._cash = 99;
+		long potions = Global.Instance.GetInventory().GetItemCount(3201);
 		shop.Message(TestGame.Button(shop.gameObject, "TabETC/Off"));
 		BuyCell(shop, "EtcList");
 		Assert.Equal(TableManager.String(53503), LastBoxText());
 		TestGame.RunFrames(30);
 		Assert.Equal(99, Global.Instance._GameData._cash);
-		Assert.Equal(5, Global.Instance.GetInventory().GetItemCount(3201));
+		Assert.Equal(potions, Global.Instance.GetInventory().GetItemCount(3201));
 		Assert.Empty(EngineLoop.Errors);
 	}
 
@@ -286,6 +298,33 @@ public class EconomyTests
 		Assert.Empty(EngineLoop.Errors);
 		// The game data outlives the test; the next start must not land in the rival's world.
 		info.Clear();
+	}
+
+	[Fact]
+	public void QuickExpeditionOpensItsReportOnTheEffectsEvent()
+	{
+		TestGame.StartToWorld();
+		Global.Instance._GameData._actionPoint = 10;
+		// The first switch plays the quick expedition tutorial, the second the switch effect, at whose end the menu is in
+		// quick mode.
+		PressMenu("Background/ExpeditionChange");
+		TestGame.RunFrames(5);
+		PressMenu("Background/ExpeditionChange");
+		Assert.True(TestGame.RunUntil(() => Global.Instance._GameData._isQuickExpedition, 60), "no quick mode");
+
+		PressMenu("Background/QuickExpedition");
+		PopupExpeditionQuickWarning warning = PopupManager.Instance.GetPopupScript<PopupExpeditionQuickWarning>(PopupManager.PopupType.ExpeditionQuickWarning);
+		warning.Message(TestGame.Button(warning.gameObject, "Yes"));
+		Assert.True(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.InteractionWait));
+
+		// The reply plays the expedition effect; its "effect" event closes the wait and the warning and opens the report.
+		Assert.True(TestGame.RunUntil(() => PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.ExpeditionReport), 300), "no report");
+		Assert.True(TestGame.RunUntil(() => !PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.InteractionWait) && !PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.ExpeditionQuickWarning), 60));
+		PopupExpeditionReport report = PopupManager.Instance.GetPopupScript<PopupExpeditionReport>(PopupManager.PopupType.ExpeditionReport);
+		Assert.Equal(TableManager.String(TableManager.Instance.GetDungeon(4001)._name), report.transform.Find("Info/VisitDungeon/CardPosition").GetChild(0).Find("Name").GetComponent<UILabel>().text);
+		Assert.Equal(9, Global.Instance._GameData._actionPoint);
+		Assert.Equal(6, Global.Instance.GetInventory().GetItemCount(3201));
+		Assert.Empty(EngineLoop.Errors);
 	}
 
 	[Fact]

@@ -249,10 +249,15 @@ public class ShellTests
 
 	#region Options and account
 	[Fact]
-	public void TheMenusOptionsKeepTheChosenSettings()
+	public void TheMenusOptionsKeepTheChosenSettingsAndSendThePushOnes()
 	{
 		TestGame.StartToWorld();
 		GlobalMenu menu = ((WorldScene)SceneDirector.GetCurScene())._globalMenu;
+		// The title registers for pushes on a phone, and the push service hands back the device's token.
+		PushHandler.Instance.RegisterPush(null);
+		TestGame.RunFrames(10);
+		Assert.NotEmpty(PushHandler.Instance.GetDeviceToken());
+		bool push = Global.Instance._GameData._pushEnable;
 
 		Press(menu.gameObject, menu, "Background/Menu");
 		PopupMenu popupMenu = PopupManager.Instance.GetPopupScript<PopupMenu>(PopupManager.PopupType.Menu);
@@ -266,11 +271,17 @@ public class ShellTests
 		{
 			Press(option.gameObject, option, "LowQuality");
 			Assert.Equal(before == 0, option.transform.Find("LowQuality/Check").gameObject.activeSelf);
+			Press(option.gameObject, option, "EventNotice");
 			Press(option.gameObject, option, "OK");
 
 			Assert.Equal(before == 0 ? 1 : 0, Option.GetOption(Option.OptionType.LowQuality, 0));
 			Assert.Equal(before == 0 ? 30 : 60, Application.targetFrameRate);
 			Assert.False(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.Option));
+			WWWOptionChange sent = WebConnector.Instance.GetComponent<WWWOptionChange>();
+			Assert.True(sent != null, "no optionChange request");
+			Assert.Equal(push ? 0 : 1, sent._inputParam._pushEnable);
+			Assert.True(TestGame.RunUntil(() => WebConnector.Instance.GetComponent<WWWOptionChange>() == null));
+			Assert.Equal(!push, Global.Instance._GameData._pushEnable);
 		}
 		finally
 		{

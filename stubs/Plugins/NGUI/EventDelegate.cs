@@ -4,8 +4,11 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
+// Serializable, as NGUI's is, so that an instantiated copy gets delegates of its own.
+[Serializable]
 public class EventDelegate
 {
+	[Serializable]
 	public class Parameter
 	{
 		public UnityEngine.Object obj;

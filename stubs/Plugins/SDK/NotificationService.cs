@@ -1,4 +1,5 @@
-// Stand-in for the VoxelBusters native plugins: NotificationService, local and remote notifications; it keeps the scheduled ones.
+// Stand-in for the VoxelBusters native plugins: NotificationService, local and remote notifications; registering hands a device token made for the run, and it keeps the scheduled notifications.
+using System;
 using System.Collections.Generic;
 
 namespace VoxelBusters.NativePlugins
@@ -17,8 +18,8 @@ namespace VoxelBusters.NativePlugins
 		public static event ReceivedNotificationResponse DidReceiveRemoteNotificationEvent;
 #pragma warning restore 67
 
-		// There is no push service on the desktop, so registering for remote notifications ends with this error.
-		public const string RemoteNotAvailable = "Remote notifications are not available on this platform.";
+		// The device token that registering hands the app, made once for the run.
+		static readonly string s_deviceToken = Guid.NewGuid().ToString("N");
 
 		readonly Dictionary<string, CrossPlatformNotification> _scheduled = new Dictionary<string, CrossPlatformNotification>();
 		int _lastId = 0;
@@ -39,9 +40,9 @@ namespace VoxelBusters.NativePlugins
 
 		public void RegisterForRemoteNotifications()
 		{
-			IsRegisteredForRemote = false;
+			IsRegisteredForRemote = true;
 			if (DidFinishRegisterForRemoteNotificationEvent != null)
-				DidFinishRegisterForRemoteNotificationEvent(string.Empty, RemoteNotAvailable);
+				DidFinishRegisterForRemoteNotificationEvent(s_deviceToken, null);
 		}
 
 		public string ScheduleLocalNotification(CrossPlatformNotification notification)

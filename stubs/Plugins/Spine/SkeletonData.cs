@@ -3,8 +3,8 @@ using System.Collections.Generic;
 
 namespace Spine
 {
-	// No skeleton files are read, so the data makes each animation and skin it is asked for;
-	// a made animation lasts SpineAnimation.StandInDuration.
+	// The data makes each animation and skin it is asked for and lacks (all of them when no
+	// skeleton file was read); a made animation lasts SpineAnimation.StandInDuration.
 	public class SkeletonData
 	{
 		public string Name { get; set; }

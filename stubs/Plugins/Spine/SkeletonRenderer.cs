@@ -29,13 +29,23 @@ namespace Spine.Unity
 		}
 
 		// Makes the skeleton (again when overwrite is set). Without a data asset the skeleton gets
-		// empty data of its own, so the component still plays and answers.
+		// data of its own: that of the skeleton file shipped at the path of the placeholder prefab
+		// it stands in (Resources/<path>.json), else empty data, so the component still plays and answers.
 		public virtual void Initialize(bool overwrite)
 		{
 			if (skeleton != null && !overwrite)
 				return;
 
-			SkeletonData data = skeletonDataAsset != null ? skeletonDataAsset.GetSkeletonData(false) : new SkeletonData(name);
+			SkeletonData data;
+			if (skeletonDataAsset != null)
+			{
+				data = skeletonDataAsset.GetSkeletonData(false);
+			}
+			else
+			{
+				TextAsset file = gameObject.placeholderPath != null ? Resources.Load<TextAsset>(gameObject.placeholderPath) : null;
+				data = file != null ? SkeletonJson.ReadSkeletonData(name, file.text) : new SkeletonData(name);
+			}
 			skeleton = new Skeleton(data);
 			if (!string.IsNullOrEmpty(initialSkinName) && initialSkinName != "default")
 				skeleton.SetSkin(initialSkinName);

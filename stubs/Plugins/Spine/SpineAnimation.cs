@@ -7,7 +7,7 @@ namespace Spine
 	// mean the engine's Animation by that name.
 	public class SpineAnimation
 	{
-		// No skeleton files are read, so an animation lasts this long unless its data says otherwise.
+		// How long an animation that no skeleton file gives lasts.
 		public const float StandInDuration = 0.5f;
 
 		public string Name { get; private set; }
