@@ -101,9 +101,9 @@ namespace GameServer
 				{
 					Answer(context);
 				}
-				catch (Exception e) when (e is HttpListenerException || e is ObjectDisposedException || e is IOException)
+				catch (Exception e) when (e is HttpListenerException || e is ObjectDisposedException || e is IOException || e is InvalidOperationException)
 				{
-					// The client went away, or Stop closed the listener, before the reply was written.
+					// The client went away, or Stop closed the listener (which ends the reply), before the reply was written.
 				}
 			}
 		}

@@ -108,7 +108,7 @@ public class EconomyTests
 	}
 
 	[Fact]
-	public void ShopGrantsNoUnpaidStorePurchaseNorAnUnaffordableOne()
+	public void ShopSendsOnlyAPaidStorePurchaseWithItsReceiptAndRefusesAnUnaffordableOne()
 	{
 		using (new TestGame.Replies(TestGame.Record("\"_cash\":99")))
 		{
@@ -128,6 +128,18 @@ public class EconomyTests
 			TestGame.RunFrames(30);
 			Assert.Equal(99, Global.Instance._GameData._cash);
 			Assert.Equal(5, Global.Instance.GetInventory().GetItemCount(3201));
+
+			// Paid through the billing stand-in's test switch, it goes to the server with the store's receipt.
+			shop.Message(TestGame.Button(shop.gameObject, "TabCash/Off"));
+			AndroidBilling.GetInstance().SetNextPurchasePaid();
+			BuyCell(shop, "CashList");
+			WWWBuyItem paid = WebConnector.Instance.GetComponent<WWWBuyItem>();
+			Assert.True(paid != null, "no buyItem request");
+			Assert.Equal(10001, paid._inputParam._shopId);
+			Assert.Equal(BuyItemParamInput.ePlatform.aos, paid._inputParam._ePlatForm);
+			Assert.Equal("gold_pouch", paid._inputParam._iap._productId);
+			Assert.Contains("\"productId\":\"gold_pouch\"", paid._inputParam._iap._strReceipt);
+			Assert.True(TestGame.RunUntil(() => WebConnector.Instance.GetComponent<WWWBuyItem>() == null));
 			Assert.Empty(EngineLoop.Errors);
 		}
 	}
@@ -475,6 +487,32 @@ public class EconomyTests
 			Assert.Null(WebConnector.Instance.GetComponent<WWWExpeditionGetDungeon>());
 			Assert.Empty(EngineLoop.Errors);
 		}
+	}
+
+	[Fact]
+	public void QuickExpeditionOpensItsReportOnTheEffectsEvent()
+	{
+		TestGame.StartToWorld();
+		// The first switch plays the quick expedition tutorial, the second the switch effect, at whose end the menu is in
+		// quick mode.
+		PressMenu("Background/ExpeditionChange");
+		TestGame.RunFrames(5);
+		PressMenu("Background/ExpeditionChange");
+		Assert.True(TestGame.RunUntil(() => Global.Instance._GameData._isQuickExpedition, 60), "no quick mode");
+
+		PressMenu("Background/QuickExpedition");
+		PopupExpeditionQuickWarning warning = PopupManager.Instance.GetPopupScript<PopupExpeditionQuickWarning>(PopupManager.PopupType.ExpeditionQuickWarning);
+		warning.Message(TestGame.Button(warning.gameObject, "Yes"));
+		Assert.True(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.InteractionWait));
+
+		// The reply plays the expedition effect; its "effect" event closes the wait and the warning and opens the report.
+		Assert.True(TestGame.RunUntil(() => PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.ExpeditionReport), 300), "no report");
+		Assert.True(TestGame.RunUntil(() => !PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.InteractionWait) && !PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.ExpeditionQuickWarning), 60));
+		PopupExpeditionReport report = PopupManager.Instance.GetPopupScript<PopupExpeditionReport>(PopupManager.PopupType.ExpeditionReport);
+		Assert.Equal(TableManager.String(TableManager.Instance.GetDungeon(4001)._name), report.transform.Find("Info/VisitDungeon/CardPosition").GetChild(0).Find("Name").GetComponent<UILabel>().text);
+		Assert.Equal(9, Global.Instance._GameData._actionPoint);
+		Assert.Equal(6, Global.Instance.GetInventory().GetItemCount(3201));
+		Assert.Empty(EngineLoop.Errors);
 	}
 
 	[Fact]
