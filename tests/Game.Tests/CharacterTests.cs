@@ -438,6 +438,7 @@ public class CharacterTests
 		// The guest's other Bran (2) is the material; level 1 is the table's last enchant of 1002.
 		TestGame.Press(Card(enchant.GetComponentInChildren<CharacterList>(true), 0).GetComponent<UIButton>());
 		enchant.Message(TestGame.Button(enchant.gameObject, "Enchant"));
+		ConfirmPvpPartyWarning();
 		Assert.True(TestGame.RunUntil(() => inventory.GetCharacterData(1)._enchantLevel == 1), "no enchant");
 		Assert.Null(inventory.GetCharacterData(2));
 		Assert.Equal(8L, inventory.GetItemCount(3101));
