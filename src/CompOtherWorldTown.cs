@@ -57,6 +57,9 @@ public class CompOtherWorldTown : MonoBehaviour
 		if(!_isInit)
 			return;
 
+		// A town that holds no city id is the one of the city being visited.
+		if(_cityID == 0)
+			_cityID = Global.Instance._GameData._otherWorldCityID;
 		_cityInfo = Global.Instance.GetInventory().GetCityInfo(_cityID);
 		_designCity = TableManager.Instance.getCity(_cityID);
 		// Requires an inventory entry for _cityID, because _cityInfo is read without a null check.

@@ -693,6 +693,21 @@ public class Inventory
 		return count;
 	}
 
+	// The held stacks that make up count of the item, each with the count taken from it, as a request
+	// that spends items sends them.
+	public List<Item> GetItemListForUse(int designId, long count)
+	{
+		List<Item> list = new List<Item>();
+		foreach (Item item in _itemList.Values)
+		{
+			if (item._designId != designId || count < 1) { continue; }
+			long use = Math.Min(count, item._count);
+			list.Add(new Item { _idx = item._idx, _designId = designId, _count = use });
+			count -= use;
+		}
+		return list;
+	}
+
 	public Item GetItemData(long idx)
 	{
 		Item item = null;
@@ -1065,6 +1080,13 @@ public class Inventory
 		return count;
 	}
 
+	// The essences the player owns.
+	public List<Essence> GetMyEssenceList()
+	{
+		int userId = Global.Instance._GameData._userId;
+		return new List<Essence>(_essenceList.Values).FindAll(x => x._owner != null && x._owner._userId == userId);
+	}
+
 	public int GetMaxEssenceCount()
 	{
 		DesignHonor honor = TableManager.Instance.GetDesignHonorByPoint(Global.Instance._GameData._honorPoint);
@@ -1400,6 +1422,12 @@ public class Inventory
 	public void SetCityInfo(List<CityInfoData> list)
 	{
 		_cityInfoList = new List<CityInfoData>(list);
+		// A city's reply carries its tiles, after the fortresses that stand on them.
+		foreach (CityInfoData city in list)
+		{
+			city._fortressList.ForEach(SetFortress);
+			city._tileList.ForEach(SetOtherWorldTile);
+		}
 	}
 
 	public CityInfoData GetCityInfo(int cityId)

@@ -63,7 +63,7 @@ public class WWWBuyEssenceShieldTime : WWWData
 		PopupSupplier popup = PopupManager.Instance.GetPopupScript<PopupSupplier>(PopupManager.PopupType.Supplier);
 		if (null != popup)
 		{
-			popup.UpdateInformation();
+			popup.UpdateInformation(essence);
 		}
 
 		return _outputParam;

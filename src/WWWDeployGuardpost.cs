@@ -51,6 +51,11 @@ public class WWWDeployGuardpost : WWWData
 		Global.Instance.GetInventory().SetGuardPostData(_outputParam._data);
 
 		PopupManager.Instance.Close(PopupManager.PopupType.WatchHouseCharacter, Define.PopupAnimation.Close);
+		PopupWatchHouse popupWatchHouse = PopupManager.Instance.GetPopupScript<PopupWatchHouse>(PopupManager.PopupType.WatchHouse);
+		if (null != popupWatchHouse)
+		{
+			popupWatchHouse.UpdateInfo();
+		}
 		PopupCharacterInfo popupCharacter = PopupManager.Instance.GetPopupScript<PopupCharacterInfo>(PopupManager.PopupType.CharacterInfo);
 		if (null != popupCharacter)
 		{

@@ -55,6 +55,7 @@ public class WWWDeployNewEssence : WWWData
 		PopupSanctum popupSanctum = PopupManager.Instance.GetPopupScript<PopupSanctum>(PopupManager.PopupType.Sanctum);
 		if (null != popupSanctum)
 		{
+			popupSanctum.UpdateCharacterInfo();
 			popupSanctum.UpdateSanctumInfo();
 		}
 		PopupCharacterInfo popupCharacter = PopupManager.Instance.GetPopupScript<PopupCharacterInfo>(PopupManager.PopupType.CharacterInfo);

@@ -52,7 +52,8 @@ public class WWWDeploySuppressor : WWWData
 		PopupSuppressor popupSuppressor = PopupManager.Instance.GetPopupScript<PopupSuppressor>(PopupManager.PopupType.Suppressor);
 		if (null != popupSuppressor)
 		{
-			popupSuppressor.UpdateInfo();
+			// Rebuilt from the inventory, as WWWAddFuelSuppressor does.
+			popupSuppressor.InitPopup();
 		}
 		PopupCharacterInfo popupCharacter = PopupManager.Instance.GetPopupScript<PopupCharacterInfo>(PopupManager.PopupType.CharacterInfo);
 		if (null != popupCharacter)

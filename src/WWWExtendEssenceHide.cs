@@ -11,8 +11,7 @@ public class ExtendEssenceHideParamInput : WWWParamInput
 
 public class ExtendEssenceHideParamOutput : WWWParamOutput
 {
-	public int _cash;
-	public int _eventCash;
+	public long _gold;
 	public Essence _essence = new Essence();
 }
 
@@ -45,8 +44,7 @@ public class WWWExtendEssenceHide : WWWData
 			return _outputParam;
 		}
 
-		Global.Instance._GameData._cash = _outputParam._cash;
-		Global.Instance._GameData._eventCash = _outputParam._eventCash;
+		Global.Instance._GameData._gold = _outputParam._gold;
 
 		Essence essence = _outputParam._essence;
 		essence._limitTime = essence._limitTimeDouble < 1 ? new DateTime() : new DateTime(1970, 1, 1).AddMilliseconds(essence._limitTimeDouble);

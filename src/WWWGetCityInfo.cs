@@ -33,6 +33,8 @@ public class CityInfoData
 	public long		_totalTurn;
 	public bool		_isNew;
 	public bool		_isReport;
+	public List<FortressData>		_fortressList = new List<FortressData>();	// the fortresses on its tiles
+	public List<TilePramOutPutData>	_tileList = new List<TilePramOutPutData>();
 }
 
 /// <summary>

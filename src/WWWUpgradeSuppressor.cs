@@ -69,7 +69,8 @@ public class WWWUpgradeSuppressor : WWWData
 		PopupSuppressor popup = PopupManager.Instance.GetPopupScript<PopupSuppressor>(PopupManager.PopupType.Suppressor);
 		if (popup != null)
 		{
-			popup.UpdateInfo();
+			// Rebuilt from the inventory, as WWWAddFuelSuppressor does.
+			popup.InitPopup();
 		}
 
 		return _outputParam;

@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using Xunit;
 
@@ -242,37 +243,181 @@ public class GuildTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	[Fact]
-	public void OwnSupplierOpensOnItsDataShowingWhatWasTaken()
+	// World 1 holds supplier 601 of the start's essence list: the player owns it (honor level 5 for the other world).
+	private static readonly (string, string)[] OwnSupplier =
 	{
-		TestGame.StartToWorld();
-		WWWGetEssence www = WebConnector.Instance.Add<WWWGetEssence>();
-		www._inputParam._openPopup = true;
-		www._inputParam._idxList.Add(601);
-		www.Req();
+		TestGame.Record("\"_honorPoint\":1000"),
+		TestGame.Reply("content/world/getWorld", r => r["_listData"][0]["_findEssenceIdx"] = 601),
+	};
 
-		// The guest owns supplier 601: 75 of its 100 essence are taken.
+	// The other world's menu lists the player's suppliers (601, 75 of its 100 essence taken); its row opens it.
+	private static PopupSupplier OpenSupplier()
+	{
+		OtherWorldScene scene = OtherWorldTests.EnterOtherWorld();
+		UIButton button = TestGame.Button(scene._globalMenu.gameObject, "Background/SubMenus/Control/Supplier");
+		SceneDirector.BuildButtonMessage(scene._globalMenu.gameObject, scene._globalMenu, "Message");
+		TestGame.Press(button);
+		PopupSupplierManage manage = Popup<PopupSupplierManage>(PopupManager.PopupType.SupplierManage);
+		Assert.Equal("1 / " + Global.Instance.GetInventory().GetMaxEssenceCount(), Text(manage, "Count"));
+		Assert.Equal(1, manage.transform.Find("ScrollView/Grid").childCount);
+		Transform row = manage.transform.Find("ScrollView/Grid/601");
+		Assert.Equal("75 / 100", Text(row, "Essence"));
+
+		manage.Message(row.GetComponent<UIButton>());
 		PopupSupplier popup = Popup<PopupSupplier>(PopupManager.PopupType.Supplier);
 		Assert.Equal(0.75f, popup.transform.Find("SupplierInfo/Slider").GetComponent<UISlider>().value);
-		Assert.Equal(25, Global.Instance.GetInventory().GetEssence(601)._essence);
-		Assert.False(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.SupplierOccupy));
-		Assert.Empty(EngineLoop.Errors);
+		return popup;
 	}
 
 	[Fact]
-	public void SanctumShowsItsSiteAndRefusesToAttendWithoutACharacter()
+	public void SupplierIsFuelledFromTheOtherWorldsList()
 	{
-		TestGame.StartToWorld();
-		PopupSanctum popup = PopupManager.Instance.Show<PopupSanctum>(PopupManager.PopupType.Sanctum, Define.PopupAnimation.Open, true);
-		popup.InitPopup(701);
-		Assert.Equal(TableManager.String(218041), Text(popup.transform.Find("SanctumIcon").GetChild(0), "Name"));
+		// It was defended 3 times since the player last saw it.
+		using (new TestGame.Replies(OwnSupplier[0], OwnSupplier[1], TestGame.Reply("content/essence/getEssence", r => r["_essenceList"][0]["_owner"]["_getDefence"] = 3)))
+		{
+			TestGame.StartToWorld();
+			PopupSupplier supplier = OpenSupplier();
+			PopupFXSupplierDefense defense = Popup<PopupFXSupplierDefense>(PopupManager.PopupType.FX_SupplierDefense);
+			Assert.Equal("3", Text(defense, "Count"));
+			Assert.True(TestGame.RunUntil(() => !PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.FX_SupplierDefense), 300));
 
-		// The player's own slot (0 of 4) joins through its button, which wants a character sent first.
-		UIButton join = TestGame.Button(popup.gameObject, "BottomInfo/4/Player1/JoinBtn");
-		TestGame.Press(join);
-		Assert.Equal(TableManager.String(53692), InstanceMsg.Instance.getLastPanel().GetComponentInChildren<UILabel>(true).text);
-		Assert.False(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.SanctumJoin));
-		Assert.Empty(EngineLoop.Errors);
+			// All 1000 gold items held are offered as fuel; Minus and Plus step by one.
+			supplier.Message(TestGame.Button(supplier.gameObject, "EssenceInfo/FuelBtn"));
+			PopupSupplierFuel fuel = Popup<PopupSupplierFuel>(PopupManager.PopupType.SupplierFuel);
+			Assert.Equal("1,000", Text(fuel, "Count"));
+			fuel.Message(TestGame.Button(fuel.gameObject, "Minus"));
+			Assert.Equal("999", Text(fuel, "Count"));
+			fuel.Message(TestGame.Button(fuel.gameObject, "Plus"));
+			fuel.Message(TestGame.Button(fuel.gameObject, "Plus"));
+			Assert.Equal("1,000", Text(fuel, "Count"));
+			fuel.Message(TestGame.Button(fuel.gameObject, "Yes"));
+			WWWAddEssenceFuel sent = WebConnector.Instance.GetComponent<WWWAddEssenceFuel>();
+			Assert.Equal(1, sent._inputParam._worldId);
+			Assert.Equal(105, sent._inputParam._listData[0]._idx);
+			Assert.Equal(1000, sent._inputParam._listData[0]._count);
+
+			// The reply's fuel is shown in the open supplier.
+			Assert.True(TestGame.RunUntil(() => !PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.SupplierFuel), 300));
+			Assert.Equal("1,000", Text(supplier, "EssenceInfo/Fuel/Label"));
+			Assert.False(supplier.transform.Find("EssenceInfo/NoFuel").gameObject.activeSelf);
+			Assert.Null(Global.Instance.GetInventory().GetItemData(105));
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	[Fact]
+	public void SupplierBuysAHiddenPlaceWithGoldAndAShieldWithCash()
+	{
+		using (new TestGame.Replies(OwnSupplier))
+		{
+			TestGame.StartToWorld();
+			PopupSupplier supplier = OpenSupplier();
+
+			// A second hidden defender place costs 10 gold; the reply's gold and places show.
+			supplier.Message(TestGame.Button(supplier.gameObject, "CharacterInfo/HideCount/Button"));
+			PopupBuySell buy = Popup<PopupBuySell>(PopupManager.PopupType.BuySell);
+			Assert.Equal("10", Text(buy, "Price/Label2"));
+			buy.Message(TestGame.Button(buy.gameObject, "Ok"));
+			Assert.True(TestGame.RunUntil(() => Global.Instance._GameData._gold == 4990, 300));
+			Assert.Equal(150, Global.Instance._GameData._cash);
+			Assert.Equal(string.Format(TableManager.String(102505), 0, 2), Text(supplier, "CharacterInfo/HideCount/Label"));
+
+			// The shield shop offers the five times of the game's settings; the second, for 25 cash, is bought.
+			supplier.Message(TestGame.Button(supplier.gameObject, "SupplierInfo/ShieldLabel/Shield"));
+			PopupSupplierShieldShop shop = Popup<PopupSupplierShieldShop>(PopupManager.PopupType.SupplierShieldShop);
+			Transform offers = shop.transform.Find("ItemPosition/Grid");
+			Assert.Equal(5, offers.childCount);
+			Assert.Equal("25", Text(offers.GetChild(1), "Cost/Label"));
+			shop.Message(offers.GetChild(1).GetComponent<UIButton>());
+			buy = Popup<PopupBuySell>(PopupManager.PopupType.BuySell);
+			buy.Message(TestGame.Button(buy.gameObject, "Ok"));
+			Assert.Equal(1, WebConnector.Instance.GetComponent<WWWBuyEssenceShieldTime>()._inputParam._slot);
+
+			// The open supplier shows the shield of the reply.
+			Assert.True(TestGame.RunUntil(() => !PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.SupplierShieldShop), 300));
+			Assert.Equal(140, Global.Instance._GameData._cash);
+			TimeSpan shield = Global.Instance.GetInventory().GetEssence(601)._protectionTime - DateTime.UtcNow.AddHours(9);
+			Assert.Equal(string.Format(TableManager.String(102515), (int)shield.TotalHours), Text(supplier, "SupplierInfo/ShieldLabel/Label"));
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	// World 1 holds suppressor 901 (of 100 stability points, this many raised).
+	private static (string, string)[] OwnSuppressor(int stabilityPoint)
+	{
+		return new[]
+		{
+			TestGame.Reply("content/world/getWorld", r => r["_listData"][0]["_suppressorIdx"] = 901),
+			("content/suppressor/getSuppressor", "{\"_result\":1,\"_listData\":[{\"_idx\":901,\"_suppressorId\":1,\"_worldIdx\":301,\"_worldId\":1,\"_stabilityPoint\":"
+				+ stabilityPoint + ",\"_stabilityPointLimit\":100}]}"),
+		};
+	}
+
+	// World 1's area of the world map (as the map prefab holds it) shows its suppressor, whose icon opens it.
+	private static PopupSuppressor OpenSuppressor()
+	{
+		GameObject area = ResManager.GetObject("World/", "Prefab_World").transform.Find("WorldRoot/World/World1").gameObject;
+		area.transform.Find("Colliders/Box").GetComponent<BoxCollider>();
+		area.AddComponent<CompWorld>()._worldID = 1;
+		SceneDirector.ChangeScene("World");
+		Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is WorldScene && null != ((WorldScene)SceneDirector.GetCurScene()).GetWorldManager(), 300));
+		TestGame.RunFrames(30);
+		CompWorld world = ((WorldScene)SceneDirector.GetCurScene()).GetWorldManager().FindCompWorld(1);
+		WorldMapTests.PressChild(world, "SuppressorRoot/CampIcon", "SelectSuppressor");
+		return Popup<PopupSuppressor>(PopupManager.PopupType.Suppressor);
+	}
+
+	[Fact]
+	public void SuppressorTakesACharacterAndItsFuel()
+	{
+		using (new TestGame.Replies(OwnSuppressor(0)))
+		{
+			TestGame.StartToWorld();
+			PopupSuppressor popup = OpenSuppressor();
+			Assert.Equal("0 / 100", Text(popup, "AreaInfo/Stability/Label"));
+
+			// Its card opens the pick; character 1 is sent.
+			GameObject card = popup.transform.Find("BottomInfo/CharacterCardPosition").GetChild(0).gameObject;
+			SceneDirector.BuildButtonMessage(card, popup, "SelectCharacter");
+			TestGame.Press(card.GetComponent<UIButton>());
+			PopupSuppressorCharacter pick = Popup<PopupSuppressorCharacter>(PopupManager.PopupType.SuppressorCharacter);
+			pick.SelectCharacter(null, Global.Instance.GetInventory().GetCharacterData(1));
+			pick.Message(TestGame.Button(pick.gameObject, "Setting"));
+			Assert.Equal(1, WebConnector.Instance.GetComponent<WWWDeploySuppressor>()._inputParam._characterIdx);
+
+			// The open suppressor shows the worker of the reply and the fuel a run of it takes.
+			Assert.True(TestGame.RunUntil(() => !PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.SuppressorCharacter), 300));
+			int need = Global.Instance.GetInventory().GetSuppressorOneTimeNeedMaterial(1, 1);
+			Assert.Equal(1, popup.transform.Find("BottomInfo/CharacterCardPosition").GetComponentInChildren<CharacterCard>()._data._idx);
+			Assert.Equal(string.Format(TableManager.String(106523), need), Text(popup, "BottomInfo/UseResourceLabel"));
+
+			// Ready offers the fuel the level lacks, at most the 1000 gold items held; they are put in.
+			popup.Message(TestGame.Button(popup.gameObject, "Ready"));
+			PopupSuppressorFuel fuel = Popup<PopupSuppressorFuel>(PopupManager.PopupType.SuppressorFuel);
+			Assert.Equal("1,000", Text(fuel, "Count"));
+			fuel.Message(TestGame.Button(fuel.gameObject, "Yes"));
+			Assert.Equal(1000, WebConnector.Instance.GetComponent<WWWAddFuelSuppressor>()._inputParam._listData[0]._count);
+			Assert.False(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.SuppressorFuel));
+			Assert.True(TestGame.RunUntil(() => Text(popup, "BottomInfo/AmountLabel") == string.Format(TableManager.String(106524), 1000 / need), 300));
+			Assert.Null(Global.Instance.GetInventory().GetItemData(105));
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	[Fact]
+	public void AFullSuppressorIsUpgradedWhenOpened()
+	{
+		using (new TestGame.Replies(OwnSuppressor(100)))
+		{
+			TestGame.StartToWorld();
+			PopupSuppressor popup = OpenSuppressor();
+			Assert.Equal(100, WebConnector.Instance.GetComponent<WWWUpgradeSuppressor>()._inputParam._stabilityPoint);
+
+			// The open suppressor shows the reply's level.
+			Assert.True(TestGame.RunUntil(() => Text(popup, "AreaInfo/Stability/Label") == "0 / 200", 300));
+			Assert.Equal(string.Format(TableManager.String(106530), 1), Text(popup, "AreaInfo/Stability/Desc"));
+			Assert.Empty(EngineLoop.Errors);
+		}
 	}
 
 	[Fact]

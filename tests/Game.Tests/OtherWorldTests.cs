@@ -9,24 +9,42 @@ public class OtherWorldTests
 		return PopupManager.Instance.GetPopupScript<T>(type);
 	}
 
-	// A tile of world 1 as a tile reply sends it.
-	private static void SetTile(int tileId, byte state, long guardpostIdx = 0, long fortIdx = 0, int fortId = 0)
+	// Honor level 5, which world 1 asks.
+	private static readonly (string, string) Honor = TestGame.Record("\"_honorPoint\":1000");
+
+	// The player has touched the town of the other world before.
+	private static readonly (string, string) TownTouched = ("content/account/getTutorial", "{\"_result\":1,\"_listData\":[1,34,44]}");
+
+	// A city reply with city 1 of world 1 (opened by the player when it has its lord) and the given tiles and fortresses.
+	private static (string, string) City(string tiles, string fortresses = "", int lordIdx = 1, string path = "content/otherworld/getCityInfo")
 	{
-		Global.Instance.GetInventory().SetOtherWorldTile(new TilePramOutPutData
-		{
-			_idx = 950 + tileId, _worldId = 1, _cityId = 1, _tileId = tileId, _state = state,
-			_guardpostIdx = guardpostIdx, _fortIdx = fortIdx, _fortId = fortId,
-		});
+		return (path, "{\"_result\":1,\"_cityInfoList\":[{\"_worldIdx\":901,\"_worldId\":1,\"_cityId\":1,\"_lordIdx\":" + lordIdx
+			+ ",\"_fortressList\":[" + fortresses + "],\"_tileList\":[" + tiles + "]}]}");
 	}
 
-	// The world map's way into world 1 (it asks honor level 5: the tests start with 1000 honor points), with the
-	// world's prefab holding its town and the given tiles (each with a collider under the camera trigger), as the
-	// engine's prefab would.
-	private static OtherWorldScene EnterOtherWorld(params int[] tileIds)
+	// A tile of city 1 as the server sends it.
+	private static string Tile(int tileId, int state, string fields = "")
+	{
+		return "{\"_idx\":" + (950 + tileId) + ",\"_worldId\":1,\"_cityId\":1,\"_tileId\":" + tileId + ",\"_state\":" + state + fields + "}";
+	}
+
+	// The world map's list of worlds, opened from World.
+	private static PopupWorldMap OpenWorldMap()
+	{
+		WorldManager manager = (SceneDirector.GetCurScene() as WorldScene).GetWorldManager();
+		UIButton go = TestGame.Button(manager.gameObject, "GoOtherWorld");
+		SceneDirector.BuildButtonMessage(manager.gameObject, manager, "Message");
+		TestGame.Press(go);
+		return Popup<PopupWorldMap>(PopupManager.PopupType.WorldMap);
+	}
+
+	// The world map's way into world 1, with the world's prefab holding its town and the given tiles (each with
+	// a collider under the camera trigger), as the engine's prefab would.
+	internal static OtherWorldScene EnterOtherWorld(params int[] tileIds)
 	{
 		GameObject prefab = ResManager.GetObject("OtherWorld/", "Prefab_OtherWorld_1");
 		Transform world = prefab.transform.Find("WorldRoot/World");
-		world.Find("Town").gameObject.AddComponent<CompOtherWorldTown>()._cityID = 1;
+		world.Find("Town").gameObject.AddComponent<CompOtherWorldTown>();
 		foreach (int tileId in tileIds)
 		{
 			Transform tile = world.Find("Tile" + tileId);
@@ -34,11 +52,7 @@ public class OtherWorldTests
 			tile.Find("Colliders/Box").gameObject.AddComponent<BoxCollider>();
 		}
 
-		WorldManager manager = (SceneDirector.GetCurScene() as WorldScene).GetWorldManager();
-		UIButton go = TestGame.Button(manager.gameObject, "GoOtherWorld");
-		SceneDirector.BuildButtonMessage(manager.gameObject, manager, "Message");
-		TestGame.Press(go);
-		PopupWorldMap map = Popup<PopupWorldMap>(PopupManager.PopupType.WorldMap);
+		PopupWorldMap map = OpenWorldMap();
 		TestGame.Press(TestGame.Button(map.gameObject, "OtherWorld1/GoOtherWorld"));
 
 		OtherWorldScene scene = null;
@@ -79,6 +93,8 @@ public class OtherWorldTests
 			Assert.Equal("12,345", top.Find("Money/Count").GetComponent<UILabel>().text);
 			// 1000 honor points are honor level 5.
 			Assert.Equal(TableManager.String(212005), top.Find("Honor/HonorLabel").GetComponent<UILabel>().text);
+			// The placeholder's town holds no city: it is the one visited.
+			Assert.Equal(TableManager.String(218001), scene.GetOtherWorldManager().transform.Find("WorldRoot/World/Town/Info/Label").GetComponent<UILabel>().text);
 
 			// The Control menu shows industry open at any honor (MENUOPEN_INDUSTRY 1).
 			UIButton control = TestGame.Button(scene._globalMenu.gameObject, "Background/Menus/Control");
@@ -98,50 +114,9 @@ public class OtherWorldTests
 		}
 	}
 
-	[Fact]
-	public void WatchHouseTakesACharacter()
-	{
-		using (new TestGame.Replies(TestGame.Record("\"_honorPoint\":1000")))
-		{
-			TestGame.StartToWorld();
-			SetTile(2, 1, guardpostIdx: 902);
-			OtherWorldScene scene = EnterOtherWorld(2);
 
-			// It stays shut until the town has been touched.
-			PressTile(scene, 2, "GuardPostObj/Watchhouse");
-			Assert.Null(Popup<PopupWatchHouse>(PopupManager.PopupType.WatchHouse));
-			Global.Instance.GetInventory().AddTutorial((int)DesignTutorial.Group.TouchOtherWorldTown);
-			PressTile(scene, 2, "GuardPostObj/Watchhouse");
-			PopupWatchHouse house = Popup<PopupWatchHouse>(PopupManager.PopupType.WatchHouse);
-			Assert.Equal("Lv1. " + TableManager.String(218012), house.transform.Find("WatchHouseCardPosition/WatchHouse/Name").GetComponent<UILabel>().text);
-
-			// The stationed card opens the pick; a scout is picked and set.
-			GameObject card = house.transform.Find("BottomInfo/Character/CardPosition/SelectedCard").gameObject;
-			UIButton cardButton = card.GetComponent<UIButton>();
-			SceneDirector.BuildButtonMessage(card, house, "SelectCharacterCard");
-			TestGame.Press(cardButton);
-			PopupWatchHouseCharacter pick = Popup<PopupWatchHouseCharacter>(PopupManager.PopupType.WatchHouseCharacter);
-			Character scout = Global.Instance.GetInventory().GetCharacterData(4);
-			pick.SelectCharacter(null, scout);
-			pick.Message(TestGame.Button(pick.gameObject, "Setting"));
-			WWWDeployGuardpost sent = WebConnector.Instance.GetComponent<WWWDeployGuardpost>();
-			Assert.Equal(4, sent._inputParam._charIdx);
-			Assert.Equal(2, sent._inputParam._tileId);
-
-			Assert.True(TestGame.RunUntil(() => Global.Instance.GetInventory().GetGuardPost(902)._charIdx == scout._idx, 300));
-			Assert.Null(Popup<PopupWatchHouseCharacter>(PopupManager.PopupType.WatchHouseCharacter));
-			Assert.Empty(EngineLoop.Errors);
-		}
-	}
-
-	// Lia the archer (character 3) is registered for world 1, as the registration reply gives it.
-	private static void Register()
-	{
-		RegistrationParam registration = new RegistrationParam();
-		registration._worldId = 1;
-		registration._registrationData._characterList.Add(3);
-		Global.Instance.GetInventory().SetRegistration(registration);
-	}
+	// Lia the archer (character 3) is registered for world 1.
+	private static readonly (string, string) Registered = ("content/otherworld/getRegistration", "{\"_result\":1,\"_listData\":[{\"_worldId\":1,\"_registrationData\":{\"_characterList\":[3]}}]}");
 
 	// The card of the first registered character in the battle popup's list.
 	private static void PickFirst(PopupOtherWorldBattle battle)
@@ -153,14 +128,19 @@ public class OtherWorldTests
 	[Fact]
 	public void OpenRegionBattleOpensTheTile()
 	{
-		using (new TestGame.Replies(TestGame.Record("\"_honorPoint\":1000")))
+		using (new TestGame.Replies(Honor, Registered))
 		{
 			TestGame.StartToWorld();
-			SetTile(3, 2);
-			Register();
-			OtherWorldScene scene = EnterOtherWorld(3);
+			OtherWorldScene scene = EnterOtherWorld(2, 3, 4);
 
-			// The tile's defender stands on it; touching it opens the battle with the tile's two monsters.
+			// The start's city reply brought its tiles: the watch house on tile 2 (shut until the town has been
+			// touched), the defender on tile 3; tile 4, which the reply lacks, is off.
+			Assert.Equal("Lv1. " + TableManager.String(218012), scene.GetOtherWorldManager().FindCompOtherWorldTile(2).transform.Find("GuardPostObj/Name").GetComponent<UILabel>().text);
+			PressTile(scene, 2, "GuardPostObj/Watchhouse");
+			Assert.Null(Popup<PopupWatchHouse>(PopupManager.PopupType.WatchHouse));
+			Assert.False(scene.GetOtherWorldManager().FindCompOtherWorldTile(4).gameObject.activeSelf);
+
+			// Touching the defender opens the battle with the tile's two monsters.
 			Assert.True(HasChild(scene.GetOtherWorldManager().FindCompOtherWorldTile(3).transform, "MonsterObj"));
 			PressTile(scene, 3, "MonsterObj/Monster");
 			PopupOtherWorldBattle battle = Popup<PopupOtherWorldBattle>(PopupManager.PopupType.OtherWorldBattle);
@@ -192,31 +172,156 @@ public class OtherWorldTests
 		}
 	}
 
-	// Fortress 77 (fort 1, stage 1 of 1, defended by a goblin) stands on tile 3 until the given time.
-	private static void SetFortress(DateTime limit)
+	[Fact]
+	public void ALockedCityIsOpenedFirstAndItsReplyBringsItsTiles()
 	{
-		FortressData fortress = new FortressData();
-		fortress._fortIdx = 77;
-		fortress._fortId = 1;
-		fortress._worldId = 1;
-		fortress._cityId = 1;
-		fortress._tileIdx = 953;
-		fortress._tileId = 3;
-		fortress._stageLevel = 1;
-		fortress._timeLimit = limit;
-		fortress._fortressMonsterList.Add(new FortressMonsterData { _monsterId = 2003, _monsterHp = 20 });
-		Global.Instance.GetInventory().SetFortress(fortress);
-		SetTile(3, 1, fortIdx: 77, fortId: 1);
+		using (new TestGame.Replies(Honor, City("", "", 0), City(Tile(3, 2), "", 1, "content/otherworld/createCity")))
+		{
+			TestGame.StartToWorld();
+			PopupWorldMap map = OpenWorldMap();
+			TestGame.Press(TestGame.Button(map.gameObject, "OtherWorld1/GoOtherWorld"));
+			Assert.Equal(1, WebConnector.Instance.GetComponent<WWWCreateCity>()._inputParam._cityId);
+			Assert.True(TestGame.RunUntil(() => Global.Instance.GetInventory().GetCityInfo(1)._lordIdx == 1, 300));
+			Assert.True(SceneDirector.GetCurScene() is WorldScene);
+
+			// Opened, it is entered; its defended tile came with the reply.
+			OtherWorldScene scene = EnterOtherWorld(3);
+			Assert.True(HasChild(scene.GetOtherWorldManager().FindCompOtherWorldTile(3).transform, "MonsterObj"));
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	// The watch house on tile 2 of the start's city, opened from its tile.
+	private static PopupWatchHouse OpenWatchHouse()
+	{
+		OtherWorldScene scene = EnterOtherWorld(2);
+		PressTile(scene, 2, "GuardPostObj/Watchhouse");
+		return Popup<PopupWatchHouse>(PopupManager.PopupType.WatchHouse);
+	}
+
+	[Fact]
+	public void WatchHouseTakesACharacter()
+	{
+		using (new TestGame.Replies(Honor, TownTouched))
+		{
+			TestGame.StartToWorld();
+			PopupWatchHouse house = OpenWatchHouse();
+			Assert.Equal("Lv1. " + TableManager.String(218012), house.transform.Find("WatchHouseCardPosition/WatchHouse/Name").GetComponent<UILabel>().text);
+
+			// The stationed card opens the pick; a scout is picked and set.
+			GameObject card = house.transform.Find("BottomInfo/Character/CardPosition/SelectedCard").gameObject;
+			SceneDirector.BuildButtonMessage(card, house, "SelectCharacterCard");
+			TestGame.Press(card.GetComponent<UIButton>());
+			PopupWatchHouseCharacter pick = Popup<PopupWatchHouseCharacter>(PopupManager.PopupType.WatchHouseCharacter);
+			Character scout = Global.Instance.GetInventory().GetCharacterData(4);
+			pick.SelectCharacter(null, scout);
+			pick.Message(TestGame.Button(pick.gameObject, "Setting"));
+			WWWDeployGuardpost sent = WebConnector.Instance.GetComponent<WWWDeployGuardpost>();
+			Assert.Equal(4, sent._inputParam._charIdx);
+			Assert.Equal(2, sent._inputParam._tileId);
+
+			// The open watch house shows the scout that the reply stationed.
+			Assert.True(TestGame.RunUntil(() => Popup<PopupWatchHouseCharacter>(PopupManager.PopupType.WatchHouseCharacter) == null, 300));
+			Assert.Equal(4, card.GetComponent<CharacterCard>()._data._idx);
+			Assert.Equal(scout.getMobility().ToString(), house.transform.Find("BottomInfo/Character/Stat1").GetComponent<UILabel>().text);
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	[Fact]
+	public void WatchHouseIsUpgradedWithTheItemsOfItsNextLevel()
+	{
+		using (new TestGame.Replies(Honor, TownTouched))
+		{
+			TestGame.StartToWorld();
+			PopupWatchHouse house = OpenWatchHouse();
+			house.Message(TestGame.Button(house.gameObject, "Upgrade"));
+			PopupWatchHouseUpgrade upgrade = Popup<PopupWatchHouseUpgrade>(PopupManager.PopupType.WatchHouseUpgrade);
+			Assert.Equal("LV.2", upgrade.transform.Find("NextLevel").GetComponent<UILabel>().text);
+			Assert.Equal(200, (upgrade.transform.Find("NeedItem/Grid").GetComponentInChildren<ItemCard>()._data as Item)._count);
+
+			// Level 2 takes 200 of the 1000 gold items held; the reply's level shows in the open watch house.
+			upgrade.Message(TestGame.Button(upgrade.gameObject, "Upgrade"));
+			Assert.Equal(902, WebConnector.Instance.GetComponent<WWWUpgradeGuardpost>()._inputParam._guardpostIdx);
+			Assert.True(TestGame.RunUntil(() => Popup<PopupWatchHouseUpgrade>(PopupManager.PopupType.WatchHouseUpgrade) == null, 300));
+			Assert.Equal("Lv2. " + TableManager.String(218012), house.transform.Find("WatchHouseCardPosition/WatchHouse/Name").GetComponent<UILabel>().text);
+			Assert.Equal(800, Global.Instance.GetInventory().GetItemData(105)._count);
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	[Fact]
+	public void WatchHouseUpgradeIsRefusedWithTooFewItems()
+	{
+		using (new TestGame.Replies(Honor, TownTouched, TestGame.Reply("content/item/getItem", r => r["_listData"][4]["_count"] = 199)))
+		{
+			TestGame.StartToWorld();
+			PopupWatchHouse house = OpenWatchHouse();
+			house.Message(TestGame.Button(house.gameObject, "Upgrade"));
+			PopupWatchHouseUpgrade upgrade = Popup<PopupWatchHouseUpgrade>(PopupManager.PopupType.WatchHouseUpgrade);
+			upgrade.Message(TestGame.Button(upgrade.gameObject, "Upgrade"));
+			Assert.Equal(TableManager.String(53625), WorldMapTests.LastInstanceMsg());
+			Assert.Null(WebConnector.Instance.GetComponent<WWWUpgradeGuardpost>());
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	[Fact]
+	public void SanctumTakesACharacterAndSharesAmongItsFour()
+	{
+		// Tile 3 is open and holds sanctum 701 of the start's list.
+		using (new TestGame.Replies(Honor, City(Tile(3, 1, ",\"_newEssenceIdx\":701,\"_newEssenceId\":1"))))
+		{
+			TestGame.StartToWorld();
+			OtherWorldScene scene = EnterOtherWorld(3);
+			PressTile(scene, 3, "SanctumObj/Sanctum");
+			PopupSanctum sanctum = Popup<PopupSanctum>(PopupManager.PopupType.Sanctum);
+			Assert.Equal(TableManager.String(218041), sanctum.transform.Find("SanctumIcon").GetChild(0).Find("Name").GetComponent<UILabel>().text);
+
+			// Without a worker it may not join; the card picks one.
+			UIButton join = TestGame.Button(sanctum.gameObject, "BottomInfo/4/Player1/JoinBtn");
+			TestGame.Press(join);
+			Assert.Equal(TableManager.String(53692), WorldMapTests.LastInstanceMsg());
+			Assert.Null(Popup<PopupSanctumJoin>(PopupManager.PopupType.SanctumJoin));
+			GameObject card = sanctum.transform.Find("CharacterInfo/CharacterPosition/SelectedCard").gameObject;
+			SceneDirector.BuildButtonMessage(card, sanctum, "SelectCharacterCard");
+			TestGame.Press(card.GetComponent<UIButton>());
+			PopupSacntumCharacter pick = Popup<PopupSacntumCharacter>(PopupManager.PopupType.SacntumCharacter);
+			pick.SelectCharacter(null, Global.Instance.GetInventory().GetCharacterData(1));
+			pick.Message(TestGame.Button(pick.gameObject, "Setting"));
+			Assert.Equal(1, WebConnector.Instance.GetComponent<WWWDeployNewEssence>()._inputParam._charIdx);
+
+			// The open sanctum shows the worker the reply put in, and the parts of its 10 for the four sharers
+			// (stats 10, 8, 6 and 4 weigh 46, 34, 22 and 10 with the bonuses of ranks 1 to 4).
+			Assert.True(TestGame.RunUntil(() => Popup<PopupSacntumCharacter>(PopupManager.PopupType.SacntumCharacter) == null, 300));
+			Assert.Equal(1, card.GetComponent<CharacterCard>()._data._idx);
+			string[] amounts = { "4", "3", "1", "0" };
+			for (int i = 0; i < 4; i++)
+			{
+				Assert.Equal(amounts[i], sanctum.transform.Find("BottomInfo/4/Player" + (i + 1) + "/Amount").GetComponent<UILabel>().text);
+			}
+
+			// With a worker in, it may join.
+			TestGame.Press(join);
+			Assert.NotNull(Popup<PopupSanctumJoin>(PopupManager.PopupType.SanctumJoin));
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	// Fortress 77 (fort 1, stage 1 of 1, defended by a goblin) stands on tile 3 until the given time.
+	private static (string, string) Fortress(DateTime limit)
+	{
+		string fortress = "{\"_fortIdx\":77,\"_fortId\":1,\"_worldId\":1,\"_cityId\":1,\"_tileIdx\":953,\"_tileId\":3,\"_stageLevel\":1,\"_timeLimitDouble\":"
+			+ (limit - new DateTime(1970, 1, 1)).TotalMilliseconds + ",\"_fortressMonsterList\":[{\"_monsterId\":2003,\"_monsterHp\":20}]}";
+		return City(Tile(3, 1, ",\"_fortIdx\":77,\"_fortId\":1"), fortress);
 	}
 
 	[Fact]
 	public void FortressIsAttacked()
 	{
-		using (new TestGame.Replies(TestGame.Record("\"_honorPoint\":1000")))
+		using (new TestGame.Replies(Honor, Registered, Fortress(DateTime.UtcNow.AddHours(9).AddMinutes(90))))
 		{
 			TestGame.StartToWorld();
-			SetFortress(DateTime.UtcNow.AddHours(9).AddMinutes(90));
-			Register();
 			OtherWorldScene scene = EnterOtherWorld(3);
 
 			PressTile(scene, 3, "FortressObj/Fortress");
@@ -255,12 +360,11 @@ public class OtherWorldTests
 	[Fact]
 	public void ExpiredFortressIsDroppedInsteadOfAttacked()
 	{
-		using (new TestGame.Replies(TestGame.Record("\"_honorPoint\":1000")))
+		// Its time ran out while its popup was open.
+		using (new TestGame.Replies(Honor, Fortress(DateTime.UtcNow.AddHours(9).AddMinutes(-1))))
 		{
 			TestGame.StartToWorld();
 			EnterOtherWorld();
-			// Its time ran out while the popup was open.
-			SetFortress(DateTime.UtcNow.AddHours(9).AddMinutes(-1));
 			PopupFortress fortress = PopupManager.Instance.Show<PopupFortress>(PopupManager.PopupType.Fortress, Define.PopupAnimation.Open, true);
 			fortress.InitPopup(77);
 			Assert.Equal(TableManager.String(106213), fortress.transform.Find("TimeLabel").GetComponent<UILabel>().text);

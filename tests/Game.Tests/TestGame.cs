@@ -72,6 +72,16 @@ public static class TestGame
 	}
 
 	/// <summary>
+	/// The shipped reply of the path with change made to it, e.g. r => r["_gold"] = 0.
+	/// </summary>
+	public static (string path, string json) Reply(string path, Action<JsonNode> change)
+	{
+		JsonNode reply = JsonNode.Parse(File.ReadAllText(Path.Combine(RootFolder, "stubs", "GameServer", "data", path + ".json")));
+		change(reply);
+		return (path, reply.ToJsonString());
+	}
+
+	/// <summary>
 	/// The server stand-in answers from a copy of its data with these replies put in, until disposed.
 	/// </summary>
 	public sealed class Replies : IDisposable
