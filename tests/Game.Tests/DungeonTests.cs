@@ -151,8 +151,7 @@ public class DungeonTests
 		GameObject area = ResManager.GetObject("World/", "Prefab_World").transform.Find("WorldRoot/World/World2").gameObject;
 		area.transform.Find("Colliders/Box").GetComponent<BoxCollider>();
 		area.AddComponent<CompWorld>()._worldID = 2;
-		SceneDirector.ChangeScene("World");
-		Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is WorldScene && null != ((WorldScene)SceneDirector.GetCurScene()).GetWorldManager(), 300));
+		TestGame.ReturnToWorld();
 		TestGame.RunFrames(30);
 		Option.SetOption(Option.OptionType.BattleCharList, "2,3");
 		return ((WorldScene)SceneDirector.GetCurScene()).GetWorldManager().FindCompWorld(2);

@@ -16,7 +16,8 @@ public class GuildTests
 
 	private static T Popup<T>(PopupManager.PopupType type) where T : PopupBase
 	{
-		Assert.True(TestGame.RunUntil(() => PopupManager.Instance.GetPopupScript<T>(type) != null), "no popup " + type);
+		// An open popup is taken at once: a frame could already bring the reply to what it sent on opening.
+		Assert.True(PopupManager.Instance.GetPopupScript<T>(type) != null || TestGame.RunUntil(() => PopupManager.Instance.GetPopupScript<T>(type) != null), "no popup " + type);
 		return PopupManager.Instance.GetPopupScript<T>(type);
 	}
 
@@ -391,8 +392,7 @@ public class GuildTests
 		GameObject area = ResManager.GetObject("World/", "Prefab_World").transform.Find("WorldRoot/World/World1").gameObject;
 		area.transform.Find("Colliders/Box").GetComponent<BoxCollider>();
 		area.AddComponent<CompWorld>()._worldID = 1;
-		SceneDirector.ChangeScene("World");
-		Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is WorldScene && null != ((WorldScene)SceneDirector.GetCurScene()).GetWorldManager(), 300));
+		TestGame.ReturnToWorld();
 		TestGame.RunFrames(30);
 		CompWorld world = ((WorldScene)SceneDirector.GetCurScene()).GetWorldManager().FindCompWorld(1);
 		WorldMapTests.PressChild(world, "SuppressorRoot/CampIcon", "SelectSuppressor");

@@ -150,6 +150,16 @@ public static class TestGame
 	}
 
 	/// <summary>
+	/// Back on the map, as after a battle: the World scene is made again (the old one stays current until then).
+	/// </summary>
+	public static void ReturnToWorld()
+	{
+		SceneBase old = SceneDirector.GetCurScene();
+		SceneDirector.ChangeScene("World");
+		Assert.True(RunUntil(() => SceneDirector.GetCurScene() != old && SceneDirector.GetCurScene() is WorldScene && null != ((WorldScene)SceneDirector.GetCurScene()).GetWorldManager(), 300), "World was not made again");
+	}
+
+	/// <summary>
 	/// A press on the button, as NGUI sends it.
 	/// </summary>
 	public static void Press(UIButton button)

@@ -284,8 +284,7 @@ public class WorldMapTests
 		drop.tag = "FastSearchArea";
 		drop.AddComponent<BoxCollider>().isTrigger = true;
 		drop.transform.position = UICamera.mainCamera.ScreenToWorldPoint(finger);
-		SceneDirector.ChangeScene("World");
-		Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is WorldScene && null != ((WorldScene)SceneDirector.GetCurScene()).GetWorldManager(), 300));
+		TestGame.ReturnToWorld();
 		TestGame.RunFrames(10);
 
 		PressMenu("FastSearch");
@@ -317,8 +316,7 @@ public class WorldMapTests
 		GameObject area = map.transform.Find("WorldRoot/World/World1").gameObject;
 		area.transform.Find("Colliders/Box").GetComponent<BoxCollider>();
 		area.AddComponent<CompWorld>()._worldID = 1;
-		SceneDirector.ChangeScene("World");
-		Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is WorldScene && null != ((WorldScene)SceneDirector.GetCurScene()).GetWorldManager(), 300));
+		TestGame.ReturnToWorld();
 		TestGame.RunFrames(10);
 
 		PopupCampShop shop = OpenCampShop();
@@ -510,8 +508,7 @@ public class WorldMapTests
 		WebConnector.Instance.Add<WWWGetWorld>().Ack("{\"_result\":1,\"_listData\":[" + WorldJson(31, 1, 0) + ",{\"_idx\":32,\"_worldId\":2,\"_state\":1,\"_findMonsterId\":2002,\"_findMonsterLimitDouble\":" + (limit - new DateTime(1970, 1, 1)).TotalMilliseconds + "}]}");
 
 		// Back on the map, as after a battle.
-		SceneDirector.ChangeScene("World");
-		Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is WorldScene && null != ((WorldScene)SceneDirector.GetCurScene()).GetWorldManager(), 300));
+		TestGame.ReturnToWorld();
 		TestGame.RunFrames(30);
 		CompWorld world = ((WorldScene)SceneDirector.GetCurScene()).GetWorldManager().FindCompWorld(2);
 		Transform monster = world.transform.Find("EtcPosition/Etc/Monster");
@@ -543,8 +540,7 @@ public class WorldMapTests
 		colliders.tag = "Area";
 		area.AddComponent<CompWorld>()._worldID = 2;
 
-		SceneDirector.ChangeScene("World");
-		Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is WorldScene && null != ((WorldScene)SceneDirector.GetCurScene()).GetWorldManager(), 300));
+		TestGame.ReturnToWorld();
 		TestGame.RunFrames(5);
 		CompWorld world = ((WorldScene)SceneDirector.GetCurScene()).GetWorldManager().FindCompWorld(2);
 		Assert.False(world.IsInitialize());
