@@ -44,6 +44,7 @@ public class DesignItem
 		gachaItem,
 		gachaMonster,
 		monster,
+		changeName,		// a rename ticket: received or used with the new name (PopupNameInput)
 	}
 
 	public string			_atlas;

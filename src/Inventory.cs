@@ -2053,6 +2053,11 @@ public class Inventory
 		_storageList = new List<Storage>(list);
 	}
 
+	public List<Storage> GetStorageList()
+	{
+		return _storageList;
+	}
+
 	// The entry has been received.
 	public void RemoveStorage(long idx)
 	{

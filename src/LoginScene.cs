@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Login: loads the design tables, logs in (as a guest, or through the platform last used) on the game's server,
-/// loads the player's game data (WWWGameDataLoader) and goes on to the world; a new player, who has not seen the
-/// intro, goes to the intro first.
+/// Login: loads the design tables, has a player who has not agreed to the current terms agree first, logs in (as a
+/// guest, or through the platform last used) on the game's server, loads the player's game data (WWWGameDataLoader)
+/// and goes on to the world; a new player, who has not seen the intro, goes to the intro first.
 /// </summary>
 public class LoginScene : SceneBase
 {
@@ -54,8 +54,20 @@ public class LoginScene : SceneBase
 		Invoke("StartLogin", 0.1f);
 	}
 
+	// A player who has not agreed to the current terms (SERVICES_VERSION of the settings table) agrees first;
+	// PopupLicenceAgreement stores the version and starts the login again.
 	private void StartLogin()
 	{
+		short policyVersion = short.Parse(TableManager.GameConfig("SERVICES_VERSION"));
+		short agreedVersion;
+		short.TryParse(Option.GetOption(Option.OptionType.ServicesPolicy, string.Empty), out agreedVersion);
+		if (agreedVersion < policyVersion)
+		{
+			PopupLicenceAgreement popup = PopupManager.Instance.Show<PopupLicenceAgreement>(PopupManager.PopupType.LicenceAgreement);
+			popup.InitPopup(policyVersion);
+			return;
+		}
+
 		LoginManager.Instance.Login(Global.LastLoginType, OnLogin);
 	}
 

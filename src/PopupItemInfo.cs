@@ -29,6 +29,24 @@ public class PopupItemInfo : PopupBase
 			SelectItem(null, null);
 	}
 
+	// A rename item is used with the new name that PopupNameInput asks for.
+	public override void Message(UIButton btn)
+	{
+		if (btn.gameObject.name.Equals("Use"))
+		{
+			Item item = _itemList.GetSelectedDataFromIndex(0) as Item;
+			if (item != null && item.getDesignData()._useFunctionType == DesignItem.functionType.changeName)
+			{
+				PopupNameInput popup = PopupManager.Instance.Show<PopupNameInput>(PopupManager.PopupType.NameInput);
+				popup._item = item;
+				popup.InitPopup();
+			}
+			return;
+		}
+
+		base.Message(btn);
+	}
+
 	private void SelectItem(UIButton btn, BaseObject data)
 	{
 		Item item = data as Item;

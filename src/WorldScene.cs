@@ -120,6 +120,13 @@ public class WorldScene : SceneBase
 
 		ShowStoredNotice();
 
+		// A player whom the connect reply gave no name names himself first.
+		if (string.IsNullOrEmpty(Global.Instance._GameData._userName))
+		{
+			PopupNameInput popup = PopupManager.Instance.Show<PopupNameInput>(PopupManager.PopupType.NameInput);
+			popup.InitPopup();
+		}
+
 		WebConnector.Instance.SendCalcSchedule();
 
 		EnterSceneEnd();

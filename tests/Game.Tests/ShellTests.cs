@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -63,9 +64,7 @@ public class ShellTests
 	{
 		using (new TestGame.Replies(("content/account/getTutorial", "{\"_result\":1,\"_listData\":[34]}")))
 		{
-			TestGame.Begin();
-			SceneDirector.ChangeScene("Title");
-			Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is IntroScene), "the start did not go to Intro");
+			Assert.True(TestGame.StartFromTitle(() => SceneDirector.GetCurScene() is IntroScene), "the start did not go to Intro");
 			Assert.True(TestGame.RunUntil(() => Tutorial.IsTutorial()), "the intro tutorial did not start");
 
 			GameObject overlay = Tutorial.Instance.transform.Find("TutorialObject").gameObject;
@@ -163,10 +162,11 @@ public class ShellTests
 
 	#region Design data
 	[Fact]
-	public void TheTestSceneLoadsEveryTableAndTheRowsReadBack()
+	public void TheHostStartsTheTestSceneThatLoadsEveryTableAndTheRowsReadBack()
 	{
 		TestGame.Begin();
-		SceneDirector.ChangeScene("Test");
+		Assert.Equal(0, Program.Main(new[] { "1", Global.Instance.GetEnvironmentConfig("SERVER_ADDRESS"), "Test" }));
+		Assert.True(SceneDirector.GetCurScene() is TestScene);
 		Assert.True(TestGame.RunUntil(() => TableManager.Instance._isLoaded), "the tables did not load");
 		TestGame.RunFrames(5);
 
@@ -307,15 +307,15 @@ public class ShellTests
 	}
 
 	[Fact]
-	public void ANameIsCheckedThenChangedOnTheServer()
+	public void APlayerWithoutANameNamesHimselfAfterTheStartAndTheNameIsChecked()
 	{
 		PopupNameInput popup;
 		UIInput input;
-		using (new TestGame.Replies(("content/account/changeName", "{\"_result\":4}")))
+		using (new TestGame.Replies(TestGame.Record("\"_userName\":\"\""), ("content/account/changeName", "{\"_result\":4}")))
 		{
 			TestGame.StartToWorld();
-			popup = PopupManager.Instance.Show<PopupNameInput>(PopupManager.PopupType.NameInput);
-			popup.InitPopup();
+			popup = PopupManager.Instance.GetPopupScript<PopupNameInput>(PopupManager.PopupType.NameInput);
+			Assert.True(popup != null, "no name input after the start");
 			input = popup.transform.Find("Input").GetComponent<UIInput>();
 
 			// "Hero7" passes the client's checks and the server refuses it.
@@ -326,43 +326,76 @@ public class ShellTests
 				TestGame.RunFrames(30);
 				Assert.Equal(TableManager.String(message), LastMsgBox());
 			}
-			Assert.Equal("Guest", Global.Instance._GameData._userName);
+			Assert.Equal(string.Empty, Global.Instance._GameData._userName);
 		}
 
 		Press(popup.gameObject, popup, "OK");
 		Assert.True(TestGame.RunUntil(() => Global.Instance._GameData._userName == "Hero7", 300), "the name did not change");
 		Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is WorldScene && !PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.NameInput)));
+		Assert.Equal("Hero7", ((WorldScene)SceneDirector.GetCurScene())._globalTop.transform.Find("Background/Name").GetComponent<UILabel>().text);
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	// The rename ticket is received from the mail, then one held is used from the item list.
 	[Fact]
-	public void TheLicenceIsAgreedOnlyWithBothChecks()
+	public void ARenameTicketIsReceivedOrUsedWithTheNewName()
 	{
-		TestGame.Begin();
-		string before = Option.GetOption(Option.OptionType.ServicesPolicy, string.Empty);
-		try
+		using (new TestGame.Replies(("content/storage/getStorage", "{\"_result\":1,\"_listData\":[{\"_idx\":602,\"_type\":0,\"_itemId\":3202}]}"),
+			("content/storage/recvStorage", "{\"_result\":1,\"_gold\":5000,\"_recvIdxList\":[602]}"),
+			("content/item/getItem", "{\"_result\":1,\"_listData\":[{\"_idx\":106,\"_designId\":3202,\"_count\":1}]}"),
+			("content/item/useItem", "{\"_result\":1,\"_itemList\":[{\"_idx\":106,\"_designId\":3202,\"_count\":0}]}")))
 		{
-			Option.SetOption(Option.OptionType.ServicesPolicy, string.Empty);
-			SceneDirector.ChangeScene("Login");
-			Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is LoginScene, 30));
-			PopupLicenceAgreement popup = PopupManager.Instance.Show<PopupLicenceAgreement>(PopupManager.PopupType.LicenceAgreement);
-			popup.InitPopup(3);
+			TestGame.StartToWorld();
+			foreach ((string menuButton, string row, string name) in new[] { ("Background/Menus/Mail", "List/602", "Hero7"), ("Item", "Use", "Hero8") })
+			{
+				GlobalMenu menu = ((WorldScene)SceneDirector.GetCurScene())._globalMenu;
+				Press(menu.gameObject, menu, menuButton);
+				PopupBase from = PopupManager.Instance.GetPopupScript<PopupBase>(menuButton == "Item" ? PopupManager.PopupType.ItemInfo : PopupManager.PopupType.Mail);
+				BattleTests.Click(from, row);
 
-			Press(popup.gameObject, popup, "LeftButton");
-			Assert.True(popup.transform.Find("LeftButton/CheckBack/Check").gameObject.activeSelf);
-			Assert.False(popup.transform.Find("RightButton/CheckBack/Check").gameObject.activeSelf);
-			Assert.Equal(string.Empty, Option.GetOption(Option.OptionType.ServicesPolicy, string.Empty));
-
-			Press(popup.gameObject, popup, "RightButton");
-			Assert.Equal("3", Option.GetOption(Option.OptionType.ServicesPolicy, string.Empty));
-			Assert.False(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.LicenceAgreement));
-			Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is WorldScene), "login did not go on after the agreement");
+				PopupNameInput popup = PopupManager.Instance.GetPopupScript<PopupNameInput>(PopupManager.PopupType.NameInput);
+				Assert.True(popup != null, "no name input from " + menuButton);
+				popup.transform.Find("Input").GetComponent<UIInput>().label.text = name;
+				Press(popup.gameObject, popup, "OK");
+				Assert.True(TestGame.RunUntil(() => Global.Instance._GameData._userName == name, 300), "the name did not change from " + menuButton);
+				Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is WorldScene && !PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.NameInput)));
+			}
+			Assert.Empty(Global.Instance.GetInventory().GetStorageList());
+			Assert.Null(Global.Instance.GetInventory().GetItemData(106));
 			Assert.Empty(EngineLoop.Errors);
 		}
-		finally
-		{
-			Option.SetOption(Option.OptionType.ServicesPolicy, before);
-		}
+	}
+
+	[Fact]
+	public void ANewPlayerAgreesToTheLicenceWithBothChecksBeforeTheLogin()
+	{
+		TestGame.Begin();
+		// Nothing agreed yet, as on a new player's device.
+		Option.SetOption(Option.OptionType.ServicesPolicy, string.Empty);
+		SceneDirector.ChangeScene("Title");
+		Assert.True(TestGame.RunUntil(() => PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.LicenceAgreement)), "no licence agreement at the start");
+		PopupLicenceAgreement popup = PopupManager.Instance.GetPopupScript<PopupLicenceAgreement>(PopupManager.PopupType.LicenceAgreement);
+
+		Press(popup.gameObject, popup, "LeftButton");
+		Assert.True(popup.transform.Find("LeftButton/CheckBack/Check").gameObject.activeSelf);
+		Assert.False(popup.transform.Find("RightButton/CheckBack/Check").gameObject.activeSelf);
+		TestGame.RunFrames(30);
+		Assert.Equal(string.Empty, Option.GetOption(Option.OptionType.ServicesPolicy, string.Empty));
+		Assert.True(SceneDirector.GetCurScene() is LoginScene);
+		Assert.Equal(0, Global.Instance._GameData._userId);
+
+		Press(popup.gameObject, popup, "RightButton");
+		Assert.Equal(TableManager.GameConfig("SERVICES_VERSION"), Option.GetOption(Option.OptionType.ServicesPolicy, string.Empty));
+		Assert.False(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.LicenceAgreement));
+		Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is WorldScene), "login did not go on after the agreement");
+
+		// Agreed: a new start logs in at once.
+		TestGame.Begin();
+		SceneDirector.ChangeScene("Title");
+		bool asked = false;
+		Assert.True(TestGame.RunUntil(() => (asked |= PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.LicenceAgreement)) || SceneDirector.GetCurScene() is WorldScene));
+		Assert.False(asked, "the agreement was asked again");
+		Assert.Empty(EngineLoop.Errors);
 	}
 
 	[Fact]
@@ -441,41 +474,58 @@ public class ShellTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	// The menu's DevelopTest button shows in the editor only; the press is the editor's.
+	private static PopupDevelopTest OpenTestMenu()
+	{
+		GlobalMenu menu = ((WorldScene)SceneDirector.GetCurScene())._globalMenu;
+		Press(menu.gameObject, menu, "DevelopTest");
+		return TownTests.Popup<PopupDevelopTest>(PopupManager.PopupType.DevelopTest);
+	}
+
 	[Fact]
-	public void TheDevelopInputSendsOnlyValidValues()
+	public void TheTestMenuOpensTheInputItsButtonNamesWhichSendsOnlyValidValues()
 	{
 		TestGame.StartToWorld();
-		PopupDevelopTestInput popup = PopupManager.Instance.Show<PopupDevelopTestInput>(PopupManager.PopupType.DevelopTestInput);
-		popup.InitPopup(PopupDevelopTestInput.InputType.HonorChange);
-		UIInput input = popup.transform.Find("Input").GetComponent<UIInput>();
+		PopupDevelopTest menu = OpenTestMenu();
 		long honor = Global.Instance._GameData._honorPoint;
 
-		input.value = "-5";
-		Press(popup.gameObject, popup, "OK");
-		TestGame.RunFrames(30);
-		Assert.Equal(honor, Global.Instance._GameData._honorPoint);
-
-		popup = PopupManager.Instance.Show<PopupDevelopTestInput>(PopupManager.PopupType.DevelopTestInput);
-		popup.InitPopup(PopupDevelopTestInput.InputType.HonorChange);
-		popup.transform.Find("Input").GetComponent<UIInput>().value = (honor + 100).ToString();
-		Press(popup.gameObject, popup, "OK");
+		foreach (long typed in new[] { -5, honor + 100 })
+		{
+			BattleTests.Click(menu, "HonorChange");
+			PopupDevelopTestInput popup = TownTests.Popup<PopupDevelopTestInput>(PopupManager.PopupType.DevelopTestInput);
+			popup.transform.Find("Input").GetComponent<UIInput>().value = typed.ToString();
+			Press(popup.gameObject, popup, "OK");
+			TestGame.RunFrames(30);
+		}
 		Assert.True(TestGame.RunUntil(() => Global.Instance._GameData._honorPoint == honor + 100, 300), "the honor change was not sent");
 		Assert.Equal(honor, Global.Instance._GameData._prevHonorPoint);
 		Assert.Empty(EngineLoop.Errors);
 	}
 
 	[Fact]
-	public void TheSimulatorPlaysTheTestBattleAClampedNumberOfTimes()
+	public void TheTestMenuSendsATestBattleOfTwoOwnPartiesThatTheSimulatorPlaysAClampedNumberOfTimes()
 	{
 		TestGame.StartToWorld();
-		WWWBattleTest test = WebConnector.Instance.Add<WWWBattleTest>();
-		test._inputParam._charIdxList.AddRange(new long[] { 2, 3 });
-		test._inputParam._monIdxList2.AddRange(new long[] { 201, 202 });
-		Global.Instance._battleWWWData = test;
-		SceneDirector.ChangeScene("Simulator");
+		BattleTests.Click(OpenTestMenu(), "BattleTest");
+		WWWBattleTest test = Global.Instance._battleWWWData as WWWBattleTest;
+		Assert.NotNull(test);
+		// The guest's four characters and three monsters, in turn to each side.
+		Assert.Equal(2, test._inputParam._charIdxList.Count);
+		Assert.Equal(2, test._inputParam._charIdxList2.Count);
+		Assert.Equal(2, test._inputParam._monIdxList.Count);
+		Assert.Single(test._inputParam._monIdxList2);
+		Assert.Empty(test._inputParam._charIdxList.Intersect(test._inputParam._charIdxList2));
+
+		PopupBattleResult result = null;
+		Assert.True(TestGame.RunUntil(() => (result = PopupManager.Instance.GetPopupScript<PopupBattleResult>(PopupManager.PopupType.BattleResult)) != null, 6000), "no battle result");
+		Assert.Equal(test._inputParam._player1Win, Global.Instance._battleData._win);
+		BattleTests.Click(result, "Close");
+		Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is WorldScene), "the battle did not return to World");
+
+		BattleTests.Click(OpenTestMenu(), "Simulator");
 		Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is SimulatorScene), "no Simulator scene");
 		SimulatorScene scene = (SimulatorScene)SceneDirector.GetCurScene();
-		UILabel result = scene._root.transform.Find("Result").GetComponent<UILabel>();
+		UILabel label = scene._root.transform.Find("Result").GetComponent<UILabel>();
 
 		foreach ((string typed, int plays) in new[] { ("250", 100), ("abc", 1) })
 		{
@@ -483,7 +533,7 @@ public class ShellTests
 			PopupSimulatorInput popup = PopupManager.Instance.GetPopupScript<PopupSimulatorInput>(PopupManager.PopupType.SimulatorInput);
 			popup.transform.Find("InputSet/PlayCount").GetComponent<UIInput>().value = typed;
 			Press(popup.gameObject, popup, "OK");
-			Assert.StartsWith(plays + " : win ", result.text);
+			Assert.StartsWith(plays + " : win ", label.text);
 			Assert.Equal(plays, scene._winCount + scene._loseCount + scene._drawCount);
 			TestGame.RunFrames(10);
 		}
@@ -528,9 +578,7 @@ public class ShellTests
 	{
 		using (new TestGame.Replies(("content/character/getCharacter", "{\"_result\":2}")))
 		{
-			TestGame.Begin();
-			SceneDirector.ChangeScene("Title");
-			Assert.True(TestGame.RunUntil(() => PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.CheckNet)), "no PopupCheckNet");
+			Assert.True(TestGame.StartFromTitle(() => PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.CheckNet)), "no PopupCheckNet");
 			TestGame.RunFrames(30);
 			Assert.True(SceneDirector.GetCurScene() is LoginScene, "the start went on to " + SceneDirector.GetLastScene());
 

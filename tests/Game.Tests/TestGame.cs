@@ -128,13 +128,37 @@ public static class TestGame
 	}
 
 	/// <summary>
+	/// The program's start from Title, as the host runs it, until done() holds. The first start of a run is a new
+	/// player's (PlayerPrefs are kept for the run only), who is asked at Login to agree to the licence: both its
+	/// boxes are ticked, as the player does.
+	/// </summary>
+	public static bool StartFromTitle(Func<bool> done)
+	{
+		Begin();
+		SceneDirector.ChangeScene("Title");
+		bool asked = false;
+		if (!RunUntil(() => done() || (asked = PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.LicenceAgreement))))
+		{
+			return false;
+		}
+		if (asked)
+		{
+			PopupLicenceAgreement licence = PopupManager.Instance.GetPopupScript<PopupLicenceAgreement>(PopupManager.PopupType.LicenceAgreement);
+			UIButton[] boxes = { Button(licence.gameObject, "LeftButton"), Button(licence.gameObject, "RightButton") };
+			SceneDirector.BuildButtonMessage(licence.gameObject, licence, "Message");
+			Press(boxes[0]);
+			Press(boxes[1]);
+			return RunUntil(done);
+		}
+		return true;
+	}
+
+	/// <summary>
 	/// The program's start, Title → Login (guest) → game data → World, as the host runs it.
 	/// </summary>
 	public static void StartToWorld()
 	{
-		Begin();
-		SceneDirector.ChangeScene("Title");
-		Assert.True(RunUntil(() => SceneDirector.GetLastScene() == "World" && SceneDirector.GetCurScene() is WorldScene), "the start did not reach World");
+		Assert.True(StartFromTitle(() => SceneDirector.GetLastScene() == "World" && SceneDirector.GetCurScene() is WorldScene), "the start did not reach World");
 		RunFrames(10);
 		Assert.Empty(EngineLoop.Errors);
 	}
