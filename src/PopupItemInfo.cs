@@ -61,6 +61,16 @@ public class PopupItemInfo : PopupBase
 			PopupItemSell popup = PopupManager.Instance.Show<PopupItemSell>(PopupManager.PopupType.ItemSell, Define.PopupAnimation.Open, true);
 			popup.InitPopup();
 		}
+		else if (btn.gameObject.name.Equals("Use"))
+		{
+			// A rename item is used with the new name that PopupNameInput asks for.
+			if (_selectItem != null && _selectItem.getDesignData()._useFunctionType == DesignItem.functionType.changeName)
+			{
+				PopupNameInput popup = PopupManager.Instance.Show<PopupNameInput>(PopupManager.PopupType.NameInput);
+				popup._item = _selectItem;
+				popup.InitPopup();
+			}
+		}
 		else
 		{
 			base.Message(btn);
