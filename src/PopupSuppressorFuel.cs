@@ -7,12 +7,9 @@ using UnityEngine;
 /// in (as much as the level still lacks, at most all held; Minus and Plus change it). Yes sends them
 /// and closes the popup; the reply rebuilds the suppressor's popup.
 /// </summary>
-public class PopupSuppressorFuel : PopupBase
+public class PopupSuppressorFuel : PopupFuel
 {
 	private SuppressorData _suppressor;
-	private int _itemId;
-	private long _maxCount;
-	private long _count;
 
 	public void InitPopup(int worldId)
 	{
@@ -32,43 +29,14 @@ public class PopupSuppressorFuel : PopupBase
 		UpdateCount();
 	}
 
-	private void UpdateCount()
+	protected override void SendFuel(UIButton btn)
 	{
-		transform.Find("Count").GetComponent<UILabel>().text = string.Format("{0:N0}", _count);
-	}
+		WWWAddFuelSuppressor www = WebConnector.Instance.Add<WWWAddFuelSuppressor>();
+		www._inputParam._idx = _suppressor._idx;
+		www._inputParam._suppressorId = _suppressor._suppressorId;
+		www._inputParam._listData = Global.Instance.GetInventory().GetItemListForUse(_itemId, _count);
+		www.Req();
 
-	public override void Message(UIButton btn)
-	{
-		if (btn.gameObject.name.Equals("No") || btn.gameObject.name.Equals("Close"))
-		{
-			PopupManager.Instance.Close(gameObject, Define.PopupAnimation.Close);
-		}
-		else if (btn.gameObject.name.Equals("Minus"))
-		{
-			_count = Math.Min(_maxCount, Math.Max(1, _count - 1));
-			UpdateCount();
-		}
-		else if (btn.gameObject.name.Equals("Plus"))
-		{
-			_count = Math.Min(_maxCount, _count + 1);
-			UpdateCount();
-		}
-		else if (btn.gameObject.name.Equals("Yes"))
-		{
-			// Nothing held to put in.
-			if (_count < 1)
-			{
-				InstanceMsg.Instance.AddMsg(53625, InstanceMsg.Position.Top, 1.0f);
-				return;
-			}
-
-			WWWAddFuelSuppressor www = WebConnector.Instance.Add<WWWAddFuelSuppressor>();
-			www._inputParam._idx = _suppressor._idx;
-			www._inputParam._suppressorId = _suppressor._suppressorId;
-			www._inputParam._listData = Global.Instance.GetInventory().GetItemListForUse(_itemId, _count);
-			www.Req();
-
-			PopupManager.Instance.Close(gameObject, Define.PopupAnimation.Close);
-		}
+		PopupManager.Instance.Close(gameObject, Define.PopupAnimation.Close);
 	}
 }
