@@ -369,6 +369,47 @@ public class EconomyTests
 		}
 	}
 
+	[Fact]
+	public void AuctionFilterOpensEveryMainTypeAndTheLabelNamesThePickedType()
+	{
+		PopupAuction auction = OpenAuctionBuyTab();
+		UILabel label = auction.transform.Find("SortSet_Buy/Sort1/Label").GetComponent<UILabel>();
+		Assert.Equal(TableManager.String(54201), label.text);
+		try
+		{
+			// Each main type's tab lists All, the type's sub types from the table and a hidden trailer.
+			for (int type = (int)PopupAuctionFilter.eMainType.equip; type < (int)PopupAuctionFilter.eMainType.max; type++)
+			{
+				auction.Message(TestGame.Button(auction.gameObject, "SortSet_Buy/Sort1"));
+				PopupAuctionFilter filter = PopupManager.Instance.GetPopupScript<PopupAuctionFilter>(PopupManager.PopupType.AuctionFilter);
+				Assert.Empty(EngineLoop.Errors);
+				filter.Message(TestGame.Button(filter.gameObject, "Filter1/Button" + (type + 1)));
+				Transform tab = filter.transform.Find("Filter2/Tab" + (type + 1));
+				Assert.True(tab.gameObject.activeSelf);
+				Transform entries = tab.Find("Position");
+				Assert.Equal(TableManager.Instance.GetItemTypeByType()[type].Count + 2, entries.childCount);
+				Assert.Equal(type + ",1", entries.GetChild(1).name);
+				filter.Message(TestGame.Button(filter.gameObject, "OK"));
+				Assert.Equal(TableManager.String(10200 + type), label.text);
+			}
+
+			// A sub type picked in its tab names itself.
+			auction.Message(TestGame.Button(auction.gameObject, "SortSet_Buy/Sort1"));
+			PopupAuctionFilter armor = PopupManager.Instance.GetPopupScript<PopupAuctionFilter>(PopupManager.PopupType.AuctionFilter);
+			armor.Message(TestGame.Button(armor.gameObject, "Filter1/Button2"));
+			armor.Message(TestGame.Button(armor.transform.Find("Filter2/Tab2/Position").GetChild(2).gameObject, "Button"));
+			armor.Message(TestGame.Button(armor.gameObject, "OK"));
+			Assert.Equal(TableManager.String(TableManager.Instance.GetDesignItemType(1, 2)._subLanguageId), label.text);
+			Assert.Empty(EngineLoop.Errors);
+		}
+		finally
+		{
+			Option.SetOption(Option.OptionType.AuctionMainType, 0);
+			Option.SetOption(Option.OptionType.AuctionType, 0);
+			Option.SetOption(Option.OptionType.AuctionSubType, 0);
+		}
+	}
+
 	// Matched with the rival from the player's world; the world map prefab holds the area of world 2.
 	private static WorldScene MatchARival()
 	{
@@ -493,10 +534,11 @@ public class EconomyTests
 	public void QuickExpeditionOpensItsReportOnTheEffectsEvent()
 	{
 		TestGame.StartToWorld();
-		// The first switch plays the quick expedition tutorial, the second the switch effect, at whose end the menu is in
-		// quick mode.
+		// The first switch plays the quick expedition tutorial (one step, tapped through), the second the switch effect, at
+		// whose end the menu is in quick mode.
 		PressMenu("Background/ExpeditionChange");
-		TestGame.RunFrames(5);
+		ShellTests.Tap(Tutorial.Instance.transform.Find("TutorialObject").gameObject);
+		Assert.True(TestGame.RunUntil(() => !Tutorial.IsTutorial(), 60), "the tutorial did not end");
 		PressMenu("Background/ExpeditionChange");
 		Assert.True(TestGame.RunUntil(() => Global.Instance._GameData._isQuickExpedition, 60), "no quick mode");
 

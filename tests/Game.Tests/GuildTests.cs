@@ -27,6 +27,21 @@ public class GuildTests
 	}
 
 	[Fact]
+	public void AGuildMemberKeepsTheGuildIdThroughTheStartsBossPoll()
+	{
+		using (new TestGame.Replies(TestGame.Record("\"_guildId\":77")))
+		{
+			TestGame.StartToWorld();
+			// The poll's reply sets the guild id and the menu's boss badge (one boss, none of them the player's).
+			GlobalMenu menu = ((WorldScene)SceneDirector.GetCurScene())._globalMenu;
+			Assert.True(TestGame.RunUntil(() => menu._bossCount == 1, 300), "the boss poll was not answered");
+			Assert.Equal(77, Global.Instance._GameData._guildId);
+			Assert.True(menu.transform.Find("Background/Menus/Guild/NewBoss").gameObject.activeSelf);
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	[Fact]
 	public void GuildlessPlayerSearchesThenFoundsAGuild()
 	{
 		TestGame.StartToWorld();

@@ -48,7 +48,7 @@ public class ShellTests
 	}
 
 	// A finger lifted over the overlay object, after its debounce has run out.
-	private static void Tap(GameObject overlay)
+	internal static void Tap(GameObject overlay)
 	{
 		TestGame.RunFrames(10);
 		UICamera.lastHit = new RaycastHit { collider = overlay.GetComponent<BoxCollider>() };
@@ -98,6 +98,44 @@ public class ShellTests
 		Assert.Equal(DesignTutorial.Group.Camp, ended);
 		Assert.False(Tutorial.IsTutorial());
 		Assert.True(Tutorial.IsTutorialComplete(DesignTutorial.Group.Camp));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void EveryTutorialGroupThatTheCodeStartsPlaysItsSteps()
+	{
+		TestGame.StartToWorld();
+
+		// The groups that src/ starts: CheckTutorial(DesignTutorial.Group.X), the World scene's effect tutorials (that
+		// GetEffectTutorial returns) and each other world's first tutorial (500 + its id).
+		Regex started = new Regex(@"(?:CheckTutorial\s*\(|return)\s*DesignTutorial\.Group\.(\w+)");
+		SortedSet<int> groups = new SortedSet<int>(TableManager.Instance.getOtherWorldList().Select(w => 500 + (int)w._id));
+		foreach (string file in Directory.GetFiles(Path.Combine(TestGame.RootFolder, "src"), "*.cs", SearchOption.AllDirectories))
+		{
+			foreach (Match m in started.Matches(File.ReadAllText(file)))
+			{
+				if (m.Groups[1].Value != "Max")
+					groups.Add((int)Enum.Parse<DesignTutorial.Group>(m.Groups[1].Value));
+			}
+		}
+		Assert.True(30 < groups.Count, "the scan found too few groups");
+
+		foreach (int group in groups)
+		{
+			Global.Instance.GetInventory().ClearTutorial();
+			Dictionary<int, DesignTutorial> steps = TableManager.Instance.getTutorial(group);
+			Assert.True(steps != null, "group " + group + " has no steps");
+			Assert.True(Tutorial.CheckTutorial((DesignTutorial.Group)group), "group " + group + " did not start");
+			GameObject overlay = Tutorial.Instance.transform.Find("TutorialObject").gameObject;
+			for (int step = 1; step <= steps.Count; step++)
+			{
+				Assert.NotEmpty(TableManager.String(steps[step]._languageID));
+				Assert.Equal(TableManager.String(steps[step]._languageID), Balloon(overlay.transform));
+				Tap(overlay);
+			}
+			Assert.True(TestGame.RunUntil(() => !Tutorial.IsTutorial(), 60), "group " + group + " did not end");
+			Assert.True(Tutorial.IsTutorialComplete((DesignTutorial.Group)group));
+		}
 		Assert.Empty(EngineLoop.Errors);
 	}
 
@@ -209,6 +247,18 @@ public class ShellTests
 	}
 
 	[Fact]
+	public void ASceneChangeShowsALoadingTip()
+	{
+		TestGame.StartToWorld();
+		SceneDirector.ChangeScene("World");
+		string tip = Loading._instance.transform.Find("Tip").GetComponent<UILabel>().text;
+		Assert.NotEmpty(tip);
+		Assert.Contains(tip, Enumerable.Range(500001, 59).Select(id => TableManager.String(id)));
+		Assert.True(TestGame.RunUntil(() => Loading._instance == null), "the loading screen stayed");
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
 	public void EveryTableLoaderFillsRowsAndTheLanguageFileFollowsTheOption()
 	{
 		TestGame.Begin();
@@ -218,13 +268,25 @@ public class ShellTests
 			TableManager.Instance.InitData();
 			List<TableManager.TableLoadDelegate> loaders = new List<TableManager.TableLoadDelegate>(TableManager.Instance.GetTableLoadList());
 			Assert.True(100 < loaders.Count);
-			foreach (TableManager.TableLoadDelegate load in loaders)
+			// No loader finds a row repeating another's key or name ("Same Data").
+			TextWriter console = Console.Out;
+			StringWriter log = new StringWriter();
+			Console.SetOut(log);
+			try
 			{
-				System.Collections.IEnumerator e = load();
-				while (e.MoveNext())
+				foreach (TableManager.TableLoadDelegate load in loaders)
 				{
+					System.Collections.IEnumerator e = load();
+					while (e.MoveNext())
+					{
+					}
 				}
 			}
+			finally
+			{
+				Console.SetOut(console);
+			}
+			Assert.DoesNotContain("Same Data", log.ToString());
 			TableManager.Instance.TableLoadEnd();
 			Assert.True(TableManager.Instance._isLoaded);
 
@@ -287,6 +349,9 @@ public class ShellTests
 			}
 		}
 		Assert.True(1000 < count, "the scan found too few calls");
+		// Computed ids: the loading tips (500000 + 1 to 59) and the auction filter's main type names (10200 + type).
+		IEnumerable<int> computed = Enumerable.Range(500001, 59).Concat(Enumerable.Range(10201, (int)PopupAuctionFilter.eMainType.max - 1));
+		missing.AddRange(computed.Where(id => TableManager.String(id).Length == 0).Select(id => id.ToString()));
 		Assert.Empty(missing);
 	}
 	#endregion
