@@ -38,8 +38,6 @@ public class CharacterList : ObjectList
 		if (_SortScript == null)
 			_SortScript = gameObject.AddComponent<CharacterListSort>();
 
-		UpdateViewList(false, false, false);
-
 		_cellWidth = 105;
 		_cellHeight = 130;
 
@@ -101,12 +99,17 @@ public class CharacterList : ObjectList
 	/// <summary>Reads the characters from the inventory again, sorted and filtered as set.</summary>
 	public void UpdateViewList(bool isInitList = true, bool initPos = true, bool isSelectedRelease = true)
 	{
+		if (isInitList)
+			initList(initPos, isSelectedRelease);
+		else
+			readViewList();
+	}
+
+	protected override void readViewList()
+	{
 		_SortScript._SortList = collectList();
 		_SortScript.SortAndFilter();
 		_viewList = _SortScript._SortList;
-
-		if (isInitList)
-			initList(initPos, isSelectedRelease);
 	}
 
 	public void onSortAndFilter(CharacterListSort.listFilter type = CharacterListSort.listFilter.max, bool isSelectedRelease = true, bool initPos = true)

@@ -33,8 +33,6 @@ public class MonsterList : ObjectList
 		if (_SortScript == null)
 			_SortScript = gameObject.AddComponent<MonsterListSort>();
 
-		updateViewList();
-
 		_cellWidth = 105;
 		_cellHeight = 130;
 
@@ -83,11 +81,10 @@ public class MonsterList : ObjectList
 		if (isSelectedRelease)
 			releaseSeletedCard();
 
-		updateViewList();
 		initList(initPos, false);
 	}
 
-	private void updateViewList()
+	protected override void readViewList()
 	{
 		_SortScript._SortList = collectList();
 		if (_isSort)

@@ -91,6 +91,11 @@ public class ObjectList : MonoBehaviour
 	{
 	}
 
+	/// <summary>Reads _viewList anew from the inventory; a list that is handed its view list keeps it.</summary>
+	protected virtual void readViewList()
+	{
+	}
+
 	protected virtual bool selectValidation(UIButton btn)
 	{
 		return true;
@@ -107,13 +112,16 @@ public class ObjectList : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Lays the cards again from _viewList: one card a slot up to _cardMaxCount, slots past the list
-	/// get empty cards. Selected cards keep their mark unless isReleaseSelected clears the selection.
+	/// Reads the view list again and lays the cards from it: one card a slot up to _cardMaxCount, slots
+	/// past the list get empty cards. Selected cards keep their mark unless isReleaseSelected clears the
+	/// selection.
 	/// </summary>
 	public void initList(bool initPos = true, bool isReleaseSelected = true)
 	{
 		if (isReleaseSelected)
 			_selectedDic.Clear();
+
+		readViewList();
 
 		_cardMaxCount = 0;
 		UpdateInventoryCount();

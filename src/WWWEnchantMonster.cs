@@ -19,7 +19,7 @@ public class EnchantMonsterParamOutput : WWWParamOutput
 
 /// <summary>
 /// Enchants a monster with another as material; the material is removed, the enchanted monster
-/// comes back and the enchant popup shows it.
+/// comes back and the enchant popup shows it, or closes at the last enchant level.
 /// </summary>
 public class WWWEnchantMonster : WWWData
 {
@@ -55,10 +55,26 @@ public class WWWEnchantMonster : WWWData
 		Global.Instance.GetInventory().SetMonster(_outputParam._data);
 		SceneDirector.Instance.UpdateMoneyInfo();
 
+		Monster monster = Global.Instance.GetInventory().GetMonsterData(_inputParam._baseIdx);
 		PopupEnchant popup = PopupManager.Instance.GetPopupScript<PopupEnchant>(PopupManager.PopupType.Enchant);
 		if (null != popup)
 		{
-			popup.InitPopup(Global.Instance.GetInventory().GetMonsterData(_inputParam._baseIdx));
+			if (monster.isNextEnchant())
+			{
+				popup.InitPopup(monster);
+			}
+			else
+			{
+				PopupManager.Instance.Close(popup.gameObject, Define.PopupAnimation.Close);
+			}
+		}
+
+		// The inventory holds the replied copy now: the list reads it again and the detail shows it.
+		PopupMonster info = PopupManager.Instance.GetPopupScript<PopupMonster>(PopupManager.PopupType.Monster);
+		if (info != null)
+		{
+			info.getMonsterList().initList(false, false);
+			info.SelectMonster(null, monster);
 		}
 
 		return _outputParam;

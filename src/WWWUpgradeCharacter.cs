@@ -69,6 +69,14 @@ public class WWWUpgradeCharacter : WWWData
 			popup.UpdateLevel();
 		}
 
+		// The inventory holds the replied copy now: the list reads it again and the detail shows it.
+		PopupCharacterInfo info = PopupManager.Instance.GetPopupScript<PopupCharacterInfo>(PopupManager.PopupType.CharacterInfo);
+		if (info != null)
+		{
+			info.getCharacterList().initList(false, false);
+			info.SelectCharacter(null, Global.Instance.GetInventory().GetCharacterData(_outputParam._data._idx));
+		}
+
 		return _outputParam;
 	}
 	#endregion

@@ -8,6 +8,8 @@ public class CharacterTests
 		TestGame.StartToWorld();
 		WorldScene world = (WorldScene)SceneDirector.GetCurScene();
 		TownTests.Press(world._globalMenu, world._globalMenu, "Inventory");
+		// The list chooses its first card a moment after it opens.
+		TestGame.RunFrames(10);
 		return TownTests.Popup<PopupCharacterInfo>(PopupManager.PopupType.CharacterInfo);
 	}
 
@@ -49,6 +51,15 @@ public class CharacterTests
 		Assert.Equal(4990, Global.Instance._GameData._gold);
 		Assert.Equal("2", upgrade.transform.Find("BeforeInfo/TopLabel/Level").GetComponent<UILabel>().text);
 		Assert.Equal("3", upgrade.transform.Find("AfterInfo/TopLabel/Level").GetComponent<UILabel>().text);
+
+		// The list and the detail show the replied copy, and the promotion starts from its level.
+		Assert.Equal("LV.2", Card(info.getCharacterList(), 0).transform.Find("On/Level").GetComponent<UILabel>().text);
+		Assert.Equal("LV.2. Kato", info.transform.Find("Info/TopLabel/Name").GetComponent<UILabel>().text);
+		upgrade.Message(TestGame.Button(upgrade.gameObject, "Close"));
+		info.Message(TestGame.Button(info.gameObject, "Promotion"));
+		PopupCharacterPromotion promotion = TownTests.Popup<PopupCharacterPromotion>(PopupManager.PopupType.CharacterPromotion);
+		promotion.Message(TestGame.Button(promotion.gameObject, "Promotion"));
+		Assert.Equal(2, WebConnector.Instance.GetComponent<WWWPromotionCharacter>()._inputParam._level);
 		Assert.Empty(EngineLoop.Errors);
 	}
 
@@ -253,6 +264,11 @@ public class CharacterTests
 		Assert.True(TestGame.RunUntil(() => Global.Instance.GetInventory().GetCharacterData(4)._grade == 2), "no promotion");
 		Assert.Equal(8L, Global.Instance.GetInventory().GetItemCount(3101));
 		Assert.Equal(4800, Global.Instance._GameData._gold);
+
+		// The list and the detail show Kato's new grade.
+		PopupCharacterInfo info = TownTests.Popup<PopupCharacterInfo>(PopupManager.PopupType.CharacterInfo);
+		Assert.Equal("grade_02", Card(info.getCharacterList(), 0).transform.Find("On/Grade").GetComponent<UISprite>().spriteName);
+		Assert.Equal(TableManager.String(203002), info.transform.Find("Info/TopLabel/Grade").GetComponent<UILabel>().text);
 		Assert.Empty(EngineLoop.Errors);
 	}
 
@@ -444,7 +460,30 @@ public class CharacterTests
 		Assert.Equal(8L, inventory.GetItemCount(3101));
 		TestGame.RunFrames(30);
 		Assert.Null(PopupManager.Instance.GetPopupScript<PopupEnchant>(PopupManager.PopupType.Enchant));
+
+		// The material has left the list; the detail shows +1 and, at the last level, refuses another enchant.
+		Assert.DoesNotContain(info.getCharacterList().GetComponentsInChildren<BaseCard>(true), c => c._data != null && c._data._idx == 2);
+		Assert.Equal(string.Format(TableManager.String(52695), 1), info.transform.Find("Info/TopLabel/Enchant2Label").GetComponent<UILabel>().text);
+		info.Message(TestGame.Button(info.gameObject, "Enchant"));
+		Assert.Null(PopupManager.Instance.GetPopupScript<PopupEnchant>(PopupManager.PopupType.Enchant));
+		Assert.Equal(TableManager.String(53567), WorldMapTests.LastInstanceMsg());
 		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void GradeSixAndSevenCharactersOpenTheirDetail()
+	{
+		using (new TestGame.Replies(TestGame.Reply("content/character/getCharacter", r => { r["_listData"][2]["_grade"] = 7; r["_listData"][3]["_grade"] = 6; })))
+		{
+			// Sorted by grade, Lia (grade 7) is chosen first, then Kato (grade 6) is pressed.
+			PopupCharacterInfo info = OpenCharacterInfo();
+			UILabel grade = info.transform.Find("Info/TopLabel/Grade").GetComponent<UILabel>();
+			Assert.Equal(TableManager.String(203007), grade.text);
+			Assert.Equal("job_grade_back_7", info.transform.Find("Info/CharacterBack").GetComponent<UISprite>().spriteName);
+			TestGame.Press(Card(info.getCharacterList(), 1).GetComponent<UIButton>());
+			Assert.Equal(TableManager.String(203006), grade.text);
+			Assert.Empty(EngineLoop.Errors);
+		}
 	}
 
 	[Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
@@ -123,5 +124,78 @@ public class MonsterTests
 		PopupSearchReportSkipResult result = WorldMapTests.Popup<PopupSearchReportSkipResult>(PopupManager.PopupType.SearchReportSkipResult);
 		Assert.Equal(1, result.transform.Find("Monster/ScrollView/Grid").childCount);
 		Assert.Empty(EngineLoop.Errors);
+	}
+
+	// The guest's monsters, the first slime (201) at the enchant level given, with a second slime (211) as material.
+	private static (string path, string json) SlimeAndMaterial(int enchantLevel)
+	{
+		return TestGame.Reply("content/monster/getMonster", r =>
+		{
+			r["_listData"][0]["_enchantLevel"] = enchantLevel;
+			JsonNode material = r["_listData"][0].DeepClone();
+			material["_idx"] = 211;
+			material["_enchantLevel"] = 0;
+			r["_listData"].AsArray().Add(material);
+		});
+	}
+
+	// The monster list from the start with the monster of idx chosen, as a press on its card chooses it.
+	private static PopupMonster OpenMonsters(long idx)
+	{
+		TestGame.StartToWorld();
+		WorldMapTests.PressChild(((WorldScene)SceneDirector.GetCurScene())._globalMenu, "Monster");
+		PopupMonster monsters = WorldMapTests.Popup<PopupMonster>(PopupManager.PopupType.Monster);
+		TestGame.RunFrames(10);
+		TestGame.Press(Array.Find(monsters.getMonsterList().GetComponentsInChildren<MonsterCard>(true), c => c._data != null && c._data._idx == idx).GetComponent<UIButton>());
+		return monsters;
+	}
+
+	// The enchant of the chosen monster with the one material offered.
+	private static void Enchant(PopupMonster monsters)
+	{
+		monsters.Message(TestGame.Button(monsters.gameObject, "Enchant"));
+		PopupEnchant enchant = WorldMapTests.Popup<PopupEnchant>(PopupManager.PopupType.Enchant);
+		TestGame.Press(CharacterTests.Card(enchant.GetComponentInChildren<MonsterList>(true), 0).GetComponent<UIButton>());
+		enchant.Message(TestGame.Button(enchant.gameObject, "Enchant"));
+	}
+
+	[Fact]
+	public void MonsterEnchantTakesTheMaterialAndShowsTheNextLevel()
+	{
+		using (new TestGame.Replies(SlimeAndMaterial(0)))
+		{
+			PopupMonster monsters = OpenMonsters(201);
+			Inventory inventory = Global.Instance.GetInventory();
+			Enchant(monsters);
+			Assert.True(TestGame.RunUntil(() => inventory.GetMonsterData(201)._enchantLevel == 1), "no enchant");
+
+			// The slime has a second enchant level: the popup stays, for +2, with no material left.
+			Assert.Null(inventory.GetMonsterData(211));
+			Assert.Equal(9L, inventory.GetItemCount(3101));
+			PopupEnchant enchant = WorldMapTests.Popup<PopupEnchant>(PopupManager.PopupType.Enchant);
+			Assert.Equal("+2", enchant.transform.Find("Info/TopInfo/EnchantGrade").GetComponent<UILabel>().text);
+			Assert.Equal(0, enchant.GetComponentsInChildren<MonsterList>(true)[^1].GetViewListCount());
+			Assert.Equal("+1", monsters.transform.Find("Prefab_Info/TopLabel/Enchant2Label").GetComponent<UILabel>().text);
+			Assert.DoesNotContain(monsters.getMonsterList().GetComponentsInChildren<MonsterCard>(true), c => c._data != null && c._data._idx == 211);
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	[Fact]
+	public void MonsterEnchantClosesAtTheLastLevelWhichIsRefused()
+	{
+		using (new TestGame.Replies(SlimeAndMaterial(1), TestGame.Reply("content/monster/enchantMonster", r => r["_data"]["_enchantLevel"] = 2)))
+		{
+			PopupMonster monsters = OpenMonsters(201);
+			Enchant(monsters);
+			Assert.True(TestGame.RunUntil(() => Global.Instance.GetInventory().GetMonsterData(201)._enchantLevel == 2), "no enchant");
+			TestGame.RunFrames(30);
+			Assert.Null(PopupManager.Instance.GetPopupScript<PopupEnchant>(PopupManager.PopupType.Enchant));
+
+			monsters.Message(TestGame.Button(monsters.gameObject, "Enchant"));
+			Assert.Null(PopupManager.Instance.GetPopupScript<PopupEnchant>(PopupManager.PopupType.Enchant));
+			Assert.Equal(TableManager.String(53567), WorldMapTests.LastInstanceMsg());
+			Assert.Empty(EngineLoop.Errors);
+		}
 	}
 }
