@@ -173,6 +173,11 @@ public class TownScene : SceneBase
 			PopupTownCharacter popup = PopupManager.Instance.Show<PopupTownCharacter>(PopupManager.PopupType.TownCharacter, Define.PopupAnimation.Open);
 			popup.InitPopup();
 		}
+		else if (btn.gameObject.name.Equals("IncomeRanking"))
+		{
+			PopupIncomeRanking popup = PopupManager.Instance.Show<PopupIncomeRanking>(PopupManager.PopupType.IncomeRanking, Define.PopupAnimation.Open);
+			popup.InitPopup();
+		}
 	}
 
 	public SelectMode GetSelectMode()

@@ -11,6 +11,7 @@ public class BuildFacilityParamOutput : WWWParamOutput
 {
 	public long _gold;
 	public GetTownPramOutPutData _data = new GetTownPramOutPutData();
+	public List<Item> _itemList = new List<Item>();
 }
 
 /// <summary>
@@ -44,6 +45,8 @@ public class WWWBuildFacility : WWWData
 		}
 
 		Global.Instance._GameData._gold = _outputParam._gold;
+		Global.Instance.GetInventory().changeItemListData(_outputParam._itemList);
+		SceneDirector.Instance.UpdateMoneyInfo();
 		Global.Instance.GetInventory().SetTown(_outputParam._data);
 
 		PopupManager.Instance.Close(PopupManager.PopupType.FacilityShop, Define.PopupAnimation.Close);

@@ -47,6 +47,12 @@ public class WWWExtendItemStorage : WWWData
 		Global.Instance._GameData._itemStorageMax = _outputParam._itemStorageMax;
 		SceneDirector.Instance.UpdateMoneyInfo();
 
+		PopupItemInfo info = PopupManager.Instance.GetPopupScript<PopupItemInfo>(PopupManager.PopupType.ItemInfo);
+		if (info != null)
+		{
+			info.UpdateItemList();
+		}
+
 		return _outputParam;
 	}
 }

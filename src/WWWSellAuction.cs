@@ -18,6 +18,8 @@ public class SellAuctionParamOutput : WWWParamOutput
 {
 	public long _gold;
 	public List<Item> _itemList = new List<Item>();
+	public short _auctionActionPoint;
+	public double _auctionActionPointUpdateTimeDouble;
 }
 
 /// <summary>
@@ -52,6 +54,8 @@ public class WWWSellAuction : WWWData
 
 		Global.Instance._GameData._gold = _outputParam._gold;
 		Global.Instance.GetInventory().changeItemListData(_outputParam._itemList);
+		Global.Instance._GameData._auctionActionPoint = _outputParam._auctionActionPoint;
+		Global.Instance._GameData._auctionActionPointUpdateTime = _outputParam._auctionActionPointUpdateTimeDouble < 1 ? new DateTime() : new DateTime(1970, 1, 1).AddMilliseconds(_outputParam._auctionActionPointUpdateTimeDouble);
 
 		PopupItemInfo info = PopupManager.Instance.GetPopupScript<PopupItemInfo>(PopupManager.PopupType.ItemInfo);
 		if (null != info)

@@ -505,6 +505,7 @@ public class WorldManager : MonoBehaviour
 
 				if(_dicCompWorldList.TryGetValue(world._worldId, out targetWorld))
 				{
+					ShowCamp(targetWorld);
 					targetWorld.RequestUpdateCampState();
 				}
 			}
@@ -513,8 +514,18 @@ public class WorldManager : MonoBehaviour
 		{
 			if(_dicCompWorldList.TryGetValue(worldID, out targetWorld))
 			{
+				ShowCamp(targetWorld);
 				targetWorld.RequestUpdateCampState();
 			}
+		}
+	}
+
+	// The camp's icon is made, filled or hidden from the camp data (outside an expedition, as UpdateState shows it).
+	private void ShowCamp(CompWorld targetWorld)
+	{
+		if (false == Global.Instance._GameData._expeditionInfo._isExpedition)
+		{
+			targetWorld.UpdateCamp();
 		}
 	}
 	

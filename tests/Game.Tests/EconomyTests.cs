@@ -291,6 +291,9 @@ public class EconomyTests
 	[Fact]
 	public void AuctionPutsThePickedItemUpForThePriceAndCountChosen()
 	{
+		// The reply counts the actions left from the server's now.
+		double now = (Util.ServerNow() - new System.DateTime(1970, 1, 1)).TotalMilliseconds;
+		using TestGame.Replies replies = new TestGame.Replies(TestGame.Reply("content/auction/sellAuction", r => r["_auctionActionPointUpdateTimeDouble"] = now));
 		PopupAuction auction = OpenAuctionStateTab();
 		Transform first = auction.transform.Find("PositionList").GetChild(0);
 		auction.Message(TestGame.Button(auction.gameObject, "ItemSellect"));
@@ -313,6 +316,7 @@ public class EconomyTests
 		count.value = "2";
 		sell.Message(TestGame.Button(sell.gameObject, "Sell"));
 		PopupBuySell confirm = PopupManager.Instance.GetPopupScript<PopupBuySell>(PopupManager.PopupType.BuySell);
+		Assert.Equal(string.Format(TableManager.String(54413), 10), confirm.transform.Find("Price/Label2").GetComponent<UILabel>().text);
 		confirm.Message(TestGame.Button(confirm.gameObject, "Ok"));
 		WWWSellAuction request = WebConnector.Instance.GetComponent<WWWSellAuction>();
 		Assert.Equal(104, request._inputParam._itemIdx);
@@ -323,6 +327,34 @@ public class EconomyTests
 		Assert.True(TestGame.RunUntil(() => Global.Instance.GetInventory().GetItemData(104)._count == 3));
 		Assert.Equal("3", items.transform.Find("Info/Count").GetComponent<UILabel>().text);
 		Assert.True(TestGame.RunUntil(() => auction.transform.Find("PositionList").childCount == 3 && auction.transform.Find("PositionList").GetChild(0) != first));
+
+		// The next sale's confirm counts one action fewer.
+		items.Message(TestGame.Button(items.gameObject, "Sell"));
+		Assert.True(TestGame.RunUntil(() => PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.AuctionSell)));
+		sell = PopupManager.Instance.GetPopupScript<PopupAuctionSell>(PopupManager.PopupType.AuctionSell);
+		sell.Message(TestGame.Button(sell.gameObject, "Sell"));
+		confirm = PopupManager.Instance.GetPopupScript<PopupBuySell>(PopupManager.PopupType.BuySell);
+		Assert.Equal(string.Format(TableManager.String(54413), 9), confirm.transform.Find("Price/Label2").GetComponent<UILabel>().text);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void ItemStorageExtensionShowsTheNewMaximumInTheOpenList()
+	{
+		TestGame.StartToWorld();
+		PressMenu("Item");
+		PopupItemInfo items = PopupManager.Instance.GetPopupScript<PopupItemInfo>(PopupManager.PopupType.ItemInfo);
+		ItemList list = items.GetComponentInChildren<ItemList>();
+		UILabel count = list.transform.Find("TopButton/ListCount/Label").GetComponent<UILabel>();
+		int held = Global.Instance.GetInventory().GetItemCount();
+		Assert.Equal(held + " / 50", count.text);
+
+		// 10 more places for 100 of the guest's 150 gems.
+		TownTests.Press(list, list, "TopButton/ListCount/Extend");
+		PopupBuySell confirm = PopupManager.Instance.GetPopupScript<PopupBuySell>(PopupManager.PopupType.BuySell);
+		confirm.Message(TestGame.Button(confirm.gameObject, "Ok"));
+		Assert.True(TestGame.RunUntil(() => count.text == held + " / 60"), "the label kept " + count.text);
+		Assert.Equal(50, Global.Instance._GameData._cash);
 		Assert.Empty(EngineLoop.Errors);
 	}
 

@@ -92,6 +92,7 @@ public class TownTests
 		Press(town._townRoot.transform.Find("SelectRoot"), town._townRoot.transform.Find("SelectRoot").GetComponent<FacilitySelect>(), "3/Position/Marker/Select", "SelectPosition");
 		Assert.True(TestGame.RunUntil(() => inventory.GetTownFacility((short)3) != null && inventory.GetTownFacility((short)3)._facilityId == 7003), "not built");
 		Assert.Equal(TownScene.SelectMode.None, town.GetSelectMode());
+		Assert.Equal(900L, inventory.GetItemCount(3301));
 
 		// Its info is a special facility's: the reward every 10 turns, none of them gone (the reply's period 0).
 		Transform slot = town._townRoot.transform.Find("BackgroundRoot/Town/Slot/3");
@@ -99,6 +100,29 @@ public class TownTests
 		PopupFacilityInfoSpecial info = Popup<PopupFacilityInfoSpecial>(PopupManager.PopupType.FacilityInfo_Special);
 		Assert.Equal(TableManager.String(210103), info.transform.Find("Iconposition/icon/Name").GetComponent<UILabel>().text);
 		Assert.Equal(string.Format(TableManager.String(52655), 10, 10), info.transform.Find("RewardItemFacility/ProgressLabel").GetComponent<UILabel>().text);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void IncomeRankingOpensFromTheTownAndListsItsTabs()
+	{
+		TownScene town = EnterTown();
+		Press(town._root.transform.Find("TownRoot"), town, "IncomeRanking");
+		PopupIncomeRanking ranking = Popup<PopupIncomeRanking>(PopupManager.PopupType.IncomeRanking);
+		Transform grid = ranking.transform.Find("ScrollView/Grid");
+
+		// This week's list: Sela first, the guest second (also in the popup's own record).
+		Assert.True(TestGame.RunUntil(() => grid.childCount == 2), "no week list");
+		Assert.True(ranking.transform.Find("TabThisWeek/On").gameObject.activeSelf);
+		Assert.Equal("Sela", grid.GetChild(0).Find("On/Info/Name").GetComponent<UILabel>().text);
+		Assert.Equal(string.Format(TableManager.String(63509), 2), ranking.transform.Find("MyRecord/Ranking").GetComponent<UILabel>().text);
+
+		// The each-turn tab asks for its own list, where the guest is not.
+		ranking.Message(TestGame.Button(ranking.gameObject, "TabTurnIncomeThisWeek/Off"));
+		Assert.True(TestGame.RunUntil(() => grid.childCount == 1), "no each-turn list");
+		Assert.True(ranking.transform.Find("TabTurnIncomeThisWeek/On").gameObject.activeSelf);
+		Assert.Equal("Orin", grid.GetChild(0).Find("On/Info/Name").GetComponent<UILabel>().text);
+		Assert.Equal("-", ranking.transform.Find("MyRecord/Ranking").GetComponent<UILabel>().text);
 		Assert.Empty(EngineLoop.Errors);
 	}
 

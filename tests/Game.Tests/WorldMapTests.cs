@@ -311,21 +311,16 @@ public class WorldMapTests
 	{
 		TestGame.StartToWorld();
 		AddSearchTile(1);
-		// World 1's area on the map, as the map prefab holds it.
-		GameObject map = ResManager.GetObject("World/", "Prefab_World");
-		GameObject area = map.transform.Find("WorldRoot/World/World1").gameObject;
-		area.transform.Find("Colliders/Box").GetComponent<BoxCollider>();
-		area.AddComponent<CompWorld>()._worldID = 1;
-		TestGame.ReturnToWorld();
-		TestGame.RunFrames(10);
+		CompWorld world = World1OnTheMap();
 
 		PopupCampShop shop = OpenCampShop();
 		shop.Message(TestGame.Button(shop.gameObject, "Construct"));
 		Assert.True(TestGame.RunUntil(() => Global.Instance.GetInventory().GetWorldCamp(1) != null, 300));
 		TestGame.RunFrames(30);
 		Assert.Equal(6001, Global.Instance.GetInventory().GetWorld(1)._campId);
-		CompWorld world = ((WorldScene)SceneDirector.GetCurScene()).GetWorldManager().FindCompWorld(1);
-		Assert.True(world.transform.Find("Camp").gameObject.activeSelf);
+		// Its icon: level 1, nothing gathered yet.
+		Assert.Equal("1", world.transform.Find("Camp/CampIcon/Lv").GetComponent<UILabel>().text);
+		Assert.False(world.transform.Find("Camp/CampIcon/RewardStack").gameObject.activeSelf);
 
 		PopupManager.Instance.Close(PopupManager.PopupType.CampInfo, Define.PopupAnimation.None);
 		PopupManager.Instance.Close(PopupManager.PopupType.Search, Define.PopupAnimation.None);
@@ -334,6 +329,52 @@ public class WorldMapTests
 		shop.Message(TestGame.Button(shop.gameObject, "Construct"));
 		Assert.Equal(TableManager.String(53622), LastInstanceMsg());
 		Assert.Null(WebConnector.Instance.GetComponent<WWWConstructWorldCamp>());
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	// World 1's area on the map, as the map prefab holds it, once the map is made again.
+	private static CompWorld World1OnTheMap()
+	{
+		GameObject map = ResManager.GetObject("World/", "Prefab_World");
+		GameObject area = map.transform.Find("WorldRoot/World/World1").gameObject;
+		area.transform.Find("Colliders/Box").GetComponent<BoxCollider>();
+		area.AddComponent<CompWorld>()._worldID = 1;
+		TestGame.ReturnToWorld();
+		TestGame.RunFrames(10);
+		return ((WorldScene)SceneDirector.GetCurScene()).GetWorldManager().FindCompWorld(1);
+	}
+
+	[Fact]
+	public void ACampOnTheMapShowsWhatItGathersUntilReportedAndGoesWhenDemolished()
+	{
+		// World 1 holds camp 801, worked by character 1, with nothing gathered.
+		string camp = "{\"_result\":1,\"_data\":{\"_campIdx\":801,\"_campId\":6001,\"_worldId\":1,\"_level\":1,\"_characterIdx\":1,\"_itemCount\":0,\"_endTimeDouble\":4102444800000}}";
+		using TestGame.Replies replies = new TestGame.Replies(TestGame.Reply("content/world/getWorld", r => r["_listData"][0]["_campId"] = 6001), ("content/world/getInfoWorldCamp", camp));
+		TestGame.StartToWorld();
+		Assert.True(TestGame.RunUntil(() => Global.Instance.GetInventory().GetWorldCamp(1) != null, 300));
+		CompWorld world = World1OnTheMap();
+
+		// The map asks for the camp's calculation at once: three items gathered stack on its icon.
+		Assert.True(TestGame.RunUntil(() => Global.Instance.GetInventory().GetWorldCamp(1)._itemCount == 3, 300));
+		Transform icon = world.transform.Find("Camp/CampIcon");
+		Assert.Equal("1", icon.Find("Lv").GetComponent<UILabel>().text);
+		Assert.True(icon.Find("RewardStack").gameObject.activeSelf);
+		Assert.Equal("3", icon.Find("RewardStack/Label").GetComponent<UILabel>().text);
+
+		// A press on the stack reports them; none are left.
+		PressChild(world, "Camp/CampIcon/RewardStack", "WorldMessage");
+		Assert.True(TestGame.RunUntil(() => Global.Instance.GetInventory().GetWorldCamp(1)._itemCount == 0, 300));
+		Assert.False(icon.Find("RewardStack").gameObject.activeSelf);
+		Popup<PopupCampReport>(PopupManager.PopupType.CampReport);
+		PopupManager.Instance.Close(PopupManager.PopupType.CampReport, Define.PopupAnimation.None);
+
+		// Taken down from its info, the camp leaves the map.
+		PressChild(world, "Camp/CampIcon", "WorldMessage");
+		PopupCampInfo info = Popup<PopupCampInfo>(PopupManager.PopupType.CampInfo);
+		info.Message(TestGame.Button(info.gameObject, "Demolish"));
+		TestGame.Press(TestGame.Button(MsgBox.Instance.transform.GetChild(MsgBox.Instance.transform.childCount - 1).GetChild(0).gameObject, "Yes"));
+		Assert.True(TestGame.RunUntil(() => Global.Instance.GetInventory().GetWorldCamp(1) == null, 300));
+		Assert.False(world.transform.Find("Camp").gameObject.activeSelf);
 		Assert.Empty(EngineLoop.Errors);
 	}
 
