@@ -92,6 +92,45 @@ public class BossAndPvpTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	[Fact]
+	public void WorldBossFinderPaysTheBossFightGoldOfHisCountOrItsGemsToCalmIt()
+	{
+		// The guest found the golem (2101) in world 2 and has fought it twice.
+		double limit = (System.DateTime.UtcNow.AddHours(10) - new System.DateTime(1970, 1, 1)).TotalMilliseconds;
+		using (new TestGame.Replies(
+			TestGame.Reply("content/world/getWorld", r => { r["_listData"][1]["_findMonsterId"] = 2101; r["_listData"][1]["_findBossMonsterIdx"] = 55; }),
+			("content/world/getWorldBoss", "{\"_result\":1,\"_data\":{\"_idx\":55,\"_monsterId\":2101,\"_hp\":300,\"_userId\":1,\"_myHelpCount\":2,\"_killLimitDouble\":" + limit + "}}"),
+			TestGame.Reply("content/guild/getGuildBossHistory", r => { r["_finder"] = 1; r["_myHelpCount"] = 2; })))
+		{
+			TestGame.StartToWorld();
+			GameObject area = ResManager.GetObject("World/", "Prefab_World").transform.Find("WorldRoot/World/World2").gameObject;
+			area.transform.Find("Colliders/Box").GetComponent<BoxCollider>();
+			area.AddComponent<CompWorld>()._worldID = 2;
+			TestGame.ReturnToWorld();
+			CompWorld world = ((WorldScene)SceneDirector.GetCurScene()).GetWorldManager().FindCompWorld(2);
+			Assert.True(TestGame.RunUntil(() => world.transform.Find("EtcPosition/Etc/BossMonster").gameObject.activeSelf, 300), "the boss is not shown");
+			WorldMapTests.PressChild(world, "EtcPosition/Etc/BossMonster", "WorldMessage");
+			PopupFindMonster find = Popup<PopupFindMonster>(PopupManager.PopupType.FindMonster);
+
+			// Calming it costs the golem's 50 fight gold times BOSS_CALMDOWNVALUE 10.
+			BattleTests.Click(find, "Boss/GiveUp");
+			PopupBuySell calm = Popup<PopupBuySell>(PopupManager.PopupType.BuySell);
+			Assert.Equal("500", Text(calm, "Price/Label2"));
+			BattleTests.Click(calm, "No");
+			TestGame.RunFrames(10);
+
+			// Its fight costs the finder the 50 gold times the fight money of his count 2.
+			Option.SetOption(Option.OptionType.BattleCharList, "2,3");
+			BattleTests.Click(find, "Boss/Fight");
+			BattleTests.Click(Popup<PopupGuildBossRecord>(PopupManager.PopupType.GuildBossRecord), "Battle");
+			BattleTests.Click(PopupManager.Instance.GetPopupScript<PopupBattle>(PopupManager.PopupType.Battle), "Occupy");
+			PopupBuySell pay = Popup<PopupBuySell>(PopupManager.PopupType.BuySell);
+			Assert.Equal(TableManager.String((int)PopupBuySell.eType.battleBossMonster), Text(pay, "Label"));
+			Assert.Equal("100", Text(pay, "Price/Label2"));
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
 	private static PopupPvp OpenPvpFromTheWorld()
 	{
 		GlobalMenu menu = ((WorldScene)SceneDirector.GetCurScene())._globalMenu;
