@@ -102,6 +102,33 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void BattleRollsComeByChanceSoTheSimulatorGivesASpread()
+	{
+		// Without monsters the test battle is two of the guest's like characters against the other two.
+		using (new TestGame.Replies(TestGame.Reply("content/monster/getMonster", r => r["_listData"] = new System.Text.Json.Nodes.JsonArray())))
+		{
+			TestGame.StartToWorld();
+			Click(ShellTests.OpenTestMenu(), "BattleTest");
+			PopupBattleResult result = WaitForResult();
+			Click(result, "Close");
+			Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is WorldScene), "the battle did not return to World");
+
+			// Each run starts from a seed of its own, and a critical is a roll against the chance: the like
+			// parties both win and lose.
+			Click(ShellTests.OpenTestMenu(), "Simulator");
+			Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is SimulatorScene), "no Simulator scene");
+			SimulatorScene scene = (SimulatorScene)SceneDirector.GetCurScene();
+			ShellTests.Press(scene._root, scene, "Simulator");
+			PopupSimulatorInput popup = PopupManager.Instance.GetPopupScript<PopupSimulatorInput>(PopupManager.PopupType.SimulatorInput);
+			popup.transform.Find("InputSet/PlayCount").GetComponent<UIInput>().value = "100";
+			ShellTests.Press(popup.gameObject, popup, "OK");
+			Assert.True(0 < scene._winCount);
+			Assert.True(0 < scene._loseCount);
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	[Fact]
 	public void BattleIsRefusedWithoutPartyOrRoom()
 	{
 		TestGame.StartToWorld();

@@ -13,7 +13,7 @@ public class ShellTests
 {
 	#region Helpers
 	// A press on the button at path under root, wired to target's Message as the scene or popup wires its buttons.
-	private static void Press(GameObject root, MonoBehaviour target, string path)
+	internal static void Press(GameObject root, MonoBehaviour target, string path)
 	{
 		UIButton button = root.transform.Find(path).GetComponent<UIButton>();
 		SceneDirector.BuildButtonMessage(root, target, "Message");
@@ -561,7 +561,7 @@ public class ShellTests
 	}
 
 	// The menu's DevelopTest button shows in the editor only; the press is the editor's.
-	private static PopupDevelopTest OpenTestMenu()
+	internal static PopupDevelopTest OpenTestMenu()
 	{
 		GlobalMenu menu = ((WorldScene)SceneDirector.GetCurScene())._globalMenu;
 		Press(menu.gameObject, menu, "DevelopTest");
