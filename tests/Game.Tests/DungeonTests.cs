@@ -140,9 +140,15 @@ public class DungeonTests
 	// times are JST); the world map prefab holds the area of world 2.
 	private static CompWorld StartWithAttackedDungeon(double from, double to)
 	{
+		return StartWithDungeonEvent("_attackedList", "\"_monster1Id\":2002", from, to);
+	}
+
+	// The same with the event of the list, of these fields.
+	private static CompWorld StartWithDungeonEvent(string list, string fields, double from, double to)
+	{
 		System.Func<double, string> time = hours => System.DateTime.UtcNow.AddHours(9 + hours).ToString("yyyy-MM-dd HH:mm:ss");
-		string events = "{\"_result\":1,\"_attackedList\":[{\"_strStartTime\":\"" + time(from) + "\",\"_strEndTime\":\"" + time(to)
-			+ "\",\"_dungeonIdx\":401,\"_dungeonId\":4001,\"_monster1Id\":2002}],\"_collapseList\":[],\"_strikeList\":[]}";
+		string events = "{\"_result\":1,\"" + list + "\":[{\"_strStartTime\":\"" + time(from) + "\",\"_strEndTime\":\"" + time(to)
+			+ "\",\"_dungeonIdx\":401,\"_dungeonId\":4001," + fields + "}]}";
 		using (new TestGame.Replies(("content/world/getDungeonEvent", events),
 			("content/world/getWorld", "{\"_result\":1,\"_listData\":[{\"_idx\":301,\"_worldId\":1,\"_state\":1},{\"_idx\":302,\"_worldId\":2,\"_state\":1,\"_dungeonIdx\":401}]}")))
 		{
@@ -193,6 +199,24 @@ public class DungeonTests
 		BattleTests.Click(Popup<PopupBattle>(PopupManager.PopupType.Battle), "Occupy");
 		Assert.True(WebConnector.Instance.GetComponent<WWWBattleDungeonEventAttacked>() == null);
 		Assert.NotNull(Popup<PopupDungeon>(PopupManager.PopupType.Dungeon));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void CollapseAndStrikePopupsShowTheirEvent()
+	{
+		// The collapsing dungeon's popup shows the cost of its repair.
+		CompWorld world = StartWithDungeonEvent("_collapseList", "\"_repaireCost\":1500", -1, 2);
+		WorldMapTests.PressChild(world, "DungeonPosition/Dungeon/Dungeon", "WorldMessage");
+		PopupDungeonEventCollapse collapse = Popup<PopupDungeonEventCollapse>(PopupManager.PopupType.DungeonEvent_Collapse);
+		Assert.Equal("1,500", collapse.transform.Find("Cost").GetComponent<UILabel>().text);
+
+		// The struck dungeon's popup shows the cards of the striking monsters.
+		world = StartWithDungeonEvent("_strikeList", "\"_monster1Id\":2002,\"_monster2Id\":2003", -1, 2);
+		WorldMapTests.PressChild(world, "DungeonPosition/Dungeon/Dungeon", "WorldMessage");
+		PopupDungeonEventStrike strike = Popup<PopupDungeonEventStrike>(PopupManager.PopupType.DungeonEvent_Strike);
+		MonsterCard[] cards = strike.transform.Find("Monster/Grid").GetComponentsInChildren<MonsterCard>();
+		Assert.Equal(new[] { 2002, 2003 }, cards.Select(c => ((Monster)c._data)._designId));
 		Assert.Empty(EngineLoop.Errors);
 	}
 
