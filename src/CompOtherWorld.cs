@@ -144,6 +144,7 @@ public class CompOtherWorld : MonoBehaviour
 		// The city index is taken from _worldIdx, the same field as the world index.
 		Global.Instance._GameData._otherWorldCityIdx =	getCityInfoData._worldIdx;
 		Global.Instance._GameData._otherWorldCityID =	_designOtherWorld._cityID;
+		Global.Instance.GetInventory().SetOtherTown(getCityInfoData);
 
 		//도시가 잠겨있는지 본다.
 		if (getCityInfoData._lordIdx == 0)

@@ -1439,6 +1439,10 @@ public class Inventory
 		{
 			city._fortressList.ForEach(SetFortress);
 			city._tileList.ForEach(SetOtherWorldTile);
+			if (city._cityId == Global.Instance._GameData._otherWorldCityID)
+			{
+				SetOtherTown(city);
+			}
 		}
 	}
 
@@ -1468,6 +1472,15 @@ public class Inventory
 	public OtherTownParam GetOtherTownParam()
 	{
 		return _otherTownParam;
+	}
+
+	// The city visited: its lord and trade center as its reply brought them, and the registration office of its world.
+	public void SetOtherTown(CityInfoData city)
+	{
+		_otherTownParam._lordData = city._lordData;
+		RegistrationParam registration = GetRegistration(city._worldId);
+		_otherTownParam._registrationData = (registration == null) ? new CharacterRegistrationData() : registration._registrationData;
+		SetTradeCenter(city._tradeCenterData);
 	}
 
 	public void SetTradeCenter(TradeCenterData data)

@@ -35,6 +35,8 @@ public class CityInfoData
 	public bool		_isReport;
 	public List<FortressData>		_fortressList = new List<FortressData>();	// the fortresses on its tiles
 	public List<TilePramOutPutData>	_tileList = new List<TilePramOutPutData>();
+	public LordData			_lordData = new LordData();				// the lord of _lordIdx
+	public TradeCenterData	_tradeCenterData = new TradeCenterData();	// the trade center of _tradeCenterIdx
 }
 
 /// <summary>

@@ -60,12 +60,20 @@ public class WWWUpgradeRegistration : WWWData
 		Global.Instance._GameData._inventory.changeItemListData(_outputParam._itemList);
 		SceneDirector.Instance.UpdateMoneyInfo();
 
-		Global.Instance._GameData._inventory.GetOtherTownParam()._registrationData = _outputParam._registrationData;
+		// The registration office of the world changes with the one of the city visited.
+		Global.Instance._GameData._inventory.SetRegistration(new RegistrationParam() { _worldId = _inputParam._worldId, _registrationData = _outputParam._registrationData });
 
 		PopupOtherWorldRegistrationUpgrade popup = PopupManager.Instance.GetPopupScript<PopupOtherWorldRegistrationUpgrade>(PopupManager.PopupType.OtherWorldRegistrationUpgrade);
 		if (popup != null)
 		{
 			popup.UpdateInfo();
+		}
+
+		// The office under it takes as many characters as its new level holds.
+		PopupOtherWorldRegistration registration = PopupManager.Instance.GetPopupScript<PopupOtherWorldRegistration>(PopupManager.PopupType.OtherWorldRegistration);
+		if (registration != null)
+		{
+			registration.UpdateCharacterList();
 		}
 
 		return _outputParam;

@@ -60,12 +60,20 @@ public class WWWUpgradeTradeCenter : WWWData
 		Global.Instance._GameData._inventory.changeItemListData(_outputParam._itemList);
 		SceneDirector.Instance.UpdateMoneyInfo();
 
-		Global.Instance._GameData._inventory.GetOtherTownParam()._tradeCenterData = _outputParam._tradeCenterData;
+		Global.Instance._GameData._inventory.SetTradeCenter(_outputParam._tradeCenterData);
 
 		PopupOtherWorldTradeCenterUpgrade popup = PopupManager.Instance.GetPopupScript<PopupOtherWorldTradeCenterUpgrade>(PopupManager.PopupType.OtherWorldTradeCenterUpgrade);
 		if (popup != null)
 		{
 			popup.UpdateInfo();
+		}
+
+		// The trade center under it shows the new level and what it opens.
+		PopupOtherWorldTradeCenter tradeCenter = PopupManager.Instance.GetPopupScript<PopupOtherWorldTradeCenter>(PopupManager.PopupType.OtherWorldTradeCenter);
+		if (tradeCenter != null)
+		{
+			tradeCenter.OnFacilityLevelUp();
+			tradeCenter.UpdateMoneyInfo();
 		}
 
 		return _outputParam;

@@ -38,13 +38,14 @@ public class OtherWorldTests
 		return Popup<PopupWorldMap>(PopupManager.PopupType.WorldMap);
 	}
 
-	// The world map's way into world 1, with the world's prefab holding its town and the given tiles (each with
-	// a collider under the camera trigger), as the engine's prefab would.
+	// The world map's way into world 1, with the world's prefab holding its town (a button) and the given tiles
+	// (each with a collider under the camera trigger), as the engine's prefab would.
 	internal static OtherWorldScene EnterOtherWorld(params int[] tileIds)
 	{
 		GameObject prefab = ResManager.GetObject("OtherWorld/", "Prefab_OtherWorld_1");
 		Transform world = prefab.transform.Find("WorldRoot/World");
 		world.Find("Town").gameObject.AddComponent<CompOtherWorldTown>();
+		world.Find("Town").GetComponent<UIButton>();
 		foreach (int tileId in tileIds)
 		{
 			Transform tile = world.Find("Tile" + tileId);
@@ -115,8 +116,64 @@ public class OtherWorldTests
 	}
 
 
-	// Lia the archer (character 3) is registered for world 1.
-	private static readonly (string, string) Registered = ("content/otherworld/getRegistration", "{\"_result\":1,\"_listData\":[{\"_worldId\":1,\"_registrationData\":{\"_characterList\":[3]}}]}");
+	// Lia the archer (character 3) is registered at the office of world 1 (7003, level 1).
+	private static readonly (string, string) Registered = ("content/otherworld/getRegistration", "{\"_result\":1,\"_listData\":[{\"_worldId\":1,\"_registrationData\":{\"_registrationId\":7003,\"_level\":1,\"_characterList\":[3]}}]}");
+
+	// The town of the world entered, opened by a press on it.
+	private static PopupOtherWorldTown OpenTown()
+	{
+		OtherWorldScene scene = EnterOtherWorld();
+		TestGame.Press(TestGame.Button(scene.GetOtherWorldManager().gameObject, "WorldRoot/World/Town"));
+		return Popup<PopupOtherWorldTown>(PopupManager.PopupType.OtherWorldTown_Keibeon);
+	}
+
+	private static string Text(Component popup, string path)
+	{
+		return popup.transform.Find(path).GetComponent<UILabel>().text;
+	}
+
+	[Fact]
+	public void TownShowsItsLordOfficeAndTradesAndTheLordsSkillIsEnchanted()
+	{
+		using (new TestGame.Replies(Honor, Registered))
+		{
+			TestGame.StartToWorld();
+			// The popup that the city's row names opens.
+			PopupOtherWorldTown town = OpenTown();
+			Assert.NotNull(town);
+			// The city's reply brought its lord (level 1) and trade center (5 trades left); its office holds Lia of
+			// the 10 of level 1.
+			Assert.Equal(string.Format(TableManager.String(104004), 1), Text(town, "Menu/Lord/Lv"));
+			Assert.Equal(string.Format(TableManager.String(104005), 1, 10), Text(town, "Menu/Registration/Count"));
+			Assert.Equal(string.Format(TableManager.String(104006), 5), Text(town, "Menu/TradeCenter/Count"));
+
+			BattleTests.Click(town, "Menu/Lord");
+			PopupLordInfo lord = Popup<PopupLordInfo>(PopupManager.PopupType.LordInfo);
+			Assert.Equal("LV.1", Text(lord, "Level"));
+			Assert.Equal(TableManager.String(201001), Text(lord, "Name"));
+			Assert.False(town._objSpine.activeSelf);
+
+			// Its first skill (8001) has a level 2, for 100 of the gold items.
+			BattleTests.Click(lord, "SkillEnchant");
+			PopupLoadSkillEnchant enchant = Popup<PopupLoadSkillEnchant>(PopupManager.PopupType.LordSkillEnchant);
+			Assert.False(lord._objectSpine.activeSelf);
+			BattleTests.Click(enchant, "SkillEnchant");
+			WWWUpgradeLordSkill sent = WebConnector.Instance.GetComponent<WWWUpgradeLordSkill>();
+			Assert.Equal(1, sent._inputParam._lordIdx);
+			Assert.Equal(1, sent._inputParam._skillSlot);
+			Assert.Equal(1, sent._inputParam._skillLevel);
+			Assert.True(TestGame.RunUntil(() => Global.Instance.GetInventory().GetOtherTownParam()._lordData._skillLevel1 == 1, 300));
+			Assert.True(enchant.transform.Find("SkillEnchantInfo/BottomInfo/MaxLevel").gameObject.activeSelf);
+			Assert.Equal(900, Global.Instance.GetInventory().GetItemData(105)._count);
+
+			// Closed, each shows the lord under it again.
+			BattleTests.Click(enchant, "Close");
+			Assert.True(lord._objectSpine.activeSelf);
+			BattleTests.Click(lord, "Close");
+			Assert.True(town._objSpine.activeSelf);
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
 
 	// The card of the first registered character in the battle popup's list.
 	private static void PickFirst(PopupOtherWorldBattle battle)
@@ -156,6 +213,8 @@ public class OtherWorldTests
 			Assert.Equal(3, sent._inputParam._tileId);
 			Assert.Equal(953, sent._inputParam._tileIdx);
 			Assert.Equal(new long[] { 3 }, sent._inputParam._charIdxList);
+			// The city's lord goes with them.
+			Assert.Equal(1, sent._inputParam._lordIdx);
 
 			PopupBattleResult result = null;
 			Assert.True(TestGame.RunUntil(() => (result = Popup<PopupBattleResult>(PopupManager.PopupType.BattleResult)) != null, 6000));
@@ -304,6 +363,133 @@ public class OtherWorldTests
 			// With a worker in, it may join.
 			TestGame.Press(join);
 			Assert.NotNull(Popup<PopupSanctumJoin>(PopupManager.PopupType.SanctumJoin));
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	[Fact]
+	public void RegistrationOfficeTakesACharacterAndIsUpgraded()
+	{
+		using (new TestGame.Replies(Honor))
+		{
+			TestGame.StartToWorld();
+			PopupOtherWorldTown town = OpenTown();
+			Assert.Equal(string.Format(TableManager.String(104005), 0, 10), Text(town, "Menu/Registration/Count"));
+			BattleTests.Click(town, "Menu/Registration");
+			PopupOtherWorldRegistration office = Popup<PopupOtherWorldRegistration>(PopupManager.PopupType.OtherWorldRegistration);
+
+			// A character picked from the list is registered when the office closes.
+			ObjectListBottom list = office.GetComponentInChildren<ObjectListBottom>();
+			BaseCard card = list.getScrollView().transform.Find("Grid/0").GetComponent<BaseCard>();
+			TestGame.Press(card.GetComponent<UIButton>());
+			BattleTests.Click(office, "Close");
+			WWWDeployRegistration deploy = WebConnector.Instance.GetComponent<WWWDeployRegistration>();
+			Assert.Equal(911, deploy._inputParam._registrationIdx);
+			Assert.Equal(new long[] { card._data._idx }, deploy._inputParam._characterList);
+			Assert.True(TestGame.RunUntil(() => Global.Instance.GetInventory().isCharacterRegistration(card._data._idx), 300));
+			Assert.True(town._objSpine.activeSelf);
+
+			// Level 2 of the office (20 slots, 2 hours' rest) takes 200 of the gold items.
+			BattleTests.Click(town, "Menu/Registration");
+			office = Popup<PopupOtherWorldRegistration>(PopupManager.PopupType.OtherWorldRegistration);
+			BattleTests.Click(office, "Upgrade");
+			PopupOtherWorldRegistrationUpgrade upgrade = Popup<PopupOtherWorldRegistrationUpgrade>(PopupManager.PopupType.OtherWorldRegistrationUpgrade);
+			Assert.Equal(string.Format(TableManager.String(104801), 20), Text(upgrade, "Normal/UpgradeBenefit/After/Label1"));
+			Assert.Equal(string.Format(TableManager.String(104802), 2), Text(upgrade, "Normal/UpgradeBenefit/After/Label2"));
+			BattleTests.Click(upgrade, "Upgrade");
+			WWWUpgradeRegistration sent = WebConnector.Instance.GetComponent<WWWUpgradeRegistration>();
+			Assert.Equal(911, sent._inputParam._registrationIdx);
+			Assert.Equal(7003, sent._inputParam._registrationId);
+			Assert.Equal(1, sent._inputParam._level);
+			Assert.True(TestGame.RunUntil(() => Text(upgrade, "Normal/UpgradeBenefit/BeforeLevel") == "2", 300));
+			Assert.Equal(2, Global.Instance.GetInventory().GetRegistration(1)._registrationData._level);
+			// The office under it has the new level's 20 places.
+			Assert.Equal(20, office.transform.Find("CharaterRoot/CharacterSet").childCount);
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	[Fact]
+	public void TradeCenterBuysAndShowsItsNewLevel()
+	{
+		using (new TestGame.Replies(Honor))
+		{
+			TestGame.StartToWorld();
+			PopupOtherWorldTown town = OpenTown();
+			BattleTests.Click(town, "Menu/TradeCenter");
+			PopupOtherWorldTradeCenter trade = Popup<PopupOtherWorldTradeCenter>(PopupManager.PopupType.OtherWorldTradeCenter);
+			Assert.Equal("1", Text(trade, "TopInfo/Level/Label"));
+
+			// Production 1 makes an iron sword (3001) of 3 iron ore (3101); the reply takes one of the 5 trades.
+			BattleTests.Click(trade, "MakeItemBtn");
+			WWWBuyTradeCenter buy = WebConnector.Instance.GetComponent<WWWBuyTradeCenter>();
+			Assert.Equal(921, buy._inputParam._tradeCenterIdx);
+			Assert.Equal(7002, buy._inputParam._tradeCenterId);
+			Assert.Equal(1, buy._inputParam._productionId);
+			Assert.True(TestGame.RunUntil(() => Global.Instance.GetInventory().GetItemData(101)._count == 2, 300));
+			Assert.Equal(string.Format(TableManager.String(105002), 4), Text(trade, "ItemList/Count"));
+
+			BattleTests.Click(trade, "Upgrade");
+			PopupOtherWorldTradeCenterUpgrade upgrade = Popup<PopupOtherWorldTradeCenterUpgrade>(PopupManager.PopupType.OtherWorldTradeCenterUpgrade);
+			BattleTests.Click(upgrade, "Upgrade");
+			WWWUpgradeTradeCenter sent = WebConnector.Instance.GetComponent<WWWUpgradeTradeCenter>();
+			Assert.Equal(921, sent._inputParam._tradeCenterIdx);
+			Assert.Equal(1, sent._inputParam._level);
+			Assert.True(TestGame.RunUntil(() => Text(trade, "TopInfo/Level/Label") == "2", 300));
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	// The level up of the lord, from the tool tip of its card in the battle on tile 3 (held as a finger holds it).
+	private static PopupLordLVUP OpenLordLevelUp(out CharacterCard lord)
+	{
+		OtherWorldScene scene = EnterOtherWorld(3);
+		PressTile(scene, 3, "MonsterObj/Monster");
+		PopupOtherWorldBattle battle = Popup<PopupOtherWorldBattle>(PopupManager.PopupType.OtherWorldBattle);
+		lord = battle.transform.Find("Character/Select").GetChild(4).GetComponentInChildren<CharacterCard>();
+		Assert.Equal(1, ((Character)lord._data)._level);
+		typeof(BaseCard).GetMethod("OnPress", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(lord, new object[] { true });
+		LordCardToolTip tip = battle.GetComponentInChildren<LordCardToolTip>();
+		Assert.True(TestGame.RunUntil(() => tip._isActive, 60));
+		tip.Message(TestGame.Button(tip._toolTipObj, "Upgrade"));
+		return Popup<PopupLordLVUP>(PopupManager.PopupType.LordLVUP);
+	}
+
+	[Fact]
+	public void LordLevelUpTakesTheItemsOfItsNextLevel()
+	{
+		using (new TestGame.Replies(Honor, Registered))
+		{
+			TestGame.StartToWorld();
+			CharacterCard lord;
+			PopupLordLVUP levelUp = OpenLordLevelUp(out lord);
+			Assert.Equal("LV.2", Text(levelUp, "NextLevel"));
+			Assert.Equal(200, (levelUp.transform.Find("NeedItem/Grid").GetComponentInChildren<ItemCard>()._data as Item)._count);
+
+			// Level 2 takes 200 of the 1000 gold items held; the battle's lord card shows it.
+			levelUp.Message(TestGame.Button(levelUp.gameObject, "Upgrade"));
+			WWWUpgradeLord sent = WebConnector.Instance.GetComponent<WWWUpgradeLord>();
+			Assert.Equal(1, sent._inputParam._lordIdx);
+			Assert.Equal(1, sent._inputParam._level);
+			Assert.True(TestGame.RunUntil(() => Popup<PopupLordLVUP>(PopupManager.PopupType.LordLVUP) == null, 300));
+			Assert.Equal(2, Global.Instance.GetInventory().GetOtherTownParam()._lordData._level);
+			Assert.Equal(2, ((Character)lord._data)._level);
+			Assert.Equal(800, Global.Instance.GetInventory().GetItemData(105)._count);
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	[Fact]
+	public void LordLevelUpIsRefusedWithTooFewItems()
+	{
+		using (new TestGame.Replies(Honor, Registered, TestGame.Reply("content/item/getItem", r => r["_listData"][4]["_count"] = 199)))
+		{
+			TestGame.StartToWorld();
+			CharacterCard lord;
+			PopupLordLVUP levelUp = OpenLordLevelUp(out lord);
+			levelUp.Message(TestGame.Button(levelUp.gameObject, "Upgrade"));
+			Assert.Equal(TableManager.String(53625), WorldMapTests.LastInstanceMsg());
+			Assert.Null(WebConnector.Instance.GetComponent<WWWUpgradeLord>());
 			Assert.Empty(EngineLoop.Errors);
 		}
 	}
