@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -48,20 +47,20 @@ public class WWWConnect : WWWData
 		gameData._maxIndustryPoint = _outputParam._maxIndustryPoint;
 		gameData._actionPoint = _outputParam._actionPoint;
 		gameData._pvpActionPoint = _outputParam._pvpActionPoint;
-		gameData._pvpActionPointUpdateTime = ToTime(_outputParam._pvpActionPointUpdateTimeDouble);
+		gameData._pvpActionPointUpdateTime = Inventory.ToDateTime(_outputParam._pvpActionPointUpdateTimeDouble);
 		gameData._dimensionAP = _outputParam._dimensionAP;
-		gameData._dimensionAPUpdateTime = ToTime(_outputParam._dimensionAPUpdateTimeDouble);
+		gameData._dimensionAPUpdateTime = Inventory.ToDateTime(_outputParam._dimensionAPUpdateTimeDouble);
 		gameData._auctionActionPoint = _outputParam._auctionActionPoint;
-		gameData._auctionActionPointUpdateTime = ToTime(_outputParam._auctionActionPointUpdateTimeDouble);
+		gameData._auctionActionPointUpdateTime = Inventory.ToDateTime(_outputParam._auctionActionPointUpdateTimeDouble);
 		gameData._exploreActionPoint = _outputParam._exploreActionPoint;
-		gameData._exploreActionPointUpdateTime = ToTime(_outputParam._exploreActionPointUpdateTimeDouble);
+		gameData._exploreActionPointUpdateTime = Inventory.ToDateTime(_outputParam._exploreActionPointUpdateTimeDouble);
 		gameData._industryActionPoint = _outputParam._industryActionPoint;
 		gameData._characterStorageMax = _outputParam._characterStorageMax;
 		gameData._monsterStorageMax = _outputParam._monsterStorageMax;
 		gameData._itemStorageMax = _outputParam._itemStorageMax;
 		gameData._guildId = _outputParam._guildId;
 		gameData._guildName = _outputParam._guildName;
-		gameData._createTime = ToTime(_outputParam._createTimeDouble);
+		gameData._createTime = Inventory.ToDateTime(_outputParam._createTimeDouble);
 		gameData._pvpParty = _outputParam._pvpParty;
 
 		if (!string.IsNullOrEmpty(_outputParam._guestId))
@@ -72,11 +71,5 @@ public class WWWConnect : WWWData
 		LoginManager.Instance.ConnectAck(this, true);
 
 		return _outputParam;
-	}
-
-	// Times arrive as milliseconds since 1970; none is the default time.
-	private static DateTime ToTime(double milliseconds)
-	{
-		return milliseconds < 1 ? new DateTime() : new DateTime(1970, 1, 1).AddMilliseconds(milliseconds);
 	}
 }

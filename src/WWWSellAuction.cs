@@ -55,7 +55,7 @@ public class WWWSellAuction : WWWData
 		Global.Instance._GameData._gold = _outputParam._gold;
 		Global.Instance.GetInventory().changeItemListData(_outputParam._itemList);
 		Global.Instance._GameData._auctionActionPoint = _outputParam._auctionActionPoint;
-		Global.Instance._GameData._auctionActionPointUpdateTime = _outputParam._auctionActionPointUpdateTimeDouble < 1 ? new DateTime() : new DateTime(1970, 1, 1).AddMilliseconds(_outputParam._auctionActionPointUpdateTimeDouble);
+		Global.Instance._GameData._auctionActionPointUpdateTime = Inventory.ToDateTime(_outputParam._auctionActionPointUpdateTimeDouble);
 
 		PopupItemInfo info = PopupManager.Instance.GetPopupScript<PopupItemInfo>(PopupManager.PopupType.ItemInfo);
 		if (null != info)
