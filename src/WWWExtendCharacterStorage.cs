@@ -47,6 +47,12 @@ public class WWWExtendCharacterStorage : WWWData
 		Global.Instance._GameData._characterStorageMax = _outputParam._characterStorageMax;
 		SceneDirector.Instance.UpdateMoneyInfo();
 
+		PopupCharacterInfo info = PopupManager.Instance.GetPopupScript<PopupCharacterInfo>(PopupManager.PopupType.CharacterInfo);
+		if (info != null)
+		{
+			info.UpdateCharacterList();
+		}
+
 		return _outputParam;
 	}
 }

@@ -47,6 +47,12 @@ public class WWWExtendMonsterStorage : WWWData
 		Global.Instance._GameData._monsterStorageMax = _outputParam._monsterStorageMax;
 		SceneDirector.Instance.UpdateMoneyInfo();
 
+		PopupMonster info = PopupManager.Instance.GetPopupScript<PopupMonster>(PopupManager.PopupType.Monster);
+		if (info != null)
+		{
+			info.getMonsterList().initList(false, false);
+		}
+
 		return _outputParam;
 	}
 }

@@ -359,6 +359,45 @@ public class EconomyTests
 	}
 
 	[Fact]
+	public void CharacterAndMonsterStorageExtensionShowTheRepliedMaximumInTheOpenList()
+	{
+		// The guest has bought 19 of the 20 monster extensions the cap allows; the server grants the last.
+		using (new TestGame.Replies(TestGame.Record("\"_monsterStorageMax\":19"), TestGame.Reply("content/monster/extendMonsterStorage", r => r["_monsterStorageMax"] = 20)))
+		{
+			// 10 more character places for 100 of the 150 gems; the 50 left are too few for more.
+			TestGame.StartToWorld();
+			PressMenu("Inventory");
+			ObjectList characters = TownTests.Popup<PopupCharacterInfo>(PopupManager.PopupType.CharacterInfo).getCharacterList();
+			ExtendStorage(characters, 53511, Global.Instance.GetInventory().GetCharacterCount(), 30, 40);
+			TownTests.Press(characters, characters, "TopButton/ListCount/Extend");
+			Assert.Equal(TableManager.String(60010), LastBoxText());
+			Assert.False(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.BuySell));
+
+			TestGame.StartToWorld();
+			PressMenu("Monster");
+			ObjectList monsters = TownTests.Popup<PopupMonster>(PopupManager.PopupType.Monster).getMonsterList();
+			ExtendStorage(monsters, 53512, Global.Instance.GetInventory().GetMonsterCount(), 220, 230);
+			TownTests.Press(monsters, monsters, "TopButton/ListCount/Extend");
+			Assert.Equal(TableManager.String(53514), LastBoxText());
+			Assert.False(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.BuySell));
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	// The list's Extend, confirmed in its BuySell, until the count label shows the replied maximum.
+	private static void ExtendStorage(ObjectList list, int question, int held, int before, int after)
+	{
+		UILabel count = list.transform.Find("TopButton/ListCount/Label").GetComponent<UILabel>();
+		Assert.Equal(held + " / " + before, count.text);
+		TownTests.Press(list, list, "TopButton/ListCount/Extend");
+		PopupBuySell confirm = TownTests.Popup<PopupBuySell>(PopupManager.PopupType.BuySell);
+		Assert.Equal(TableManager.String(question), confirm.transform.Find("Label").GetComponent<UILabel>().text);
+		confirm.Message(TestGame.Button(confirm.gameObject, "Ok"));
+		Assert.True(TestGame.RunUntil(() => count.text == held + " / " + after), "the label kept " + count.text);
+		Assert.Equal(50, Global.Instance._GameData._cash);
+	}
+
+	[Fact]
 	public void AuctionCancelGivesTheItemBackAndShowsTheRepliedGold()
 	{
 		using (new TestGame.Replies(TestGame.Record("\"_gold\":4000")))
