@@ -215,49 +215,8 @@ public class CharacterList : ObjectList
 
 		if (name.Equals("Extend"))
 		{
-			// extendCheck shows its own message box on failure.
-			if (extendCheck() == false)
-				return;
-
-			int extendprice = int.Parse(TableManager.Instance.GetGameConfig("INVENTORY_EXTENDPRICE"));
-			PopupBuySell popup = PopupManager.Instance.Show<PopupBuySell>(PopupManager.PopupType.BuySell, Define.PopupAnimation.Open, true);
-			popup.InitPopup(PopupBuySell.eType.characterInvenExtend, extendprice, 2);
+			extend("INVENTORY", Global.Instance._GameData._characterStorageMax, PopupBuySell.eType.characterInvenExtend);
 		}
-	}
-
-	/// <summary>
-	/// As the item list's: no more once the purchased slots reach INVENTORY_EXTENDMAX (53514), and
-	/// not with cash plus event cash below the price (60010, with the way to the shop).
-	/// </summary>
-	private bool extendCheck()
-	{
-		int extendTotalCount = Global.Instance._GameData._characterStorageMax * int.Parse(TableManager.Instance.GetGameConfig("INVENTORY_EXTEND"));
-		int maxCount = int.Parse(TableManager.Instance.GetGameConfig("INVENTORY_EXTENDMAX"));
-
-		if (maxCount <= extendTotalCount)
-		{
-			MsgBox.Instance.Show(MsgBox.MSGBOXTYPE.MsgBox_One, 53514);
-			return false;
-		}
-
-		int extendprice = int.Parse(TableManager.Instance.GetGameConfig("INVENTORY_EXTENDPRICE"));
-		if (Global.Instance._GameData._cash + Global.Instance._GameData._eventCash < extendprice)
-		{
-			MsgBox.Instance.Show(MsgBox.MSGBOXTYPE.MsgBox_Two, 60010, new MsgBox.PopupMessage(OnNotEnoughCash));
-			return false;
-		}
-
-		return true;
-	}
-
-	public void OnNotEnoughCash(GameObject popupObj, UIButton btn)
-	{
-		if (btn.gameObject.name.Equals("Yes"))
-		{
-			Global.Instance._GameData._initShopTab = PopupShop.Tab.TabCash;
-			SceneDirector.ChangeScene("Shop");
-		}
-		MsgBox.Instance.Close(popupObj);
 	}
 
 	public override void UpdateInventoryCount()

@@ -177,49 +177,8 @@ public class MonsterList : ObjectList
 
 		if (name.Equals("Extend"))
 		{
-			// extendCheck shows its own message box on failure.
-			if (extendCheck() == false)
-				return;
-
-			int extendprice = int.Parse(TableManager.Instance.GetGameConfig("MONSTERINVENTORY_EXTENDPRICE"));
-			PopupBuySell popup = PopupManager.Instance.Show<PopupBuySell>(PopupManager.PopupType.BuySell, Define.PopupAnimation.Open, true);
-			popup.InitPopup(PopupBuySell.eType.monsterInvenExtend, extendprice, 2);
+			extend("MONSTERINVENTORY", Global.Instance._GameData._monsterStorageMax, PopupBuySell.eType.monsterInvenExtend);
 		}
-	}
-
-	/// <summary>
-	/// As the item list's: no more once the purchased slots reach MONSTERINVENTORY_EXTENDMAX (53514), and
-	/// not with cash plus event cash below the price (60010, with the way to the shop).
-	/// </summary>
-	private bool extendCheck()
-	{
-		int extendTotalCount = Global.Instance._GameData._monsterStorageMax * int.Parse(TableManager.Instance.GetGameConfig("MONSTERINVENTORY_EXTEND"));
-		int maxCount = int.Parse(TableManager.Instance.GetGameConfig("MONSTERINVENTORY_EXTENDMAX"));
-
-		if (maxCount <= extendTotalCount)
-		{
-			MsgBox.Instance.Show(MsgBox.MSGBOXTYPE.MsgBox_One, 53514);
-			return false;
-		}
-
-		int extendprice = int.Parse(TableManager.Instance.GetGameConfig("MONSTERINVENTORY_EXTENDPRICE"));
-		if (Global.Instance._GameData._cash + Global.Instance._GameData._eventCash < extendprice)
-		{
-			MsgBox.Instance.Show(MsgBox.MSGBOXTYPE.MsgBox_Two, 60010, new MsgBox.PopupMessage(OnNotEnoughCash));
-			return false;
-		}
-
-		return true;
-	}
-
-	public void OnNotEnoughCash(GameObject popupObj, UIButton btn)
-	{
-		if (btn.gameObject.name.Equals("Yes"))
-		{
-			Global.Instance._GameData._initShopTab = PopupShop.Tab.TabCash;
-			SceneDirector.ChangeScene("Shop");
-		}
-		MsgBox.Instance.Close(popupObj);
 	}
 
 	public override void UpdateInventoryCount()

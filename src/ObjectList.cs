@@ -116,6 +116,43 @@ public class ObjectList : MonoBehaviour
 	/// past the list get empty cards. Selected cards keep their mark unless isReleaseSelected clears the
 	/// selection.
 	/// </summary>
+	/// <summary>
+	/// The top bar's "Extend", as ItemList's: no more once the purchased slots reach the keyPrefix's _EXTENDMAX
+	/// (53514), not with cash plus event cash below its _EXTENDPRICE (60010, with the way to the shop), else
+	/// PopupBuySell asks to buy.
+	/// </summary>
+	protected void extend(string keyPrefix, int storageMax, PopupBuySell.eType type)
+	{
+		int extendTotalCount = storageMax * int.Parse(TableManager.Instance.GetGameConfig(keyPrefix + "_EXTEND"));
+		int maxCount = int.Parse(TableManager.Instance.GetGameConfig(keyPrefix + "_EXTENDMAX"));
+
+		if (maxCount <= extendTotalCount)
+		{
+			MsgBox.Instance.Show(MsgBox.MSGBOXTYPE.MsgBox_One, 53514);
+			return;
+		}
+
+		int extendprice = int.Parse(TableManager.Instance.GetGameConfig(keyPrefix + "_EXTENDPRICE"));
+		if (Global.Instance._GameData._cash + Global.Instance._GameData._eventCash < extendprice)
+		{
+			MsgBox.Instance.Show(MsgBox.MSGBOXTYPE.MsgBox_Two, 60010, new MsgBox.PopupMessage(OnNotEnoughCashToExtend));
+			return;
+		}
+
+		PopupBuySell popup = PopupManager.Instance.Show<PopupBuySell>(PopupManager.PopupType.BuySell, Define.PopupAnimation.Open, true);
+		popup.InitPopup(type, extendprice, 2);
+	}
+
+	public void OnNotEnoughCashToExtend(GameObject popupObj, UIButton btn)
+	{
+		if (btn.gameObject.name.Equals("Yes"))
+		{
+			Global.Instance._GameData._initShopTab = PopupShop.Tab.TabCash;
+			SceneDirector.ChangeScene("Shop");
+		}
+		MsgBox.Instance.Close(popupObj);
+	}
+
 	public void initList(bool initPos = true, bool isReleaseSelected = true)
 	{
 		if (isReleaseSelected)
