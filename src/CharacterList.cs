@@ -212,6 +212,11 @@ public class CharacterList : ObjectList
 				return;
 			}
 		}
+
+		if (name.Equals("Extend"))
+		{
+			extend("INVENTORY", Global.Instance._GameData._characterStorageMax, PopupBuySell.eType.characterInvenExtend);
+		}
 	}
 
 	public override void UpdateInventoryCount()

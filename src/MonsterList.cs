@@ -174,6 +174,11 @@ public class MonsterList : ObjectList
 				return;
 			}
 		}
+
+		if (name.Equals("Extend"))
+		{
+			extend("MONSTERINVENTORY", Global.Instance._GameData._monsterStorageMax, PopupBuySell.eType.monsterInvenExtend);
+		}
 	}
 
 	public override void UpdateInventoryCount()
