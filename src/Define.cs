@@ -71,10 +71,10 @@ namespace Define
 		Collapse,
 	}
 
-	// Request types of WWWGetWorldBoss (its _reqType is a byte): 0 reads the boss, BATTLE asks before a battle.
+	// Request types of WWWGetWorldBoss (its _reqType is a byte): BATTLE, a tap on the boss, opens its popup; NORMAL is the map's poll.
 	public static class WWWMonsterStateType
 	{
-		public const byte NORMAL = 0;
-		public const byte BATTLE = 1;
+		public const byte BATTLE = 0;
+		public const byte NORMAL = 1;
 	}
 }

@@ -7,7 +7,7 @@ public class DesignCharacterJob
 	// Job types of characterJob.xml "type": 1 battle, 2 search, 3 management.
 	public enum JobType
 	{
-		Resident = 1,
+		Resident = 2,
 		Normal = 3,
 	}
 

@@ -10,13 +10,13 @@ public class DesignOtherWorld
 
 	public enum WorldID
 	{
-		Default,
-		Akeatalos,
-		EledenMora,
-		Grana,
-		Liveruna,
-		Mion,
-		Victoria,
+		Default = 0,
+		Victoria = 0,
+		Akeatalos = 1,
+		Grana = 2,
+		Liveruna = 3,
+		EledenMora = 4,
+		Mion = 5,
 		Max,
 		Size,
 	}

@@ -10,7 +10,7 @@ public class ExpeditionInfo
 	// The _type sent to getWorldUser: why the other world is visited.
 	public enum eType
 	{
-		expedition = 0,
+		expedition = 2,
 		guild = 1,
 		friend = 3,
 		incomeRanking = 4,

@@ -511,6 +511,24 @@ public class CharacterTests
 	}
 
 	[Fact]
+	public void HonorVestitureShowsTheTitleHeldInTheMainWorld()
+	{
+		// Kato holds the first title of world 0.
+		using TestGame.Replies replies = new TestGame.Replies(TestGame.Reply("content/character/getCharacter", r => r["_listData"][3]["_honorVestiture0"] = 1));
+		PopupCharacterInfo info = OpenCharacterInfo();
+		TestGame.Press(Card(info.getCharacterList(), 0).GetComponent<UIButton>());
+		info.Message(TestGame.Button(info.gameObject, "HonorVestiture"));
+		PopupHonorVestiture popup = TownTests.Popup<PopupHonorVestiture>(PopupManager.PopupType.HonorVestiture);
+		TestGame.RunFrames(2);
+
+		DesignHonor honor = TableManager.Instance.GetDesignHonor(1);
+		Transform main = popup.transform.Find("ScrollView/Grid/Default");
+		Assert.Equal(TableManager.String(honor._name) + " " + TableManager.String(honor._subName), main.Find("LV").GetComponent<UILabel>().text);
+		Assert.True(main.Find("Max").gameObject.activeSelf);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
 	public void HoldingAnItemCardShowsWhereItDrops()
 	{
 		TestGame.StartToWorld();

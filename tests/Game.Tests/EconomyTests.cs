@@ -477,8 +477,10 @@ public class EconomyTests
 	[Fact]
 	public void ExpeditionMatchesARivalAndLoadsTheirWorld()
 	{
+		int expeditions = PlayerPrefs.GetInt("Achievement_expedition");
 		WorldScene scene = MatchARival();
 		ExpeditionInfo info = Global.Instance._GameData._expeditionInfo;
+		Assert.Equal(expeditions + 1, PlayerPrefs.GetInt("Achievement_expedition"));
 		Assert.Equal(4990, Global.Instance._GameData._gold);
 		Assert.Equal(2, info._userId);
 		Assert.Equal("Rival", info._userName);

@@ -248,6 +248,34 @@ public class WorldMapTests
 	}
 
 	[Fact]
+	public void ABossInTheSearchReportsSearchTabOpensOnATap()
+	{
+		// World 3's exploration finds the golem (2101), a boss, left for an hour; it stays there when explored again.
+		double limit = (DateTime.UtcNow.AddHours(10) - new DateTime(1970, 1, 1)).TotalMilliseconds;
+		Action<System.Text.Json.Nodes.JsonNode> boss = r => { r["_data"]["_findMonsterId"] = 2101; r["_data"]["_findBossMonsterIdx"] = 55; r["_data"]["_findMonsterLimitDouble"] = limit; };
+		using TestGame.Replies replies = new TestGame.Replies(
+			TestGame.Reply("content/world/resultExploreWorld", boss), TestGame.Reply("content/world/exploreWorld", boss),
+			("content/world/getWorldBoss", "{\"_result\":1,\"_data\":{\"_idx\":55,\"_monsterId\":2101,\"_hp\":300,\"_userId\":1,\"_killLimitDouble\":" + limit + "}}"));
+		TestGame.StartToWorld();
+		Global.Instance.GetInventory().AddTutorial((int)DesignTutorial.Group.SearchReport);
+		WebConnector.Instance.Add<WWWGetWorld>().Ack("{\"_result\":1,\"_listData\":[{\"_idx\":33,\"_worldId\":3,\"_state\":3,\"_charId\":1004,\"_charIdx\":4,\"_totalTurn\":0}]}");
+		// The monster card prefab is a button.
+		ResManager.GetObject("Prefab/Object/", "Prefab_MonsterCard").GetComponent<UIButton>();
+
+		PressMenu("SearchReport");
+		PopupSearchReport report = Popup<PopupSearchReport>(PopupManager.PopupType.SearchReport);
+		Assert.True(TestGame.RunUntil(() => Global.Instance._searchReportDataManager.Count == 1, 300));
+		Transform tab = report.transform.Find("SearchDetailBtn");
+		UIButton off = tab.Find("Off").GetComponent<UIButton>();
+		SceneDirector.BuildButtonMessage(tab.gameObject, report, "OnTap");
+		TestGame.Press(off);
+		TestGame.Press(report.transform.Find("SearchRoot/ScrollView/Grid/World 3 Report/MonsterPosotion").GetChild(0).GetComponent<UIButton>());
+
+		Assert.True(TestGame.RunUntil(() => PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.FindMonster), 300), "no boss popup");
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
 	public void FastSearchOffersOnlyTheScoutsNotExploring()
 	{
 		TestGame.StartToWorld();
@@ -274,6 +302,33 @@ public class WorldMapTests
 	public void AScoutHeldInTheFastSearchIsDroppedOnAWorldToExploreIt()
 	{
 		TestGame.StartToWorld();
+		PopupFastSearch fast = DropTheScoutOnWorld3();
+		Assert.True(TestGame.RunUntil(() => Global.Instance.GetInventory().GetWorld(3) != null && Global.Instance.GetInventory().GetWorld(3)._charIdx == 4, 300), "no explore");
+
+		Assert.Null(CompFastSearch._characterCardObj);
+		Assert.Empty(fast.transform.Find("Info/ScrollView/Grid").GetComponentsInChildren<CharacterCard>(true));
+		Assert.Equal(string.Format(TableManager.String(51013), 1, 2), fast.transform.Find("Info/SearchCountLabel").GetComponent<UILabel>().text);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void AScoutDroppedOnALockedAreaIsRefused()
+	{
+		// World 3 needs the Meadow's (world 1) second intimacy, which the guest has not reached here.
+		using TestGame.Replies replies = new TestGame.Replies(TestGame.Reply("content/world/getWorld", r => r["_listData"][0]["_intimacy"] = 0));
+		TestGame.StartToWorld();
+		DropTheScoutOnWorld3();
+		TestGame.RunFrames(30);
+
+		Assert.Equal(TableManager.String(53582), LastInstanceMsg());
+		Assert.Null(WebConnector.Instance.GetComponent<WWWExploreWorld>());
+		Assert.Null(Global.Instance.GetInventory().GetWorld(3));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	// Kato, held in the fast search, lifted over world 3's area.
+	private static PopupFastSearch DropTheScoutOnWorld3()
+	{
 		// World 3's area on the map, with the drop area that the map prefab gives it, under the finger.
 		Vector2 finger = new Vector2(Screen.width * 0.5f, Screen.height * 0.25f);
 		GameObject map = ResManager.GetObject("World/", "Prefab_World");
@@ -298,12 +353,7 @@ public class WorldMapTests
 		Input.SetTouches(new Touch { position = finger, phase = TouchPhase.Began });
 		TestGame.RunFrames(2);
 		Input.SetTouches();
-		Assert.True(TestGame.RunUntil(() => Global.Instance.GetInventory().GetWorld(3) != null && Global.Instance.GetInventory().GetWorld(3)._charIdx == 4, 300), "no explore");
-
-		Assert.Null(CompFastSearch._characterCardObj);
-		Assert.Empty(fast.transform.Find("Info/ScrollView/Grid").GetComponentsInChildren<CharacterCard>(true));
-		Assert.Equal(string.Format(TableManager.String(51013), 1, 2), fast.transform.Find("Info/SearchCountLabel").GetComponent<UILabel>().text);
-		Assert.Empty(EngineLoop.Errors);
+		return fast;
 	}
 
 	[Fact]
@@ -517,8 +567,8 @@ public class WorldMapTests
 	{
 		TestGame.StartToWorld();
 		AddSearchTile(3);
-		// Characters 1 and 2 explore worlds 1 and 2: the guest's honor allows two searches.
-		WebConnector.Instance.Add<WWWGetWorld>().Ack("{\"_result\":1,\"_listData\":[{\"_idx\":31,\"_worldId\":1,\"_state\":3,\"_charId\":1002,\"_charIdx\":1,\"_totalTurn\":1},{\"_idx\":32,\"_worldId\":2,\"_state\":3,\"_charId\":1002,\"_charIdx\":2,\"_totalTurn\":1}]}");
+		// Characters 1 and 2 explore worlds 1 and 2: the guest's honor allows two searches. World 1's intimacy opens world 3.
+		WebConnector.Instance.Add<WWWGetWorld>().Ack("{\"_result\":1,\"_listData\":[{\"_idx\":31,\"_worldId\":1,\"_state\":3,\"_charId\":1002,\"_charIdx\":1,\"_totalTurn\":1,\"_intimacy\":100},{\"_idx\":32,\"_worldId\":2,\"_state\":3,\"_charId\":1002,\"_charIdx\":2,\"_totalTurn\":1}]}");
 		Assert.Equal(2, Global.Instance.GetInventory().GetMaxSearchWorldCount());
 
 		PressMenu("Search");
