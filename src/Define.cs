@@ -66,9 +66,9 @@ namespace Define
 
 	public enum DungeonStateIndex
 	{
-		Normal = 1,
-		Damaged,
-		Collapse,
+		Normal = 5,
+		Damaged = 2,
+		Collapse = 3,
 	}
 
 	// Request types of WWWGetWorldBoss (its _reqType is a byte): 0 reads the boss, BATTLE asks before a battle.

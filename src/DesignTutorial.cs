@@ -67,7 +67,7 @@ public class DesignTutorial
 		SearchReport = 42,
 		SuppressorTutorial = 43,
 		TouchOtherWorldTown = 44,
-		TouchOtherWorldWatchHouse01 = 45,
+		TouchOtherWorldWatchHouse01 = 501,
 		TouchWatchHouse = 46,
 		TownExtendAble = 47,
 		Union = 48,

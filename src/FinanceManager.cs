@@ -4,6 +4,6 @@ public class FinanceManager
 	public enum FinanceType
 	{
 		None = 0,
-		Expolore,
+		Expolore = 9,
 	}
 }

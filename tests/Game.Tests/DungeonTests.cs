@@ -149,8 +149,14 @@ public class DungeonTests
 		System.Func<double, string> time = hours => System.DateTime.UtcNow.AddHours(9 + hours).ToString("yyyy-MM-dd HH:mm:ss");
 		string events = "{\"_result\":1,\"" + list + "\":[{\"_strStartTime\":\"" + time(from) + "\",\"_strEndTime\":\"" + time(to)
 			+ "\",\"_dungeonIdx\":401,\"_dungeonId\":4001," + fields + "}]}";
-		using (new TestGame.Replies(("content/world/getDungeonEvent", events),
-			("content/world/getWorld", "{\"_result\":1,\"_listData\":[{\"_idx\":301,\"_worldId\":1,\"_state\":1},{\"_idx\":302,\"_worldId\":2,\"_state\":1,\"_dungeonIdx\":401}]}")))
+		return StartWithDungeonInWorld2(("content/world/getDungeonEvent", events));
+	}
+
+	// The guest's dungeon 401 in world 2 on the map, with these replies too.
+	private static CompWorld StartWithDungeonInWorld2(params (string path, string json)[] replies)
+	{
+		using (new TestGame.Replies(replies.Append(
+			("content/world/getWorld", "{\"_result\":1,\"_listData\":[{\"_idx\":301,\"_worldId\":1,\"_state\":1},{\"_idx\":302,\"_worldId\":2,\"_state\":1,\"_dungeonIdx\":401}]}")).ToArray()))
 		{
 			TestGame.StartToWorld();
 		}
@@ -161,6 +167,16 @@ public class DungeonTests
 		TestGame.RunFrames(30);
 		Option.SetOption(Option.OptionType.BattleCharList, "2,3");
 		return ((WorldScene)SceneDirector.GetCurScene()).GetWorldManager().FindCompWorld(2);
+	}
+
+	[Fact]
+	public void ADungeonFilledToItsSizeIsInTheNormalStateWithNeitherTheMapsMarkNorTheBadge()
+	{
+		// Dungeon 401's style fills its size (100 %, state 5); its reserves are left, so only its state could mark it.
+		CompWorld world = StartWithDungeonInWorld2(TestGame.Reply("content/world/getDungeon", r => r["_listData"][0]["_reservesRemain"] = 100));
+		Assert.False(world.transform.Find("DungeonPosition/Dungeon/Dungeon/NoGood").gameObject.activeSelf);
+		Assert.False(((WorldScene)SceneDirector.GetCurScene())._globalMenu.transform.Find("Background/Menus/Domain/NoGood").gameObject.activeSelf);
+		Assert.Empty(EngineLoop.Errors);
 	}
 
 	[Fact]
