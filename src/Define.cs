@@ -66,9 +66,9 @@ namespace Define
 
 	public enum DungeonStateIndex
 	{
-		Normal = 1,
-		Damaged,
-		Collapse,
+		Normal = 5,
+		Damaged = 2,
+		Collapse = 3,
 	}
 
 	// Request types of WWWGetWorldBoss (its _reqType is a byte): BATTLE, a tap on the boss, opens its popup; NORMAL is the map's poll.
