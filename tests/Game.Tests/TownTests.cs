@@ -104,6 +104,23 @@ public class TownTests
 	}
 
 	[Fact]
+	public void DeployedCharactersFacilityBonusesReadAsPercentsAndNameTheirFacility()
+	{
+		// A grade 3 innkeeper (1005, skills 8005 and 8006) is deployed in the town's first slot.
+		using (new TestGame.Replies(
+			TestGame.Reply("content/character/getCharacter", r => r["_listData"].AsArray().Add(System.Text.Json.Nodes.JsonNode.Parse("{\"_idx\":5,\"_characterId\":1005,\"_grade\":3,\"_level\":1}"))),
+			TestGame.Reply("content/town/getTown", r => r["_townState"]["_charSlot1"] = 5)))
+		{
+			TownScene town = EnterTown();
+			Press(town._root.transform.Find("TownRoot"), town, "TownCharacter");
+		}
+		PopupTownCharacter popup = Popup<PopupTownCharacter>(PopupManager.PopupType.TownCharacter);
+		string effect = popup.transform.Find("CharaterRoot/EffectDesc/ScrollView/Effect").GetComponent<UILabel>().text;
+		Assert.StartsWith("Facility profit +1.3%\nTavern profit +6.5%", effect);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
 	public void IncomeRankingOpensFromTheTownAndListsItsTabs()
 	{
 		TownScene town = EnterTown();
