@@ -112,11 +112,6 @@ public class ObjectList : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Reads the view list again and lays the cards from it: one card a slot up to _cardMaxCount, slots
-	/// past the list get empty cards. Selected cards keep their mark unless isReleaseSelected clears the
-	/// selection.
-	/// </summary>
-	/// <summary>
 	/// The top bar's "Extend", as ItemList's: no more once the purchased slots reach the keyPrefix's _EXTENDMAX
 	/// (53514), not with cash plus event cash below its _EXTENDPRICE (60010, with the way to the shop), else
 	/// PopupBuySell asks to buy.
@@ -153,6 +148,11 @@ public class ObjectList : MonoBehaviour
 		MsgBox.Instance.Close(popupObj);
 	}
 
+	/// <summary>
+	/// Reads the view list again and lays the cards from it: one card a slot up to _cardMaxCount, slots
+	/// past the list get empty cards. Selected cards keep their mark unless isReleaseSelected clears the
+	/// selection.
+	/// </summary>
 	public void initList(bool initPos = true, bool isReleaseSelected = true)
 	{
 		if (isReleaseSelected)
