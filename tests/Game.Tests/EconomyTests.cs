@@ -368,24 +368,19 @@ public class EconomyTests
 			TestGame.StartToWorld();
 			PressMenu("Inventory");
 			ObjectList characters = TownTests.Popup<PopupCharacterInfo>(PopupManager.PopupType.CharacterInfo).getCharacterList();
-			ExtendStorage(characters, 53511, Global.Instance.GetInventory().GetCharacterCount(), 30, 40);
-			TownTests.Press(characters, characters, "TopButton/ListCount/Extend");
-			Assert.Equal(TableManager.String(60010), LastBoxText());
-			Assert.False(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.BuySell));
+			ExtendStorage(characters, 53511, Global.Instance.GetInventory().GetCharacterCount(), 30, 40, 60010);
 
 			TestGame.StartToWorld();
 			PressMenu("Monster");
 			ObjectList monsters = TownTests.Popup<PopupMonster>(PopupManager.PopupType.Monster).getMonsterList();
-			ExtendStorage(monsters, 53512, Global.Instance.GetInventory().GetMonsterCount(), 220, 230);
-			TownTests.Press(monsters, monsters, "TopButton/ListCount/Extend");
-			Assert.Equal(TableManager.String(53514), LastBoxText());
-			Assert.False(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.BuySell));
+			ExtendStorage(monsters, 53512, Global.Instance.GetInventory().GetMonsterCount(), 220, 230, 53514);
 			Assert.Empty(EngineLoop.Errors);
 		}
 	}
 
-	// The list's Extend, confirmed in its BuySell, until the count label shows the replied maximum.
-	private static void ExtendStorage(ObjectList list, int question, int held, int before, int after)
+	// The list's Extend, confirmed in its BuySell, until the count label shows the replied maximum; Extend again is
+	// refused with the refusal's message and no BuySell.
+	private static void ExtendStorage(ObjectList list, int question, int held, int before, int after, int refusal)
 	{
 		UILabel count = list.transform.Find("TopButton/ListCount/Label").GetComponent<UILabel>();
 		Assert.Equal(held + " / " + before, count.text);
@@ -395,6 +390,10 @@ public class EconomyTests
 		confirm.Message(TestGame.Button(confirm.gameObject, "Ok"));
 		Assert.True(TestGame.RunUntil(() => count.text == held + " / " + after), "the label kept " + count.text);
 		Assert.Equal(50, Global.Instance._GameData._cash);
+
+		TownTests.Press(list, list, "TopButton/ListCount/Extend");
+		Assert.Equal(TableManager.String(refusal), LastBoxText());
+		Assert.False(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.BuySell));
 	}
 
 	[Fact]
