@@ -245,7 +245,7 @@ public class BaseFightFunction {
 
             // The count check happens before the new unit is added. With _targetCount at 0 or
             // below, no limit ever applies.
-            if (_targetList.Count == _designFightFunction._targetCount)
+            if (_designFightFunction._targetCount > 0 && _targetList.Count == _designFightFunction._targetCount)
             {
                 break;
             }
