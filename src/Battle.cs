@@ -885,7 +885,8 @@ public class Battle
 		// max]. With the defaults and stat 1000: 1000^1.05 ≈ 1412.5, so the result is 1000 / (1000
 		// + 2500 − 1412.5) ≈ 0.48. Once stat^curve outgrows range, the denominator shrinks, so the
 		// clamp to 0.7 is what bounds high stats.
-		result = defenseStat/(defenseStat+_rangeBalnace-(decimal)System.Math.Pow((double)defenseStat, (double)_curveBalance));
+		decimal denominator = defenseStat+_rangeBalnace-(decimal)System.Math.Pow((double)defenseStat, (double)_curveBalance);
+		result = denominator > 0 ? defenseStat/denominator : _defenceDefaultMax;
 		result = System.Math.Max(result, _defenceDefaultMin);
 		result = System.Math.Min(result, _defenceDefaultMax);
 		return result;
@@ -1169,7 +1170,7 @@ public class Battle
 			if(decreasePrProRatio > 0)
 			{
 				decreasePrProRatio = System.Math.Min((decimal)10000.0, decreasePrProRatio);
-				convertValue = (int)(attackAmount-attackAmount*(decreasePrProRatio/(decimal)10000.0));
+				convertValue = (int)(convertValue-convertValue*(decreasePrProRatio/(decimal)10000.0));
 			}
 		}
 			
