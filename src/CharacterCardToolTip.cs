@@ -243,9 +243,9 @@ public class CharacterCardToolTip : BaseCardToolTip
 		SceneDirector.BuildButtonMessage( itemGrid.gameObject, this, "OnItemEquip" );
 		SceneDirector.BuildButtonMessage( skillGrid.gameObject, this, "SkillSlot" );
 
-		// The depth is added to, not assigned, so every updateInfo call raises the item tooltip's
-		// depth again by this panel's depth plus 10; repeated refreshes keep pushing it higher.
-		_itemToolTip._panelDepth += _panelDepth + 10;
+		// The depth is assigned, so every updateInfo call sets the item tooltip's depth to this
+		// panel's depth plus 10; repeated refreshes keep it at that value.
+		_itemToolTip._panelDepth = _panelDepth + 10;
 
 		base.updateInfo();
 	}
