@@ -106,6 +106,7 @@ public class CompFastSearch : MonoBehaviour
                 Destroy(_toolTip);
             }
             _toolTip = null;
+            _selectWorld = null;
 
 			if(popup != null)
 			{
