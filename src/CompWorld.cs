@@ -148,7 +148,7 @@ public class CompWorld : MonoBehaviour
 			// has time left. If the label's visibility no longer matches, a full rebuild runs
 			// instead of a text update.
 			TimeSpan dungeonRemain = _world._findDungeonRemain;
-			if ((Global.Instance._GameData._expeditionInfo._isExpedition == false) && (0 < _world._findDungeonId && 0 < dungeonRemain.TotalMilliseconds))
+			if ((Global.Instance._GameData._expeditionInfo._isExpedition == false) && null != _dungeonLimitTime && (0 < _world._findDungeonId && 0 < dungeonRemain.TotalMilliseconds))
 			{
 				if (_dungeonLimitTime.gameObject.activeSelf == false)
 				{
@@ -1168,7 +1168,7 @@ public class CompWorld : MonoBehaviour
 				}
 
 				TimeSpan dungeonRemain = _world._findDungeonRemain;
-				if (Global.Instance._GameData._expeditionInfo._isExpedition == false && 0 < _world._findDungeonId && 0 < dungeonRemain.TotalMilliseconds)
+				if (Global.Instance._GameData._expeditionInfo._isExpedition == false && null != _dungeonRoot && 0 < _world._findDungeonId && 0 < dungeonRemain.TotalMilliseconds)
 				{
 					UISprite dungeon = _dungeonRoot.transform.FindChild("Dungeon").GetComponent<UISprite>();
 
