@@ -55,6 +55,7 @@ public class DimensionFloor : MonoBehaviour
         {
             Util.RemoveChild(_monsterPosition.transform.GetChild(i), true);
         }
+        _isMonsterSpineInit = false;
 
         tf = transform.Find("ItemPosition");
         Util.RemoveChild(tf, true);
