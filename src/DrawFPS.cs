@@ -10,7 +10,7 @@ public class DrawFPS : MonoBehaviour
 
     void Awake()
     {
-        _time = Time.timeSinceLevelLoad;
+        _time = Time.time;
         _text = new GUIStyle();
         // Anchors the label 25 pixels in from the right edge.
         _textRect = new Rect(Screen.width - 25, 5, 30, 30);
@@ -20,7 +20,7 @@ public class DrawFPS : MonoBehaviour
     void Update()
     {
         // Counts the frames within each window of a little over one second.
-        if(Time.timeSinceLevelLoad - _time <= 1.0f)
+        if(Time.time - _time <= 1.0f)
         {
             _fps++;
         }
@@ -29,7 +29,7 @@ public class DrawFPS : MonoBehaviour
             // The +1 counts the frame that closes the window. For example, 59 counted frames plus
             // this one show 60.
             _lastFPS = _fps + 1;
-            _time = Time.timeSinceLevelLoad;
+            _time = Time.time;
             _fps = 0;
         } 
     }
