@@ -23,7 +23,7 @@ public class FacilityMenu : MonoBehaviour
             return;
 
         // A release outside this building's menu closes it; the editor uses mouse up, devices use
-        // a cancelled first touch.
+        // an ended or cancelled first touch.
         if (Application.isEditor)
         {
             if (Input.GetMouseButtonUp(0))
@@ -38,7 +38,7 @@ public class FacilityMenu : MonoBehaviour
             //==========================================
             if (Input.touchCount > 0)
             {
-                if (Input.GetTouch(0).phase == TouchPhase.Canceled)
+                if (Input.GetTouch(0).phase == TouchPhase.Ended || Input.GetTouch(0).phase == TouchPhase.Canceled)
                 {
                     CheckMenu();
                 }
