@@ -31,7 +31,7 @@ public class FacilitySelect : MonoBehaviour
         {
             if (Input.touchCount > 0)
             {
-                if (Input.GetTouch(0).phase == TouchPhase.Canceled)
+                if (Input.GetTouch(0).phase == TouchPhase.Ended || Input.GetTouch(0).phase == TouchPhase.Canceled)
                 {
                     CheckMenu();
                 }
