@@ -188,9 +188,9 @@ public class FightFunctionDeBuff : BaseFightFunction
         {
             BattleObject target = _targetList[i];
             decimal protection = new decimal(0);
-            // This sums protection from _targetObject, not from the loop target, so every target
-            // uses the same protection total.
-            foreach (decimal amount in _targetObject._data.getBuffList(FightFunctionBuff.eType.protection_count, _targetObject._actionBuffList))
+            // This sums protection from the loop target, so each target uses its own protection
+            // total.
+            foreach (decimal amount in target._data.getBuffList(FightFunctionBuff.eType.protection_count, target._actionBuffList))
             {
                 protection += amount;
             }
