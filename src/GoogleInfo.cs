@@ -72,6 +72,7 @@ public class GoogleInfo : MonoBehaviour
 		// The stored LoginID is cleared before the service logs out.
 		GameServicesManager.LoginID = string.Empty;
 		GameServicesManager.Instance.Logout();
+		refreshUI();
 	}
 
     void callBackIntegration(LoginType loginType, LoginManager.LOGIN_STATE state)
