@@ -311,7 +311,7 @@ public class ItemList : ObjectList
 
             // Items with no server idx get the first free negative key from -1 downward, so they
             // never clash with real positive indices.
-            if (itemData._idx != 0)
+            if (itemData._idx != 0 && !_cloneInventory.ContainsKey(itemData._idx))
                 item._idx = itemData._idx;
             else
             {
