@@ -72,8 +72,8 @@ public class PopupAuctionFilter : PopupBase
             CreateMainType((PopupAuctionFilter.eMainType)i);
         }
 
-        // UpdateMainType zeroes _subType, so the UpdateSubType call that follows must come after
-        // it.
+        // UpdateMainType resets the type and subtype to the All entry, so the UpdateSubType call
+        // that follows must come after it.
         UpdateMainType((PopupAuctionFilter.eMainType)System.Enum.Parse(typeof(PopupAuctionFilter.eMainType), mainType.ToString()));
         UpdateSubType((int)type, (int)subType);
     }
@@ -139,8 +139,9 @@ public class PopupAuctionFilter : PopupBase
             return;
 
         _mainType = mainType;
-        // _type is left unchanged here; only the subtype is reset when the tab changes.
-        _subType = 0;
+        // Both type and subtype are cleared when the tab changes; the "All" entry is reselected below.
+        _type = -1;
+        _subType = -1;
 
         // sprite
         _btnSprite[(int)eMainType.all].spriteName = (_mainType == PopupAuctionFilter.eMainType.all ? "bigbt01-blue" : "bigbt01-gray");
@@ -165,6 +166,8 @@ public class PopupAuctionFilter : PopupBase
         {
             _scrollview[i].gameObject.SetActive(i == (int)_mainType);
         }
+
+        UpdateSubType(0, 0);
     }
 
     /// <summary>
