@@ -49,7 +49,7 @@ public class PopupBookDungeonDrop : PopupBase
 			{
 				tableId = 62501;
 				DesignWorld designWorld = TableManager.Instance.GetWorld(worldId);
-				if(null == designWorld && 0 != worldId)
+				if(null == designWorld && (0 != worldId || worldDic.Count != worldCount))
 				{
 					continue;
 				}
