@@ -46,9 +46,9 @@ public class PopupBookMonsterDrop : PopupBase
             localAcquired = 62501;
 
             DesignWorld data = TableManager.Instance.GetWorld(stageKey);
-            // A stageKey of 0 is let through even when no world row exists; any other unknown
-            // world is skipped.
-            if (data == null && stageKey != 0)
+            // A stageKey of 0 is let through without a world row only for the "everywhere" line;
+            // any other unknown world is skipped.
+            if (data == null && (stageKey != 0 || world.Count != worldCount))
             {
                 continue;
             }
