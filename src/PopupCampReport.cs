@@ -137,7 +137,7 @@ public class PopupCampReport : PopupBase
 					www._inputParam._worldId = _worldCamp._worldId;
 					www._inputParam._isReport = false;
 					www._inputParam._worldIdx = world._idx;
-					www._inputParam._isEndTime = false;
+					www._inputParam._isEndTime = true;
 					www.Req();
 				}
 
