@@ -115,6 +115,11 @@ public class PopupCharacterCombine : PopupBase
 		if(materialJobGrade == 0)
 		{
 			combineData = TableManager.Instance.GetCharacterCombine(designJob._jobGrade);
+			if(combineData == null)
+			{
+				_listScript.releaseSeletedCard(character._idx);
+				return;
+			}
 			_listScript.SetSelectedCount(combineData._needSlot);
 			for(int i = 0; i < _materialMaxCount; ++i)
 			{
