@@ -264,11 +264,11 @@ public class PopupDevelopTestInput : PopupBase
                 {
                     int value1 = int.Parse(_input1.value);
                     int value2 = int.Parse(_input2.value);
-                    int value3 = int.Parse(_input3.value);
-                    int value4 = int.Parse(_input4.value);
+                    int value3 = _input3.value.Length > 0 ? int.Parse(_input3.value) : 0;
+                    int value4 = _input4.value.Length > 0 ? int.Parse(_input4.value) : 0;
 
                     // Item id and count must both be at least 1, while enchant and magic are sent
-                    // as parsed.
+                    // as parsed, or as 0 when left blank.
                     if (value1 > 0 && value2 > 0)
                     {
                         WWWTestAddItem www = WebConnector.Instance.Add<WWWTestAddItem>();
