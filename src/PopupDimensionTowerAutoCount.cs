@@ -34,12 +34,13 @@ public class PopupDimensionTowerAutoCount : PopupBase
 		if(_maxPlayCount > 100) {
 			_maxPlayCount = 100;
 		}
+		_curCount = _maxPlayCount;
 
 		Transform autoCount = base.transform.Find("Background").Find("Count");
 		_count = autoCount.Find("Label").GetComponent<UILabel>();
 		_countSlider = autoCount.Find("Slider").GetComponent<UISlider>();
 		
-		// Starts at the maximum, so _curCount (the AP) agrees with a full slider.
+		// Starts at the maximum, so _curCount (the capped AP) agrees with a full slider.
 		_countSlider.value = 1f;
 		_countSlider.numberOfSteps = _maxPlayCount;
 		_countSlider.onChange.Clear();
