@@ -34,8 +34,8 @@ public class PopupDungeonFortressOccupy : PopupBase
 	}
 
 	/// <summary>
-	/// Fills every panel from table data. The world may be null here, and the Occupy and Cancel
-	/// buttons check for that before using it.
+	/// Fills every panel from table data. The world may be null here, and the Occupy, Cancel and
+	/// Destroy buttons check for that before using it.
 	/// </summary>
 	public void InitPopup(int worldId, int dungeonID)
 	{
@@ -113,6 +113,7 @@ public class PopupDungeonFortressOccupy : PopupBase
 		_itemInfo = transform.FindChild("ItemInfo");
 
 		//초기 선택 (자원)
+		_curProduction = Production.Size;
 		ChangeProduction(Production.Resource);
 
 
@@ -124,6 +125,9 @@ public class PopupDungeonFortressOccupy : PopupBase
 		GameObject prefabMonster = ResManager.GetObject("Prefab/Object/", "Prefab_MonsterCard");
 
 		monsterInfo = monsterInfo.FindChild("Monster");
+		for (int child = 0; child < monsterInfo.childCount; ++child) {
+			Util.RemoveChild(monsterInfo.GetChild(child), true);
+		}
 		MonsterCard monsterCard = null;
 		DesignMonster designMonster = null;
 		GameObject monsterObj = null;
@@ -374,8 +378,11 @@ public class PopupDungeonFortressOccupy : PopupBase
 		}
 		//던젼 파괴
 		else if (btn.gameObject.name.Equals("Destroy")) {
+			if (_world == null) {
+				return;
+			}
 			PopupDungeonDestroy popuup = PopupManager.Instance.Show<PopupDungeonDestroy>(PopupManager.PopupType.DungeonDestroy, Define.PopupAnimation.Open, true);
-			// Uses _world._idx without a null check, unlike the Occupy and Cancel buttons.
+			// Uses _world._idx after the same null check as the Occupy and Cancel buttons.
 			popuup.InitPopup(_world._idx, _worldId, _designDungeon._index);
 		}
 	}
