@@ -498,8 +498,11 @@ public class PopupDungeonMonster : PopupBase
 			}
 			PopupManager.Instance.Close (this.gameObject, Define.PopupAnimation.Close);
 		} else if (btn.gameObject.name.Equals ("Detail")) {
-			// Unlike Setting, the slots are not restored first, so this compares against the live
-			// dungeon slots, which SelectCard and UnSelectCard keep equal to the selection.
+			_dungeon._monSlot1 = _prevMonIdx [0];
+			_dungeon._monSlot2 = _prevMonIdx [1];
+			_dungeon._monSlot3 = _prevMonIdx [2];
+			// As in Setting, the slots are restored to the values captured at open before
+			// comparing, so the request is sent only when the selection differs from them.
 			if (_dungeon._monSlot1 == (_selectList[0] == null ? 0 : _selectList[0]._idx)
 				&& _dungeon._monSlot2 == (_selectList[1] == null ? 0 : _selectList[1]._idx)
 				&& _dungeon._monSlot3 == (_selectList[2] == null ? 0 : _selectList[2]._idx)) {
