@@ -29,8 +29,8 @@ public class PopupDungeonOccupy : PopupBase
 	private SkillCardToolTip _skillToolTip = null;
 
 	/// <summary>
-	/// The world may be absent from the inventory, leaving _world null; Occupy and Cancel then do
-	/// nothing, but Destroy reads _world._idx without a check.
+	/// The world may be absent from the inventory, leaving _world null; Occupy, Cancel and Destroy
+	/// then do nothing.
 	/// </summary>
 	public void InitPopup(int worldId, int dungeonID)
 	{
@@ -393,6 +393,11 @@ public class PopupDungeonOccupy : PopupBase
 		}
 		else if(btn.gameObject.name.Equals("Destroy"))
 		{
+			if(null == _world)
+			{
+				return;
+			}
+			
 			PopupDungeonDestroy popup = PopupManager.Instance.Show<PopupDungeonDestroy>(PopupManager.PopupType.DungeonDestroy, Define.PopupAnimation.Open, true);
 			popup.InitPopup(_world._idx, _worldId, _designDungeon._index);
 		}
