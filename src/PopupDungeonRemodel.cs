@@ -157,9 +157,9 @@ public class PopupDungeonRemodel : PopupBase
 		info = _selectForm.FindChild("Graph");
 
 		int dungeonExp = 0;
-		// The gauges use the owned extend only for a different selected dungeon; the current
-		// dungeon and the book view use 0.
-		if(null == _dungeon || _dungeon._dungeonId == _selectDungeonID)
+		// The gauges use the owned extend only for the dungeon the player already has; other
+		// choices and the book view use 0.
+		if(null == _dungeon || _dungeon._dungeonId != _selectDungeonID)
 		{
 			dungeonExp = 0;
 		}
