@@ -111,13 +111,15 @@ public class PopupEnchantSkill : PopupBase
    {
       // The false argument gives the skill to show; the true lookup decides only whether the slot
       // can be enchanted now.
-      _currentSkill = (_baseCard._data as AliveObject).getDesignSkill(slot, false);
-      _possibleEnchant = ((_baseCard._data as AliveObject).getDesignSkill(slot, true) != null) ? true : false;
+      DesignSkill selectedSkill = (_baseCard._data as AliveObject).getDesignSkill(slot, false);
 
       // An empty slot returns before any state changes, so _currentSlot and the labels keep the
       // previous slot.
-      if(_currentSkill == null)
+      if(selectedSkill == null)
           return;
+
+      _currentSkill = selectedSkill;
+      _possibleEnchant = ((_baseCard._data as AliveObject).getDesignSkill(slot, true) != null) ? true : false;
 
       // A null result means the skill is at max level; updateSkillDescription then shows MaxLevel
       // and the enchant button reports it.
