@@ -73,8 +73,8 @@ public class PopupFacilityInfo : PopupBase
 		DesignFacilityLevel facilityLevel = TableManager.Instance.GetFacilityLevel(townFacility._facilityId, townFacility._level);
 		FacilityReportTownPramOutPutData value = null;
 		int value2 = 0;
-		// If the facility has no report entry, value stays null and its fields are read further
-		// down.
+		// If the facility has no report entry, value stays null and demand and current profit
+		// fall back to zero further down.
 		PopupTownStatInfo._town._facility.TryGetValue(townFacility._facilityId, out value);
 		PopupTownStatInfo._town._facilityBaseSupply.TryGetValue(townFacility._facilityId, out value2);
 		Transform transform = base.transform.FindChild("Iconposition");
@@ -170,13 +170,13 @@ public class PopupFacilityInfo : PopupBase
 		{
 			_demandFormat = component.text;
 		}
-		component.text = string.Format(_demandFormat, value._demand);
+		component.text = string.Format(_demandFormat, (value != null) ? value._demand : 0);
 		// Current profit uses the report value and the report entry's own index for the industry
 		// bonus, with the same skill rules as base profit.
-		double num4 = value._profit;
+		double num4 = (value != null) ? value._profit : 0;
 		num4 /= (double)int.Parse(TableManager.Instance.GetGameConfig("REPORT_GOLDBALANCE"));
 		num2 = num4;
-		num4 = Global.Instance.GetInventory().CalcIndustryValueNoRound(num2, DesignIndustry.FunctionType.TownFacility, value._index);
+		num4 = Global.Instance.GetInventory().CalcIndustryValueNoRound(num2, DesignIndustry.FunctionType.TownFacility, (value != null) ? value._index : _facilityId);
 		foreach (BaseObject item11 in PopupTownStatInfo._town._character)
 		{
 			Character character3 = item11 as Character;

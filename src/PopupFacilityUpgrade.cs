@@ -97,7 +97,11 @@ public class PopupFacilityUpgrade : PopupBase
 		// consume checker.
 		DesignFacilityLevel facilityLevel = TableManager.Instance.GetFacilityLevel(townFacility._facilityId, (short)(townFacility._level + 1));
 		FacilityReportTownPramOutPutData facilityReportTownPramOutPutData = null;
-		PopupTownStatInfo._town._facility.TryGetValue(townFacility._facilityId, out facilityReportTownPramOutPutData);
+		// A facility with no report entry counts as zero supply and demand.
+		if (!PopupTownStatInfo._town._facility.TryGetValue(townFacility._facilityId, out facilityReportTownPramOutPutData))
+		{
+			facilityReportTownPramOutPutData = new FacilityReportTownPramOutPutData();
+		}
 		if (facility._type == 1)
 		{
 			DesignFacilityLevel facilityLevel2 = TableManager.Instance.GetFacilityLevel(townFacility._facilityId, townFacility._level);
