@@ -163,7 +163,7 @@ public class PopupFortress : PopupBase
             if (fortressData._timeLimit <= System.DateTime.UtcNow.AddHours(9))
             {
                 Global.Instance.GetInventory().RemoveFortress(_fortIdx);
-                Destroy(this);
+                PopupManager.Instance.Close(base.gameObject, Define.PopupAnimation.Close);
                 return;
             }
 
