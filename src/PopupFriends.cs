@@ -264,6 +264,10 @@ public class PopupFriends : PopupBase
 		}
 		else if(response._result == WWWData.STATE.STATE_ALREADY_PLATFORM_INTERGRATION_SELF)
 		{
+			if(Global.Instance._intergrationType == ConnectParamInput.LoginType.Facebook)
+			{
+				UpdateFriendList();
+			}
 		}
 		else
 		{
