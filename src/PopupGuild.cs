@@ -635,7 +635,7 @@ public class PopupGuild : PopupBase
 
         // An unchanged notice sends no request. _guildInfo must already be set by
         // UpdateInformation.
-        if (_guildInfo._notice.Equals(notice))
+        if ((_guildInfo._notice ?? string.Empty).Equals(notice))
             return;
 
         // The notice is changed in place on the cached guild info before the whole object is sent.
