@@ -154,6 +154,9 @@ public class PopupGuildDetail : PopupBase {
 			_joinWay2.transform.parent.gameObject.SetActive(false);
 			_joinWay.gameObject.SetActive(true);
 		}else if (_detailType == ePosition.owner) {
+			_nameInputCol.enabled = true;
+			_nameInput.enabled = true;
+			_nationBtn.enabled = true;
 			transform.FindChild("Join").gameObject.SetActive(false);
 			// 탈퇴버튼, imagebutton_w_L_02_2
 			transform.FindChild("Leave").gameObject.SetActive(false);
@@ -242,7 +245,7 @@ public class PopupGuildDetail : PopupBase {
 			_guildInfoAfter._desc = strIntro;
 			// && binds before ||. A join-way or nation change always saves. An intro change saves
 			// only if the text is not the owner placeholder.
-			if (_guildInfo._joinWay != _guildInfoAfter._joinWay || _guildInfo._nationId != _guildInfoAfter._nationId || !_guildInfo._desc.Equals(_guildInfoAfter._desc) && !_guildInfoAfter._desc.Equals(TableManager.String(60310))) {
+			if (_guildInfo._joinWay != _guildInfoAfter._joinWay || _guildInfo._nationId != _guildInfoAfter._nationId || !(_guildInfo._desc ?? string.Empty).Equals(_guildInfoAfter._desc) && !_guildInfoAfter._desc.Equals(TableManager.String(60310))) {
 				// The stored intro is capped at 80 chars, the same limit as OnChange.
 				if (80 < _guildInfoAfter._desc.Length)
 					_guildInfoAfter._desc = _guildInfoAfter._desc.Substring(0, 80);
