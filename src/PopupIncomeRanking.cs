@@ -9,7 +9,7 @@ public class PopupIncomeRanking: PopupBase
 {
 	/// <summary>
 	/// Per-tab flag meaning a request has been sent; it is set before the response arrives, so a
-	/// reopened tab shows the cache instead of requesting again.
+	/// reopened tab shows the cache, once a response has filled it, instead of requesting again.
 	/// </summary>
 	private static bool[] _isUpdate = new bool[(int)eWeek.max];
 	private static List<GetIncomeRankingPramOutPutData>[] _ranking = new List<GetIncomeRankingPramOutPutData>[(int)eWeek.max];
@@ -126,7 +126,7 @@ public class PopupIncomeRanking: PopupBase
 	{
 		int curWeek = Util.getweekofyear();
 
-		if (_isUpdate [(int)_tab])
+		if (_isUpdate [(int)_tab] && _ranking [(int)_tab] != null)
 		{
 			UpdateList();
 		}
@@ -189,6 +189,7 @@ public class PopupIncomeRanking: PopupBase
 	{
 		foreach (GameObject obj in _objList)
 		{
+			obj.transform.parent = null;
 			Destroy(obj);
 		}
 		_objList.Clear();
