@@ -371,6 +371,8 @@ public class PopupItemUpgradeSelect : PopupBase
 
 		// 캐릭터 선택.
 		_curSelectItem				= null;
+		_equipCharacterIdx			= 0;
+		_equipCharacterItemSlot		= 0;
 		CharacterCard card			= btn.gameObject.GetComponent<CharacterCard>();
 		_curSelectCharacter			= Global.Instance.GetInventory().GetCharacterDataOnlyOwner(card._data._idx);
 		// If the character isn't owned, the previous card highlight and slot list stay unchanged.
@@ -539,10 +541,10 @@ public class PopupItemUpgradeSelect : PopupBase
 						return;
 					}
 				}
-				else
+				else if ( _equipCharacterItemSlot < _equipCharacterItemList.Count )
 				{
-					// Reached when no inventory item is chosen; with no equipped item chosen
-					// either, slot 0 of the list is read.
+					// Reached when no inventory item is chosen and the slot list is filled; with no
+					// equipped item chosen either, slot 0 of the list is read.
 					Item itemData		= _equipCharacterItemList[ _equipCharacterItemSlot ];
 					byte maxLevel		= TableManager.Instance.GetMaxItemEnchantLevel( itemData._designId );
 					if ( itemData._enchantLevel >= maxLevel )
