@@ -91,13 +91,13 @@ public class PopupGuildRanking : PopupBase
         
         // Once loaded, the cached ranking is redrawn with no request, whatever the week; only
         // ResetUpdate forces a reload.
-        if (_isUpdate[0] == true)
+        if (_isUpdate[0] == true && null != _ranking[0])
         {
             UpdateList();
             return;
         }
-        // Marked loaded before the response arrives, so a reopen while waiting draws from the
-        // cache, which may still be empty.
+        // Marked loaded before the response arrives; a reopen draws from the cache once a
+        // response has filled it.
         _isUpdate[0] = true;
 
         _isUpdateBlock = true;

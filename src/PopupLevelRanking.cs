@@ -84,13 +84,13 @@ public class PopupLevelRanking : PopupBase
 		int weekend					= Util.getweekofyear();
 
 		// A cached result redraws straight away with no request.
-		if ( _isUpdate[(int)(_tab)] )
+		if ( _isUpdate[(int)(_tab)] && null != _ranking[(int)(_tab)] )
 		{
 			UpdateList();
 			return;
 		}
-		// The flag is set before the reply, so a second call reuses the cache even if the reply
-		// hasn't arrived yet.
+		// The flag is set before the reply; a second call reuses the cache once a reply has
+		// filled it.
 		_isUpdate[(int)(_tab)]		= true;
 		_isUpdateBlock				= true;	// 새로운 요청이 실행되는 동안 화면 갱신을 막아야함.
 
