@@ -114,8 +114,8 @@ public class PopupLevelUp : PopupBase
 
 		string level1 = TableManager.String(59006);
         // This plain version, with no colour tag on the name, is kept when grade is null.
-        // TableManager.String(grade._name) is still read here before the null check.
-        string level2 = string.Format(TableManager.String(59008), TableManager.String(grade._name), TableManager.String(designCharacter._name));
+        // grade._name is read here only when grade is not null.
+        string level2 = string.Format(TableManager.String(59008), null != grade ? TableManager.String(grade._name) : string.Empty, TableManager.String(designCharacter._name));
         if( null != grade )
         {
             // With a grade, the character name gets the grade's colour tag, as in the dungeon
