@@ -17,9 +17,9 @@ public class PopupLock : PopupBase
         {
 			_autoCloseTime -= Time.deltaTime;
 
-			// Strictly below zero, so the close happens on the first frame that overshoots; zero
+			// At or below zero, so the close happens on the first frame that reaches or overshoots; zero
 			// or less at start never closes.
-			if(_autoCloseTime < 0.0f)
+			if(_autoCloseTime <= 0.0f)
             {
 				_autoCloseTime = 0.0f;
 				ClosePopup();
