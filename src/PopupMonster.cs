@@ -557,9 +557,9 @@ public class PopupMonster : PopupBase {
                             InstanceMsg.Position.Center, 1.0f);
                     }
 				} else {
-                    // The essence lookup here goes through the character essence call, while
-                    // UpdateSelectMonster uses the monster essence call.
-                    Essence essence = Global.Instance.GetInventory().getCharacterEssence (_infoMonster._idx); 
+                    // The essence lookup here goes through the monster essence call, as
+                    // UpdateSelectMonster does.
+                    Essence essence = Global.Instance.GetInventory().getMonsterEssence (_infoMonster._idx); 
 					if (essence != null) {
                         DesignEssenceProduction eDesign = essence.GetDesignEssenceProduction();
                         World world = Global.Instance.GetInventory().GetWorldByEssenceIdx(essence._idx);
@@ -587,7 +587,7 @@ public class PopupMonster : PopupBase {
                             if (5 <= i) {
                                 break;
                             }
-                            if (!defenser._isMon && defenser._defSlot == _infoMonster._idx) {
+                            if (defenser._isMon && defenser._defSlot == _infoMonster._idx) {
                                 www._inputParam._isMon[i] = false;
                                 www._inputParam._defSlot[i] = 0L;
                             } else {
