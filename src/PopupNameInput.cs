@@ -131,7 +131,7 @@ public class PopupNameInput : PopupBase
 		if( btn.gameObject.name.Equals("OK") )
 		{
 			// 유저 이름 변경 패킷 전송.
-			ChangeName(_input.label.text, btn);
+			ChangeName(_input.value, btn);
 		}
         else if (btn.gameObject.name.Equals("Close"))
         {

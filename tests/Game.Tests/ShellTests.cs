@@ -472,7 +472,7 @@ public class ShellTests
 			// "Hero7" passes the client's checks and the server refuses it.
 			foreach ((string name, int message) in new[] { ("admin1", 54863), ("A", 54864), ("Ab cd", 54865), ("Ab<cd", 54865), ("Hero7", 54863) })
 			{
-				input.label.text = name;
+				input.value = name;
 				Press(popup.gameObject, popup, "OK");
 				TestGame.RunFrames(30);
 				Assert.Equal(TableManager.String(message), LastMsgBox());
@@ -506,7 +506,7 @@ public class ShellTests
 
 				PopupNameInput popup = PopupManager.Instance.GetPopupScript<PopupNameInput>(PopupManager.PopupType.NameInput);
 				Assert.True(popup != null, "no name input from " + menuButton);
-				popup.transform.Find("Input").GetComponent<UIInput>().label.text = name;
+				popup.transform.Find("Input").GetComponent<UIInput>().value = name;
 				Press(popup.gameObject, popup, "OK");
 				Assert.True(TestGame.RunUntil(() => Global.Instance._GameData._userName == name, 300), "the name did not change from " + menuButton);
 				Assert.True(TestGame.RunUntil(() => SceneDirector.GetCurScene() is WorldScene && !PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.NameInput)));
