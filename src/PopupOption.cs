@@ -291,14 +291,14 @@ public class PopupOption : PopupBase
         }
 
         // When the screen sleep option is on, the screen never dims; otherwise the system setting
-        // is used (-1).
+        // is used.
         if (_screenSleep == true)
         {
 	        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         }
         else
         {
-            Screen.sleepTimeout = -1;
+            Screen.sleepTimeout = SleepTimeout.SystemSetting;
         }
 
 
