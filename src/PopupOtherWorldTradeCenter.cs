@@ -74,9 +74,8 @@ public class PopupOtherWorldTradeCenter : PopupBase
         lb = this.transform.FindChild("TopInfo").FindChild("Level").FindChild("Label").GetComponent<UILabel>();
         lb.text = string.Format("{0}", tradeData._level);
 
-        // selectedId is overwritten with the first production's index here, so the caller's
-        // argument never reaches the loop. Throws if the production list is empty.
-        selectedId = prodlist[0]._index;
+        // The caller passes an item id, not a production index, as for the town facilities; it
+        // is mapped to the first unlocked production row that makes that item.
         if (0 < selectedId)
         {
             foreach (DesignProduction prod in prodlist)
@@ -84,9 +83,8 @@ public class PopupOtherWorldTradeCenter : PopupBase
                 if (tradeData._level < prod._level)
                     continue;
 
-                // Compares a production item id against a production index. _selectedId is set
-                // only when one matches at an unlocked level; otherwise initProduction falls back
-                // to the first card.
+                // _selectedId is set only when one matches at an unlocked level; otherwise
+                // initProduction falls back to the first card.
                 if (prod._productionItem == selectedId)
                 {
                     _selectedId = prod._index;
