@@ -459,7 +459,7 @@ public class PopupPub : PopupBase {
 				iCard.setCard(designSkill, BaseCard.CardType.Skill_Normal, false, _skillToolTip);
 				int maxSkillSlot = newC.getMaxSkillSlot();
 				if(i > maxSkillSlot) {
-					card.setProhibition(true, -1);
+					iCard.setProhibition(true, -1);
 				}
 			}
 			else {
