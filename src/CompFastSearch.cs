@@ -290,7 +290,7 @@ public class CompFastSearch : MonoBehaviour
 				DesignWorld needDesignWorld = TableManager.Instance.GetWorld(designData._needIntimacyType);
 
 				// Intimacy is compared as a level ID, not as the raw intimacy amount.
-				int ConIntimacyID = TableManager.Instance.GetIntimacyID(designData._needIntimacyType, needWorld._intimacy);
+				int ConIntimacyID = TableManager.Instance.GetIntimacyID(designData._needIntimacyType, ((needWorld != null) ? needWorld._intimacy : 0));
 
 				if (designData._needIntimacyValue > ConIntimacyID)
 				{

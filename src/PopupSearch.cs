@@ -354,7 +354,7 @@ public class PopupSearch : PopupBase {
 				DesignWorld needWorldTable = TableManager.Instance.GetWorld( worldTableData._needIntimacyType );
 				// The required region's bond points are turned into a bond step id, which is
 				// compared with the required step. A shortfall shows the requirement in red.
-				int iimacyID = TableManager.Instance.GetIntimacyID( worldTableData._needIntimacyType, needInimacy._intimacy );
+				int iimacyID = TableManager.Instance.GetIntimacyID( worldTableData._needIntimacyType, needInimacy != null ? needInimacy._intimacy : 0 );
 				if( worldTableData._needIntimacyValue > iimacyID ) {
 					needInimacyConditionInfo = string.Format( "[ff0000]{0}[-]", TableManager.String( needWorldTable._name ) + " " +  TableManager.Instance.GetIntimacyString( worldTableData._needIntimacyValue ) );
 				} else {
