@@ -265,8 +265,8 @@ public class PopupSearchResult : PopupBase
 		// 재도전
 		if(isRetry)
 		{
-			// Retry checks stop at the first failure; a full inventory or low mobility returns
-			// before the final Close, leaving this popup open so the message stays in context.
+			// Retry checks stop at the first failure; a full inventory returns before the final
+			// Close, leaving this popup open so the message stays in context.
 			if(Global.Instance._GameData.isItemFull()) // 아이템 수량 최대치 체크
 			{
 				InstanceMsg.Instance.AddMsg(TableManager.String(52740), InstanceMsg.Position.Top);
@@ -290,6 +290,7 @@ public class PopupSearchResult : PopupBase
 			if(character.getMobility() < worldData._needMobilityStat) // 기동력 스탯 부족
 			{
 				InstanceMsg.Instance.AddMsg(TableManager.String(53542), InstanceMsg.Position.Top);
+				PopupManager.Instance.Close(base.gameObject);
 				return;
 			}
 
