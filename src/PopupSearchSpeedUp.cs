@@ -283,8 +283,15 @@ public class PopupSearchSpeedUp : PopupBase
 			GameObject go = iter.Value;
 			ItemCard itemCard = go.GetComponent<ItemCard>();
 			Item item = (Item)itemCard._data;
-			// Cash card is refreshed through GetItemCount with id 2, same as table items.
-			item._count = Global.Instance.GetInventory().GetItemCount(iter.Key);
+			// Cash card (id 2) shows cash plus event cash; table items are refreshed through GetItemCount.
+			if(2 == iter.Key)
+			{
+				item._count = Global.Instance._GameData._cash + Global.Instance._GameData._eventCash;
+			}
+			else
+			{
+				item._count = Global.Instance.GetInventory().GetItemCount(iter.Key);
+			}
 			itemCard.setCard(item, BaseCard.CardType.Item_Normal);
 		}
 	}
