@@ -287,7 +287,7 @@ public class PopupSupplier : PopupBase
 	{
 		// Update runs before InitPopup sets _essence and the cached labels, so nothing is drawn
 		// until init has finished.
-		if(!_initialize)
+		if(!_initialize || _essence == null)
 			return;
 
 		// Refreshes the time labels at most once per whole second of Time.time; the first frame
@@ -376,6 +376,12 @@ public class PopupSupplier : PopupBase
 		DesignSkill designSkill = TableManager.Instance.GetLevel1Skill(_essence._owner._defSkill);
 		if(designSkill != null)
 		{
+			if(_skillCard == null)
+			{
+				UIGrid skillGrid = transform.FindChild("CharacterInfo").FindChild("Buff").FindChild("SkillCardPosition").FindChild("Grid").GetComponent<UIGrid>();
+				GameObject cardPrefab = ResManager.GetObject("Prefab/Object/", "Prefab_SkillCard");
+				_skillCard = NGUITools.AddChild(skillGrid.gameObject, cardPrefab).GetComponent<SkillCard>();
+			}
 			_skillCard.setCard(designSkill, BaseCard.CardType.Skill_Normal, false, _skillToolTip);
 		}
 	}

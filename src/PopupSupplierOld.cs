@@ -527,7 +527,7 @@ public class PopupSupplierOld : PopupBase
 
     void Update()
     {
-        if (_initialize == false)
+        if (_initialize == false || _essence == null)
             return;
 
         // This throttles refreshes to about once per whole second of Time.time. The first frame
