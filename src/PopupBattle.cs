@@ -379,7 +379,7 @@ public class PopupBattle : PopupBase
 
                 // These writes change the essence object the caller passed in.
                 essence._owner._defencer[i]._defSlot = 0;
-                essence._owner._defencer[i]._isMon = 0 < monsterId ? false : true;
+                essence._owner._defencer[i]._isMon = 0 < monsterId ? true : false;
                 essence._owner._defencer[i]._isBlind = false;
                 essence._owner._defencer[i]._charId = monsterId;
                 essence._owner._defencer[i]._charGrade = 0;

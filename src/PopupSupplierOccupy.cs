@@ -56,7 +56,7 @@ public class PopupSupplierOccupy : PopupBase
 					num3 = designEssenceProduction._defenseMonsterList[i];
 				}
 				this._essence._owner._defencer[i]._defSlot = 0L;
-				this._essence._owner._defencer[i]._isMon = ((0 < num3) ? false : true);
+				this._essence._owner._defencer[i]._isMon = ((0 < num3) ? true : false);
 				this._essence._owner._defencer[i]._isBlind = false;
 				this._essence._owner._defencer[i]._charId = num3;
 				this._essence._owner._defencer[i]._charGrade = 0;

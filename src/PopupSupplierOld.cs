@@ -430,9 +430,9 @@ public class PopupSupplierOld : PopupBase
                     if (i + 1 <= production._defenseMonsterList.Count)
                         monId = production._defenseMonsterList[i];
                     _essence._owner._defencer[i]._defSlot = 0;
-                    // The _isMon flag is set true only for an id of 0. The display below ignores
+                    // The _isMon flag is set true only for an id above 0. The display below ignores
                     // it and tells monsters apart by grade 0 with an id above 0.
-                    _essence._owner._defencer[i]._isMon = (0 < monId) ? false : true;
+                    _essence._owner._defencer[i]._isMon = (0 < monId) ? true : false;
                     _essence._owner._defencer[i]._isBlind = false;
                     _essence._owner._defencer[i]._charId = monId;
                     _essence._owner._defencer[i]._charGrade = 0;
