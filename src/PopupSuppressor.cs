@@ -313,18 +313,17 @@ public class PopupSuppressor : PopupBase
             // treated as being in that fixed offset. The result is the time left until one run
             // length after the last update.
             TimeSpan demandTimeFromLastUpdateTime = _suppressorData._lastUpdateTime.AddMinutes(timeMinute) - DateTime.UtcNow.AddHours(9);
-            // TimeSpan.Minutes is only the 0 to 59 minute component and drops whole hours. For
-            // example, a 90-minute run with 1h20m left shows 20, not 80.
-            int shownDemandTime = demandTimeFromLastUpdateTime.Minutes % timeMinute;   //다음 작업까지 남은시간(분)
+            // TimeSpan.TotalMinutes includes whole hours. For example, a 90-minute run with 1h20m
+            // left shows 80.
+            int shownDemandTime = (int)demandTimeFromLastUpdateTime.TotalMinutes % timeMinute;   //다음 작업까지 남은시간(분)
             // A run that is already overdue gives a negative span, so the minutes are clamped to
             // 0.
             shownDemandTime = Math.Max(0, shownDemandTime);
 
             _nextTime.text = string.Format(TableManager.String(106526), shownDemandTime);
-            // The gauge uses the same minute component without clamping, so it can go negative
-            // when a run is overdue, and it drops to the minute part of the span for runs of an
-            // hour or more.
-            _nextTimeGauge.value = ((float)demandTimeFromLastUpdateTime.Minutes / (float)timeMinute);
+            // The gauge uses the total minutes left without clamping, so it can go negative when
+            // a run is overdue.
+            _nextTimeGauge.value = ((float)demandTimeFromLastUpdateTime.TotalMinutes / (float)timeMinute);
         }
         else
         {
