@@ -201,15 +201,14 @@ public partial class TableManager
 
 
 			// After each row is added, every pair of shops in the table is compared, so loading n
-			// rows costs on the order of n³ comparisons. A shop that matches another on a positive
-			// product id is dropped; when two shops share an id, both can end up in the list and
-			// both are removed.
+			// rows costs on the order of n³ comparisons. The row just added is dropped when it
+			// matches an earlier shop on a positive product id, and the earlier shop is kept.
 			List<int> duplicateList = new List<int>();
 			foreach (DesignShop shopTemp in _dicDesignShop.Values)
 			{
 				foreach (DesignShop shopTemp2 in _dicDesignShop.Values)
 				{
-					if (shopTemp._id != shopTemp2._id)
+					if (shopTemp._id != shopTemp2._id && shopTemp2._id == Temp._id)
 					{
 						// The checks run in the order one-store, Android, iOS and stop at the
 						// first match, so each other shop is listed at most once per outer shop.
@@ -232,13 +231,15 @@ public partial class TableManager
 
 			// Removal happens here, after the scan, because removing from a dictionary while
 			// enumerating its Values would throw. Entries already added to the item-to-shop lists
-			// are not removed with it.
+			// are removed with it.
 			foreach(int index in duplicateList)
 			{
 				if(true == _dicDesignShop.ContainsKey(index))
 				{
 					Log.Normal("TableManager::LoadDesignShop() duplicate iapId");
 					_dicDesignShop.Remove(index);
+					foreach (Dictionary<int, DesignShop> shopList in _dicDesignShopFromItemIdToShopList.Values)
+						shopList.Remove(index);
 				}
 			}
 
