@@ -503,13 +503,13 @@ public partial class TableManager
 
 			{
 				tempString = UtilXml.GetAttrVal_S(node, "randomRewardItemType");
-				splitString = tempString.Split(daySplitChar);
+				splitString = tempString.Split(daySplitChar, StringSplitOptions.RemoveEmptyEntries);
 				
 				tempString = UtilXml.GetAttrVal_S(node, "randomRewardItemValue");
-				splitString2 = tempString.Split(daySplitChar);
+				splitString2 = tempString.Split(daySplitChar, StringSplitOptions.RemoveEmptyEntries);
 				
 				tempString = UtilXml.GetAttrVal_S(node, "randomRewardItemSeed");
-				splitString3 = tempString.Split(daySplitChar);
+				splitString3 = tempString.Split(daySplitChar, StringSplitOptions.RemoveEmptyEntries);
 
 				Temp._randomRewardList.Clear();
 				Temp._sumSeed = 0;
