@@ -591,6 +591,7 @@ public partial class TableManager
             if (_dicDesignMonster.ContainsKey(Temp._index))
             {
                 Log.Warning("Same monster id " + Temp._index);
+                continue;
             }
             _dicDesignMonster.Add(Temp._index, Temp);
             _lstDesignMonster.Add(Temp);
