@@ -153,6 +153,7 @@ public partial class TableManager
 		XmlNodeList langNodeList = rootNode.ChildNodes;
 
 		_dicDesignWorld.Clear();
+		_dicDesignWorldSameGroup.Clear();
 
 		// 탐험 세계 ID 목록을 탐험 타입별로 맵핑한다
 		_dicDesignWorldFromExploreType.Clear();
