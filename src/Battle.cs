@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class Battle
 {
@@ -1596,132 +1597,132 @@ public class Battle
 		// value makes decimal.Parse throw.
 		if(null != TableManager.Instance.GetGameConfig("DEFENCE_MIN"))
 		{
-			_defenceMin = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_MIN"));
+			_defenceMin = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_MIN"), CultureInfo.InvariantCulture);
 		}
 
 		if(null != TableManager.Instance.GetGameConfig("DEFENCE_MAX"))
 		{
-			_defenceMax = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_MAX"));
+			_defenceMax = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_MAX"), CultureInfo.InvariantCulture);
 		}
 
 		if(null != TableManager.Instance.GetGameConfig("DEFENCE_DEFAULTMIN"))
 		{
-			_defenceDefaultMin = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_DEFAULTMIN"));
+			_defenceDefaultMin = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_DEFAULTMIN"), CultureInfo.InvariantCulture);
 		}
 
 		if(null != TableManager.Instance.GetGameConfig("DEFENCE_DEFAULTMAX"))
 		{
-			_defenceDefaultMax = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_DEFAULTMAX"));
+			_defenceDefaultMax = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_DEFAULTMAX"), CultureInfo.InvariantCulture);
 		}
 
 		if(null != TableManager.Instance.GetGameConfig("DEFENCE_LEVELBALANCE"))
 		{
-			_levelBalance = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_LEVELBALANCE"));
+			_levelBalance = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_LEVELBALANCE"), CultureInfo.InvariantCulture);
 		}
 
 		if(null != TableManager.Instance.GetGameConfig("DEFENCE_GAPBALANCE"))
 		{
-			_elapseLevelBalance = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_GAPBALANCE"));
+			_elapseLevelBalance = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_GAPBALANCE"), CultureInfo.InvariantCulture);
 		}
 
 		if(null != TableManager.Instance.GetGameConfig("DEFENCE_LEVELMIN"))
 		{
-			_defenceLevelMin = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_LEVELMIN"));
+			_defenceLevelMin = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_LEVELMIN"), CultureInfo.InvariantCulture);
 		}
 
 		if(null != TableManager.Instance.GetGameConfig("DEFENCE_LEVELMAX"))
 		{
-			_defenceLevelMax = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_LEVELMAX"));
+			_defenceLevelMax = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_LEVELMAX"), CultureInfo.InvariantCulture);
 		}
 
 		if(null != TableManager.Instance.GetGameConfig("DEFENCE_RANGEBALANCE"))
 		{
-			_rangeBalnace = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_RANGEBALANCE"));
+			_rangeBalnace = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_RANGEBALANCE"), CultureInfo.InvariantCulture);
 		}
 
 		if(null != TableManager.Instance.GetGameConfig("DEFENCE_CURVEBALANCE"))
 		{
-			_curveBalance = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_CURVEBALANCE"));
+			_curveBalance = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_CURVEBALANCE"), CultureInfo.InvariantCulture);
 		}
 
 		if(null != TableManager.Instance.GetGameConfig("DEFENCE_ENCHANTBALANCE"))
 		{
-			_enchantDefenceBalance = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_ENCHANTBALANCE"));
+			_enchantDefenceBalance = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_ENCHANTBALANCE"), CultureInfo.InvariantCulture);
 		}
 		
 		if(null != TableManager.Instance.GetGameConfig("DEFENCE_ENCHANTGAPBALANCE"))
 		{
-			_enchantDefenceGapBalance = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_ENCHANTGAPBALANCE"));
+			_enchantDefenceGapBalance = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_ENCHANTGAPBALANCE"), CultureInfo.InvariantCulture);
 		}
 		
 		if(null != TableManager.Instance.GetGameConfig("DEFENCE_ENCHANTMIN"))
 		{
-			_enchantDefenceMin = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_ENCHANTMIN"));
+			_enchantDefenceMin = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_ENCHANTMIN"), CultureInfo.InvariantCulture);
 		}
 		
 		if(null != TableManager.Instance.GetGameConfig("DEFENCE_ENCHANTMAX"))
 		{
-			_enchantDefenceMax = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_ENCHANTMAX"));
+			_enchantDefenceMax = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_ENCHANTMAX"), CultureInfo.InvariantCulture);
 		}
 
 		if(null != TableManager.Instance.GetGameConfig("DEFENCE_ITEMENCHANTBALANCE"))
 		{
-			_defenceItemEnchantBalance = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_ITEMENCHANTBALANCE"));
+			_defenceItemEnchantBalance = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_ITEMENCHANTBALANCE"), CultureInfo.InvariantCulture);
 		}
 		
 		if(null != TableManager.Instance.GetGameConfig("DEFENCE_ITEMENCHANTGAPBALANCE"))
 		{
-			_defenceItemEnchantGapBalance = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_ITEMENCHANTGAPBALANCE"));
+			_defenceItemEnchantGapBalance = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_ITEMENCHANTGAPBALANCE"), CultureInfo.InvariantCulture);
 		}
 		
 		if(null != TableManager.Instance.GetGameConfig("DEFENCE_ITEMENCHANTMIN"))
 		{
-			_defenceItemEnchantMin = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_ITEMENCHANTMIN"));
+			_defenceItemEnchantMin = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_ITEMENCHANTMIN"), CultureInfo.InvariantCulture);
 		}
 		
 		if(null != TableManager.Instance.GetGameConfig("DEFENCE_ITEMENCHANTMAX"))
 		{
-			_defenceItemEnchantMax = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_ITEMENCHANTMAX"));
+			_defenceItemEnchantMax = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_ITEMENCHANTMAX"), CultureInfo.InvariantCulture);
 		}
 
 		if(null != TableManager.Instance.GetGameConfig("DEFENCE_ITEMATTRIBUTEBALANCE"))
 		{
-			_defenceItemAttributeBalance = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_ITEMATTRIBUTEBALANCE"));
+			_defenceItemAttributeBalance = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_ITEMATTRIBUTEBALANCE"), CultureInfo.InvariantCulture);
 		}
 
 		if(null != TableManager.Instance.GetGameConfig("DEFENCE_ITEMATTRIBUTEGAPBALANCE"))
 		{
-			_defenceItemAttributeGapBalance = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_ITEMATTRIBUTEGAPBALANCE"));
+			_defenceItemAttributeGapBalance = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_ITEMATTRIBUTEGAPBALANCE"), CultureInfo.InvariantCulture);
 		}
 
 		if(null != TableManager.Instance.GetGameConfig("DEFENCE_ITEMATTRIBUTEMIN"))
 		{
-			_defenceItemAttributeMin = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_ITEMATTRIBUTEMIN"));
+			_defenceItemAttributeMin = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_ITEMATTRIBUTEMIN"), CultureInfo.InvariantCulture);
 		}
 		
 		if(null != TableManager.Instance.GetGameConfig("DEFENCE_ITEMATTRIBUTEMAX"))
 		{
-			_defenceItemAttributeMax = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_ITEMATTRIBUTEMAX"));
+			_defenceItemAttributeMax = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_ITEMATTRIBUTEMAX"), CultureInfo.InvariantCulture);
 		}
 
 		if(null != TableManager.Instance.GetGameConfig("DEFENCE_HONORBALANCE"))
 		{
-			_defenceHonorbalance = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_HONORBALANCE"));
+			_defenceHonorbalance = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_HONORBALANCE"), CultureInfo.InvariantCulture);
 		}
 
 		if(null != TableManager.Instance.GetGameConfig("DEFENCE_HONORGAPBALANCE"))
 		{
-			_defenceHonorGapBalance = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_HONORGAPBALANCE"));
+			_defenceHonorGapBalance = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_HONORGAPBALANCE"), CultureInfo.InvariantCulture);
 		}
 
 		if(null != TableManager.Instance.GetGameConfig("DEFENCE_HONORMIN"))
 		{
-			_defenceHonorMin = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_HONORMIN"));
+			_defenceHonorMin = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_HONORMIN"), CultureInfo.InvariantCulture);
 		}
 		
 		if(null != TableManager.Instance.GetGameConfig("DEFENCE_HONORMAX"))
 		{
-			_defenceHonorMax = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_HONORMAX"));
+			_defenceHonorMax = decimal.Parse(TableManager.Instance.GetGameConfig("DEFENCE_HONORMAX"), CultureInfo.InvariantCulture);
 		}
 	}
 

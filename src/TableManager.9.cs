@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
+using System.Globalization;
 
 public partial class TableManager
 {
@@ -326,9 +327,9 @@ public partial class TableManager
             {
                 for (int index = 0; index < strFightFunctionDescriptionValueList.Length; index++)
                 {
-                    // float.Parse follows the current culture's decimal separator. Because commas
-                    // already split the list, a decimal comma cannot appear in these values.
-                    Temp._fightFunctionDescriptionValueList.Add(float.Parse(strFightFunctionDescriptionValueList[index]));
+                    // The invariant culture makes a dot the decimal separator; commas already split
+                    // the list, so a decimal comma cannot appear in these values.
+                    Temp._fightFunctionDescriptionValueList.Add(float.Parse(strFightFunctionDescriptionValueList[index], CultureInfo.InvariantCulture));
                 }
             }
 
@@ -354,7 +355,7 @@ public partial class TableManager
                 for (int cnt = 0; cnt < strConditionList.Length; cnt++)
                 {
                     Temp._conditionList.Add(short.Parse(strConditionList[cnt]));
-                    Temp._conditionValueList.Add(float.Parse(strConditionValueList[cnt]));
+                    Temp._conditionValueList.Add(float.Parse(strConditionValueList[cnt], CultureInfo.InvariantCulture));
                 }
             }
             // Reset targets are not checked against the conditions and are kept whatever their
@@ -376,7 +377,7 @@ public partial class TableManager
                 for (int cnt = 0; cnt < strActiveConditionList.Length; cnt++)
                 {
                     Temp._activeConditionList.Add(short.Parse(strActiveConditionList[cnt]));
-                    Temp._activeConditionValueList.Add(float.Parse(strActiveConditionValueList[cnt]));
+                    Temp._activeConditionValueList.Add(float.Parse(strActiveConditionValueList[cnt], CultureInfo.InvariantCulture));
                 }
             }
 
@@ -497,7 +498,7 @@ public partial class TableManager
             strValueList = strValue.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
             for (int index = 0; index < strValueList.Length; index++)
             {
-                Temp._valueList.Add(float.Parse(strValueList[index]));
+                Temp._valueList.Add(float.Parse(strValueList[index], CultureInfo.InvariantCulture));
             }
 
             _dicDesignFightFunction.Add(Temp._index, Temp);
