@@ -401,6 +401,7 @@ public class Tutorial : MonoBehaviour
                 {
                     if (_curSkinData.Equals(_curSpine.initialSkinName) == false)
                     {
+                        _curSkinData = _curSpine.initialSkinName;
                         _curSpine.Initialize(true);
                         RenderQChanger renderQChanger = _curSpine.gameObject.GetComponent<RenderQChanger>();
                         renderQChanger.InitRenderQueue();
