@@ -68,7 +68,7 @@ public class WWWBattleDimensionCube : WWWData
 
 		DesignCube cube = TableManager.Instance.GetCube( _outputParam._dayOfWeek, _outputParam._level );
 
-		// The null check covers analytics only; cube is dereferenced later without a check.
+		// The null check covers analytics; later uses of cube are guarded or read the output values.
 		if( cube != null ) {
 			if( _outputParam._win != 2 ) {
 				AnalyticsIntegration.Instance.LogRetention( "battle_dimensionCube_win", cube._id.ToString() );
@@ -89,7 +89,7 @@ public class WWWBattleDimensionCube : WWWData
 		}
 
 		// The lineup key is per weekday, e.g. "BattleDemensionCubeCharList_3" for Wednesday.
-		string optionKey = string.Format( "{0}_{1}", Option.OptionType.BattleDemensionCubeCharList.ToString(), ( int )cube._dayOfWeek );
+		string optionKey = string.Format( "{0}_{1}", Option.OptionType.BattleDemensionCubeCharList.ToString(), ( int )_outputParam._dayOfWeek );
 		Option.SetOption( optionKey, team );
 		Option.SetOption( Option.OptionType.BattleLastCharList, team );
 
@@ -113,7 +113,7 @@ public class WWWBattleDimensionCube : WWWData
 
 		Global.Instance._battleData = null;
 		Global.Instance._battleData = _outputParam;
-		if( isfirst ) {
+		if( isfirst || cube == null ) {
 			Global.Instance._GameData._playDimensionCubeID = 0;
 		}
 		else {
@@ -129,10 +129,10 @@ public class WWWBattleDimensionCube : WWWData
 		UnionManager.Instance.SendProgress( DesignUnion.Condition.Battle_Monster, 0, 1, false );
 		if( Global.Instance._battleData._win != 2 ) {
 			// Clear missions exist only for levels 3 and 4, and they count only on a win.
-			if( cube._level == 3 ) {
+			if( _outputParam._level == 3 ) {
 				WWWMissionProgress.SendProgress( DesignMission.Condition.Clear_DimensionCube_3, 1 );
 			}
-			else if( cube._level == 4 ) {
+			else if( _outputParam._level == 4 ) {
 				WWWMissionProgress.SendProgress( DesignMission.Condition.Clear_DimensionCube_4, 1 );
 			}
 		}
@@ -143,8 +143,10 @@ public class WWWBattleDimensionCube : WWWData
 		PopupLevelRanking.ResetUpdateCur();
 
 		// Stores the played weekday as an integer and the cube id under a key named per weekday.
-		Option.SetOption( "DimensionCube_Play_Week", ((int)cube._dayOfWeek).ToString() );
-		Option.SetOption( "DimensionCube_Play_" + cube._dayOfWeek.ToString(), cube._id.ToString());
+		Option.SetOption( "DimensionCube_Play_Week", ((int)_outputParam._dayOfWeek).ToString() );
+		if( cube != null ) {
+			Option.SetOption( "DimensionCube_Play_" + cube._dayOfWeek.ToString(), cube._id.ToString());
+		}
 
 		return _outputParam;
 	}
