@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// One side of a battle: its roster of battle objects, honor and industry values, and the rewards
@@ -115,7 +116,7 @@ public class BattlePlayer
 				{
 					// decimal.Parse throws if the config value is not a number. A ratio of 0 falls
 					// back to 1.0: decimal(10,0,0,false,1) is 10 scaled by one digit, so 1.0.
-					decimal size = decimal.Parse(TableManager.Instance.GetGameConfig("DIMENSIONCUBESIZERATIO_USER"));
+					decimal size = decimal.Parse(TableManager.Instance.GetGameConfig("DIMENSIONCUBESIZERATIO_USER"), CultureInfo.InvariantCulture);
 					if (size == new decimal(0, 0, 0, false, 1)){
 						size = new decimal(10, 0, 0, false, 1);
 					}
@@ -418,7 +419,7 @@ public class BattlePlayer
 					battleObj._data._designId = defMonster._index;
 
 					// Same fallback as slot 1, with its own config key: a value of 0 becomes 1.0.
-					decimal size = decimal.Parse(TableManager.Instance.GetGameConfig("DIMENSIONCUBESIZERATIO_ENEMY"));
+					decimal size = decimal.Parse(TableManager.Instance.GetGameConfig("DIMENSIONCUBESIZERATIO_ENEMY"), CultureInfo.InvariantCulture);
 					if (size == new decimal(0, 0, 0, false, 1))
 					{
 						size = new decimal(10, 0, 0, false, 1);

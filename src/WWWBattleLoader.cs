@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
@@ -510,13 +511,13 @@ public class WWWBattleLoader : WWWLoader
 
                 // A configured ratio of 0 is treated as 1.0 so units never scale to nothing; a
                 // missing or non-numeric value makes decimal.Parse throw.
-                player1Ratio = decimal.Parse(TableManager.Instance.GetGameConfig("DIMENSIONCUBESIZERATIO_USER"));
+                player1Ratio = decimal.Parse(TableManager.Instance.GetGameConfig("DIMENSIONCUBESIZERATIO_USER"), CultureInfo.InvariantCulture);
                 if(player1Ratio == 0)
                 {
                     player1Ratio = 1.0m;
                 }
 
-                player2Ratio = decimal.Parse(TableManager.Instance.GetGameConfig("DIMENSIONCUBESIZERATIO_ENEMY"));
+                player2Ratio = decimal.Parse(TableManager.Instance.GetGameConfig("DIMENSIONCUBESIZERATIO_ENEMY"), CultureInfo.InvariantCulture);
                 if (player2Ratio == 0)
                 {
                     player2Ratio = 1.0m;
