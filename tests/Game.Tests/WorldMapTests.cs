@@ -428,6 +428,19 @@ public class WorldMapTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	[Fact]
+	public void AFoundDungeonInTheVillageLeavesItsAreaWorking()
+	{
+		// The village (world 1) has found the Slime cave (4001) for a while yet; the village shows no dungeon.
+		using TestGame.Replies replies = new TestGame.Replies(TestGame.Reply("content/world/getWorld", r => { r["_listData"][0]["_findDungeonId"] = 4001; r["_listData"][0]["_findDungeonLimitDouble"] = 4102444800000; }));
+		TestGame.StartToWorld();
+		CompWorld world = World1OnTheMap();
+		TestGame.RunFrames(90);
+
+		Assert.Null(world.GetDungeonRoot());
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	// The camp shop of world 1, from the search map.
 	private static PopupCampShop OpenCampShop()
 	{
