@@ -326,6 +326,34 @@ public class WorldMapTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	[Fact]
+	public void AScoutKeptForBattleAndThenLiftedOverNoWorldExploresNothing()
+	{
+		// Kato (idx 4) is in the battle list, so a drop asks first; the player declines.
+		TestGame.StartToWorld();
+		Option.SetOption(Option.OptionType.BattleCharList, "4");
+		PopupFastSearch fast = DropTheScoutOnWorld3();
+		TestGame.RunFrames(2);
+		TestGame.Press(TestGame.Button(MsgBox.Instance.gameObject, "MsgBox_Two_Parent/MsgBox_Two/Close"));
+
+		// With world 3 scrolled far away, he is picked up again and lifted over no world: nothing is asked.
+		((WorldScene)SceneDirector.GetCurScene()).GetWorldManager().FindCompWorld(3).transform.position = new Vector3(1000f, 1000f, 0f);
+		CharacterCard card = fast.transform.Find("Info/ScrollView/Grid").GetComponentInChildren<CharacterCard>(true);
+		System.Reflection.MethodInfo press = typeof(BaseCard).GetMethod("OnPress", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		// The first finger's lift ends its press, then a new one starts.
+		press.Invoke(card, new object[] { false });
+		Input.SetTouches(new Touch { position = new Vector2(Screen.width * 0.5f, Screen.height * 0.75f), phase = TouchPhase.Began });
+		press.Invoke(card, new object[] { true });
+		TestGame.RunFrames(12);
+		Assert.NotNull(CompFastSearch._characterCardObj);
+		Input.SetTouches();
+		TestGame.RunFrames(2);
+
+		Assert.Null(CompFastSearch._characterCardObj);
+		Assert.False(MsgBox.Instance.IsMsgBoxOpen());
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	// Kato, held in the fast search, lifted over world 3's area.
 	private static PopupFastSearch DropTheScoutOnWorld3()
 	{
