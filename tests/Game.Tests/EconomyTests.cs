@@ -470,6 +470,13 @@ public class EconomyTests
 			armor.Message(TestGame.Button(armor.transform.Find("Filter2/Tab2/Position").GetChild(2).gameObject, "Button"));
 			armor.Message(TestGame.Button(armor.gameObject, "OK"));
 			Assert.Equal(TableManager.String(TableManager.Instance.GetDesignItemType(1, 2)._subLanguageId), label.text);
+
+			// Another tab drops that type: the whole new main type is asked for.
+			auction.Message(TestGame.Button(auction.gameObject, "SortSet_Buy/Sort1"));
+			PopupAuctionFilter mineral = PopupManager.Instance.GetPopupScript<PopupAuctionFilter>(PopupManager.PopupType.AuctionFilter);
+			mineral.Message(TestGame.Button(mineral.gameObject, "Filter1/Button3"));
+			mineral.Message(TestGame.Button(mineral.gameObject, "OK"));
+			Assert.Equal(0, Option.GetOption(Option.OptionType.AuctionType));
 			Assert.Empty(EngineLoop.Errors);
 		}
 		finally
