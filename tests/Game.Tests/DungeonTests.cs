@@ -76,6 +76,29 @@ public class DungeonTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	[Fact]
+	public void AChangedGuardIsDeployedWhenItsDetailIsAskedFor()
+	{
+		// The dungeon stands in world 1, as the world list says.
+		JsonObject worlds = (JsonObject)JsonNode.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(TestGame.RootFolder, "stubs/GameServer/data/content/world/getWorld.json")));
+		worlds["_listData"][0]["_dungeonIdx"] = 401;
+		using (new TestGame.Replies(("content/world/getWorld", worlds.ToJsonString())))
+		{
+			OpenDungeon();
+			PopupDungeonMonster guards = PopupManager.Instance.Show<PopupDungeonMonster>(PopupManager.PopupType.DungeonMonster, Define.PopupAnimation.Open, true);
+			guards.InitPopup(Global.Instance.GetInventory().GetDungeon(401), false);
+
+			// The slime (201) is taken off its slot, then the detail is asked for.
+			guards.SelectCard(Global.Instance.GetInventory().GetMonsterData(201), false);
+			BattleTests.Click(guards, "Detail");
+			WWWDeployDungeon sent = WebConnector.Instance.GetComponent<WWWDeployDungeon>();
+			Assert.NotNull(sent);
+			Assert.Equal(0, sent._inputParam._monSlot1);
+			Assert.Equal(201, Global.Instance.GetInventory().GetDungeon(401)._monSlot1);
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
 	// The world list with the Slime cave (4001) found in world 2.
 	private static (string, string) FoundDungeonWorlds()
 	{
