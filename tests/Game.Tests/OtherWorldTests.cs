@@ -559,6 +559,7 @@ public class OtherWorldTests
 			Assert.Null(Global.Instance.GetInventory().GetFortress(77));
 			Assert.Equal(0, Global.Instance.GetInventory().GetOtherWorldTile(3)._fortIdx);
 			Assert.Null(Popup<PopupOtherWorldBattle>(PopupManager.PopupType.OtherWorldBattle));
+			Assert.False(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.Fortress));
 			Assert.Empty(EngineLoop.Errors);
 		}
 	}
