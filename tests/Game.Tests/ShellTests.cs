@@ -468,9 +468,11 @@ public class ShellTests
 			popup = PopupManager.Instance.GetPopupScript<PopupNameInput>(PopupManager.PopupType.NameInput);
 			Assert.True(popup != null, "no name input after the start");
 			input = popup.transform.Find("Input").GetComponent<UIInput>();
+			// The empty field shows a prompt; it is not taken for the name.
+			input.defaultText = "Nickname";
 
 			// "Hero7" passes the client's checks and the server refuses it.
-			foreach ((string name, int message) in new[] { ("admin1", 54863), ("A", 54864), ("Ab cd", 54865), ("Ab<cd", 54865), ("Hero7", 54863) })
+			foreach ((string name, int message) in new[] { ("", 54864), ("admin1", 54863), ("A", 54864), ("Ab cd", 54865), ("Ab<cd", 54865), ("Hero7", 54863) })
 			{
 				input.value = name;
 				Press(popup.gameObject, popup, "OK");
