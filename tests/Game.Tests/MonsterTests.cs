@@ -53,6 +53,29 @@ public class MonsterTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	// A monster guarding the guest's supplier is called back from it.
+	[Fact]
+	public void AMonsterGuardingASupplierIsCalledBack()
+	{
+		using (new TestGame.Replies(TestGame.Reply("content/world/getWorld", r => r["_listData"][0]["_findEssenceIdx"] = 601),
+			TestGame.Reply("content/essence/getEssence", r => { r["_essenceList"][0]["_owner"]["_defencer"][1]["_defSlot"] = 202; r["_essenceList"][0]["_owner"]["_defencer"][1]["_isMon"] = true; })))
+		{
+			TestGame.StartToWorld();
+			WorldMapTests.PressChild(((WorldScene)SceneDirector.GetCurScene())._globalMenu, "Monster");
+			PopupMonster popup = WorldMapTests.Popup<PopupMonster>(PopupManager.PopupType.Monster);
+			TestGame.RunFrames(2);
+			MonsterCard card = Array.Find(popup.transform.Find("PositionList/prefab_List").GetComponentsInChildren<MonsterCard>(false), c => c._data != null && c._data._idx == 202);
+			TestGame.Press(card.GetComponent<UIButton>());
+			WorldMapTests.PressChild(popup, "Prefab_Info/TopLabel/Clear");
+
+			WWWDeployEssence sent = WebConnector.Instance.GetComponent<WWWDeployEssence>();
+			Assert.True(sent != null, "the monster was not called back");
+			Assert.False(sent._inputParam._isMon[1]);
+			Assert.Equal(0L, sent._inputParam._defSlot[1]);
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
 	private static string FoundMonsterWorld(int idx, int worldId, int monsterId, DateTime limit)
 	{
 		double ms = (limit - new DateTime(1970, 1, 1)).TotalMilliseconds;
