@@ -142,6 +142,28 @@ public class GuildTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	// A guild with no intro: its detail closes without saving anything.
+	[Fact]
+	public void AGuildWithoutAnIntroClosesItsDetailUnchanged()
+	{
+		using (new TestGame.Replies(TestGame.Reply("content/guild/getGuildInfo", r => r["_data"]["_desc"] = null)))
+		{
+			TestGame.StartToWorld();
+			PopupGuildSearch search = PopupManager.Instance.Show<PopupGuildSearch>(PopupManager.PopupType.GuildSearch, Define.PopupAnimation.Open);
+			search.InitPopup();
+			Transform rows = search.transform.Find("ScrollView/Grid");
+			Assert.True(TestGame.RunUntil(() => rows.childCount == 1));
+			search.Message(rows.GetChild(0).GetComponent<UIButton>());
+
+			PopupGuildDetail detail = Popup<PopupGuildDetail>(PopupManager.PopupType.GuildDetail);
+			Assert.True(TestGame.RunUntil(() => detail.transform.Find("ScrollView/Grid").childCount == 2));
+			detail.Message(TestGame.Button(detail.gameObject, "Close"));
+			Assert.Null(WebConnector.Instance.GetComponent<WWWChangeGuild>());
+			Assert.True(TestGame.RunUntil(() => !PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.GuildDetail)));
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
 	[Fact]
 	public void GuildPopupSendsChatAndCastsAVote()
 	{
