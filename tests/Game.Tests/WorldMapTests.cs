@@ -77,6 +77,22 @@ public class WorldMapTests
 	}
 
 	[Fact]
+	public void ARegionNeedingTheBondOfANeverExploredRegionShowsItCannotBeSearched()
+	{
+		TestGame.StartToWorld();
+		AddSearchTile(3);
+		// World 3 needs bond step 2 with world 1, which the player has never explored.
+		WebConnector.Instance.Add<WWWGetWorld>().Ack("{\"_result\":1,\"_listData\":[" + WorldJson(32, 2, 0) + "]}");
+
+		PressMenu("Search");
+		PopupSearch search = Popup<PopupSearch>(PopupManager.PopupType.Search);
+		TestGame.Press(search.transform.Find("SearchWorld/SearchWorldRoot_1/Scroll/World3").GetComponent<UIButton>());
+		Assert.True(search.transform.Find("ImPossibleSearchBtn").gameObject.activeSelf);
+		Assert.False(search.transform.Find("Search").gameObject.activeSelf);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
 	public void HonorRankingShowsTheTopHundredAndTheGuestsOwnRecord()
 	{
 		TestGame.StartToWorld();
