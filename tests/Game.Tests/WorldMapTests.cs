@@ -620,6 +620,23 @@ public class WorldMapTests
 	}
 
 	[Fact]
+	public void AnExplorationsSpeedUpShowsTheCashHeldOnItsCashCard()
+	{
+		TestGame.StartToWorld();
+		// World 3 explored by Kato, ten turns left.
+		WebConnector.Instance.Add<WWWGetWorld>().Ack("{\"_result\":1,\"_listData\":[" + WorldJson(31, 1, 0) + ",{\"_idx\":33,\"_worldId\":3,\"_state\":3,\"_charId\":1004,\"_charIdx\":4,\"_totalTurn\":10}]}");
+		PopupSearchInfo info = PopupManager.Instance.Show<PopupSearchInfo>(PopupManager.PopupType.SearchInfo, Define.PopupAnimation.Open, true);
+		info.InitPopup(3);
+
+		info.Message(TestGame.Button(info.gameObject, "Speed"));
+		PopupSearchSpeedUp speedUp = Popup<PopupSearchSpeedUp>(PopupManager.PopupType.SearchSpeedUp);
+		Transform cashCard = speedUp.transform.Find("ScrollView/Grid/2");
+		TestGame.Press(cashCard.GetComponent<UIButton>());
+		Assert.Equal(string.Format("{0:N0}", Global.Instance._GameData._cash + Global.Instance._GameData._eventCash), cashCard.Find("On/Count").GetComponent<UILabel>().text);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
 	public void NoExploreIsSentWhenAllSearchesAreOut()
 	{
 		TestGame.StartToWorld();
