@@ -102,6 +102,22 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void ADeviceWithADecimalCommaFightsWithTheSettingsDotDecimals()
+	{
+		// The settings table writes its defence curve as 1.05; a German device reads "." as a group mark.
+		System.Globalization.CultureInfo device = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+		try
+		{
+			LocalTestBattleWorksOutTheWinner();
+		}
+		finally
+		{
+			System.Globalization.CultureInfo.CurrentCulture = device;
+		}
+	}
+
+	[Fact]
 	public void BattleRollsComeByChanceSoTheSimulatorGivesASpread()
 	{
 		// Without monsters the test battle is two of the guest's like characters against the other two.
