@@ -404,6 +404,16 @@ public class DungeonTests
 	}
 
 	[Fact]
+	public void DimensionCubeResultForALevelTheTableLacksIsStillTakenIn()
+	{
+		TestGame.StartToWorld();
+		// Monday has only a level 1 cube.
+		WebConnector.Instance.Add<WWWBattleDimensionCube>().Ack(TestGame.Reply("content/battle/battleDimensionCube", r => r["_level"] = 2).json);
+		Assert.Equal(4, Global.Instance._GameData._dimensionCubeAP);
+		Assert.Equal(0, Global.Instance._GameData._playDimensionCubeID);
+	}
+
+	[Fact]
 	public void OtherWorldIsReachedFromTheWorldMap()
 	{
 		using (new TestGame.Replies(TestGame.Record("\"_honorPoint\":1000")))
