@@ -77,6 +77,22 @@ public class WorldMapTests
 	}
 
 	[Fact]
+	public void ARegionNeedingTheBondOfANeverExploredRegionShowsItCannotBeSearched()
+	{
+		TestGame.StartToWorld();
+		AddSearchTile(3);
+		// World 3 needs bond step 2 with world 1, which the player has never explored.
+		WebConnector.Instance.Add<WWWGetWorld>().Ack("{\"_result\":1,\"_listData\":[" + WorldJson(32, 2, 0) + "]}");
+
+		PressMenu("Search");
+		PopupSearch search = Popup<PopupSearch>(PopupManager.PopupType.Search);
+		TestGame.Press(search.transform.Find("SearchWorld/SearchWorldRoot_1/Scroll/World3").GetComponent<UIButton>());
+		Assert.True(search.transform.Find("ImPossibleSearchBtn").gameObject.activeSelf);
+		Assert.False(search.transform.Find("Search").gameObject.activeSelf);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
 	public void HonorRankingShowsTheTopHundredAndTheGuestsOwnRecord()
 	{
 		TestGame.StartToWorld();
@@ -326,6 +342,34 @@ public class WorldMapTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	[Fact]
+	public void AScoutKeptForBattleAndThenLiftedOverNoWorldExploresNothing()
+	{
+		// Kato (idx 4) is in the battle list, so a drop asks first; the player declines.
+		TestGame.StartToWorld();
+		Option.SetOption(Option.OptionType.BattleCharList, "4");
+		PopupFastSearch fast = DropTheScoutOnWorld3();
+		TestGame.RunFrames(2);
+		TestGame.Press(TestGame.Button(MsgBox.Instance.gameObject, "MsgBox_Two_Parent/MsgBox_Two/Close"));
+
+		// With world 3 scrolled far away, he is picked up again and lifted over no world: nothing is asked.
+		((WorldScene)SceneDirector.GetCurScene()).GetWorldManager().FindCompWorld(3).transform.position = new Vector3(1000f, 1000f, 0f);
+		CharacterCard card = fast.transform.Find("Info/ScrollView/Grid").GetComponentInChildren<CharacterCard>(true);
+		System.Reflection.MethodInfo press = typeof(BaseCard).GetMethod("OnPress", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		// The first finger's lift ends its press, then a new one starts.
+		press.Invoke(card, new object[] { false });
+		Input.SetTouches(new Touch { position = new Vector2(Screen.width * 0.5f, Screen.height * 0.75f), phase = TouchPhase.Began });
+		press.Invoke(card, new object[] { true });
+		TestGame.RunFrames(12);
+		Assert.NotNull(CompFastSearch._characterCardObj);
+		Input.SetTouches();
+		TestGame.RunFrames(2);
+
+		Assert.Null(CompFastSearch._characterCardObj);
+		Assert.False(MsgBox.Instance.IsMsgBoxOpen());
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	// Kato, held in the fast search, lifted over world 3's area.
 	private static PopupFastSearch DropTheScoutOnWorld3()
 	{
@@ -425,6 +469,19 @@ public class WorldMapTests
 		TestGame.Press(TestGame.Button(MsgBox.Instance.transform.GetChild(MsgBox.Instance.transform.childCount - 1).GetChild(0).gameObject, "Yes"));
 		Assert.True(TestGame.RunUntil(() => Global.Instance.GetInventory().GetWorldCamp(1) == null, 300));
 		Assert.False(world.transform.Find("Camp").gameObject.activeSelf);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void AFoundDungeonInTheVillageLeavesItsAreaWorking()
+	{
+		// The village (world 1) has found the Slime cave (4001) for a while yet; the village shows no dungeon.
+		using TestGame.Replies replies = new TestGame.Replies(TestGame.Reply("content/world/getWorld", r => { r["_listData"][0]["_findDungeonId"] = 4001; r["_listData"][0]["_findDungeonLimitDouble"] = 4102444800000; }));
+		TestGame.StartToWorld();
+		CompWorld world = World1OnTheMap();
+		TestGame.RunFrames(90);
+
+		Assert.Null(world.GetDungeonRoot());
 		Assert.Empty(EngineLoop.Errors);
 	}
 
@@ -559,6 +616,23 @@ public class WorldMapTests
 		ItemCard card = result.transform.Find("RewardItem/ItemSet/Position1").GetComponentInChildren<ItemCard>();
 		Assert.Equal(3101, card._data._designId);
 		Assert.Equal(string.Format(TableManager.String(51013), 0, 2), search.transform.Find("SearchCountLabel").GetComponent<UILabel>().text);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void AnExplorationsSpeedUpShowsTheCashHeldOnItsCashCard()
+	{
+		TestGame.StartToWorld();
+		// World 3 explored by Kato, ten turns left.
+		WebConnector.Instance.Add<WWWGetWorld>().Ack("{\"_result\":1,\"_listData\":[" + WorldJson(31, 1, 0) + ",{\"_idx\":33,\"_worldId\":3,\"_state\":3,\"_charId\":1004,\"_charIdx\":4,\"_totalTurn\":10}]}");
+		PopupSearchInfo info = PopupManager.Instance.Show<PopupSearchInfo>(PopupManager.PopupType.SearchInfo, Define.PopupAnimation.Open, true);
+		info.InitPopup(3);
+
+		info.Message(TestGame.Button(info.gameObject, "Speed"));
+		PopupSearchSpeedUp speedUp = Popup<PopupSearchSpeedUp>(PopupManager.PopupType.SearchSpeedUp);
+		Transform cashCard = speedUp.transform.Find("ScrollView/Grid/2");
+		TestGame.Press(cashCard.GetComponent<UIButton>());
+		Assert.Equal(string.Format("{0:N0}", Global.Instance._GameData._cash + Global.Instance._GameData._eventCash), cashCard.Find("On/Count").GetComponent<UILabel>().text);
 		Assert.Empty(EngineLoop.Errors);
 	}
 
