@@ -25,9 +25,9 @@ public class PopupCharacterCombine : PopupBase
 		GameObject materialGirdRow_2 = null;
 
 		GameObject characterCardPrefab = ResManager.GetObject("Prefab/Object/", "Prefab_CharacterCard");
-		// 8 × 0.5005 = 4.004, which truncates to 4 cards in the first row. That row is then
+		// _materialMaxCount (8) × 0.5005 = 4.004, which truncates to 4 cards in the first row. That row is then
 		// cloned, giving 8 slots to match _materialMaxCount.
-		int loopCount = (int)System.Math.Truncate(8 * 0.5005);
+		int loopCount = (int)System.Math.Truncate(_materialMaxCount * 0.5005);
 		for(int i = 0; i < loopCount; ++i)
 		{
 			NGUITools.AddChild(materialGridRow, characterCardPrefab);

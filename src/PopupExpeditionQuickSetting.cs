@@ -147,7 +147,7 @@ public class PopupExpeditionQuickSetting : PopupBase
 	/// </summary>
 	public void SelectDungeon(int dungeonId)
 	{
-		if(selectedSlot < 1 ||  3 < selectedSlot)
+		if(selectedSlot < 1 ||  _dungeonCount < selectedSlot)
 			return;
 
 		_dungeonId[selectedSlot - 1] = dungeonId;
