@@ -173,16 +173,16 @@ public class FacilityMenu : MonoBehaviour
         }
         else
         {
-            // Production buildings of type 3 or 11 with a production type; type 11 uses the second
+            // Production buildings of type 3 or Alien (11) with a production type; Alien uses the second
             // facility popup.
-            if ((design._type == 3 || design._type == 11) && design._productionType > 0)
+            if ((design._type == 3 || design._type == (int)DesignFacility.TownFacilityType.Alien) && design._productionType > 0)
             {
-                if (design._type == 11)
+                if (design._type == (int)DesignFacility.TownFacilityType.Alien)
                 {
                     PopupFacility2 popup = PopupManager.Instance.Show<PopupFacility2>(PopupManager.PopupType.Facility2, Define.PopupAnimation.Open);
                     popup.InitPopup(town._facilityId, 0);
                 }
-                else if (design._type == 8)
+                else if (design._type == (int)DesignFacility.TownFacilityType.Factory)
                 {
                     PopupAlchemy popup = PopupManager.Instance.Show<PopupAlchemy>(PopupManager.PopupType.Alchemy, Define.PopupAnimation.Open);
                     popup.InitPopup(town._facilityId);
@@ -198,7 +198,7 @@ public class FacilityMenu : MonoBehaviour
                 PopupFacilityInfoSpecial popup = PopupManager.Instance.Show<PopupFacilityInfoSpecial>(PopupManager.PopupType.FacilityInfo_Special, Define.PopupAnimation.Open);
                 popup.InitPopup(town._facilityId, _slot);
             }
-            else if (design._type == 8)
+            else if (design._type == (int)DesignFacility.TownFacilityType.Factory)
             {
                 PopupAlchemy popup = PopupManager.Instance.Show<PopupAlchemy>(PopupManager.PopupType.Alchemy, Define.PopupAnimation.Open);
                 popup.InitPopup(town._facilityId);

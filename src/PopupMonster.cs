@@ -154,13 +154,13 @@ public class PopupMonster : PopupBase {
         else if (type == 5)   // 시설이동
         {
             DesignFacility designData = TableManager.Instance.GetFacility(idx);
-            // Facility type 11 and type 8 have their own popups. Every other type opens the
+            // Facility types Alien (11) and Factory (8) have their own popups. Every other type opens the
             // general facility popup.
-            if (designData._type == 11) {
+            if (designData._type == (int)DesignFacility.TownFacilityType.Alien) {
                 PopupFacility2 popup = PopupManager.Instance.Show<PopupFacility2>(PopupManager.PopupType.Facility2, Define.PopupAnimation.Open, true);
                 popup.InitPopup(idx, 0);
             }
-            else if (designData._type == 8) {
+            else if (designData._type == (int)DesignFacility.TownFacilityType.Factory) {
                 PopupAlchemy popup = PopupManager.Instance.Show<PopupAlchemy>(PopupManager.PopupType.Alchemy, Define.PopupAnimation.Open, true);
                 popup.InitPopup(idx);
             }
