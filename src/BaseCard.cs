@@ -224,7 +224,7 @@ public class BaseCard : MonoBehaviour {
             _validToolTip = false;
         }
 
-        if ((BaseCardToolTip)null != _toolTipScript)
+        if (null != _toolTipScript)
         {
             if (_validToolTip == true && _validToolTipCheck == false)
             {

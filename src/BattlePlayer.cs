@@ -75,7 +75,7 @@ public class BattlePlayer
 
 	public int _userId;
 	public string _name;
-	public decimal _totalMaxHp = ((decimal)0);
+	public decimal _totalMaxHp = 0m;
 	public byte _win = 0;
 
 	public int _curHonorPoint = 0;

@@ -25,7 +25,7 @@ public class FightFunctionHeal : BaseFightFunction
 
         // The base heal is truncated to an integer before the critical and buff factors apply:
         // 150000 with attack 333 gives 499.
-        decimal heal_point = (int)((decimal)(decimal)_designFightFunction._valueList[0] / 100000m * (decimal)_battleObj._data.getBattleAttack());
+        decimal heal_point = (int)((decimal)_designFightFunction._valueList[0] / 100000m * (decimal)_battleObj._data.getBattleAttack());
 
         if(true == isCritical)
         {

@@ -43,14 +43,14 @@ public class FightFunctionPullEnemy : BaseFightFunction
             // the other side uses the smallest left edge.
             if (true == _battleObj._isPlayer1)
             {
-                if ((topEnemy._pos.x + (decimal)((decimal)topEnemy._data.getSize() / 20)) < (enemy._pos.x + (decimal)((decimal)enemy._data.getSize() / 20)))
+                if ((topEnemy._pos.x + (decimal)topEnemy._data.getSize() / 20) < (enemy._pos.x + (decimal)enemy._data.getSize() / 20))
                 {
                     topEnemy = enemy;
                 }
             }
             else
             {
-                if ((topEnemy._pos.x - (decimal)((decimal)topEnemy._data.getSize() / 20)) > (enemy._pos.x - (decimal)((decimal)enemy._data.getSize() / 20)))
+                if ((topEnemy._pos.x - (decimal)topEnemy._data.getSize() / 20) > (enemy._pos.x - (decimal)enemy._data.getSize() / 20))
                 {
                     topEnemy = enemy;
                 }
@@ -65,10 +65,10 @@ public class FightFunctionPullEnemy : BaseFightFunction
 
             if (true == _battleObj._isPlayer1)
             {
-                if ((topEnemy._pos.x + (decimal)((decimal)topEnemy._data.getSize() / 20)) < (target._pos.x - (decimal)((decimal)target._data.getSize() / 20)))
+                if ((topEnemy._pos.x + (decimal)topEnemy._data.getSize() / 20) < (target._pos.x - (decimal)target._data.getSize() / 20))
                 {
-                    decimal distance_1 = Math.Ceiling((topEnemy._pos.x + (decimal)((decimal)topEnemy._data.getSize() / 20)));
-                    decimal distance_2 = Math.Ceiling((target._pos.x - (decimal)((decimal)target._data.getSize() / 20)));
+                    decimal distance_1 = Math.Ceiling((topEnemy._pos.x + (decimal)topEnemy._data.getSize() / 20));
+                    decimal distance_2 = Math.Ceiling((target._pos.x - (decimal)target._data.getSize() / 20));
                     // Both edges are rounded up before subtracting, so the pull distance is a
                     // whole number.
                     estimateDistance = (int)Math.Max(0, Math.Abs((distance_1 - distance_2)));
@@ -77,10 +77,10 @@ public class FightFunctionPullEnemy : BaseFightFunction
             }
             else
             {
-                if ((target._pos.x + (decimal)((decimal)target._data.getSize() / 20)) < (topEnemy._pos.x - (decimal)((decimal)topEnemy._data.getSize() / 20)))
+                if ((target._pos.x + (decimal)target._data.getSize() / 20) < (topEnemy._pos.x - (decimal)topEnemy._data.getSize() / 20))
                 {
-                    decimal distance_1 = Math.Ceiling((topEnemy._pos.x - (decimal)((decimal)topEnemy._data.getSize() / 20)));
-                    decimal distance_2 = Math.Ceiling((target._pos.x + (decimal)((decimal)target._data.getSize() / 20)));
+                    decimal distance_1 = Math.Ceiling((topEnemy._pos.x - (decimal)topEnemy._data.getSize() / 20));
+                    decimal distance_2 = Math.Ceiling((target._pos.x + (decimal)target._data.getSize() / 20));
                     estimateDistance = (int)Math.Max(0, Math.Abs((distance_1 - distance_2)));
                     isPull = true;
                 }

@@ -18,7 +18,7 @@ public class OtherWorldManager : MonoBehaviour
     private Dictionary<int, CompOtherWorldTile> _dicCompOtherWorldList = new Dictionary<int, CompOtherWorldTile>();
 	public List<int> _opeenEffectList = new List<int>();
 
-	private int prevSeconds = (int)-1;
+	private int prevSeconds = -1;
 
 	private bool isReportInit = false;
 
@@ -31,7 +31,7 @@ public class OtherWorldManager : MonoBehaviour
 	{
 		// Throttles the report refresh to at most once per whole second of Time.time; -1 marks
 		// "never run" so the first frame always passes.
-		if (prevSeconds == (int)-1 || 1 <= (int)Math.Truncate(Time.time) - prevSeconds)
+		if (prevSeconds == -1 || 1 <= (int)Math.Truncate(Time.time) - prevSeconds)
 		{
 			prevSeconds = (int)Math.Truncate(Time.time);
 		}

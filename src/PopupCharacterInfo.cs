@@ -211,7 +211,7 @@ public class PopupCharacterInfo : PopupBase {
 	/// the panel clears instead of showing a character that no longer exists; 0 means no deletion.
 	/// </summary>
 	public void UpdateCharacterInfo( long deleteIdx = 0 ) {
-		if (deleteIdx != (long)0 && _infoCharacter != null && _infoCharacter._idx == deleteIdx)
+		if (deleteIdx != 0 && _infoCharacter != null && _infoCharacter._idx == deleteIdx)
 		{
 			_infoCharacter = null;
 		}

@@ -436,7 +436,7 @@ public partial class TableManager
         this._dicDesignDimensionFromItemIdToDimensionList = new Dictionary<int, Dictionary<int, DesignDimension>>();
         this._dicDesignDimensionAdvantage = new Dictionary<int, DesignDimensionAdvantage>();
         // Start value 1, held as a short, so the field can only take -32768 to 32767.
-        this._lastDiemnsionAdvantageFailCount = (short)1;
+        this._lastDiemnsionAdvantageFailCount = 1;
         this._dicDesignDimensionEvent = new Dictionary<int, DesignDimensionEvent>();
         this._dicDesignLoginEvent = new Dictionary<int, DesignLoginEvent>();
         this._dicDesignUnion = new Dictionary<int, DesignUnion>();

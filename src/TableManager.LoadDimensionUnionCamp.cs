@@ -178,7 +178,7 @@ public partial class TableManager
 			                               , System.Convert.ToInt32(splitString[2])
 			                               , System.Convert.ToInt32(splitString[3])
 			                               , System.Convert.ToInt32(splitString[4])
-			                               , (int)System.Convert.ToInt32(0) );
+			                               , 0 );
 
 			tempString = UtilXml.GetAttrVal_S(node, "endDate");
 			splitString = tempString.Split(dateSplitChar);
@@ -188,7 +188,7 @@ public partial class TableManager
 			                             , System.Convert.ToInt32(splitString[2])
 			                             , System.Convert.ToInt32(splitString[3])
 			                             , System.Convert.ToInt32(splitString[4])
-			                             , (int)System.Convert.ToInt32(0) );
+			                             , 0 );
 
 			tempString = UtilXml.GetAttrVal_S(node, "AllEndDate");
 			splitString = tempString.Split(dateSplitChar);
@@ -198,7 +198,7 @@ public partial class TableManager
 			                                , System.Convert.ToInt32(splitString[2])
 			                                , System.Convert.ToInt32(splitString[3])
 			                                , System.Convert.ToInt32(splitString[4])
-			                                , (int)System.Convert.ToInt32(0) );
+			                                , 0 );
 
 			Temp._eventDay = UtilXml.GetAttrVal_I(node, "eventDay");
 			Temp._eventType = (DesignLoginEvent.EVENT_TYPE) UtilXml.GetAttrVal_I(node, "eventType");

@@ -37,7 +37,7 @@ public partial class TableManager
 
 	public DesignScheduleSeason GetDesignNextSeason(byte season)
 	{
-		byte seson = (byte)(season + (byte)1);
+		byte seson = (byte)(season + 1);
 
 		// Assumes season keys run 1..Count without gaps. For example, with 4 seasons, season 4
 		// wraps to 1.
@@ -46,7 +46,7 @@ public partial class TableManager
 			seson = 1;
 		}
 
-		return GetDesignSeason((byte)seson);
+		return GetDesignSeason(seson);
 	}
 
 	public DesignAdventurer GetAdventurer(int index)
