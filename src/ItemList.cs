@@ -59,7 +59,7 @@ public class ItemList : ObjectList
     /// </summary>
     private void initSort()
     {
-        GameObject sortSet = NGUITools.AddChild(_TopButtonObj.transform.Find("PositionSortSet").gameObject, ResManager.GetObject("Prefab/Object/", "Prefab_ItemSortSet")) as GameObject;
+        GameObject sortSet = NGUITools.AddChild(_TopButtonObj.transform.Find("PositionSortSet").gameObject, ResManager.GetObject("Prefab/Object/", "Prefab_ItemSortSet"));
         sortSet.name = "SortObj";
 
         UIButton _grade = sortSet.transform.Find("Grade").GetComponent<UIButton>();
@@ -104,7 +104,7 @@ public class ItemList : ObjectList
 
     protected override void loadPrefab()
     {
-        _prefabCard = NGUITools.AddChild(gameObject,ResManager.GetObject("Prefab/Object/", "Prefab_ItemCard")) as GameObject;
+        _prefabCard = NGUITools.AddChild(gameObject,ResManager.GetObject("Prefab/Object/", "Prefab_ItemCard"));
         _prefabCard.SetActive(false);
     }
 

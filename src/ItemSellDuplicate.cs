@@ -36,7 +36,7 @@ public class ItemSellDuplicate : UnityEngine.MonoBehaviour
 
         _card = gameObject.GetComponent<ItemCard>();
 
-        GameObject obj1 = NGUITools.AddChild(_card._ownerList.transform.parent.Find("PositionDuplicate").gameObject, ResManager.GetObject("Prefab/Object/", "Prefab_ItemCard")) as GameObject;
+        GameObject obj1 = NGUITools.AddChild(_card._ownerList.transform.parent.Find("PositionDuplicate").gameObject, ResManager.GetObject("Prefab/Object/", "Prefab_ItemCard"));
         obj1.name = gameObject.name;
 
         ItemCard ic1 = obj1.GetComponent<ItemCard>();
@@ -158,7 +158,7 @@ public class ItemSellDuplicate : UnityEngine.MonoBehaviour
             anim = _child.AddComponent<Animation>();
             anim.AddClip(ResManager.GetAnimationClip("Common/Animation/", "Ani_ItemSellMove"), "Ani_ItemSellMove");
 
-            AnimationSequence seqAnim = _child.AddComponent<AnimationSequence>() as AnimationSequence;
+            AnimationSequence seqAnim = _child.AddComponent<AnimationSequence>();
             seqAnim.PlaySequence("Ani_ItemSellMove",new AnimationSequence.AnimationSequenceDelegate(EndAni));
 
             _isAni = true;

@@ -14,15 +14,15 @@ public class PopupBookDungeonDrop : PopupBase
 
 	public void InitPopup(int dungeonId)
 	{
-		UIPanel panel = this.gameObject.GetComponent<UIPanel>() as UIPanel;
-		UIScrollView scroll = this.transform.FindChild("ScrollView").GetComponent<UIScrollView>() as UIScrollView;
+		UIPanel panel = this.gameObject.GetComponent<UIPanel>();
+		UIScrollView scroll = this.transform.FindChild("ScrollView").GetComponent<UIScrollView>();
 		// Raise the scroll panel above the popup's own panel so the list draws over the popup
 		// background.
 		scroll.panel.depth = panel.depth + 10;
-		UILabel prefab_label = scroll.transform.Find("Label").GetComponent<UILabel>() as UILabel;
+		UILabel prefab_label = scroll.transform.Find("Label").GetComponent<UILabel>();
 		// The label's collider must grow with the text so that every link line can receive clicks.
 		prefab_label.autoResizeBoxCollider = true;
-		var textLink = prefab_label.gameObject.GetComponent<TextLink>() as TextLink;
+		var textLink = prefab_label.gameObject.GetComponent<TextLink>();
 		if(null == textLink)
 		{
 			textLink = prefab_label.gameObject.AddComponent<TextLink>();

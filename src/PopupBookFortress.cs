@@ -98,11 +98,11 @@ public class PopupBookFortress : PopupBase
 		_quickExpeditionReward = base.transform.FindChild("QuickExpeditionReward").gameObject;
 
 		_expeditionRewardPrefab = ResManager.GetObject("Prefab/Object/","Prefab_ItemCard");
-		_expeditionRewardGrid = _quickExpeditionReward.transform.FindChild("ItemCard").FindChild("Grid").GetComponent<UIGrid>() as UIGrid;
+		_expeditionRewardGrid = _quickExpeditionReward.transform.FindChild("ItemCard").FindChild("Grid").GetComponent<UIGrid>();
 
 		base.transform.Find("GoDungeon").gameObject.SetActive(_isExpeditionQuickSetting);
 
-		_scrollView = listContent.transform.FindChild("ScrollView").GetComponent<UIScrollView>() as UIScrollView;
+		_scrollView = listContent.transform.FindChild("ScrollView").GetComponent<UIScrollView>();
 		_listRowObj = _scrollView.transform.FindChild("Col").FindChild("Row").gameObject;
 
 		// Drag
@@ -120,10 +120,10 @@ public class PopupBookFortress : PopupBase
 		// Card clicks go to SelectObject; the card's name holds its list index, set in UpdateList.
 		SceneDirector.BuildButtonMessage(_listRowObj.gameObject, this, "SelectObject");
 		_listRowObj.SetActive(false);
-		UIGrid _listGrid = _listRowObj.GetComponent<UIGrid>() as UIGrid;
+		UIGrid _listGrid = _listRowObj.GetComponent<UIGrid>();
 		_listGrid.Reposition();
 
-		UIPanel _panel = this.gameObject.GetComponent<UIPanel>() as UIPanel;
+		UIPanel _panel = this.gameObject.GetComponent<UIPanel>();
 		// Adds the popup depth to the scroll panel's own depth, keeping its offset relative to the
 		// popup.
 		_scrollView.panel.depth = _panel.depth + _scrollView.panel.depth;
@@ -206,11 +206,11 @@ public class PopupBookFortress : PopupBase
 			{
 				item = _viewList[(startIndex + idx)];
 
-				UISprite sprite = form.FindChild("Icon").GetComponent<UISprite>() as UISprite;
+				UISprite sprite = form.FindChild("Icon").GetComponent<UISprite>();
 				sprite.atlas = ResManager.GetAtlas(item._folder, item._atlas);
 				sprite.spriteName = item._image;
 
-				sprite = form.FindChild("Grade").GetComponent<UISprite>() as UISprite;
+				sprite = form.FindChild("Grade").GetComponent<UISprite>();
 				// Grade 1 shows no grade badge.
 				if(item._dungeonGrade == 1)
 				{
@@ -232,7 +232,7 @@ public class PopupBookFortress : PopupBase
 					}
 				}
 				
-				UILabel label = form.FindChild("Name").GetComponent<UILabel>() as UILabel;
+				UILabel label = form.FindChild("Name").GetComponent<UILabel>();
 				label.text = TableManager.String(item._name);
 				
 				if(item._index == _selectedDungeonId)
@@ -312,7 +312,7 @@ public class PopupBookFortress : PopupBase
 		
 		if(0 == dungeonId)
 		{
-			btn = _scrollView.transform.Find("Col").GetChild(0).GetChild(0).GetComponent<UIButton>() as UIButton;
+			btn = _scrollView.transform.Find("Col").GetChild(0).GetChild(0).GetComponent<UIButton>();
 			SelectObject(btn);
 		}
 		else
@@ -339,7 +339,7 @@ public class PopupBookFortress : PopupBase
 				findWrap = col.GetChild(idx).FindChild(wrapIndex.ToString());
 				if(findWrap != null)
 				{
-					btn = findWrap.GetComponent<UIButton>() as UIButton;
+					btn = findWrap.GetComponent<UIButton>();
 					SelectObject(btn);
 					break;
 				}
@@ -369,7 +369,7 @@ public class PopupBookFortress : PopupBase
 				obj.transform.Find("On").gameObject.SetActive(true);
 				obj.transform.Find("Off").gameObject.SetActive(false);
 				
-				UIButton btn = obj.gameObject.GetComponent<UIButton>() as UIButton;
+				UIButton btn = obj.gameObject.GetComponent<UIButton>();
 				btn.enabled = false;
 			}
 			else
@@ -379,7 +379,7 @@ public class PopupBookFortress : PopupBase
 				obj.transform.Find("On").gameObject.SetActive(false);
 				obj.transform.Find("Off").gameObject.SetActive(true);
 				
-				UIButton btn = obj.gameObject.GetComponent<UIButton>() as UIButton;
+				UIButton btn = obj.gameObject.GetComponent<UIButton>();
 				btn.enabled = true;
 			}
 		}
@@ -484,7 +484,7 @@ public class PopupBookFortress : PopupBase
 		else if(btn.gameObject.name.Equals("QuickExpeditionSetting"))
 		{
 			// Hands the selection back to the quick-setting popup and closes both book popups.
-			PopupExpeditionQuickSetting popup = PopupManager.Instance.GetPopupScript<PopupExpeditionQuickSetting>(PopupManager.PopupType.ExpeditionQuickSetting) as PopupExpeditionQuickSetting;
+			PopupExpeditionQuickSetting popup = PopupManager.Instance.GetPopupScript<PopupExpeditionQuickSetting>(PopupManager.PopupType.ExpeditionQuickSetting);
 			popup.SelectDungeon(_selectedDungeonId);
 
 			GameObject bookDungeonPopupObj = PopupManager.Instance.GetPopup(PopupManager.PopupType.BookDungeon);
@@ -517,26 +517,26 @@ public class PopupBookFortress : PopupBase
 		UISprite sprite = null;
 		UILabel label = null;
 
-		label = _selectForm.FindChild("TopLabel").FindChild("Name").GetComponent<UILabel>() as UILabel;
+		label = _selectForm.FindChild("TopLabel").FindChild("Name").GetComponent<UILabel>();
 		label.text = TableManager.String(designDungeon._name);
 
 		Transform infomation = _selectForm.FindChild("Infomation");
 
-		sprite = infomation.FindChild("Icon").GetComponent<UISprite>() as UISprite;
+		sprite = infomation.FindChild("Icon").GetComponent<UISprite>();
 		designDungeon.SetDungeonIcon(sprite, null);
 
-		label = infomation.FindChild("Name").GetComponent<UILabel>() as UILabel;
+		label = infomation.FindChild("Name").GetComponent<UILabel>();
 		label.text = TableManager.String(designDungeon._name);
 
-		label = infomation.FindChild("Grade").GetComponent<UILabel>() as UILabel;
+		label = infomation.FindChild("Grade").GetComponent<UILabel>();
 		label.text = TableManager.String(designGrade._name);
 
-		sprite = infomation.FindChild("Attribute").FindChild("Icon").GetComponent<UISprite>() as UISprite;
+		sprite = infomation.FindChild("Attribute").FindChild("Icon").GetComponent<UISprite>();
 		sprite.spriteName = designDungeon.GetAttributeSpriteName();
 
 
 		Transform visitorInfo = _selectForm.FindChild("VisitorInfo");
-		UIGrid grid = visitorInfo.FindChild("Grid").GetComponent<UIGrid>() as UIGrid;
+		UIGrid grid = visitorInfo.FindChild("Grid").GetComponent<UIGrid>();
 		Util.RemoveChild(grid.transform, true);
 		
 		GameObject prefab = ResManager.GetObject("Prefab/Object/","Prefab_FacilitySpecialVisitor");
@@ -549,16 +549,16 @@ public class PopupBookFortress : PopupBase
 			set = NGUITools.AddChild(grid.gameObject, prefab);
 			set.name = item.Key.ToString();
 			
-			label = set.transform.Find("Count").Find("Label").GetComponent<UILabel>() as UILabel;
+			label = set.transform.Find("Count").Find("Label").GetComponent<UILabel>();
 			label.text = string.Format("{0}", item.Value);
 			
-			label = set.transform.Find("Name").Find("Label").GetComponent<UILabel>() as UILabel;
+			label = set.transform.Find("Name").Find("Label").GetComponent<UILabel>();
 			label.text = TableManager.String(designAdventurer._name);
 			
-			sprite = set.transform.Find("Icon").GetComponent<UISprite>() as UISprite;
+			sprite = set.transform.Find("Icon").GetComponent<UISprite>();
 			sprite.atlas = ResManager.GetAtlas(designAdventurer._folder, designAdventurer._atlas);
 			
-			anim = sprite.gameObject.GetComponent<UISpriteAnimation>() as UISpriteAnimation;
+			anim = sprite.gameObject.GetComponent<UISpriteAnimation>();
 			anim.namePrefix = designAdventurer._image;
 			anim.ResetToBeginning();
 		}
@@ -632,10 +632,10 @@ public class PopupBookFortress : PopupBase
 		GameObject cardObj = ResManager.GetObject("Prefab/Object/","Prefab_ItemCard");
 		if(_curProduction == PopupDungeonManage.Production.Resource)
 		{
-			button = _selectForm.FindChild("ResourceInfo").FindChild("Resource").GetComponent<UIButton>() as UIButton;
+			button = _selectForm.FindChild("ResourceInfo").FindChild("Resource").GetComponent<UIButton>();
 			button.normalSprite = "smalltab-yellow";
 			
-			button = _selectForm.FindChild("ResourceInfo").FindChild("Relic").GetComponent<UIButton>() as UIButton;
+			button = _selectForm.FindChild("ResourceInfo").FindChild("Relic").GetComponent<UIButton>();
 			button.normalSprite = "smalltab-gray";
 			
 			DesignResourceType designOreType = TableManager.Instance.GetResourceType(designDungeon._resourceType);
@@ -677,10 +677,10 @@ public class PopupBookFortress : PopupBase
 		}
 		else if(_curProduction == PopupDungeonManage.Production.Relic)
 		{
-			button = _selectForm.FindChild("ResourceInfo").FindChild("Resource").GetComponent<UIButton>() as UIButton;
+			button = _selectForm.FindChild("ResourceInfo").FindChild("Resource").GetComponent<UIButton>();
 			button.normalSprite = "smalltab-gray";
 			
-			button = _selectForm.FindChild("ResourceInfo").FindChild("Relic").GetComponent<UIButton>() as UIButton;
+			button = _selectForm.FindChild("ResourceInfo").FindChild("Relic").GetComponent<UIButton>();
 			button.normalSprite = "smalltab-yellow";
 			
 			DesignRelicType designRelicType = TableManager.Instance.GetRelicType(designDungeon._relicType);

@@ -53,7 +53,7 @@ public class PopupCharacterChooseGet : PopupBase
 		// The row template gets six card children, matching _rowCount, so UpdateList can always
 		// index children 0 to 5.
 		GameObject testPrefab = ResManager.GetObject("Prefab/Object/", "Prefab_CharacterCard");
-		_listRowObj = NGUITools.AddChild(_scrollView.transform.parent.gameObject, _scrollView.transform.FindChild("Col").FindChild("Row").gameObject) as GameObject;
+		_listRowObj = NGUITools.AddChild(_scrollView.transform.parent.gameObject, _scrollView.transform.FindChild("Col").FindChild("Row").gameObject);
 		
 		for (int i = 0; i < 6; ++i)
 		{
@@ -276,7 +276,7 @@ public class PopupCharacterChooseGet : PopupBase
 
 		Transform spinePosition = infoRoot.FindChild("SpinePosition");
 		Util.RemoveChild(spinePosition, true);
-		GameObject findSpine = NGUITools.AddChild(spinePosition.gameObject, ResManager.GetObject("SpineData/", "Prefab_ObjectSpine")) as GameObject;
+		GameObject findSpine = NGUITools.AddChild(spinePosition.gameObject, ResManager.GetObject("SpineData/", "Prefab_ObjectSpine"));
 		findSpine.name = "CharacterSpine";
 		ObjectSpine setData = findSpine.GetComponent<ObjectSpine>();
 		setData.Init(designCharacter._spineFolder, designCharacter._spineData, ObjectSpine.Animation.victory, callbackShow);
@@ -358,7 +358,7 @@ public class PopupCharacterChooseGet : PopupBase
 		// Skill slots 1 to 5 are filled. Object names run from skillCard2 to skillCard6.
 		for(int i = 1; i <= 5; ++i)
 		{
-			GameObject obj = NGUITools.AddChild(skillGrid.gameObject, ResManager.GetObject("Prefab/Object/", "Prefab_SkillCard")) as GameObject;
+			GameObject obj = NGUITools.AddChild(skillGrid.gameObject, ResManager.GetObject("Prefab/Object/", "Prefab_SkillCard"));
 			obj.name = string.Format("skillCard{0}", i + 1);
 			SkillCard script = obj.GetComponent<SkillCard>();
 			designSkill = viewData.getDesignSkill(i);

@@ -17,7 +17,7 @@ public class PopupCharacterCombine : PopupBase
 	{
 		_characterToolTip = base.gameObject.AddComponent<CharacterCardToolTip>();
 
-		GameObject listObj = NGUITools.AddChild(transform.Find("PositionList").gameObject, ResManager.GetObject("Prefab/Object/", "Prefab_ObjectList")) as GameObject;
+		GameObject listObj = NGUITools.AddChild(transform.Find("PositionList").gameObject, ResManager.GetObject("Prefab/Object/", "Prefab_ObjectList"));
 		listObj.name = "CharacterList";
 
 		GameObject materialGird = transform.Find("Material").Find("MaterialSet").Find("GridCol").gameObject;
@@ -33,7 +33,7 @@ public class PopupCharacterCombine : PopupBase
 			NGUITools.AddChild(materialGridRow, characterCardPrefab);
 		}
 		// The clone is made after the cards are added, so the second row gets its own 4 cards.
-		materialGirdRow_2 = NGUITools.AddChild(materialGird, materialGridRow) as GameObject;
+		materialGirdRow_2 = NGUITools.AddChild(materialGird, materialGridRow);
 		materialGirdRow_2.transform.localScale = materialGridRow.transform.localScale;
 
 		UIGrid materialUI_1 = materialGridRow.GetComponent<UIGrid>();

@@ -59,7 +59,7 @@ public class PopupDungeonMonster : PopupBase
 
 		for( int i=0; i<3; ++i )
 		{
-			obj = (GameObject)NGUITools.AddChild (_monsterForm.FindChild ("Monster"+(i+1)).FindChild ("Card").gameObject, objPrefab);
+			obj = NGUITools.AddChild (_monsterForm.FindChild ("Monster"+(i+1)).FindChild ("Card").gameObject, objPrefab);
 			// The card object is named by its slot index; UnSelectCard parses this name back to
 			// find the slot.
 			obj.name = i.ToString();
@@ -71,7 +71,7 @@ public class PopupDungeonMonster : PopupBase
 		_monsterToolTip = this.gameObject.AddComponent<MonsterCardToolTip>();
 
 
-		GameObject objParent = (GameObject)transform.FindChild ("ObjectList").gameObject;
+		GameObject objParent = transform.FindChild ("ObjectList").gameObject;
 		GameObject monsterListObj = NGUITools.AddChild(objParent, ResManager.GetObject("Prefab/Object/", "Prefab_ObjectListBottom"));
 		_objectList = monsterListObj.GetComponent<ObjectListBottom> ();
 		_objectList._toolTipScript = _monsterToolTip;

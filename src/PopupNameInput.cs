@@ -21,7 +21,7 @@ public class PopupNameInput : PopupBase
 	//-------------------------------------------------------------------------------------------------------
 	public void InitPopup()
 	{
-		_input = ((Transform)transform.FindChild("Input")).GetComponent<UIInput>();
+		_input = transform.FindChild("Input").GetComponent<UIInput>();
 		// Matches the 10-character upper bound that ChangeName checks.
 		_input.characterLimit = 10;
 		_input.onSubmit.Clear();
@@ -41,7 +41,7 @@ public class PopupNameInput : PopupBase
 		}
 		else
 		{
-			((Transform)transform.FindChild("Close")).gameObject.SetActive(true);
+			transform.FindChild("Close").gameObject.SetActive(true);
 		}
 	}
 	//-------------------------------------------------------------------------------------------------------

@@ -63,25 +63,25 @@ public class PopupSearchResult : PopupBase
 
 		// 탐색수
 		int exploreTurn = Global.Instance.GetInventory().GetExploreTurn(worldID, charIdx);
-		label = (UILabel)base.transform.FindChild("SearchTurn").GetComponent<UILabel>();
+		label = base.transform.FindChild("SearchTurn").GetComponent<UILabel>();
 		// The prefab label text is the format string itself, so calling InitPopup twice on the
 		// same object would format already-formatted text.
 		label.text = string.Format(label.text, exploreTurn);
 
 		// 탐색아이템
 		int itemCount = Global.Instance.GetInventory().GetExploreSuccessCount(worldID, charIdx);
-		label = (UILabel)base.transform.FindChild("SearchItem").GetComponent<UILabel>();
+		label = base.transform.FindChild("SearchItem").GetComponent<UILabel>();
 		label.text = string.Format(TableManager.String(51268), itemCount);
 
 		// 몬스터 발견확률
 		int findMonsterRate = Global.Instance.GetInventory().GetExploreMonsterRate(worldID, charIdx, _prevWorld);
-		label = (UILabel)base.transform.FindChild("SearchChance").GetComponent<UILabel>();
+		label = base.transform.FindChild("SearchChance").GetComponent<UILabel>();
 		// Rates arrive in hundredths of a percent as ints; 2550 shows as 25.5.
 		label.text = string.Format(label.text, findMonsterRate / 100.0f);
 
 		// 지역 위험도 확률
 		int findDangerousRate = Global.Instance.GetInventory().GetExploreDungeonRate(worldID, charIdx, _prevWorld);
-		label = (UILabel)base.transform.FindChild("SearchDangerous").GetComponent<UILabel>();
+		label = base.transform.FindChild("SearchDangerous").GetComponent<UILabel>();
 		label.text = string.Format(label.text, findDangerousRate / 100.0f);
 
 		// 첫 발견 보상 계산
@@ -98,7 +98,7 @@ public class PopupSearchResult : PopupBase
 		{
 			GameObject firstrewardView = base.transform.FindChild("FirstSearchReward").gameObject;
 			firstrewardView.SetActive(true);
-			label = (UILabel)firstrewardView.transform.FindChild("Label").GetComponent<UILabel>();
+			label = firstrewardView.transform.FindChild("Label").GetComponent<UILabel>();
 			label.text = string.Format(label.text, cashReward);
 		}
 
@@ -140,7 +140,7 @@ public class PopupSearchResult : PopupBase
 			base.transform.FindChild("Close").gameObject.SetActive(false);
 			base.transform.FindChild("Retry").gameObject.SetActive(false);
 
-			label = (UILabel)base.transform.FindChild("Warning").FindChild("Label").GetComponent<UILabel>();
+			label = base.transform.FindChild("Warning").FindChild("Label").GetComponent<UILabel>();
 			label.text = string.Format(TableManager.String(52540), itemCount2, capacity);
 			base.transform.FindChild("Warning").gameObject.SetActive(true);
 		}

@@ -119,7 +119,7 @@ namespace SearchReportView
             List<Item> itemList = _searchReportDataManager.LoadGreetingRewardItem(); // CS_Search : 새롭게 로긴했을때 아이템 가지고 왔는지 확인.
             if (null != itemList)
             {
-                PopupSearchReportGreeting popupSearchReportGreeting = PopupManager.Instance.Show<PopupSearchReportGreeting>(PopupManager.PopupType.SearchReportGreeting, Define.PopupAnimation.Open, true) as PopupSearchReportGreeting;
+                PopupSearchReportGreeting popupSearchReportGreeting = PopupManager.Instance.Show<PopupSearchReportGreeting>(PopupManager.PopupType.SearchReportGreeting, Define.PopupAnimation.Open, true);
                 popupSearchReportGreeting.InitPopup(itemList);
             }
         }
@@ -355,7 +355,7 @@ namespace SearchReportView
             }
             else
             {
-                PopupFindMonster popupFindMonster = PopupManager.Instance.Show<PopupFindMonster>(PopupManager.PopupType.FindMonster, Define.PopupAnimation.Open, true) as PopupFindMonster;
+                PopupFindMonster popupFindMonster = PopupManager.Instance.Show<PopupFindMonster>(PopupManager.PopupType.FindMonster, Define.PopupAnimation.Open, true);
                 popupFindMonster.InitPopup(world, null);    // world 기준으로 특정한 몬스터
             }
         }
@@ -386,12 +386,12 @@ namespace SearchReportView
             // popup. Any other type does nothing.
             if ( dungeonDesign._type == DesignDungeon.Type.Normal || dungeonDesign._type == DesignDungeon.Type.Special)
             {
-                PopupDungeonOccupy popupDungeonOccupy = PopupManager.Instance.Show<PopupDungeonOccupy>(PopupManager.PopupType.DungeonOccupy, Define.PopupAnimation.Open, true) as PopupDungeonOccupy;
+                PopupDungeonOccupy popupDungeonOccupy = PopupManager.Instance.Show<PopupDungeonOccupy>(PopupManager.PopupType.DungeonOccupy, Define.PopupAnimation.Open, true);
                 popupDungeonOccupy.InitPopup(world._worldId, world._findDungeonId);
             }
             else if(dungeonDesign._type == DesignDungeon.Type.Fortress)
             {
-                PopupDungeonFortressOccupy popupDungeonOccupy = PopupManager.Instance.Show<PopupDungeonFortressOccupy>(PopupManager.PopupType.DungeonFortressOccupy, Define.PopupAnimation.Open, true) as PopupDungeonFortressOccupy;
+                PopupDungeonFortressOccupy popupDungeonOccupy = PopupManager.Instance.Show<PopupDungeonFortressOccupy>(PopupManager.PopupType.DungeonFortressOccupy, Define.PopupAnimation.Open, true);
                 popupDungeonOccupy.InitPopup(world._worldId, world._findDungeonId);
             }
         }
