@@ -115,10 +115,10 @@ public class BattlePlayer
 				case Battle.BattleType.Battle_DimensionCube:
 				{
 					// decimal.Parse throws if the config value is not a number. A ratio of 0 falls
-					// back to 1.0: decimal(10,0,0,false,1) is 10 scaled by one digit, so 1.0.
+					// back to 1.0.
 					decimal size = decimal.Parse(TableManager.Instance.GetGameConfig("DIMENSIONCUBESIZERATIO_USER"), CultureInfo.InvariantCulture);
-					if (size == new decimal(0, 0, 0, false, 1)){
-						size = new decimal(10, 0, 0, false, 1);
+					if (size == 0.0m){
+						size = 1.0m;
 					}
 
 					// Only objects already in the list get the ratio, since slot 1 adds no objects
@@ -420,9 +420,9 @@ public class BattlePlayer
 
 					// Same fallback as slot 1, with its own config key: a value of 0 becomes 1.0.
 					decimal size = decimal.Parse(TableManager.Instance.GetGameConfig("DIMENSIONCUBESIZERATIO_ENEMY"), CultureInfo.InvariantCulture);
-					if (size == new decimal(0, 0, 0, false, 1))
+					if (size == 0.0m)
 					{
-						size = new decimal(10, 0, 0, false, 1);
+						size = 1.0m;
 					}
 
 					monster._sizeRatio = size;
@@ -564,7 +564,7 @@ public class BattlePlayer
 		decimal totalHp = new decimal(0);
 		foreach (BattleObject battleObject in _battleObjectList)
 		{
-			totalHp += System.Math.Max(new decimal(0, 0, 0, false, 1), (decimal)battleObject._curHp);
+			totalHp += System.Math.Max(0.0m, (decimal)battleObject._curHp);
 		}
 		return totalHp;
 	}

@@ -36,8 +36,8 @@ public class FightFunctionPierceDecrease : BaseFightFunction
         {
             BattleObject target = _targetList[i];
 
-            decimal dodge_c = new decimal(0);
-            decimal decrease_c = new decimal(0);
+            decimal dodge_c = 0m;
+            decimal decrease_c = 0m;
 
             foreach (decimal buffAmount in target._data.getBuffList(FightFunctionBuff.eType.defense_pierce, target._actionBuffList))
             {

@@ -77,8 +77,8 @@ public class PopupBattleStatToolTip : BaseCardToolTip
         DesignCharacter character_info;
         character_info = TableManager.Instance.GetDesignCharacter(character._designId);
          
-        decimal numerator = new decimal(0);
-        decimal denominator = new decimal(0);
+        decimal numerator = 0m;
+        decimal denominator = 0m;
 
         // HP
         denominator = (decimal)character.getHpBase();
@@ -130,16 +130,16 @@ public class PopupBattleStatToolTip : BaseCardToolTip
 
      
         // 크리확률
-        denominator = (decimal)character.getCriticalChanceBase() / new decimal(1000, 0, 0, false, 1);
-        // The divisor is 100.0 (1000 with scale 1), so a raw 1500 is shown as 15.00%.
-        numerator = (decimal)(character.getCriticalChance() - character.getCriticalChanceBase()) / new decimal(1000, 0, 0, false, 1);
+        denominator = (decimal)character.getCriticalChanceBase() / 100.0m;
+        // The divisor is 100.0, so a raw 1500 is shown as 15.00%.
+        numerator = (decimal)(character.getCriticalChance() - character.getCriticalChanceBase()) / 100.0m;
         SetStat(7, TableManager.String(52788), denominator, numerator,2);
 
 
      
         // 크리피해량
-        denominator = (decimal)character.getCriticalDamageBase() / new decimal(1000, 0, 0, false, 1);
-        numerator = (decimal)(character.getCriticalDamage() - character.getCriticalDamageBase()) / new decimal(1000, 0, 0, false, 1);
+        denominator = (decimal)character.getCriticalDamageBase() / 100.0m;
+        numerator = (decimal)(character.getCriticalDamage() - character.getCriticalDamageBase()) / 100.0m;
         SetStat(8, TableManager.String(52789), denominator, numerator,2);
     }
 
@@ -192,15 +192,15 @@ public class PopupBattleStatToolTip : BaseCardToolTip
 
 
         // 크리확률
-        denominator = (decimal)monster.getCriticalChanceBase() / new decimal(1000, 0, 0, false, 1);
-        numerator = (decimal)(monster.getCriticalChance() - monster.getCriticalChanceBase()) / new decimal(1000, 0, 0, false, 1);
+        denominator = (decimal)monster.getCriticalChanceBase() / 100.0m;
+        numerator = (decimal)(monster.getCriticalChance() - monster.getCriticalChanceBase()) / 100.0m;
         SetStat(7, TableManager.String(52788), denominator, numerator,2);
 
 
 
         // 크리피해량
-        denominator = (decimal)monster.getCriticalDamageBase() / new decimal(1000, 0, 0, false, 1);
-        numerator = (decimal)(monster.getCriticalDamage() - monster.getCriticalDamageBase()) / new decimal(1000, 0, 0, false, 1);
+        denominator = (decimal)monster.getCriticalDamageBase() / 100.0m;
+        numerator = (decimal)(monster.getCriticalDamage() - monster.getCriticalDamageBase()) / 100.0m;
         SetStat(8, TableManager.String(52789), denominator, numerator,2);  
     }
 

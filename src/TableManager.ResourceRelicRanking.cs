@@ -784,7 +784,7 @@ public partial class TableManager
 		// or more can match.
 		if( rank > 0 ) {
 			// Percentile rank. For example, rank 3 of 200 gives 1.5.
-			rankRate = ((decimal)rank / (decimal)rankTotalCount ) * new decimal(100);			
+			rankRate = ((decimal)rank / (decimal)rankTotalCount ) * 100m;			
 		} else {
 			rankRate = new decimal(100);
 		}
