@@ -8,10 +8,7 @@ using System.Collections.Generic;
 public abstract class AliveObject : BaseObject
 {
 
-    /// <summary>
-    /// Decimal with scale 1, so the stored value is 10 / 10 = 1.0.
-    /// </summary>
-    public decimal _sizeRatio = new decimal(10, 0, 0, false, 1);
+    public decimal _sizeRatio = 1.0m;
 
     public byte _skill1EnchantLevel = 0;
     public byte _skill2EnchantLevel = 0;

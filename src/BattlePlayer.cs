@@ -561,7 +561,7 @@ public class BattlePlayer
 	/// </summary>
 	public decimal getTotalHp ()
 	{
-		decimal totalHp = new decimal(0);
+		decimal totalHp = 0m;
 		foreach (BattleObject battleObject in _battleObjectList)
 		{
 			totalHp += System.Math.Max(0.0m, (decimal)battleObject._curHp);
@@ -578,7 +578,7 @@ public class BattlePlayer
 		byte deathCount = 0;
 		foreach (BattleObject battleObject in _battleObjectList)
 		{
-			if (battleObject._deathTime < time && (battleObject._deathTime > new decimal(0, 0, 0, false, 1)))
+			if (battleObject._deathTime < time && (battleObject._deathTime > 0.0m))
 			{
 				++deathCount;
 			}

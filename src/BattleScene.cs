@@ -24,21 +24,21 @@ public class BattleScene : SceneBase
 
     private decimal _time;
     /// <summary>
-    /// This is decimal 90.0, the countdown shown in seconds. The displayed clock counts down from
+    /// The countdown shown in seconds. The displayed clock counts down from
     /// it, while _time counts up separately and drives the events.
     /// </summary>
-    private decimal _battleTime = new decimal(900, 0, 0, false, 1);
+    private decimal _battleTime = 90.0m;
     /// <summary>
-    /// This is decimal 1.0, the normal playback rate. CheckEndSlow compares against exactly 1.0 to
+    /// The normal playback rate. CheckEndSlow compares against exactly 1.0 to
     /// tell whether the end slow motion has already started. Any other starting value would skip
     /// the trigger.
     /// </summary>
-    private decimal _slowTimeValue = new decimal(10, 0, 0, false, 1);
+    private decimal _slowTimeValue = 1.0m;
     /// <summary>
-    /// This is decimal 0.5. It is the amount of deltaTime that must pass in slow motion before
+    /// The amount of deltaTime that must pass in slow motion before
     /// Update lets the battle end.
     /// </summary>
-    private decimal _slowTimeSeconds = new decimal(5, 0, 0, false, 1);
+    private decimal _slowTimeSeconds = 0.5m;
 
     private bool _isStart = false;
     private bool _isSkip = false;
@@ -552,7 +552,7 @@ public class BattleScene : SceneBase
         // run out. Before the slow phase starts, _slowTimeSeconds stays at 0.5, so this stays
         // true. In practice the loop ends only on skip, or after CheckEndSlow has drained that 0.5
         // below zero.
-        if (!_isSkip && ((_time <= _battleData._time || _battleData._listData.Count > 0 || _slowTimeSeconds >= new decimal(0, 0, 0, false, 1)) ))
+        if (!_isSkip && ((_time <= _battleData._time || _battleData._listData.Count > 0 || _slowTimeSeconds >= 0.0m) ))
         {
             CheckEndSlow();
 
@@ -570,7 +570,7 @@ public class BattleScene : SceneBase
         }
 
         // Below 60 seconds only the seconds field is shown, with zero minutes.
-        if (_battleTime >= new decimal(600, 0, 0, false, 1))
+        if (_battleTime >= 60.0m)
         {
             _timeLabel.text = string.Format("{0:00} : {1:00}", Mathf.FloorToInt((float)_battleTime / 60), ((float)_battleTime % 60));
         }
@@ -1199,7 +1199,7 @@ public class BattleScene : SceneBase
     /// </summary>
     void CheckEndSlow()
     {
-        if (_slowTimeValue != new decimal(10, 0, 0, false, 1))
+        if (_slowTimeValue != 1.0m)
         {
             _slowTimeSeconds -= (decimal)Time.deltaTime;
 
@@ -1210,9 +1210,9 @@ public class BattleScene : SceneBase
         // time. It sets the rate to 0.3, and the timeScale becomes 0.3 as well. Because
         // _slowTimeValue is then no longer 1.0, the early return above takes over and only counts
         // down _slowTimeSeconds on later frames.
-        if (_time + new decimal(1, 0, 0, false, 1) >= _battleData._time)
+        if (_time + 0.1m >= _battleData._time)
         {
-            _slowTimeValue = new decimal(3, 0, 0, false, 1);
+            _slowTimeValue = 0.3m;
             Time.timeScale = (float)_slowTimeValue;
 
             GameObject fxSlow = ResManager.GetObject("FxData/", "Prefab_Fx_BattleEndSlow");

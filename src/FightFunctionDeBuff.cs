@@ -187,7 +187,7 @@ public class FightFunctionDeBuff : BaseFightFunction
         for (int i = 0; i < _targetList.Count; ++i)
         {
             BattleObject target = _targetList[i];
-            decimal protection = new decimal(0);
+            decimal protection = 0m;
             // This sums protection from the loop target, so each target uses its own protection
             // total.
             foreach (decimal amount in target._data.getBuffList(FightFunctionBuff.eType.protection_count, target._actionBuffList))

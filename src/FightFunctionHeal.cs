@@ -49,7 +49,7 @@ public class FightFunctionHeal : BaseFightFunction
 
             decimal healPoint = heal_point;
 
-            decimal deBuffHealSum = new decimal(0);
+            decimal deBuffHealSum = 0m;
             foreach (decimal amount in target._data.getDeBuffList(FightFunctionDeBuff.eType.decrease_heal, null))
             {
                 deBuffHealSum += amount;
@@ -60,7 +60,7 @@ public class FightFunctionHeal : BaseFightFunction
             deBuffHealSum = Math.Min(100000.0m, deBuffHealSum);
             deBuffHealSum = Math.Max(0, deBuffHealSum);
 
-            decimal buffHealSum = new decimal(0);
+            decimal buffHealSum = 0m;
             foreach (decimal amount in _battleObj._data.getBuffList(FightFunctionBuff.eType.increase_heal, null))
             {
                 buffHealSum += amount;

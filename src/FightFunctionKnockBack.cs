@@ -47,13 +47,13 @@ public class FightFunctionKnockBack : BaseFightFunction
             int estimateValue0 = value2;
             decimal estimateValue1 = value3;
 
-            decimal ignoreResist = new decimal(0);
+            decimal ignoreResist = 0m;
             foreach (decimal buffAmount in target._data.getBuffList(FightFunctionBuff.eType.ignore_knockback, target._actionBuffList))
             {
                 ignoreResist += buffAmount;
             }
 
-            decimal decreaseResist = new decimal(0);
+            decimal decreaseResist = 0m;
             foreach (decimal buffAmount in target._data.getBuffList(FightFunctionBuff.eType.decrease_knockback, target._actionBuffList))
             {
                 decreaseResist += buffAmount;

@@ -779,14 +779,14 @@ public partial class TableManager
 		
 		DesignRankingReward value = null;
 		
-		decimal rankRate = new decimal(0);
+		decimal rankRate = 0m;
 		// A rank of 0 or below is treated as 100%, so only percentage rows with a condition of 100
 		// or more can match.
 		if( rank > 0 ) {
 			// Percentile rank. For example, rank 3 of 200 gives 1.5.
 			rankRate = ((decimal)rank / (decimal)rankTotalCount ) * 100m;			
 		} else {
-			rankRate = new decimal(100);
+			rankRate = 100m;
 		}
 		if( rank > 0 ) {
 			foreach( DesignRankingReward val in rewards ) {			
