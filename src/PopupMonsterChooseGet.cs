@@ -71,14 +71,14 @@ public class PopupMonsterChooseGet : PopupBase
 		_skillToolTip._panelDepth += myPanel.depth;
 
 		
-		GameObject mapua = ResManager.GetObject("Prefab/Object/", "Prefab_BookMonsterList");
+		GameObject listPrefab = ResManager.GetObject("Prefab/Object/", "Prefab_BookMonsterList");
         
 		UnityEngine.Transform Position = transform.FindChild("PositionList");
-		GameObject MonsterList = NGUITools.AddChild(Position.gameObject, mapua);
+		GameObject MonsterList = NGUITools.AddChild(Position.gameObject, listPrefab);
 		
-		GameObject mapua3 = ResManager.GetObject("Prefab/Object/", "Prefab_BookMonsterSortSet");
+		GameObject sortSetPrefab = ResManager.GetObject("Prefab/Object/", "Prefab_BookMonsterSortSet");
 		Transform Position3 = MonsterList.transform.FindChild("TopButton").FindChild("PositionSortSet");		
-		GameObject MonsterSort = NGUITools.AddChild(Position3.gameObject, mapua3);
+		GameObject MonsterSort = NGUITools.AddChild(Position3.gameObject, sortSetPrefab);
 
 		UIButton sortButton1 = MonsterSort.transform.Find("Grade").GetComponent<UIButton>();
 		UIButton sortButton2 = MonsterSort.transform.Find("Level").GetComponent<UIButton>();
@@ -98,7 +98,7 @@ public class PopupMonsterChooseGet : PopupBase
 		SceneDirector.BuildButtonMessage(MonsterSort, this, "Message");
 
 
-		GameObject mapua2 = ResManager.GetObject("Prefab/Object/", "Prefab_MonsterCard");
+		GameObject cardPrefab = ResManager.GetObject("Prefab/Object/", "Prefab_MonsterCard");
 
 		_scrollView = MonsterList.transform.FindChild("ScrollView").GetComponent<UIScrollView>();
 		_listRowObj = _scrollView.transform.FindChild("Col").FindChild("Row").gameObject;
@@ -108,7 +108,7 @@ public class PopupMonsterChooseGet : PopupBase
 		
 		for (int i = 0; i < _rowCount; ++i)
 		{
-			GameObject newObject = NGUITools.AddChild(_listRowObj, mapua2);
+			GameObject newObject = NGUITools.AddChild(_listRowObj, cardPrefab);
 			newObject.SetActive(true);
 			UIDragScrollView scroll = newObject.GetComponent<UIDragScrollView>();
 			if (null == scroll)
@@ -549,9 +549,9 @@ public class PopupMonsterChooseGet : PopupBase
 
         Util.RemoveChild(_spinePosition.transform, true);
 		
-		GameObject mapua = ResManager.GetObject("SpineData/", "Prefab_ObjectSpine");
+		GameObject spinePrefab = ResManager.GetObject("SpineData/", "Prefab_ObjectSpine");
 		
-		GameObject clone = NGUITools.AddChild(_spinePosition, mapua);
+		GameObject clone = NGUITools.AddChild(_spinePosition, spinePrefab);
 		
 		clone.name = "SpineMonster";
 		
