@@ -162,14 +162,14 @@ public class WWWBattleDimensionSkip : WWWData
 		// The flag is not reset in this handler, so a value left from earlier also enters this
 		// block.
 		if( Global.Instance._GameData._isHonorChange ) {
-			int tibiaStartLevel = 0;
+			int beforeStartLevel = 0;
 			// Levels are grouped into bands of 5 up to index 51 and of 10 above; e.g. index 23
 			// gives 21 and index 67 gives 61. A cohort is logged only when the band changes.
 			if( 50 >= ( beforeHonor._index - 1 ) ) {
-				tibiaStartLevel = ( ( beforeHonor._index - 1 ) / 5 * 5 ) + 1;
+				beforeStartLevel = ( ( beforeHonor._index - 1 ) / 5 * 5 ) + 1;
 			}
 			else {
-				tibiaStartLevel = ( ( beforeHonor._index - 1 ) / 10 * 10 ) + 1;
+				beforeStartLevel = ( ( beforeHonor._index - 1 ) / 10 * 10 ) + 1;
 			}
 
 			int targetStartLevel = 0;
@@ -180,7 +180,7 @@ public class WWWBattleDimensionSkip : WWWData
 				targetStartLevel = ( ( afterHonor._index - 1 ) / 10 * 10 ) + 1;
 			}
 
-			if( !tibiaStartLevel.Equals( targetStartLevel ) ) {
+			if( !beforeStartLevel.Equals( targetStartLevel ) ) {
 				AnalyticsIntegration.Instance.LogCustomCohort( 0, string.Format( "level_{0}", targetStartLevel ) );
 			}
 		}
