@@ -402,7 +402,7 @@ public class OtherWorldGlobalMenu : MonoBehaviour
 
     private void UpdateCharacterGachaFree()
     {
-        Boolean chcheck = false;
+        Boolean hasFreeDraw = false;
         // Uses the same fixed UTC+9 clock as UpdateSchedule. The cooldown test below subtracts the
         // stored buy time from this value, so both must use one basis.
         DateTime utcTime = DateTime.UtcNow.AddHours(9).ToUniversalTime();
@@ -421,7 +421,7 @@ public class OtherWorldGlobalMenu : MonoBehaviour
             // been used, so the badge shows.
             if(null == characterGachaFreeData)
             {
-                chcheck = true;
+                hasFreeDraw = true;
                 break;
             }
 
@@ -435,12 +435,12 @@ public class OtherWorldGlobalMenu : MonoBehaviour
             freeSaleCoolTime = UnionManager.CalcUnionValue(freeSaleCoolTime, DesignUnionLevel.FunctionType.Free_Gacha_Time, 0);
             if (freeSaleCoolTime <= subSpan.TotalSeconds)
             {
-                chcheck = true;
+                hasFreeDraw = true;
                 break;
             }
         }
 
-        _characterGachaFree.SetActive(chcheck);
+        _characterGachaFree.SetActive(hasFreeDraw);
     }
 
     /// <summary>
