@@ -40,20 +40,20 @@ public class DungeonRemodel : MonoBehaviour
 
 		UIButton uiBTN = null;
 		UISprite uiSprite = null;
-		Transform trrans = null;
+		Transform slot = null;
 		DesignDungeon dungeon = null;
 		int prevChangeType = 0;
 
 		// A slot value of zero means an empty position and it is hidden.
 		foreach (KeyValuePair<int, int> pair in designTechTree._positionList)
 		{
-			trrans = transform.FindChild("Position" + pair.Key);
-			uiBTN = trrans.GetComponent<UIButton>();
-			uiSprite = trrans.GetComponent<UISprite>();
+			slot = transform.FindChild("Position" + pair.Key);
+			uiBTN = slot.GetComponent<UIButton>();
+			uiSprite = slot.GetComponent<UISprite>();
 					
 			if (pair.Value == 0)
 			{
-				trrans.gameObject.SetActive(false);
+				slot.gameObject.SetActive(false);
 				continue;
 			}
 
@@ -75,24 +75,24 @@ public class DungeonRemodel : MonoBehaviour
                     // A line is shown only when the next-group slot is filled and this dungeon can
                     // be remodeled into it; keys up to 15 must exist in the list.
                     if (0 < designTechTree._positionList[prevChangeType + 1] && i == designTechTree._positionList[prevChangeType + 1])
-						trrans.FindChild("Line" + (prevChangeType + 1)).gameObject.SetActive(true);
+						slot.FindChild("Line" + (prevChangeType + 1)).gameObject.SetActive(true);
 
                     if (0 < designTechTree._positionList[prevChangeType + 2] && i == designTechTree._positionList[prevChangeType + 2])
-						trrans.FindChild("Line" + (prevChangeType + 2)).gameObject.SetActive(true);
+						slot.FindChild("Line" + (prevChangeType + 2)).gameObject.SetActive(true);
 
                     if (0 < designTechTree._positionList[prevChangeType + 3] && i == designTechTree._positionList[prevChangeType + 3])
-						trrans.FindChild("Line" + (prevChangeType + 3)).gameObject.SetActive(true);
+						slot.FindChild("Line" + (prevChangeType + 3)).gameObject.SetActive(true);
 				}
 			}
 
-			trrans.gameObject.name = pair.Value.ToString();
+			slot.gameObject.name = pair.Value.ToString();
 
 			if (dungeon._index == this._curDungeonId )
 			{
                 // In information mode the current-type marker is hidden, but the selection image
                 // still shows.
                 if (!_isInformation)
-                    trrans.FindChild("NowType").gameObject.SetActive(true);
+                    slot.FindChild("NowType").gameObject.SetActive(true);
 
 				_prevSelectedDungeon = uiBTN.transform;
                 _prevSelectedDungeon.FindChild("Img").gameObject.SetActive(true);
@@ -152,12 +152,12 @@ public class DungeonRemodel : MonoBehaviour
 		DesignDungeonTechTree designTechTree = TableManager.Instance.GetDungeonTechTree(_dungeonType);
 
 		designTechTree.Normalize();
-		Transform trrans = null;
+		Transform slot = null;
 		DesignDungeon dungeon = null;
 
 		foreach (KeyValuePair<int, int> pair in designTechTree._positionList)
 		{
-			trrans = transform.FindChild(pair.Value.ToString());
+			slot = transform.FindChild(pair.Value.ToString());
 			
 			if (pair.Value == 0)
 			{
@@ -168,11 +168,11 @@ public class DungeonRemodel : MonoBehaviour
 
             if (!_isInformation && dungeon._index == _curDungeonId)
             {
-                trrans.FindChild("NowType").gameObject.SetActive(true);
+                slot.FindChild("NowType").gameObject.SetActive(true);
             }
             else
             {
-                trrans.FindChild("NowType").gameObject.SetActive(false);
+                slot.FindChild("NowType").gameObject.SetActive(false);
             }
 		}
 	}
