@@ -673,13 +673,13 @@ public class PopupSearch : PopupBase {
 				return;	
 			}
 
-			var tMajor  = Global.Instance.GetInventory().GetWorld( _selectWorld._worldID );
+			var world  = Global.Instance.GetInventory().GetWorld( _selectWorld._worldID );
 			//	탐색완료 처리
 			WWWResultExploreWorld req = WebConnector.Instance.Add<WWWResultExploreWorld>();
-			req._inputParam._worldIdx = tMajor._idx;
-			req._inputParam._worldId = tMajor._worldId;
-			req._inputParam._charIdx = tMajor._charIdx;
-			req._inputParam._charId = tMajor._charId;
+			req._inputParam._worldIdx = world._idx;
+			req._inputParam._worldId = world._worldId;
+			req._inputParam._charIdx = world._charIdx;
+			req._inputParam._charId = world._charId;
 			req._inputParam._useCash = false;
 			req._inputParam._useExploreAP = false;
 			req._reqButton = btn;
@@ -696,14 +696,14 @@ public class PopupSearch : PopupBase {
 	/// </summary>
 	private void OnSearchCancel(GameObject popupObj, UIButton btn) {
 		if( btn.gameObject.name.Equals( "Yes" ) ) {
-			var tMajor  = Global.Instance.GetInventory().GetWorld( _selectWorld._worldID );
+			var world  = Global.Instance.GetInventory().GetWorld( _selectWorld._worldID );
 
 			//	탐색취소	
 			WWWCancelExploreWorld req = WebConnector.Instance.Add<WWWCancelExploreWorld>();
-			req._inputParam._worldIdx = tMajor._idx;
-			req._inputParam._worldId = tMajor._worldId;
-			req._inputParam._charIdx = tMajor._charIdx;
-			req._inputParam._charId = tMajor._charId;
+			req._inputParam._worldIdx = world._idx;
+			req._inputParam._worldId = world._worldId;
+			req._inputParam._charIdx = world._charIdx;
+			req._inputParam._charId = world._charId;
 			req._reqButton = btn;
 
 			req.Req();
