@@ -373,17 +373,17 @@ public class PopupDungeonFortressOccupy : PopupBase
 		}
 		//정보
 		else if (btn.gameObject.name.Equals("DungeonBook")) {
-			PopupBookFortress ppopup = PopupManager.Instance.Show<PopupBookFortress>(PopupManager.PopupType.BookFortress, Define.PopupAnimation.Open, true);
-			ppopup.InitPopup(_designDungeon._index, false);
+			PopupBookFortress popupBookFortress = PopupManager.Instance.Show<PopupBookFortress>(PopupManager.PopupType.BookFortress, Define.PopupAnimation.Open, true);
+			popupBookFortress.InitPopup(_designDungeon._index, false);
 		}
 		//던젼 파괴
 		else if (btn.gameObject.name.Equals("Destroy")) {
 			if (_world == null) {
 				return;
 			}
-			PopupDungeonDestroy popuup = PopupManager.Instance.Show<PopupDungeonDestroy>(PopupManager.PopupType.DungeonDestroy, Define.PopupAnimation.Open, true);
+			PopupDungeonDestroy popupDungeonDestroy = PopupManager.Instance.Show<PopupDungeonDestroy>(PopupManager.PopupType.DungeonDestroy, Define.PopupAnimation.Open, true);
 			// Uses _world._idx after the same null check as the Occupy and Cancel buttons.
-			popuup.InitPopup(_world._idx, _worldId, _designDungeon._index);
+			popupDungeonDestroy.InitPopup(_world._idx, _worldId, _designDungeon._index);
 		}
 	}
 

@@ -307,10 +307,10 @@ public class PopupSearchSpeedUp : PopupBase
 
 		if(btn.gameObject.name.Equals("No") || btn.gameObject.name.Equals("Close"))
 		{
-			PopupSearchInfo popun = PopupManager.Instance.GetPopupScript<PopupSearchInfo>(PopupManager.PopupType.SearchInfo);
-			if(null != popun)
+			PopupSearchInfo popupSearchInfo = PopupManager.Instance.GetPopupScript<PopupSearchInfo>(PopupManager.PopupType.SearchInfo);
+			if(null != popupSearchInfo)
 			{
-				popun.UpdateUseCash();
+				popupSearchInfo.UpdateUseCash();
 			}
 			PopupManager.Instance.Close(gameObject, Define.PopupAnimation.Close);
 		}
