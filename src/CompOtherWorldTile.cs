@@ -615,7 +615,7 @@ public class CompOtherWorldTile : MonoBehaviour
 
 	public void UpdateCalcSanctum()
 	{
-		if(Global.Instance._is53591)
+		if(Global.Instance._isBackToLogin)
 			return;
 
 		if(_otherWorldTile._newEssenceIdx == 0 || _otherWorldTile._newEssenceId == 0)

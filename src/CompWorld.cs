@@ -363,7 +363,7 @@ public class CompWorld : MonoBehaviour
 	/// </summary>
 	public void RequestUpdateBossState(byte reqType)
 	{
-		if (reqType == 1 && Global.Instance._is53591)
+		if (reqType == 1 && Global.Instance._isBackToLogin)
 			return;
 
 		WWWGetWorldBoss www = WebConnector.Instance.Add<WWWGetWorldBoss>();
@@ -924,7 +924,7 @@ public class CompWorld : MonoBehaviour
 	/// </summary>
 	public void UpdateEssence()
 	{
-		if (Global.Instance._is53591)
+		if (Global.Instance._isBackToLogin)
 			return;
 
 		// Essence recalculation is requested at most once every 4 seconds, counted in whole
@@ -2582,7 +2582,7 @@ public class CompWorld : MonoBehaviour
 
 	public void RequestUpdateCampState()
 	{
-		if (Global.Instance._is53591)
+		if (Global.Instance._isBackToLogin)
 			return;
 
 		if (_world == null)
@@ -2696,7 +2696,7 @@ public class CompWorld : MonoBehaviour
 
 	public void RequestUpdateSuppressor()
 	{
-		if (Global.Instance._is53591)
+		if (Global.Instance._isBackToLogin)
 			return;
 
 		if (_world == null)

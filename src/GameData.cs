@@ -510,7 +510,7 @@ public class GameData
     /// </summary>
     public void Init()
     {
-        Global.Instance._is53591 = false;
+        Global.Instance._isBackToLogin = false;
         WWWExploreWorld._prevExplore = false;
         _userId = 0;
         _userName = string.Empty;

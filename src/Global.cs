@@ -41,7 +41,7 @@ public class Global
 
 	public SearchReportDataManager _searchReportDataManager;
 
-	public bool _is53591;
+	public bool _isBackToLogin;
 
 	// Platform integration in progress
 	public string _intergrationID = string.Empty;

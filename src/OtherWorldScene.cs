@@ -154,7 +154,7 @@ public class OtherWorldScene : SceneBase
 		_updateTime11seconds += Time.deltaTime;
 		// While this flag is set the timers keep accumulating but nothing fires; once cleared, any
 		// timer that passed its limit fires on the next frame.
-		if (Global.Instance._is53591)
+		if (Global.Instance._isBackToLogin)
 		{
 			return;
 		}

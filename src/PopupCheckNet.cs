@@ -177,8 +177,8 @@ public class PopupCheckNet : PopupBase
 
 			descLabel.text = TableManager.String(53591);
 			// All three change-scene states set this flag.
-			Global.Instance._is53591 = true;
-			UnityEngine.Debug.Log("PopupCheckNet UpdateButtonState() 1 : Global.Instance._is53591 = true;");
+			Global.Instance._isBackToLogin = true;
+			UnityEngine.Debug.Log("PopupCheckNet UpdateButtonState() 1 : Global.Instance._isBackToLogin = true;");
 		}
 		else if (eState.ChangeScene_Block == state)
 		{
@@ -191,16 +191,16 @@ public class PopupCheckNet : PopupBase
 			{
 				descLabel.text = TableManager.String(53591);
 			}
-			Global.Instance._is53591 = true;
-			UnityEngine.Debug.Log("PopupCheckNet UpdateButtonState() 2 : Global.Instance._is53591 = true;");
+			Global.Instance._isBackToLogin = true;
+			UnityEngine.Debug.Log("PopupCheckNet UpdateButtonState() 2 : Global.Instance._isBackToLogin = true;");
 		}
 		else if (eState.ChangeScene_Time == state)
 		{
 			descLabel = transform.FindChild(eState.ChangeScene.ToString()).Find("Desc").GetComponent<UILabel>();
 
 			descLabel.text = TableManager.String(53606);
-			Global.Instance._is53591 = true;
-			UnityEngine.Debug.Log("PopupCheckNet UpdateButtonState() 3 : Global.Instance._is53591 = true;");
+			Global.Instance._isBackToLogin = true;
+			UnityEngine.Debug.Log("PopupCheckNet UpdateButtonState() 3 : Global.Instance._isBackToLogin = true;");
 
 		}
 		// error code 처리

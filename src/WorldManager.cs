@@ -688,7 +688,7 @@ public class WorldManager : MonoBehaviour
 		}
 
 		//53591 싸우는 중이면 리턴
-		if(true == Global.Instance._is53591)
+		if(true == Global.Instance._isBackToLogin)
 		{
 			return;
 		}

@@ -161,7 +161,7 @@ public class WorldScene : SceneBase
 	private void Update()
 	{
 		_updateTime11seconds += Time.deltaTime;
-		if (Global.Instance._is53591)
+		if (Global.Instance._isBackToLogin)
 		{
 			return;
 		}
