@@ -265,7 +265,7 @@ public class CompFastSearch : MonoBehaviour
 			DesignHonor needHonor = null;
 			DesignHonor currentHonor = null;
 
-			string text1 = string.Empty;
+			string honorText = string.Empty;
 			if (0 < designData._needHonor)
 			{
 				needHonor = TableManager.Instance.GetDesignHonor(designData._needHonor);
@@ -274,16 +274,16 @@ public class CompFastSearch : MonoBehaviour
 
 				if (currentHonor._index < designData._needHonor)
 				{
-					text1 = string.Format("[ff0000]{0} {1}[-]", TableManager.String(needHonor._name), TableManager.String(needHonor._subName));
+					honorText = string.Format("[ff0000]{0} {1}[-]", TableManager.String(needHonor._name), TableManager.String(needHonor._subName));
 				}
 				else
 				{
-					text1 = string.Format("{0} {1}", TableManager.String(needHonor._name), TableManager.String(needHonor._subName));
+					honorText = string.Format("{0} {1}", TableManager.String(needHonor._name), TableManager.String(needHonor._subName));
 					_checkCondition--;
 				}
 			}
 
-			string text2 = string.Empty;
+			string intimacyText = string.Empty;
 			if (0 < designData._needIntimacyType)
 			{
 				World needWorld = Global.Instance.GetInventory().GetWorld(designData._needIntimacyType);
@@ -294,11 +294,11 @@ public class CompFastSearch : MonoBehaviour
 
 				if (designData._needIntimacyValue > ConIntimacyID)
 				{
-					text2 = string.Format("[ff0000]{0}[-]", TableManager.String(needDesignWorld._name) + " " + TableManager.Instance.GetIntimacyString(designData._needIntimacyValue));
+					intimacyText = string.Format("[ff0000]{0}[-]", TableManager.String(needDesignWorld._name) + " " + TableManager.Instance.GetIntimacyString(designData._needIntimacyValue));
 				}
 				else
 				{
-					text2 = string.Format("{0}", TableManager.String(needDesignWorld._name) + " " + TableManager.Instance.GetIntimacyString(designData._needIntimacyValue));
+					intimacyText = string.Format("{0}", TableManager.String(needDesignWorld._name) + " " + TableManager.Instance.GetIntimacyString(designData._needIntimacyValue));
 					_checkCondition--;
 				}
 
@@ -474,17 +474,17 @@ public class CompFastSearch : MonoBehaviour
 				if (0 < designData._needHonor)
 				{
                     if (string.IsNullOrEmpty(label.text))
-					    label.text = string.Format("{0}", string.Format(_formatCondition, TableManager.String(50302), text1));
+					    label.text = string.Format("{0}", string.Format(_formatCondition, TableManager.String(50302), honorText));
                     else
-                        label.text = string.Format("{0}\n{1}", label.text, string.Format(_formatCondition, TableManager.String(50302), text1));
+                        label.text = string.Format("{0}\n{1}", label.text, string.Format(_formatCondition, TableManager.String(50302), honorText));
 				}
 
 				if (0 < designData._needIntimacyType)
 				{
                     if (string.IsNullOrEmpty(label.text))
-					    label.text = string.Format("{0}", string.Format(_formatCondition, TableManager.String(50307), text2));
+					    label.text = string.Format("{0}", string.Format(_formatCondition, TableManager.String(50307), intimacyText));
                     else
-                        label.text = string.Format("{0}\n{1}", label.text, string.Format(_formatCondition, TableManager.String(50307), text2));
+                        label.text = string.Format("{0}\n{1}", label.text, string.Format(_formatCondition, TableManager.String(50307), intimacyText));
 				}
 			}
 			else if (world._state == 3)
@@ -516,17 +516,17 @@ public class CompFastSearch : MonoBehaviour
 				if (0 < designData._needHonor)
 				{
                     if (string.IsNullOrEmpty(label.text))
-                        label.text = string.Format("{0}", string.Format(_formatCondition, TableManager.String(50302), text1));
+                        label.text = string.Format("{0}", string.Format(_formatCondition, TableManager.String(50302), honorText));
                     else
-                        label.text = string.Format("{0}\n{1}", label.text, string.Format(_formatCondition, TableManager.String(50302), text1));
+                        label.text = string.Format("{0}\n{1}", label.text, string.Format(_formatCondition, TableManager.String(50302), honorText));
                 }
 
 				if (0 < designData._needIntimacyType)
 				{
                     if (string.IsNullOrEmpty(label.text))
-                        label.text = string.Format("{0}", string.Format(_formatCondition, TableManager.String(50307), text2));
+                        label.text = string.Format("{0}", string.Format(_formatCondition, TableManager.String(50307), intimacyText));
                     else
-                        label.text = string.Format("{0}\n{1}", label.text, string.Format(_formatCondition, TableManager.String(50307), text2));
+                        label.text = string.Format("{0}\n{1}", label.text, string.Format(_formatCondition, TableManager.String(50307), intimacyText));
                 }
 			}
             else
