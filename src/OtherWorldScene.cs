@@ -59,24 +59,24 @@ public class OtherWorldScene : SceneBase
 		// this design row.
 		_designOtherWorld = TableManager.Instance.getOtherWorld(Global.Instance._GameData._otherWorldID);
 		GameObject original = ResManager.GetObject("OtherWorld/", "Prefab_OtherWorldGlobalMenu");
-		GameObject gameObject = NGUITools.AddChild(_root, original);
-		gameObject.name = "GlobalMenu";
-		_globalMenu = gameObject.AddComponent<OtherWorldGlobalMenu>();
+		GameObject menuObj = NGUITools.AddChild(_root, original);
+		menuObj.name = "GlobalMenu";
+		_globalMenu = menuObj.AddComponent<OtherWorldGlobalMenu>();
 		original = ResManager.GetObject("OtherWorld/", "Prefab_OtherWorldGlobalTop");
-		GameObject gameObject2 = NGUITools.AddChild(_root, original);
-		gameObject2.name = "GlobalTop";
-		_globalTop = gameObject2.AddComponent<OtherWorldGlobalTop>();
+		GameObject topObj = NGUITools.AddChild(_root, original);
+		topObj.name = "GlobalTop";
+		_globalTop = topObj.AddComponent<OtherWorldGlobalTop>();
 		original = ResManager.GetObject("OtherWorld/", "Prefab_OtherWorldAreaTrigger");
-		GameObject gameObject3 = NGUITools.AddChild(_root, original);
-		gameObject3.name = "AreaTrigger";
-		BoxCollider component = gameObject3.GetComponent<BoxCollider>();
+		GameObject triggerObj = NGUITools.AddChild(_root, original);
+		triggerObj.name = "AreaTrigger";
+		BoxCollider component = triggerObj.GetComponent<BoxCollider>();
 		// Bounds are taken right after AddChild so they reflect the trigger's placement under the
 		// scene root.
 		_worldTriggerBounds = component.bounds;
 		original = ResManager.GetObject(_designOtherWorld._prefabFolder, _designOtherWorld._prefabName);
-		GameObject gameObject4 = NGUITools.AddChild(_root, original);
-		gameObject4.name = "World";
-		_worldManager = gameObject4.AddComponent<OtherWorldManager>();
+		GameObject worldObj = NGUITools.AddChild(_root, original);
+		worldObj.name = "World";
+		_worldManager = worldObj.AddComponent<OtherWorldManager>();
 		InitSceneEnd();
 	}
 
