@@ -5,7 +5,7 @@ using UnityEngine;
 
 /// <summary>
 /// Popup for ordering production at one town facility: lists the items its production type makes,
-/// shows the selected one, and sends a craft request with a count from 1 to 25.
+/// shows the selected one, and sends a craft request with a count from 1 to MAX_CRAFT_COUNT.
 /// </summary>
 public class PopupFacility2 : PopupBase
 {
@@ -403,15 +403,15 @@ public class PopupFacility2 : PopupBase
 			DesignProduction production2 = TableManager.Instance.GetProduction(_selectedId);
 			int num = _craftCountValue;
 			num++;
-			// Clamp to 1..25, the same range as MAX_CRAFT_COUNT.
-			num = Math.Min(25, num);
+			// Clamp to 1..MAX_CRAFT_COUNT.
+			num = Math.Min(MAX_CRAFT_COUNT, num);
 			num = Math.Max(1, num);
 			_craftCountLb.text = string.Format(_craftCountFormat, num);
 			_craftCountValue = num;
 			// The listener is removed while setting the value so OnSliderChange does not run and
 			// recompute the count; e.g. count 5 gives value 0.2.
 			_craftCountSlider.onChange.Clear();
-			_craftCountSlider.value = (float)num / 25f;
+			_craftCountSlider.value = (float)num / MAX_CRAFT_COUNT;
 			_craftCountSlider.onChange.Add(_buttonEvent);
 			CheckConsume.refreshMultipleConsume(_craftCountValue);
 		}
@@ -420,12 +420,12 @@ public class PopupFacility2 : PopupBase
 			DesignProduction production3 = TableManager.Instance.GetProduction(_selectedId);
 			int num2 = _craftCountValue;
 			num2--;
-			num2 = Math.Min(25, num2);
+			num2 = Math.Min(MAX_CRAFT_COUNT, num2);
 			num2 = Math.Max(1, num2);
 			_craftCountLb.text = string.Format(_craftCountFormat, num2);
 			_craftCountValue = num2;
 			_craftCountSlider.onChange.Clear();
-			_craftCountSlider.value = (float)num2 / 25f;
+			_craftCountSlider.value = (float)num2 / MAX_CRAFT_COUNT;
 			_craftCountSlider.onChange.Add(_buttonEvent);
 			CheckConsume.refreshMultipleConsume(_craftCountValue);
 		}
@@ -484,16 +484,16 @@ public class PopupFacility2 : PopupBase
 		_craftCountSlider.onChange.Clear();
 		int num = 1;
 		DesignProduction designProduction = TableManager.Instance.GetProduction(_selectedId);
-		// Slider value maps to 25 steps and truncates; e.g. 0.5 gives 12, and 0 becomes 1 after
-		// the clamp.
-		num = (int)(25f * slider.value);
-		num = Math.Min(25, num);
+		// Slider value maps to MAX_CRAFT_COUNT steps and truncates; e.g. 0.5 gives 12, and 0
+		// becomes 1 after the clamp.
+		num = (int)(MAX_CRAFT_COUNT * slider.value);
+		num = Math.Min(MAX_CRAFT_COUNT, num);
 		num = Math.Max(1, num);
 		if (num > 0)
 		{
 			// Snaps the slider to the step of the chosen count with the listener off, so the
 			// change does not loop back.
-			slider.value = (float)num / 25f;
+			slider.value = (float)num / MAX_CRAFT_COUNT;
 		}
 		_craftCountSlider.onChange.Add(_buttonEvent);
 		_craftCountLb.text = string.Format(_craftCountFormat, num);
