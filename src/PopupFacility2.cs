@@ -455,9 +455,8 @@ public class PopupFacility2 : PopupBase
 	{
 		Transform transform = base.transform.FindChild("Infomation").FindChild("On").FindChild("CountSlider");
 		DesignFacility facility = TableManager.Instance.GetFacility(_facilityId);
-		// Only facilities of type 11 show the count slider; for others the count stays at its last
-		// value.
-		if (facility._type != 11)
+		// Only Alien facilities show the count slider; for others the count stays at its last value.
+		if (facility._type != (int)DesignFacility.TownFacilityType.Alien)
 		{
 			transform.gameObject.SetActive(value: false);
 			return;
