@@ -118,7 +118,7 @@ public class PopupFacilityUpgrade : PopupBase
 			component2 = typeTransform.FindChild("UpgradeBenefit").FindChild("Then").GetComponent<UILabel>();
 			component2.text = string.Format(TableManager.String((num < num2) ? 66109 : 66108), num2, num);
 		}
-		else if ((facility._type == 3 || facility._type == 11) && 0 < facility._productionType)
+		else if ((facility._type == 3 || facility._type == (int)DesignFacility.TownFacilityType.Alien) && 0 < facility._productionType)
 		{
 			Transform transform3 = typeTransform.FindChild("UpgradeBenefit").FindChild("Pub");
 			Transform transform4 = typeTransform.FindChild("UpgradeBenefit").FindChild("ProductionFacilify");
@@ -176,9 +176,9 @@ public class PopupFacilityUpgrade : PopupBase
 		{
 			if (this._prevFacilityData != null)
 			{
-				// Type 11 goes back to PopupFacility2 and type 8 to PopupAlchemy. Every other type
-				// goes to PopupFacility.
-				if (this._prevFacilityData._type == 11)
+				// An Alien facility goes back to PopupFacility2 and a Factory to PopupAlchemy. Every
+				// other type goes to PopupFacility.
+				if (this._prevFacilityData._type == (int)DesignFacility.TownFacilityType.Alien)
 				{
 					PopupFacility2 popupScript = PopupManager.Instance.GetPopupScript<PopupFacility2>(PopupManager.PopupType.Facility2);
 					if (null == popupScript)
@@ -187,7 +187,7 @@ public class PopupFacilityUpgrade : PopupBase
 						popupScript.InitPopup(this._prevFacilityId, this._prevSelectedItemId);
 					}
 				}
-				else if (this._prevFacilityData._type == 8)
+				else if (this._prevFacilityData._type == (int)DesignFacility.TownFacilityType.Factory)
 				{
 					PopupAlchemy popupScript2 = PopupManager.Instance.GetPopupScript<PopupAlchemy>(PopupManager.PopupType.Alchemy);
 					if (null == popupScript2)
