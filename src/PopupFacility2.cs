@@ -81,11 +81,11 @@ public class PopupFacility2 : PopupBase
 		DesignFacility designFacility = TableManager.Instance.GetFacility(_facilityId);
 		if (designFacility._canDemolish)
 		{
-			base.transform.FindChild("Demolish").gameObject.SetActive(value: true);
+			base.transform.FindChild("Demolish").gameObject.SetActive(true);
 		}
 		else
 		{
-			base.transform.FindChild("Demolish").gameObject.SetActive(value: false);
+			base.transform.FindChild("Demolish").gameObject.SetActive(false);
 		}
 
 		List<DesignProduction> productionByType = TableManager.Instance.GetProductionByType(designFacility._productionType);
@@ -198,8 +198,8 @@ public class PopupFacility2 : PopupBase
 		if (_selectedId == 0)
 		{
 			_selectedItemId = 0;
-			_infoOn.gameObject.SetActive(value: false);
-			_infoOff.gameObject.SetActive(value: true);
+			_infoOn.gameObject.SetActive(false);
+			_infoOff.gameObject.SetActive(true);
 			return;
 		}
 		DesignProduction production = TableManager.Instance.GetProduction(_selectedId);
@@ -240,20 +240,20 @@ public class PopupFacility2 : PopupBase
 		GameObject gameObject3 = _infoOn.FindChild("ItemInfo").FindChild("ActionInfo").gameObject;
 		if (designItem._salePrice == 0)
 		{
-			gameObject2.SetActive(value: true);
+			gameObject2.SetActive(true);
 		}
 		else
 		{
-			gameObject2.SetActive(value: false);
+			gameObject2.SetActive(false);
 		}
 		component = gameObject3.GetComponent<UILabel>();
 		if (designItem._banAuction == 0)
 		{
-			gameObject3.SetActive(value: false);
+			gameObject3.SetActive(false);
 		}
 		else
 		{
-			gameObject3.SetActive(value: true);
+			gameObject3.SetActive(true);
 			if (designItem._banAuction == 1)
 			{
 				component.text = TableManager.String(52555);
@@ -270,7 +270,7 @@ public class PopupFacility2 : PopupBase
 		Transform transform = _infoOn.FindChild("Condition");
 		if (production._needIndustry > 0)
 		{
-			transform.gameObject.SetActive(value: true);
+			transform.gameObject.SetActive(true);
 			component = transform.FindChild("Label").GetComponent<UILabel>();
 			Industry industry = Global.Instance.GetInventory().GetIndustry(production._needIndustry);
 			DesignIndustry designIndustry = TableManager.Instance.getIndustry(production._needIndustry);
@@ -288,11 +288,11 @@ public class PopupFacility2 : PopupBase
 		else
 		{
 			_checkIndustry = false;
-			transform.gameObject.SetActive(value: false);
+			transform.gameObject.SetActive(false);
 		}
 		_checkConsumeScript.init(production, this);
-		_infoOn.gameObject.SetActive(value: true);
-		_infoOff.gameObject.SetActive(value: false);
+		_infoOn.gameObject.SetActive(true);
+		_infoOff.gameObject.SetActive(false);
 		// Highlight the list card for the current selection; SelectItem clears the old highlight
 		// beforehand.
 		if (_cardList.ContainsKey(_selectedId))
@@ -458,7 +458,7 @@ public class PopupFacility2 : PopupBase
 		// Only Alien facilities show the count slider; for others the count stays at its last value.
 		if (facility._type != (int)DesignFacility.TownFacilityType.Alien)
 		{
-			transform.gameObject.SetActive(value: false);
+			transform.gameObject.SetActive(false);
 			return;
 		}
 		DesignProduction designProduction = TableManager.Instance.GetProduction(_selectedId);
