@@ -33,11 +33,11 @@ public class PopupFacilityInfo : PopupBase
 		DesignFacility facility = TableManager.Instance.GetFacility(_facilityId);
 		if (facility._canDemolish)
 		{
-			base.transform.FindChild("Demolish").gameObject.SetActive(value: true);
+			base.transform.FindChild("Demolish").gameObject.SetActive(true);
 		}
 		else
 		{
-			base.transform.FindChild("Demolish").gameObject.SetActive(value: false);
+			base.transform.FindChild("Demolish").gameObject.SetActive(false);
 		}
 		Transform transform = base.transform.FindChild("Iconposition");
 		GameObject original = ResManager.GetObject("Prefab/Object/", "Prefab_FacilityCard");
