@@ -160,7 +160,7 @@ public class PopupFacilityUpgrade : PopupBase
 			Transform transform6 = typeTransform.FindChild("UpgradeBenefit").FindChild("Pub");
 			Transform transform7 = typeTransform.FindChild("UpgradeBenefit").FindChild("ProductionFacilify");
 			component2 = transform6.GetComponent<UILabel>();
-			component2.text = string.Format(TableManager.String(66104), new object[0]);
+			component2.text = TableManager.String(66104);
 			transform7.gameObject.SetActive(false);
 			transform6.gameObject.SetActive(true);
 		}
