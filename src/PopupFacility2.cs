@@ -90,18 +90,18 @@ public class PopupFacility2 : PopupBase
 
 		List<DesignProduction> productionByType = TableManager.Instance.GetProductionByType(designFacility._productionType);
 		Town townFacility = Global.Instance.GetInventory().GetTownFacility(_facilityId);
-		UILabel component = base.transform.FindChild("Title").FindChild("Label").GetComponent<UILabel>();
-		component.text = TableManager.String(designFacility._name);
-		UISprite component2 = base.transform.FindChild("TopInfo").FindChild("FacilityIcon").GetComponent<UISprite>();
-		component2.atlas = ResManager.GetAtlas(designFacility._folder, designFacility._atlas);
-		component2.spriteName = designFacility._image;
-		component = base.transform.FindChild("TopInfo").FindChild("FacilityIcon").FindChild("Label").GetComponent<UILabel>();
-		component.text = TableManager.String(designFacility._name);
+		UILabel label = base.transform.FindChild("Title").FindChild("Label").GetComponent<UILabel>();
+		label.text = TableManager.String(designFacility._name);
+		UISprite facilityIcon = base.transform.FindChild("TopInfo").FindChild("FacilityIcon").GetComponent<UISprite>();
+		facilityIcon.atlas = ResManager.GetAtlas(designFacility._folder, designFacility._atlas);
+		facilityIcon.spriteName = designFacility._image;
+		label = base.transform.FindChild("TopInfo").FindChild("FacilityIcon").FindChild("Label").GetComponent<UILabel>();
+		label.text = TableManager.String(designFacility._name);
 		_checkConsumeScript = base.transform.Find("Infomation").Find("On").Find("Resource").Find("ConsumeCondition")
 			.GetComponent<CheckConsumeFacility>();
-		component = base.transform.FindChild("TopInfo").FindChild("Level").FindChild("Label")
+		label = base.transform.FindChild("TopInfo").FindChild("Level").FindChild("Label")
 			.GetComponent<UILabel>();
-		component.text = string.Format("{0}", townFacility._level);
+		label.text = string.Format("{0}", townFacility._level);
 		if (0 < selectedId)
 		{
 			foreach (DesignProduction item in productionByType)
@@ -137,9 +137,9 @@ public class PopupFacility2 : PopupBase
 		DesignFacility facility = TableManager.Instance.GetFacility(_facilityId);
 		List<DesignProduction> productionByType = TableManager.Instance.GetProductionByType(facility._productionType);
 		Town townFacility = Global.Instance.GetInventory().GetTownFacility(_facilityId);
-		UILabel component = base.transform.FindChild("TopInfo").FindChild("Level").FindChild("Label")
+		UILabel levelLabel = base.transform.FindChild("TopInfo").FindChild("Level").FindChild("Label")
 			.GetComponent<UILabel>();
-		component.text = $"{townFacility._level}";
+		levelLabel.text = $"{townFacility._level}";
 		initProduction(productionByType, townFacility);
 		UpdateInformation();
 	}
@@ -148,21 +148,21 @@ public class PopupFacility2 : PopupBase
 	{
 		_cardList.Clear();
 		GameObject original = ResManager.GetObject("Prefab/Object/", "Prefab_ItemCard");
-		UIScrollView component = base.transform.FindChild("ItemList").FindChild("ScrollView").GetComponent<UIScrollView>();
-		UIGrid component2 = component.transform.FindChild("Grid").GetComponent<UIGrid>();
+		UIScrollView scrollView = base.transform.FindChild("ItemList").FindChild("ScrollView").GetComponent<UIScrollView>();
+		UIGrid grid = scrollView.transform.FindChild("Grid").GetComponent<UIGrid>();
 		// Old cards are removed so a level-up refresh does not duplicate the list.
-		Util.RemoveChild(component2.transform, true);
+		Util.RemoveChild(grid.transform, true);
 		foreach (DesignProduction item in list)
 		{
-			GameObject gameObject = NGUITools.AddChild(component2.gameObject, original);
+			GameObject card = NGUITools.AddChild(grid.gameObject, original);
 			// The card name holds the production index; SelectItem parses it back with int.Parse.
-			gameObject.name = $"{item._index}";
-			ItemCard component3 = gameObject.GetComponent<ItemCard>();
+			card.name = $"{item._index}";
+			ItemCard itemCard = card.GetComponent<ItemCard>();
 			// Duplicate indexes keep only the first card in the map, though every entry still gets
 			// a card.
 			if (!_cardList.ContainsKey(item._index))
 			{
-				_cardList.Add(item._index, component3);
+				_cardList.Add(item._index, itemCard);
 			}
 			Item data = new Item
 			{
@@ -170,18 +170,18 @@ public class PopupFacility2 : PopupBase
 				_count = item._productionItemValue,
 				_isCondition = true
 			};
-			component3.setCard(data, BaseCard.CardType.Item_Facility);
+			itemCard.setCard(data, BaseCard.CardType.Item_Facility);
 			// A card shows the required level only while the facility is below it; -1 hides the
 			// lock.
 			if (townFacility._level < item._level)
 			{
-				component3.setFacilityLevel(item._level);
+				itemCard.setFacilityLevel(item._level);
 			}
 			else
 			{
-				component3.setFacilityLevel(-1);
+				itemCard.setFacilityLevel(-1);
 			}
-			SceneDirector.BuildButtonMessage(gameObject, this, "SelectItem");
+			SceneDirector.BuildButtonMessage(card, this, "SelectItem");
 			// Only the first listed production becomes the default, since _selectedId is nonzero
 			// after it.
 			if (_selectedId == 0)
@@ -189,8 +189,8 @@ public class PopupFacility2 : PopupBase
 				_selectedId = item._index;
 			}
 		}
-		component2.Reposition();
-		component.ResetPosition();
+		grid.Reposition();
+		scrollView.ResetPosition();
 	}
 
 	public void UpdateInformation()
@@ -207,8 +207,8 @@ public class PopupFacility2 : PopupBase
 		DesignItem designItem = TableManager.Instance.GetDesignItem(production._productionItem);
 		DesignItemGrade designItemGrade = TableManager.Instance.GetDesignItemGrade(designItem._grade);
 		DesignItemType designItemType = TableManager.Instance.GetDesignItemType(designItem._type, designItem._detailType);
-		UILabel component = _infoOn.FindChild("Name").FindChild("Label").GetComponent<UILabel>();
-		component.text = $"{TableManager.String(designItem._name)}";
+		UILabel label = _infoOn.FindChild("Name").FindChild("Label").GetComponent<UILabel>();
+		label.text = $"{TableManager.String(designItem._name)}";
 		GameObject original = ResManager.GetObject("Prefab/Object/", "Prefab_ItemCard");
 		Transform parent = _infoOn.FindChild("ItemInfo").FindChild("ItemCard");
 		// The preview card is recreated on each refresh, so the previous one is destroyed to keep
@@ -217,78 +217,78 @@ public class PopupFacility2 : PopupBase
 		{
 			UnityEngine.Object.Destroy(_selectedCard);
 		}
-		GameObject gameObject = NGUITools.AddChild(parent.gameObject, original);
-		_selectedCard = gameObject;
-		gameObject.name = $"{_selectedId}";
-		ItemCard component2 = gameObject.GetComponent<ItemCard>();
+		GameObject previewCard = NGUITools.AddChild(parent.gameObject, original);
+		_selectedCard = previewCard;
+		previewCard.name = $"{_selectedId}";
+		ItemCard previewItemCard = previewCard.GetComponent<ItemCard>();
 		Item data = new Item
 		{
 			_designId = production._productionItem,
 			_count = production._productionItemValue,
 			_isCondition = true
 		};
-		component2.setCard(data, BaseCard.CardType.Item_Normal);
-		component = _infoOn.FindChild("ItemInfo").FindChild("Type").GetComponent<UILabel>();
-		component.text = $"{TableManager.String(designItemGrade._name)}";
-		component = _infoOn.FindChild("ItemInfo").FindChild("Info1").GetComponent<UILabel>();
-		component.text = $"{TableManager.String(designItemType._mainLanguageId)}";
-		component = _infoOn.FindChild("ItemInfo").FindChild("Info2").GetComponent<UILabel>();
-		component.text = $"{TableManager.String(designItemType._subLanguageId)}";
-		component = _infoOn.FindChild("ItemInfo").FindChild("Info3").GetComponent<UILabel>();
-		component.text = string.Format(TableManager.String(52605), Global.Instance.GetInventory().GetItemCount(production._productionItem));
-		GameObject gameObject2 = _infoOn.FindChild("ItemInfo").FindChild("SellInfo").gameObject;
-		GameObject gameObject3 = _infoOn.FindChild("ItemInfo").FindChild("ActionInfo").gameObject;
+		previewItemCard.setCard(data, BaseCard.CardType.Item_Normal);
+		label = _infoOn.FindChild("ItemInfo").FindChild("Type").GetComponent<UILabel>();
+		label.text = $"{TableManager.String(designItemGrade._name)}";
+		label = _infoOn.FindChild("ItemInfo").FindChild("Info1").GetComponent<UILabel>();
+		label.text = $"{TableManager.String(designItemType._mainLanguageId)}";
+		label = _infoOn.FindChild("ItemInfo").FindChild("Info2").GetComponent<UILabel>();
+		label.text = $"{TableManager.String(designItemType._subLanguageId)}";
+		label = _infoOn.FindChild("ItemInfo").FindChild("Info3").GetComponent<UILabel>();
+		label.text = string.Format(TableManager.String(52605), Global.Instance.GetInventory().GetItemCount(production._productionItem));
+		GameObject sellInfo = _infoOn.FindChild("ItemInfo").FindChild("SellInfo").gameObject;
+		GameObject actionInfo = _infoOn.FindChild("ItemInfo").FindChild("ActionInfo").gameObject;
 		if (designItem._salePrice == 0)
 		{
-			gameObject2.SetActive(true);
+			sellInfo.SetActive(true);
 		}
 		else
 		{
-			gameObject2.SetActive(false);
+			sellInfo.SetActive(false);
 		}
-		component = gameObject3.GetComponent<UILabel>();
+		label = actionInfo.GetComponent<UILabel>();
 		if (designItem._banAuction == 0)
 		{
-			gameObject3.SetActive(false);
+			actionInfo.SetActive(false);
 		}
 		else
 		{
-			gameObject3.SetActive(true);
+			actionInfo.SetActive(true);
 			if (designItem._banAuction == 1)
 			{
-				component.text = TableManager.String(52555);
+				label.text = TableManager.String(52555);
 			}
 			else if (designItem._banAuction == 2)
 			{
-				component.text = TableManager.String(52607);
+				label.text = TableManager.String(52607);
 			}
 			else if (designItem._banAuction == 3)
 			{
-				component.text = TableManager.String(52608);
+				label.text = TableManager.String(52608);
 			}
 		}
-		Transform transform = _infoOn.FindChild("Condition");
+		Transform condition = _infoOn.FindChild("Condition");
 		if (production._needIndustry > 0)
 		{
-			transform.gameObject.SetActive(true);
-			component = transform.FindChild("Label").GetComponent<UILabel>();
+			condition.gameObject.SetActive(true);
+			label = condition.FindChild("Label").GetComponent<UILabel>();
 			Industry industry = Global.Instance.GetInventory().GetIndustry(production._needIndustry);
 			DesignIndustry designIndustry = TableManager.Instance.getIndustry(production._needIndustry);
 			if (industry != null && industry._isEnable)
 			{
-				component.text = TableManager.String(designIndustry._name);
+				label.text = TableManager.String(designIndustry._name);
 				_checkIndustry = false;
 			}
 			else
 			{
-				component.text = $"[ff0000]{TableManager.String(designIndustry._name)}[-]";
+				label.text = $"[ff0000]{TableManager.String(designIndustry._name)}[-]";
 				_checkIndustry = true;
 			}
 		}
 		else
 		{
 			_checkIndustry = false;
-			transform.gameObject.SetActive(false);
+			condition.gameObject.SetActive(false);
 		}
 		_checkConsumeScript.init(production, this);
 		_infoOn.gameObject.SetActive(true);
@@ -320,8 +320,8 @@ public class PopupFacility2 : PopupBase
 	public void SelectItem(UIButton btn)
 	{
 		// Button names are production indexes set in initProduction.
-		int num = int.Parse(btn.gameObject.name);
-		if (num != _selectedId)
+		int productionIndex = int.Parse(btn.gameObject.name);
+		if (productionIndex != _selectedId)
 		{
 			if (0 < _selectedId && _cardList.ContainsKey(_selectedId))
 			{
@@ -329,7 +329,7 @@ public class PopupFacility2 : PopupBase
 				_cardList.TryGetValue(_selectedId, out itemCard);
 				itemCard.Select(false);
 			}
-			_selectedId = num;
+			_selectedId = productionIndex;
 			UpdateInformation();
 			InitSlider();
 		}
@@ -401,31 +401,31 @@ public class PopupFacility2 : PopupBase
 		else if (btn.gameObject.name.Equals("Plus"))
 		{
 			DesignProduction production2 = TableManager.Instance.GetProduction(_selectedId);
-			int num = _craftCountValue;
-			num++;
+			int count = _craftCountValue;
+			count++;
 			// Clamp to 1..MAX_CRAFT_COUNT.
-			num = Math.Min(MAX_CRAFT_COUNT, num);
-			num = Math.Max(1, num);
-			_craftCountLb.text = string.Format(_craftCountFormat, num);
-			_craftCountValue = num;
+			count = Math.Min(MAX_CRAFT_COUNT, count);
+			count = Math.Max(1, count);
+			_craftCountLb.text = string.Format(_craftCountFormat, count);
+			_craftCountValue = count;
 			// The listener is removed while setting the value so OnSliderChange does not run and
 			// recompute the count; e.g. count 5 gives value 0.2.
 			_craftCountSlider.onChange.Clear();
-			_craftCountSlider.value = (float)num / MAX_CRAFT_COUNT;
+			_craftCountSlider.value = (float)count / MAX_CRAFT_COUNT;
 			_craftCountSlider.onChange.Add(_buttonEvent);
 			CheckConsume.refreshMultipleConsume(_craftCountValue);
 		}
 		else if (btn.gameObject.name.Equals("Minus"))
 		{
 			DesignProduction production3 = TableManager.Instance.GetProduction(_selectedId);
-			int num2 = _craftCountValue;
-			num2--;
-			num2 = Math.Min(MAX_CRAFT_COUNT, num2);
-			num2 = Math.Max(1, num2);
-			_craftCountLb.text = string.Format(_craftCountFormat, num2);
-			_craftCountValue = num2;
+			int count = _craftCountValue;
+			count--;
+			count = Math.Min(MAX_CRAFT_COUNT, count);
+			count = Math.Max(1, count);
+			_craftCountLb.text = string.Format(_craftCountFormat, count);
+			_craftCountValue = count;
 			_craftCountSlider.onChange.Clear();
-			_craftCountSlider.value = (float)num2 / MAX_CRAFT_COUNT;
+			_craftCountSlider.value = (float)count / MAX_CRAFT_COUNT;
 			_craftCountSlider.onChange.Add(_buttonEvent);
 			CheckConsume.refreshMultipleConsume(_craftCountValue);
 		}
@@ -453,18 +453,18 @@ public class PopupFacility2 : PopupBase
 
 	private void InitSlider()
 	{
-		Transform transform = base.transform.FindChild("Infomation").FindChild("On").FindChild("CountSlider");
+		Transform countSlider = base.transform.FindChild("Infomation").FindChild("On").FindChild("CountSlider");
 		DesignFacility facility = TableManager.Instance.GetFacility(_facilityId);
 		// Only Alien facilities show the count slider; for others the count stays at its last value.
 		if (facility._type != (int)DesignFacility.TownFacilityType.Alien)
 		{
-			transform.gameObject.SetActive(false);
+			countSlider.gameObject.SetActive(false);
 			return;
 		}
 		DesignProduction designProduction = TableManager.Instance.GetProduction(_selectedId);
-		_craftCountLb = transform.FindChild("Label").GetComponent<UILabel>();
+		_craftCountLb = countSlider.FindChild("Label").GetComponent<UILabel>();
 		_craftCountFormat = TableManager.String(51268);
-		_craftCountSlider = transform.FindChild("Slider").GetComponent<UISlider>();
+		_craftCountSlider = countSlider.FindChild("Slider").GetComponent<UISlider>();
 		_buttonEvent = new EventDelegate();
 		_buttonEvent.Set(this, "OnSliderChange");
 		// Passes the slider itself as OnSliderChange's argument.
@@ -481,22 +481,22 @@ public class PopupFacility2 : PopupBase
 	private void OnSliderChange(UISlider slider)
 	{
 		_craftCountSlider.onChange.Clear();
-		int num = 1;
+		int count = 1;
 		DesignProduction designProduction = TableManager.Instance.GetProduction(_selectedId);
 		// Slider value maps to MAX_CRAFT_COUNT steps and truncates; e.g. 0.5 gives 12, and 0
 		// becomes 1 after the clamp.
-		num = (int)(MAX_CRAFT_COUNT * slider.value);
-		num = Math.Min(MAX_CRAFT_COUNT, num);
-		num = Math.Max(1, num);
-		if (num > 0)
+		count = (int)(MAX_CRAFT_COUNT * slider.value);
+		count = Math.Min(MAX_CRAFT_COUNT, count);
+		count = Math.Max(1, count);
+		if (count > 0)
 		{
 			// Snaps the slider to the step of the chosen count with the listener off, so the
 			// change does not loop back.
-			slider.value = (float)num / MAX_CRAFT_COUNT;
+			slider.value = (float)count / MAX_CRAFT_COUNT;
 		}
 		_craftCountSlider.onChange.Add(_buttonEvent);
-		_craftCountLb.text = string.Format(_craftCountFormat, num);
-		_craftCountValue = num;
+		_craftCountLb.text = string.Format(_craftCountFormat, count);
+		_craftCountValue = count;
 		CheckConsume.refreshMultipleConsume(_craftCountValue);
 	}
 }
