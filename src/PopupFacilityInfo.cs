@@ -39,29 +39,29 @@ public class PopupFacilityInfo : PopupBase
 		{
 			base.transform.FindChild("Demolish").gameObject.SetActive(false);
 		}
-		Transform transform = base.transform.FindChild("Iconposition");
+		Transform iconPosition = base.transform.FindChild("Iconposition");
 		GameObject original = ResManager.GetObject("Prefab/Object/", "Prefab_FacilityCard");
-		GameObject gameObject = NGUITools.AddChild(transform.gameObject, original);
-		gameObject.name = "icon";
-		UISprite component = gameObject.transform.FindChild("Icon").GetComponent<UISprite>();
-		component.atlas = ResManager.GetAtlas(facility._folder, facility._atlas);
-		component.spriteName = facility._image;
+		GameObject iconCard = NGUITools.AddChild(iconPosition.gameObject, original);
+		iconCard.name = "icon";
+		UISprite iconSprite = iconCard.transform.FindChild("Icon").GetComponent<UISprite>();
+		iconSprite.atlas = ResManager.GetAtlas(facility._folder, facility._atlas);
+		iconSprite.spriteName = facility._image;
 		// Must run after the icon card named "icon" is added, since it writes that card's Name
 		// label.
 		OnFacilityInfoLevelUp();
-		UILabel component2 = base.transform.FindChild("Description").GetComponent<UILabel>();
-		component2.text = TableManager.String(facility._description);
-		UIGrid component3 = base.transform.FindChild("FacilityVisitor").FindChild("Grid").GetComponent<UIGrid>();
+		UILabel label = base.transform.FindChild("Description").GetComponent<UILabel>();
+		label.text = TableManager.String(facility._description);
+		UIGrid visitorGrid = base.transform.FindChild("FacilityVisitor").FindChild("Grid").GetComponent<UIGrid>();
 		GameObject original2 = ResManager.GetObject("Prefab/Object/", "Prefab_FacilityVisitor");
 		List<DesignAdventurer> adventurerEachFacility = TableManager.Instance.GetAdventurerEachFacility(_facilityId);
 		foreach (DesignAdventurer item in adventurerEachFacility)
 		{
-			GameObject gameObject2 = NGUITools.AddChild(component3.gameObject, original2);
-			component2 = gameObject2.transform.FindChild("Label").GetComponent<UILabel>();
+			GameObject visitor = NGUITools.AddChild(visitorGrid.gameObject, original2);
+			label = visitor.transform.FindChild("Label").GetComponent<UILabel>();
 			// The prefab label text is itself the format, filled with the visitor's name.
-			component2.text = string.Format(component2.text, TableManager.String(item._name));
+			label.text = string.Format(label.text, TableManager.String(item._name));
 		}
-		component3.enabled = true;
+		visitorGrid.enabled = true;
 	}
 
 	public void OnFacilityInfoLevelUp()
@@ -71,30 +71,30 @@ public class PopupFacilityInfo : PopupBase
 		DesignFacility facility = TableManager.Instance.GetFacility(_facilityId);
 		Town townFacility = Global.Instance.GetInventory().GetTownFacility(_slot, _facilityId);
 		DesignFacilityLevel facilityLevel = TableManager.Instance.GetFacilityLevel(townFacility._facilityId, townFacility._level);
-		FacilityReportTownPramOutPutData value = null;
-		int value2 = 0;
-		// If the facility has no report entry, value stays null and demand and current profit
+		FacilityReportTownPramOutPutData report = null;
+		int baseSupply = 0;
+		// If the facility has no report entry, report stays null and demand and current profit
 		// fall back to zero further down.
-		PopupTownStatInfo._town._facility.TryGetValue(townFacility._facilityId, out value);
-		PopupTownStatInfo._town._facilityBaseSupply.TryGetValue(townFacility._facilityId, out value2);
-		Transform transform = base.transform.FindChild("Iconposition");
-		Transform transform2 = transform.FindChild("icon");
-		UILabel component = transform2.transform.FindChild("Name").GetComponent<UILabel>();
-		component.text = $"{string.Format(TableManager.String(66301), townFacility._level)} {TableManager.String(facility._name)}";
-		component = base.transform.FindChild("Provide").GetComponent<UILabel>();
+		PopupTownStatInfo._town._facility.TryGetValue(townFacility._facilityId, out report);
+		PopupTownStatInfo._town._facilityBaseSupply.TryGetValue(townFacility._facilityId, out baseSupply);
+		Transform iconPosition = base.transform.FindChild("Iconposition");
+		Transform iconCard = iconPosition.FindChild("icon");
+		UILabel label = iconCard.transform.FindChild("Name").GetComponent<UILabel>();
+		label.text = $"{string.Format(TableManager.String(66301), townFacility._level)} {TableManager.String(facility._name)}";
+		label = base.transform.FindChild("Provide").GetComponent<UILabel>();
 		if (string.IsNullOrEmpty(_provideFormat))
 		{
-			_provideFormat = component.text;
+			_provideFormat = label.text;
 		}
-		component.text = string.Format(_provideFormat, facilityLevel._supply[0]);
-		double num = facility._getMoney;
+		label.text = string.Format(_provideFormat, facilityLevel._supply[0]);
+		double profit = facility._getMoney;
 		// Money is scaled down by the REPORT_GOLDBALANCE setting; e.g. 500 with a setting of 100
 		// gives 5.
-		num /= (double)int.Parse(TableManager.Instance.GetGameConfig("REPORT_GOLDBALANCE"));
-		// num2 keeps the base before industry and skill bonuses, so the labels show base and bonus
-		// separately.
-		double num2 = num;
-		num = Global.Instance.GetInventory().CalcIndustryValueNoRound(num2, DesignIndustry.FunctionType.TownFacility, _facilityId);
+		profit /= (double)int.Parse(TableManager.Instance.GetGameConfig("REPORT_GOLDBALANCE"));
+		// baseValue keeps the base before industry and skill bonuses, so the labels show base and
+		// bonus separately.
+		double baseValue = profit;
+		profit = Global.Instance.GetInventory().CalcIndustryValueNoRound(baseValue, DesignIndustry.FunctionType.TownFacility, _facilityId);
 		List<DesignSkillFunction> list = new List<DesignSkillFunction>();
 		foreach (BaseObject item in PopupTownStatInfo._town._character)
 		{
@@ -104,109 +104,109 @@ public class PopupFacilityInfo : PopupBase
 			{
 				// Each skill adds base times (value - 1); skills not from items also scale by
 				// transport over 100, e.g. base 5, value 1.2, transport 50 adds 0.5.
-				num += num2 * (item2.getValue() - 1.0) * character.getTransport() / 100.0;
+				profit += baseValue * (item2.getValue() - 1.0) * character.getTransport() / 100.0;
 			}
 			list = Character.GetSkillByItem(character, DesignSkill.eSkill.deploy_facility_profit, 0);
 			foreach (DesignSkillFunction item3 in list)
 			{
-				num += num2 * (item3.getValue() - 1.0);
+				profit += baseValue * (item3.getValue() - 1.0);
 			}
 			list = Character.GetSkillExceptItem(character, DesignSkill.eSkill.deploy_facility_profit_condition, facility._index);
 			foreach (DesignSkillFunction item4 in list)
 			{
 				// Condition skills scale by transport over 20 instead of 100, five times stronger
 				// at equal transport.
-				num += num2 * (item4.getValue() - 1.0) * character.getTransport() / 20.0;
+				profit += baseValue * (item4.getValue() - 1.0) * character.getTransport() / 20.0;
 			}
 			list = Character.GetSkillByItem(character, DesignSkill.eSkill.deploy_facility_profit_condition, facility._index);
 			foreach (DesignSkillFunction item5 in list)
 			{
-				num += num2 * (item5.getValue() - 1.0);
+				profit += baseValue * (item5.getValue() - 1.0);
 			}
 		}
-		component = base.transform.FindChild("Profit").GetComponent<UILabel>();
+		label = base.transform.FindChild("Profit").GetComponent<UILabel>();
 		if (string.IsNullOrEmpty(_profitFormat))
 		{
-			_profitFormat = component.text;
+			_profitFormat = label.text;
 		}
 		// Second argument is only the bonus over the base, not the total.
-		component.text = string.Format(_profitFormat, num2, num - num2);
-		double num3 = value2;
-		// num2 is reused as the supply base from the stat report.
-		num2 = num3;
+		label.text = string.Format(_profitFormat, baseValue, profit - baseValue);
+		double demandSum = baseSupply;
+		// baseValue is reused as the supply base from the stat report.
+		baseValue = demandSum;
 		foreach (BaseObject item6 in PopupTownStatInfo._town._character)
 		{
 			Character character2 = item6 as Character;
 			list = Character.GetSkillExceptItem(character2, DesignSkill.eSkill.deploy_facility, 0);
 			foreach (DesignSkillFunction item7 in list)
 			{
-				num3 += num2 * (item7.getValue() - 1.0) * character2.getProduce() / 100.0;
+				demandSum += baseValue * (item7.getValue() - 1.0) * character2.getProduce() / 100.0;
 			}
 			list = Character.GetSkillByItem(character2, DesignSkill.eSkill.deploy_facility, 0);
 			foreach (DesignSkillFunction item8 in list)
 			{
-				num3 += num2 * (item8.getValue() - 1.0);
+				demandSum += baseValue * (item8.getValue() - 1.0);
 			}
 			list = Character.GetSkillExceptItem(character2, DesignSkill.eSkill.deploy_facility_condition, facility._index);
 			foreach (DesignSkillFunction item9 in list)
 			{
 				// Unlike profit, condition supply bonuses are truncated to whole numbers each.
-				num3 += (int)System.Math.Truncate(num2 * (item9.getValue() - 1.0) * character2.getProduce() / 20.0);
+				demandSum += (int)System.Math.Truncate(baseValue * (item9.getValue() - 1.0) * character2.getProduce() / 20.0);
 			}
 			list = Character.GetSkillByItem(character2, DesignSkill.eSkill.deploy_facility_condition, facility._index);
 			foreach (DesignSkillFunction item10 in list)
 			{
-				num3 += (int)System.Math.Truncate(num2 * (item10.getValue() - 1.0));
+				demandSum += (int)System.Math.Truncate(baseValue * (item10.getValue() - 1.0));
 			}
 		}
-		component = base.transform.FindChild("DemendSum").GetComponent<UILabel>();
+		label = base.transform.FindChild("DemendSum").GetComponent<UILabel>();
 		if (string.IsNullOrEmpty(_demandSumFormat))
 		{
-			_demandSumFormat = component.text;
+			_demandSumFormat = label.text;
 		}
-		component.text = string.Format(_demandSumFormat, num2, num3 - num2);
-		component = base.transform.FindChild("Demend").GetComponent<UILabel>();
+		label.text = string.Format(_demandSumFormat, baseValue, demandSum - baseValue);
+		label = base.transform.FindChild("Demend").GetComponent<UILabel>();
 		if (string.IsNullOrEmpty(_demandFormat))
 		{
-			_demandFormat = component.text;
+			_demandFormat = label.text;
 		}
-		component.text = string.Format(_demandFormat, (value != null) ? value._demand : 0);
+		label.text = string.Format(_demandFormat, (report != null) ? report._demand : 0);
 		// Current profit uses the report value and the report entry's own index for the industry
 		// bonus, with the same skill rules as base profit.
-		double num4 = (value != null) ? value._profit : 0;
-		num4 /= (double)int.Parse(TableManager.Instance.GetGameConfig("REPORT_GOLDBALANCE"));
-		num2 = num4;
-		num4 = Global.Instance.GetInventory().CalcIndustryValueNoRound(num2, DesignIndustry.FunctionType.TownFacility, (value != null) ? value._index : _facilityId);
+		double nowProfit = (report != null) ? report._profit : 0;
+		nowProfit /= (double)int.Parse(TableManager.Instance.GetGameConfig("REPORT_GOLDBALANCE"));
+		baseValue = nowProfit;
+		nowProfit = Global.Instance.GetInventory().CalcIndustryValueNoRound(baseValue, DesignIndustry.FunctionType.TownFacility, (report != null) ? report._index : _facilityId);
 		foreach (BaseObject item11 in PopupTownStatInfo._town._character)
 		{
 			Character character3 = item11 as Character;
 			list = Character.GetSkillExceptItem(character3, DesignSkill.eSkill.deploy_facility_profit, 0);
 			foreach (DesignSkillFunction item12 in list)
 			{
-				num4 += num2 * (item12.getValue() - 1.0) * character3.getTransport() / 100.0;
+				nowProfit += baseValue * (item12.getValue() - 1.0) * character3.getTransport() / 100.0;
 			}
 			list = Character.GetSkillByItem(character3, DesignSkill.eSkill.deploy_facility_profit, 0);
 			foreach (DesignSkillFunction item13 in list)
 			{
-				num4 += num2 * (item13.getValue() - 1.0);
+				nowProfit += baseValue * (item13.getValue() - 1.0);
 			}
 			list = Character.GetSkillExceptItem(character3, DesignSkill.eSkill.deploy_facility_profit_condition, facility._index);
 			foreach (DesignSkillFunction item14 in list)
 			{
-				num4 += num2 * (item14.getValue() - 1.0) * character3.getTransport() / 20.0;
+				nowProfit += baseValue * (item14.getValue() - 1.0) * character3.getTransport() / 20.0;
 			}
 			list = Character.GetSkillByItem(character3, DesignSkill.eSkill.deploy_facility_profit_condition, facility._index);
 			foreach (DesignSkillFunction item15 in list)
 			{
-				num4 += num2 * (item15.getValue() - 1.0);
+				nowProfit += baseValue * (item15.getValue() - 1.0);
 			}
 		}
-		component = base.transform.FindChild("NowProfit").GetComponent<UILabel>();
+		label = base.transform.FindChild("NowProfit").GetComponent<UILabel>();
 		if (string.IsNullOrEmpty(_nowProfitFormat))
 		{
-			_nowProfitFormat = component.text;
+			_nowProfitFormat = label.text;
 		}
-		component.text = string.Format(_nowProfitFormat, num2, num4 - num2);
+		label.text = string.Format(_nowProfitFormat, baseValue, nowProfit - baseValue);
 	}
 
 	public override void Message(UIButton btn)
