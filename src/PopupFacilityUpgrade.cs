@@ -64,35 +64,35 @@ public class PopupFacilityUpgrade : PopupBase
 			typeTransform = base.transform.FindChild("Production");
 		}
 		typeTransform.gameObject.SetActive(true);
-		GameObject @object = ResManager.GetObject("Prefab/Object/", "Prefab_FacilityCard");
-		Transform transform = typeTransform.FindChild("IconPosition1");
-		Transform transform2 = transform.FindChild("icon");
+		GameObject facilityCardPrefab = ResManager.GetObject("Prefab/Object/", "Prefab_FacilityCard");
+		Transform iconPosition = typeTransform.FindChild("IconPosition1");
+		Transform iconCard = iconPosition.FindChild("icon");
 		// An existing icon card is reused, so calling this again does not stack duplicate cards
 		// under the position.
-		if (null == transform2)
+		if (null == iconCard)
 		{
-			transform2 = NGUITools.AddChild(transform.gameObject, @object).transform;
+			iconCard = NGUITools.AddChild(iconPosition.gameObject, facilityCardPrefab).transform;
 		}
-		transform2.name = "icon";
-		UISprite component = transform2.transform.FindChild("Icon").GetComponent<UISprite>();
-		component.atlas = ResManager.GetAtlas(facility._folder, facility._atlas);
-		component.spriteName = facility._image;
-		UILabel component2 = transform2.transform.FindChild("Name").GetComponent<UILabel>();
-		component2.text = $"{string.Format(TableManager.String(66301), townFacility._level)} {TableManager.String(facility._name)}";
-		transform = typeTransform.FindChild("IconPosition2");
-		transform2 = transform.FindChild("icon");
-		if (null == transform2)
+		iconCard.name = "icon";
+		UISprite iconSprite = iconCard.transform.FindChild("Icon").GetComponent<UISprite>();
+		iconSprite.atlas = ResManager.GetAtlas(facility._folder, facility._atlas);
+		iconSprite.spriteName = facility._image;
+		UILabel label = iconCard.transform.FindChild("Name").GetComponent<UILabel>();
+		label.text = $"{string.Format(TableManager.String(66301), townFacility._level)} {TableManager.String(facility._name)}";
+		iconPosition = typeTransform.FindChild("IconPosition2");
+		iconCard = iconPosition.FindChild("icon");
+		if (null == iconCard)
 		{
-			transform2 = NGUITools.AddChild(transform.gameObject, @object).transform;
+			iconCard = NGUITools.AddChild(iconPosition.gameObject, facilityCardPrefab).transform;
 		}
-		transform2.name = "icon";
-		component = transform2.transform.FindChild("Icon").GetComponent<UISprite>();
-		component.atlas = ResManager.GetAtlas(facility._folder, facility._atlas);
-		component.spriteName = facility._image;
-		component2 = transform2.transform.FindChild("Name").GetComponent<UILabel>();
+		iconCard.name = "icon";
+		iconSprite = iconCard.transform.FindChild("Icon").GetComponent<UISprite>();
+		iconSprite.atlas = ResManager.GetAtlas(facility._folder, facility._atlas);
+		iconSprite.spriteName = facility._image;
+		label = iconCard.transform.FindChild("Name").GetComponent<UILabel>();
 		// The second card shows the level the facility would reach, which is the current level
 		// plus one.
-		component2.text = $"{string.Format(TableManager.String(66301), townFacility._level + 1)} {TableManager.String(facility._name)}";
+		label.text = $"{string.Format(TableManager.String(66301), townFacility._level + 1)} {TableManager.String(facility._name)}";
 		// This next-level row is both the source of the supply gain and the cost handed to the
 		// consume checker.
 		DesignFacilityLevel facilityLevel = TableManager.Instance.GetFacilityLevel(townFacility._facilityId, (short)(townFacility._level + 1));
@@ -105,37 +105,37 @@ public class PopupFacilityUpgrade : PopupBase
 		if (facility._type == 1)
 		{
 			DesignFacilityLevel facilityLevel2 = TableManager.Instance.GetFacilityLevel(townFacility._facilityId, townFacility._level);
-			int num = facilityReportTownPramOutPutData._supply;
-			int num2 = facilityReportTownPramOutPutData._demand;
-			component2 = typeTransform.FindChild("UpgradeBenefit").FindChild("Now").GetComponent<UILabel>();
+			int supply = facilityReportTownPramOutPutData._supply;
+			int demand = facilityReportTownPramOutPutData._demand;
+			label = typeTransform.FindChild("UpgradeBenefit").FindChild("Now").GetComponent<UILabel>();
 			// The text id depends on whether supply falls short of demand. Demand is passed first
 			// and supply second.
-			component2.text = string.Format(TableManager.String((num < num2) ? 66109 : 66108), num2, num);
+			label.text = string.Format(TableManager.String((supply < demand) ? 66109 : 66108), demand, supply);
 			// Only the first supply entry counts toward the gain. For example, current supply 40
 			// with table supply 10 now and 15 next shows 45.
-			num = facilityReportTownPramOutPutData._supply + (facilityLevel._supply[0] - facilityLevel2._supply[0]);
-			num2 = facilityReportTownPramOutPutData._demand;
-			component2 = typeTransform.FindChild("UpgradeBenefit").FindChild("Then").GetComponent<UILabel>();
-			component2.text = string.Format(TableManager.String((num < num2) ? 66109 : 66108), num2, num);
+			supply = facilityReportTownPramOutPutData._supply + (facilityLevel._supply[0] - facilityLevel2._supply[0]);
+			demand = facilityReportTownPramOutPutData._demand;
+			label = typeTransform.FindChild("UpgradeBenefit").FindChild("Then").GetComponent<UILabel>();
+			label.text = string.Format(TableManager.String((supply < demand) ? 66109 : 66108), demand, supply);
 		}
 		else if ((facility._type == 3 || facility._type == (int)DesignFacility.TownFacilityType.Alien) && 0 < facility._productionType)
 		{
-			Transform transform3 = typeTransform.FindChild("UpgradeBenefit").FindChild("Pub");
-			Transform transform4 = typeTransform.FindChild("UpgradeBenefit").FindChild("ProductionFacilify");
-			GameObject object2 = ResManager.GetObject("Prefab/Object/", "Prefab_ItemCard");
-			UIGrid component3 = transform4.FindChild("ItemPosition").GetComponent<UIGrid>();
+			Transform pub = typeTransform.FindChild("UpgradeBenefit").FindChild("Pub");
+			Transform productionFacility = typeTransform.FindChild("UpgradeBenefit").FindChild("ProductionFacilify");
+			GameObject itemCardPrefab = ResManager.GetObject("Prefab/Object/", "Prefab_ItemCard");
+			UIGrid itemGrid = productionFacility.FindChild("ItemPosition").GetComponent<UIGrid>();
 			// These are the outputs of the next level, not the current one.
 			List<DesignProduction> production = TableManager.Instance.GetProduction(facility._productionType, townFacility._level + 1);
 			// Old item cards are cleared so a refresh never mixes outputs from two levels.
-			NGUITools.DestroyChildren(component3.transform);
+			NGUITools.DestroyChildren(itemGrid.transform);
 			using (List<DesignProduction>.Enumerator enumerator = production.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
 					DesignProduction current = enumerator.Current;
-					Transform transform5 = NGUITools.AddChild(component3.gameObject, object2).transform;
-					transform5.name = $"{current._productionItem}";
-					ItemCard component4 = transform5.GetComponent<ItemCard>();
+					Transform card = NGUITools.AddChild(itemGrid.gameObject, itemCardPrefab).transform;
+					card.name = $"{current._productionItem}";
+					ItemCard itemCard = card.GetComponent<ItemCard>();
 					Item item = new Item();
 					item._designId = current._productionItem;
 					item._count = 1L;
@@ -145,24 +145,24 @@ public class PopupFacilityUpgrade : PopupBase
 					if (null == this._toolTipScript)
 					{
 						this._toolTipScript = base.gameObject.AddComponent<ItemCardToolTip>();
-						UIPanel component5 = base.gameObject.GetComponent<UIPanel>();
-						this._toolTipScript._panelDepth += component5.depth;
+						UIPanel panel = base.gameObject.GetComponent<UIPanel>();
+						this._toolTipScript._panelDepth += panel.depth;
 					}
-					component4.setCard(item, BaseCard.CardType.Item_Normal, false, this._toolTipScript);
+					itemCard.setCard(item, BaseCard.CardType.Item_Normal, false, this._toolTipScript);
 				}
 			}
-			component3.Reposition();
-			transform3.gameObject.SetActive(false);
-			transform4.gameObject.SetActive(true);
+			itemGrid.Reposition();
+			pub.gameObject.SetActive(false);
+			productionFacility.gameObject.SetActive(true);
 		}
 		else
 		{
-			Transform transform6 = typeTransform.FindChild("UpgradeBenefit").FindChild("Pub");
-			Transform transform7 = typeTransform.FindChild("UpgradeBenefit").FindChild("ProductionFacilify");
-			component2 = transform6.GetComponent<UILabel>();
-			component2.text = TableManager.String(66104);
-			transform7.gameObject.SetActive(false);
-			transform6.gameObject.SetActive(true);
+			Transform pub = typeTransform.FindChild("UpgradeBenefit").FindChild("Pub");
+			Transform productionFacility = typeTransform.FindChild("UpgradeBenefit").FindChild("ProductionFacilify");
+			label = pub.GetComponent<UILabel>();
+			label.text = TableManager.String(66104);
+			productionFacility.gameObject.SetActive(false);
+			pub.gameObject.SetActive(true);
 		}
 		this._checkConsumeScript = typeTransform.Find("Resource").Find("CheckConsume").GetComponent<CheckConsumeFacilityUpgrade>();
 		this._checkConsumeScript.init(facilityLevel, this);
