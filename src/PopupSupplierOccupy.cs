@@ -26,21 +26,21 @@ public class PopupSupplierOccupy : PopupBase
 			InstanceMsg.Instance.AddMsg(102654, InstanceMsg.Position.Top, 1f);
 		}
 		DesignEssenceProduction designEssenceProduction = this._essence.GetDesignEssenceProduction();
-		GameObject @object = ResManager.GetObject("World/", "Prefab_AreaSupplier");
-		GameObject gameObject = NGUITools.AddChild(base.transform.FindChild("SupplierIcon").gameObject, @object);
-		designEssenceProduction.UpdateIcon(gameObject.transform.FindChild("Supplier"));
-		Transform transform = base.transform.FindChild("SupplierInfo");
-		transform.FindChild("LV").GetComponent<UILabel>().text = string.Format(TableManager.String(102113), designEssenceProduction._level);
-		transform.FindChild("Name").GetComponent<UILabel>().text = TableManager.String(designEssenceProduction._name);
-		transform.FindChild("Owner").GetComponent<UILabel>().text = ((0 < essence._owner._userId) ? string.Format(TableManager.String(102103), this._essence._owner._userName) : TableManager.String(8201));
+		GameObject supplierPrefab = ResManager.GetObject("World/", "Prefab_AreaSupplier");
+		GameObject supplierIcon = NGUITools.AddChild(base.transform.FindChild("SupplierIcon").gameObject, supplierPrefab);
+		designEssenceProduction.UpdateIcon(supplierIcon.transform.FindChild("Supplier"));
+		Transform supplierInfo = base.transform.FindChild("SupplierInfo");
+		supplierInfo.FindChild("LV").GetComponent<UILabel>().text = string.Format(TableManager.String(102113), designEssenceProduction._level);
+		supplierInfo.FindChild("Name").GetComponent<UILabel>().text = TableManager.String(designEssenceProduction._name);
+		supplierInfo.FindChild("Owner").GetComponent<UILabel>().text = ((0 < essence._owner._userId) ? string.Format(TableManager.String(102103), this._essence._owner._userName) : TableManager.String(8201));
 		this.UpdateInformation();
 		// Stock shown is what has been drawn so far: max minus remaining. For example, max 500
 		// with 200 left shows 300 and a ratio of 0.6.
-		long num = essence._maxEssence - essence._essence;
-		float num2 = (float)num / (float)essence._maxEssence;
-		transform.FindChild("EssenceSum").FindChild("Label").GetComponent<UILabel>().text = string.Format(TableManager.String(102105), num, num2);
-		transform.FindChild("Slider").GetComponent<UISlider>().value = num2;
-		transform.FindChild("SliderLabel").GetComponent<UILabel>().text = string.Format(TableManager.String(66108), num, essence._maxEssence);
+		long drawn = essence._maxEssence - essence._essence;
+		float drawnRatio = (float)drawn / (float)essence._maxEssence;
+		supplierInfo.FindChild("EssenceSum").FindChild("Label").GetComponent<UILabel>().text = string.Format(TableManager.String(102105), drawn, drawnRatio);
+		supplierInfo.FindChild("Slider").GetComponent<UISlider>().value = drawnRatio;
+		supplierInfo.FindChild("SliderLabel").GetComponent<UILabel>().text = string.Format(TableManager.String(66108), drawn, essence._maxEssence);
 		if (this._essence._owner._userId == 0)
 		{
 			// An unowned site has no stored defence, so its defence is filled in from the design
@@ -48,33 +48,33 @@ public class PopupSupplierOccupy : PopupBase
 			this._essence._owner._defSkill = designEssenceProduction._buffSkillList[0];
 			for (int i = 0; i < 5; i++)
 			{
-				int num3 = 0;
+				int monsterId = 0;
 				// Design lists shorter than five slots leave the remaining slots with id 0, which
 				// show as empty character cards.
 				if (i + 1 <= designEssenceProduction._defenseMonsterList.Count)
 				{
-					num3 = designEssenceProduction._defenseMonsterList[i];
+					monsterId = designEssenceProduction._defenseMonsterList[i];
 				}
 				this._essence._owner._defencer[i]._defSlot = 0L;
-				this._essence._owner._defencer[i]._isMon = ((0 < num3) ? true : false);
+				this._essence._owner._defencer[i]._isMon = ((0 < monsterId) ? true : false);
 				this._essence._owner._defencer[i]._isBlind = false;
-				this._essence._owner._defencer[i]._charId = num3;
+				this._essence._owner._defencer[i]._charId = monsterId;
 				this._essence._owner._defencer[i]._charGrade = 0;
 				this._essence._owner._defencer[i]._charLv = 0;
 				this._essence._owner._defencer[i]._charEnchantLv = 0;
 			}
 		}
-		Transform transform2 = base.transform.FindChild("CharacterInfo");
-		UIGrid component = transform2.FindChild("DungeonBuff").FindChild("SkillCardPosition").FindChild("Grid").GetComponent<UIGrid>();
+		Transform characterInfo = base.transform.FindChild("CharacterInfo");
+		UIGrid buffGrid = characterInfo.FindChild("DungeonBuff").FindChild("SkillCardPosition").FindChild("Grid").GetComponent<UIGrid>();
 		DesignSkill level1Skill = TableManager.Instance.GetLevel1Skill(this._essence._owner._defSkill);
 		if (level1Skill != null)
 		{
-			GameObject object2 = ResManager.GetObject("Prefab/Object/", "Prefab_SkillCard");
-			GameObject gameObject2 = NGUITools.AddChild(component.gameObject, object2);
-			SkillCard card = gameObject2.GetComponent<SkillCard>();
+			GameObject skillCardPrefab = ResManager.GetObject("Prefab/Object/", "Prefab_SkillCard");
+			GameObject buffCard = NGUITools.AddChild(buffGrid.gameObject, skillCardPrefab);
+			SkillCard card = buffCard.GetComponent<SkillCard>();
 			card.setCard(level1Skill, BaseCard.CardType.Skill_Normal, false, this._skillToolTip);
 		}
-		UIGrid component2 = transform2.FindChild("CharacterPosition").FindChild("Grid").GetComponent<UIGrid>();
+		UIGrid characterGrid = characterInfo.FindChild("CharacterPosition").FindChild("Grid").GetComponent<UIGrid>();
 		for (int j = 0; j < 5; j++)
 		{
 			EssenceDefencer essenceDefencer = this._essence._owner._defencer[j];
@@ -82,9 +82,9 @@ public class PopupSupplierOccupy : PopupBase
 			// drawn as a character card, and an id below 1 becomes an empty card.
 			if (essenceDefencer._charGrade == 0 && 0 < essenceDefencer._charId)
 			{
-				GameObject object4 = ResManager.GetObject("Prefab/Object/", "Prefab_MonsterCard");
-				GameObject gameObject3 = NGUITools.AddChild(component2.gameObject, object4);
-				MonsterCard component3 = gameObject3.GetComponent<MonsterCard>();
+				GameObject monsterCardPrefab = ResManager.GetObject("Prefab/Object/", "Prefab_MonsterCard");
+				GameObject monsterCardObject = NGUITools.AddChild(characterGrid.gameObject, monsterCardPrefab);
+				MonsterCard monsterCard = monsterCardObject.GetComponent<MonsterCard>();
 				Monster monster = new Monster();
 				monster._designId = essenceDefencer._charId;
 				monster._enchantLevel = essenceDefencer._charEnchantLv;
@@ -93,22 +93,22 @@ public class PopupSupplierOccupy : PopupBase
 				// They just show no data.
 				if (essenceDefencer._isBlind)
 				{
-					component3.setCard(null, BaseCard.CardType.Monster_Essence_Occupy_Selected, false, null);
-					component3.Hide(true);
+					monsterCard.setCard(null, BaseCard.CardType.Monster_Essence_Occupy_Selected, false, null);
+					monsterCard.Hide(true);
 				}
 				else
 				{
-					component3.setCard(monster, BaseCard.CardType.Monster_Essence_Occupy_Selected, false, null);
+					monsterCard.setCard(monster, BaseCard.CardType.Monster_Essence_Occupy_Selected, false, null);
 				}
 			}
 			else
 			{
-				GameObject object3 = ResManager.GetObject("Prefab/Object/", "Prefab_CharacterCard");
-				GameObject gameObject4 = NGUITools.AddChild(component2.gameObject, object3);
-				CharacterCard component4 = gameObject4.GetComponent<CharacterCard>();
+				GameObject characterCardPrefab = ResManager.GetObject("Prefab/Object/", "Prefab_CharacterCard");
+				GameObject characterCardObject = NGUITools.AddChild(characterGrid.gameObject, characterCardPrefab);
+				CharacterCard characterCard = characterCardObject.GetComponent<CharacterCard>();
 				if (1 > essenceDefencer._charId)
 				{
-					component4.setCard(null, BaseCard.CardType.Character_Normal, false, null);
+					characterCard.setCard(null, BaseCard.CardType.Character_Normal, false, null);
 				}
 				else
 				{
@@ -126,33 +126,33 @@ public class PopupSupplierOccupy : PopupBase
 					character._isCondition = true;
 					if (essenceDefencer._isBlind)
 					{
-						component4.setCard(null, BaseCard.CardType.Character_Essence_Occupy_Selected, false, null);
-						component4.Hide(true);
+						characterCard.setCard(null, BaseCard.CardType.Character_Essence_Occupy_Selected, false, null);
+						characterCard.Hide(true);
 					}
 					else
 					{
-						component4.setCard(character, BaseCard.CardType.Character_Essence_Occupy_Selected, false, null);
+						characterCard.setCard(character, BaseCard.CardType.Character_Essence_Occupy_Selected, false, null);
 					}
 				}
 			}
 		}
 		// All five cards are added before Reposition so the grid lays them out in one pass.
-		component2.Reposition();
-		Transform transform3 = base.transform.FindChild("EssenceInfo");
-		UISprite component5 = transform3.FindChild("Icon").GetComponent<UISprite>();
-		component5.atlas = this._essence.GetEssenceAtlas();
-		component5.spriteName = this._essence.GetEssenceSpriteName();
-		transform3.FindChild("KeepResource").FindChild("Label").GetComponent<UILabel>().text = string.Format("{0:N0}", essence._owner._manager._getEssence);
+		characterGrid.Reposition();
+		Transform essenceInfo = base.transform.FindChild("EssenceInfo");
+		UISprite essenceIcon = essenceInfo.FindChild("Icon").GetComponent<UISprite>();
+		essenceIcon.atlas = this._essence.GetEssenceAtlas();
+		essenceIcon.spriteName = this._essence.GetEssenceSpriteName();
+		essenceInfo.FindChild("KeepResource").FindChild("Label").GetComponent<UILabel>().text = string.Format("{0:N0}", essence._owner._manager._getEssence);
 		// Lootable stock is the kept stock times the configured plunder ratio, rounded down. For
 		// example, 1,000 kept with a ratio of 0.3 shows 300.
-		transform3.FindChild("OccupyResource").FindChild("Label").GetComponent<UILabel>().text = string.Format("{0:N0}", Math.Floor((double)((float)essence._owner._manager._getEssence * Convert.ToSingle(TableManager.Instance.GetGameConfig("ESSENSPRODUCTION_PLUNDERVALUE")))));
+		essenceInfo.FindChild("OccupyResource").FindChild("Label").GetComponent<UILabel>().text = string.Format("{0:N0}", Math.Floor((double)((float)essence._owner._manager._getEssence * Convert.ToSingle(TableManager.Instance.GetGameConfig("ESSENSPRODUCTION_PLUNDERVALUE")))));
 		if (essence._owner._manager._setMaterial > 0L && essence._owner._manager._mngSlot1 > 0L)
 		{
-			transform3.FindChild("StaticLabel").GetComponent<UILabel>().text = TableManager.String(102203);
+			essenceInfo.FindChild("StaticLabel").GetComponent<UILabel>().text = TableManager.String(102203);
 		}
 		else
 		{
-			transform3.FindChild("StaticLabel").GetComponent<UILabel>().text = TableManager.String(102204);
+			essenceInfo.FindChild("StaticLabel").GetComponent<UILabel>().text = TableManager.String(102204);
 		}
 		// Set last so that Update does nothing until every label above exists.
 		this._initialize = true;
@@ -179,20 +179,20 @@ public class PopupSupplierOccupy : PopupBase
 	{
 		// Remaining time is measured against UTC plus nine hours, so _limitTime must be stored in
 		// that same offset. A mismatch would shift every countdown by whole hours.
-		DateTime t = DateTime.UtcNow.AddHours(9.0);
-		TimeSpan timeSpan = this._essence._limitTime - t;
+		DateTime now = DateTime.UtcNow.AddHours(9.0);
+		TimeSpan timeLeft = this._essence._limitTime - now;
 		string text = string.Empty;
-		if (1.0 <= timeSpan.TotalDays)
+		if (1.0 <= timeLeft.TotalDays)
 		{
-			text = string.Format(TableManager.String(102106), (int)timeSpan.TotalDays);
+			text = string.Format(TableManager.String(102106), (int)timeLeft.TotalDays);
 		}
-		else if (1.0 <= timeSpan.TotalHours)
+		else if (1.0 <= timeLeft.TotalHours)
 		{
-			text = string.Format(TableManager.String(102107), (int)timeSpan.TotalHours);
+			text = string.Format(TableManager.String(102107), (int)timeLeft.TotalHours);
 		}
-		else if (1.0 <= timeSpan.TotalMinutes)
+		else if (1.0 <= timeLeft.TotalMinutes)
 		{
-			text = string.Format(TableManager.String(102108), (int)timeSpan.TotalMinutes);
+			text = string.Format(TableManager.String(102108), (int)timeLeft.TotalMinutes);
 		}
 		else
 		{
@@ -200,29 +200,29 @@ public class PopupSupplierOccupy : PopupBase
 		}
 		if (null == this._timeLabel)
 		{
-			Transform transform = base.transform.FindChild("SupplierInfo");
-			this._timeLabel = transform.FindChild("TimeLabel").GetComponent<UILabel>();
+			Transform supplierInfo = base.transform.FindChild("SupplierInfo");
+			this._timeLabel = supplierInfo.FindChild("TimeLabel").GetComponent<UILabel>();
 		}
 		this._timeLabel.text = text;
-		UILabel component = base.transform.FindChild("SupplierInfo").FindChild("ShieldLabel").FindChild("Label").GetComponent<UILabel>();
+		UILabel shieldLabel = base.transform.FindChild("SupplierInfo").FindChild("ShieldLabel").FindChild("Label").GetComponent<UILabel>();
 		// Unlike the time left, the shield shows no day unit. Past an hour it shows whole hours,
 		// under an hour only the minutes or seconds component.
-		TimeSpan timeSpan2 = this._essence._protectionTime - DateTime.UtcNow.AddHours(9.0);
-		if (timeSpan2.TotalMilliseconds < 0.0)
+		TimeSpan shieldLeft = this._essence._protectionTime - DateTime.UtcNow.AddHours(9.0);
+		if (shieldLeft.TotalMilliseconds < 0.0)
 		{
-			component.text = TableManager.String(102535);
+			shieldLabel.text = TableManager.String(102535);
 		}
-		else if (timeSpan2.TotalHours >= 1.0)
+		else if (shieldLeft.TotalHours >= 1.0)
 		{
-			component.text = string.Format(TableManager.String(102515), (int)timeSpan2.TotalHours);
+			shieldLabel.text = string.Format(TableManager.String(102515), (int)shieldLeft.TotalHours);
 		}
-		else if (timeSpan2.TotalMinutes >= 1.0)
+		else if (shieldLeft.TotalMinutes >= 1.0)
 		{
-			component.text = string.Format(TableManager.String(102516), timeSpan2.Minutes);
+			shieldLabel.text = string.Format(TableManager.String(102516), shieldLeft.Minutes);
 		}
 		else
 		{
-			component.text = string.Format(TableManager.String(102517), timeSpan2.Seconds);
+			shieldLabel.text = string.Format(TableManager.String(102517), shieldLeft.Seconds);
 		}
 	}
 
