@@ -354,12 +354,10 @@ public class WorldMapTests
 
 		// With world 3 scrolled far away, he is picked up again and lifted over no world: nothing is asked.
 		((WorldScene)SceneDirector.GetCurScene()).GetWorldManager().FindCompWorld(3).transform.position = new Vector3(1000f, 1000f, 0f);
-		CharacterCard card = fast.transform.Find("Info/ScrollView/Grid").GetComponentInChildren<CharacterCard>(true);
-		System.Reflection.MethodInfo press = typeof(BaseCard).GetMethod("OnPress", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
 		// The first finger's lift ends its press, then a new one starts.
-		press.Invoke(card, new object[] { false });
+		PressTheScout(fast, false);
 		Input.SetTouches(new Touch { position = new Vector2(Screen.width * 0.5f, Screen.height * 0.75f), phase = TouchPhase.Began });
-		press.Invoke(card, new object[] { true });
+		PressTheScout(fast, true);
 		TestGame.RunFrames(12);
 		Assert.NotNull(CompFastSearch._characterCardObj);
 		Input.SetTouches();
@@ -388,16 +386,22 @@ public class WorldMapTests
 
 		PressMenu("FastSearch");
 		PopupFastSearch fast = Popup<PopupFastSearch>(PopupManager.PopupType.FastSearch);
-		CharacterCard card = fast.transform.Find("Info/ScrollView/Grid").GetComponentInChildren<CharacterCard>(true);
 		// A finger held on Kato's card picks him up; moved over world 3 and lifted, he explores it.
 		Input.SetTouches(new Touch { position = new Vector2(Screen.width * 0.5f, Screen.height * 0.75f), phase = TouchPhase.Began });
-		typeof(BaseCard).GetMethod("OnPress", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(card, new object[] { true });
+		PressTheScout(fast, true);
 		TestGame.RunFrames(12);
 		Assert.NotNull(CompFastSearch._characterCardObj);
 		Input.SetTouches(new Touch { position = finger, phase = TouchPhase.Began });
 		TestGame.RunFrames(2);
 		Input.SetTouches();
 		return fast;
+	}
+
+	// Kato's card in the fast search, pressed or let go.
+	private static void PressTheScout(PopupFastSearch fast, bool pressed)
+	{
+		CharacterCard card = fast.transform.Find("Info/ScrollView/Grid").GetComponentInChildren<CharacterCard>(true);
+		typeof(BaseCard).GetMethod("OnPress", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(card, new object[] { pressed });
 	}
 
 	[Fact]
