@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
@@ -80,9 +79,7 @@ public class DungeonTests
 	public void AChangedGuardIsDeployedWhenItsDetailIsAskedFor()
 	{
 		// The dungeon stands in world 1, as the world list says.
-		JsonObject worlds = (JsonObject)JsonNode.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(TestGame.RootFolder, "stubs/GameServer/data/content/world/getWorld.json")));
-		worlds["_listData"][0]["_dungeonIdx"] = 401;
-		using (new TestGame.Replies(("content/world/getWorld", worlds.ToJsonString())))
+		using (new TestGame.Replies(TestGame.Reply("content/world/getWorld", r => r["_listData"][0]["_dungeonIdx"] = 401)))
 		{
 			OpenDungeon();
 			PopupDungeonMonster guards = PopupManager.Instance.Show<PopupDungeonMonster>(PopupManager.PopupType.DungeonMonster, Define.PopupAnimation.Open, true);
@@ -102,9 +99,7 @@ public class DungeonTests
 	// The world list with the Slime cave (4001) found in world 2.
 	private static (string, string) FoundDungeonWorlds()
 	{
-		JsonObject worlds = (JsonObject)JsonNode.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(TestGame.RootFolder, "stubs/GameServer/data/content/world/getWorld.json")));
-		worlds["_listData"][1]["_findDungeonId"] = 4001;
-		return ("content/world/getWorld", worlds.ToJsonString());
+		return TestGame.Reply("content/world/getWorld", r => r["_listData"][1]["_findDungeonId"] = 4001);
 	}
 
 	// The found dungeon's destroy popup, from its occupy popup.
