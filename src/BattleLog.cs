@@ -63,8 +63,8 @@ public class BattleLog : MonoBehaviour
 	/// </summary>
 	public void initialize()
 	{
-		base.transform.gameObject.SetActive(value: true);
-		base.transform.FindChild("Toggle").gameObject.SetActive(value: true);
+		base.transform.gameObject.SetActive(true);
+		base.transform.FindChild("Toggle").gameObject.SetActive(true);
 		_labelAll = base.transform.FindChild("On").FindChild("Set").FindChild("All")
 			.FindChild("label1")
 			.GetComponent<UILabel>();
@@ -88,13 +88,13 @@ public class BattleLog : MonoBehaviour
 		_player2 = base.transform.FindChild("On").FindChild("Set").FindChild("Player2").gameObject;
 		_btnSet = base.transform.FindChild("On").FindChild("btnSet").gameObject;
 		_onObject = base.transform.FindChild("On").gameObject;
-		_all.SetActive(value: true);
-		_player1.SetActive(value: false);
-		_player2.SetActive(value: false);
+		_all.SetActive(true);
+		_player1.SetActive(false);
+		_player2.SetActive(false);
 		_btnSet.transform.FindChild("AllBtn").GetComponent<UIButton>().normalSprite = "bigbt01-red";
 		_btnSet.transform.FindChild("Player1Btn").GetComponent<UIButton>().normalSprite = "bigbt01-gray";
 		_btnSet.transform.FindChild("Player2Btn").GetComponent<UIButton>().normalSprite = "bigbt01-gray";
-		base.transform.gameObject.SetActive(value: true);
+		base.transform.gameObject.SetActive(true);
 		// Sends button clicks to Message, which dispatches on the button's GameObject name.
 		SceneDirector.BuildButtonMessage(base.gameObject, this, "Message");
 		// _init must be set before clear, because clear returns early while it is false.
@@ -132,9 +132,9 @@ public class BattleLog : MonoBehaviour
 	{
 		if (btn.gameObject.name.Equals("AllBtn"))
 		{
-			_all.gameObject.SetActive(value: true);
-			_player1.gameObject.SetActive(value: false);
-			_player2.gameObject.SetActive(value: false);
+			_all.gameObject.SetActive(true);
+			_player1.gameObject.SetActive(false);
+			_player2.gameObject.SetActive(false);
 			_textListAll.Add($"[FFFF00]모든 플레이어 전환\n");
 			_btnSet.transform.FindChild("AllBtn").GetComponent<UIButton>().normalSprite = "bigbt01-red";
 			_btnSet.transform.FindChild("Player1Btn").GetComponent<UIButton>().normalSprite = "bigbt01-gray";
@@ -142,9 +142,9 @@ public class BattleLog : MonoBehaviour
 		}
 		else if (btn.gameObject.name.Equals("Player1Btn"))
 		{
-			_all.gameObject.SetActive(value: false);
-			_player1.gameObject.SetActive(value: true);
-			_player2.gameObject.SetActive(value: false);
+			_all.gameObject.SetActive(false);
+			_player1.gameObject.SetActive(true);
+			_player2.gameObject.SetActive(false);
 			_textListPlayer1.Add($"[FFFF00]플레이어1 전환\n");
 			_btnSet.transform.FindChild("AllBtn").GetComponent<UIButton>().normalSprite = "bigbt01-gray";
 			_btnSet.transform.FindChild("Player1Btn").GetComponent<UIButton>().normalSprite = "bigbt01-red";
@@ -152,9 +152,9 @@ public class BattleLog : MonoBehaviour
 		}
 		else if (btn.gameObject.name.Equals("Player2Btn"))
 		{
-			_all.gameObject.SetActive(value: false);
-			_player1.gameObject.SetActive(value: false);
-			_player2.gameObject.SetActive(value: true);
+			_all.gameObject.SetActive(false);
+			_player1.gameObject.SetActive(false);
+			_player2.gameObject.SetActive(true);
 			_textListPlayer2.Add($"[FFFF00]플레이어2 전환\n");
 			_btnSet.transform.FindChild("AllBtn").GetComponent<UIButton>().normalSprite = "bigbt01-gray";
 			_btnSet.transform.FindChild("Player1Btn").GetComponent<UIButton>().normalSprite = "bigbt01-gray";
