@@ -89,28 +89,28 @@ public class PopupFastSearch : PopupBase
 
 	private void SetupList()
 	{
-		int num = 1;
-		GameObject gameObject = null;
+		int cardNumber = 1;
+		GameObject newItem = null;
 		foreach (BaseObject baseObject in this._viewList)
 		{
 			// The first nine cards go into the placeholder objects Slot1 to Slot9. Later cards are
 			// added straight to the grid.
-			if (num <= 9)
+			if (cardNumber <= 9)
 			{
-				gameObject = NGUITools.AddChild(this._grid.transform.FindChild("Slot" + num).gameObject, this._prefabCard);
+				newItem = NGUITools.AddChild(this._grid.transform.FindChild("Slot" + cardNumber).gameObject, this._prefabCard);
 			}
 			else
 			{
-				gameObject = NGUITools.AddChild(this._grid.gameObject, this._prefabCard);
+				newItem = NGUITools.AddChild(this._grid.gameObject, this._prefabCard);
 			}
-			gameObject.name = "Card_" + baseObject._idx;
-			CharacterCard component = gameObject.GetComponent<CharacterCard>();
-			component.setCard(baseObject as Character, BaseCard.CardType.Character_FastSearch_SelectItem, false, this._characterToolTip);
-			this._cardList.Add(component);
-			num++;
-			// num starts at 1 and is raised after each card, so with _firstSettingCard at 15 the
+			newItem.name = "Card_" + baseObject._idx;
+			CharacterCard characterCard = newItem.GetComponent<CharacterCard>();
+			characterCard.setCard(baseObject as Character, BaseCard.CardType.Character_FastSearch_SelectItem, false, this._characterToolTip);
+			this._cardList.Add(characterCard);
+			cardNumber++;
+			// cardNumber starts at 1 and is raised after each card, so with _firstSettingCard at 15 the
 			// loop stops after 14 cards.
-			if (num >= this._firstSettingCard)
+			if (cardNumber >= this._firstSettingCard)
 			{
 				break;
 			}
@@ -163,7 +163,7 @@ public class PopupFastSearch : PopupBase
 
 	/// <summary>
 	/// The filtered list is rebuilt to find where this character falls in search order. If it is
-	/// not found, num ends at the list count and the card is appended.
+	/// not found, insertIndex ends at the list count and the card is appended.
 	/// </summary>
 	public void AddCard(long characterIdx)
 	{
@@ -190,24 +190,24 @@ public class PopupFastSearch : PopupBase
 				list.Remove(baseObject);
 			}
 		}
-		int num = 0;
-		foreach (BaseObject baseObject2 in list)
+		int insertIndex = 0;
+		foreach (BaseObject baseObject in list)
 		{
-			if (baseObject2._idx == characterIdx)
+			if (baseObject._idx == characterIdx)
 			{
 				break;
 			}
-			num++;
+			insertIndex++;
 		}
 		Character characterData = Global.Instance.GetInventory().GetCharacterData(characterIdx);
 		// The view list and the card list are inserted at the same index, so positions stay in
 		// step.
-		this._viewList.Insert(num, characterData);
-		GameObject gameObject = NGUITools.AddChild(this._grid.gameObject, this._prefabCard);
-		gameObject.name = "Card_" + characterIdx;
-		CharacterCard component = gameObject.GetComponent<CharacterCard>();
-		component.setCard(characterData, BaseCard.CardType.Character_FastSearch_SelectItem, false, this._characterToolTip);
-		this._cardList.Insert(num, component);
+		this._viewList.Insert(insertIndex, characterData);
+		GameObject newItem = NGUITools.AddChild(this._grid.gameObject, this._prefabCard);
+		newItem.name = "Card_" + characterIdx;
+		CharacterCard characterCard = newItem.GetComponent<CharacterCard>();
+		characterCard.setCard(characterData, BaseCard.CardType.Character_FastSearch_SelectItem, false, this._characterToolTip);
+		this._cardList.Insert(insertIndex, characterCard);
 		this.UpdateCardPosition();
 		this._scrollView.DisableSpring();
 		this.UpdateSearchCount();
@@ -221,8 +221,8 @@ public class PopupFastSearch : PopupBase
 	{
 		for (int i = 0; i < this._cardList.Count; i++)
 		{
-			string text = this._cardList[i].transform.parent.name.Substring(0, 4);
-			if (text.Equals("Slot"))
+			string parentPrefix = this._cardList[i].transform.parent.name.Substring(0, 4);
+			if (parentPrefix.Equals("Slot"))
 			{
 				this._cardList[i].transform.parent.localPosition = new Vector3((float)i * this._grid.cellWidth, 0f, 0f);
 			}
@@ -259,8 +259,8 @@ public class PopupFastSearch : PopupBase
 			{
 				this._viewList.Remove(baseCard._data);
 				this._cardList.Remove(baseCard);
-				string text = baseCard.transform.parent.name.Substring(0, 4);
-				if (text.Equals("Slot"))
+				string parentPrefix = baseCard.transform.parent.name.Substring(0, 4);
+				if (parentPrefix.Equals("Slot"))
 				{
 					// DestroyImmediate removes the object now, before the positions are recomputed
 					// below.
@@ -286,14 +286,14 @@ public class PopupFastSearch : PopupBase
 			return;
 		}
 		this._isShow = isShow;
-		Animation component = base.gameObject.GetComponent<Animation>();
+		Animation showAnimation = base.gameObject.GetComponent<Animation>();
 		if (this._isShow)
 		{
-			component.Play("Ani_FastSearch_QuickOff");
+			showAnimation.Play("Ani_FastSearch_QuickOff");
 		}
 		else
 		{
-			component.Play("Ani_FastSearch_QuickOn");
+			showAnimation.Play("Ani_FastSearch_QuickOn");
 		}
 	}
 
