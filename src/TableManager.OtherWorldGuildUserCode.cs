@@ -422,35 +422,35 @@ public partial class TableManager {
 			return;
 		}
 		
-		UISprite uISprite = null;
+		UISprite sprite = null;
 		DesignAgitColors data = null;
 
 		// 0 means use the first configured look. The same holds for pattern and coa below.
 		data = GetAgitColors(look == 0 ? GetFirstAgitColorsLook() : look);
 		// obj must have children named "Look", "Pattern" and "COA", or GetComponent is called on
 		// null.
-		uISprite = obj.transform.Find("Look").GetComponent<UISprite>();
+		sprite = obj.transform.Find("Look").GetComponent<UISprite>();
 		// Without data the sprite keeps its current atlas and image.
 		if(data != null)
 		{
-			uISprite.atlas = ResManager.GetAtlas(data._folder, data._atlas);
-			uISprite.spriteName = data._image;
+			sprite.atlas = ResManager.GetAtlas(data._folder, data._atlas);
+			sprite.spriteName = data._image;
 		}
 		
 		data = GetAgitColors(pattern == 0 ? GetFirstAgitColorsPattern() : pattern);
-		uISprite = obj.transform.Find("Pattern").GetComponent<UISprite>();
+		sprite = obj.transform.Find("Pattern").GetComponent<UISprite>();
 		if(data != null)
 		{
-			uISprite.atlas = ResManager.GetAtlas(data._folder, data._atlas);
-			uISprite.spriteName = data._image;
+			sprite.atlas = ResManager.GetAtlas(data._folder, data._atlas);
+			sprite.spriteName = data._image;
 		}
 		
 		data = GetAgitColors(coa == 0 ? GetFirstAgitColorsCOA() : coa);
-		uISprite = obj.transform.Find("COA").GetComponent<UISprite>();
+		sprite = obj.transform.Find("COA").GetComponent<UISprite>();
 		if(data != null)
 		{
-			uISprite.atlas = ResManager.GetAtlas(data._folder, data._atlas);
-			uISprite.spriteName = data._image;
+			sprite.atlas = ResManager.GetAtlas(data._folder, data._atlas);
+			sprite.spriteName = data._image;
 		}
     }
     
