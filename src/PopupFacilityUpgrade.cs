@@ -128,28 +128,24 @@ public class PopupFacilityUpgrade : PopupBase
 			List<DesignProduction> production = TableManager.Instance.GetProduction(facility._productionType, townFacility._level + 1);
 			// Old item cards are cleared so a refresh never mixes outputs from two levels.
 			NGUITools.DestroyChildren(itemGrid.transform);
-			using (List<DesignProduction>.Enumerator enumerator = production.GetEnumerator())
+			foreach (DesignProduction output in production)
 			{
-				while (enumerator.MoveNext())
+				Transform card = NGUITools.AddChild(itemGrid.gameObject, itemCardPrefab).transform;
+				card.name = $"{output._productionItem}";
+				ItemCard itemCard = card.GetComponent<ItemCard>();
+				Item item = new Item();
+				item._designId = output._productionItem;
+				item._count = 1L;
+				item._isCondition = true;
+				// One tooltip is made per popup, so the panel depth is added to its offset
+				// only once.
+				if (null == this._toolTipScript)
 				{
-					DesignProduction current = enumerator.Current;
-					Transform card = NGUITools.AddChild(itemGrid.gameObject, itemCardPrefab).transform;
-					card.name = $"{current._productionItem}";
-					ItemCard itemCard = card.GetComponent<ItemCard>();
-					Item item = new Item();
-					item._designId = current._productionItem;
-					item._count = 1L;
-					item._isCondition = true;
-					// One tooltip is made per popup, so the panel depth is added to its offset
-					// only once.
-					if (null == this._toolTipScript)
-					{
-						this._toolTipScript = base.gameObject.AddComponent<ItemCardToolTip>();
-						UIPanel panel = base.gameObject.GetComponent<UIPanel>();
-						this._toolTipScript._panelDepth += panel.depth;
-					}
-					itemCard.setCard(item, BaseCard.CardType.Item_Normal, false, this._toolTipScript);
+					this._toolTipScript = base.gameObject.AddComponent<ItemCardToolTip>();
+					UIPanel panel = base.gameObject.GetComponent<UIPanel>();
+					this._toolTipScript._panelDepth += panel.depth;
 				}
+				itemCard.setCard(item, BaseCard.CardType.Item_Normal, false, this._toolTipScript);
 			}
 			itemGrid.Reposition();
 			pub.gameObject.SetActive(false);
