@@ -110,14 +110,7 @@ public class GuildTests
 		return create;
 	}
 
-	private static string MsgBoxText()
-	{
-		Transform root = MsgBox.Instance.transform;
-		return root.GetChild(root.childCount - 1).GetChild(0).Find("Message").GetComponent<UILabel>().text;
-	}
-
-	[Fact]
-	public void GuildDetailListsMembersJoinsOnceAndRefusesASecondGuild()
+	private static PopupGuildDetail OpenGuildDetail()
 	{
 		TestGame.StartToWorld();
 		PopupGuildSearch search = PopupManager.Instance.Show<PopupGuildSearch>(PopupManager.PopupType.GuildSearch, Define.PopupAnimation.Open);
@@ -127,8 +120,21 @@ public class GuildTests
 		search.Message(rows.GetChild(0).GetComponent<UIButton>());
 
 		PopupGuildDetail detail = Popup<PopupGuildDetail>(PopupManager.PopupType.GuildDetail);
+		Assert.True(TestGame.RunUntil(() => detail.transform.Find("ScrollView/Grid").childCount == 2));
+		return detail;
+	}
+
+	private static string MsgBoxText()
+	{
+		Transform root = MsgBox.Instance.transform;
+		return root.GetChild(root.childCount - 1).GetChild(0).Find("Message").GetComponent<UILabel>().text;
+	}
+
+	[Fact]
+	public void GuildDetailListsMembersJoinsOnceAndRefusesASecondGuild()
+	{
+		PopupGuildDetail detail = OpenGuildDetail();
 		Transform members = detail.transform.Find("ScrollView/Grid");
-		Assert.True(TestGame.RunUntil(() => members.childCount == 2));
 		Assert.Equal("Kato", Text(members.GetChild(0), "Name"));
 		// Another guild's members can't be banned.
 		Assert.False(members.GetChild(1).Find("Ban").gameObject.activeSelf);
@@ -148,15 +154,7 @@ public class GuildTests
 	{
 		using (new TestGame.Replies(TestGame.Reply("content/guild/getGuildInfo", r => r["_data"]["_desc"] = null)))
 		{
-			TestGame.StartToWorld();
-			PopupGuildSearch search = PopupManager.Instance.Show<PopupGuildSearch>(PopupManager.PopupType.GuildSearch, Define.PopupAnimation.Open);
-			search.InitPopup();
-			Transform rows = search.transform.Find("ScrollView/Grid");
-			Assert.True(TestGame.RunUntil(() => rows.childCount == 1));
-			search.Message(rows.GetChild(0).GetComponent<UIButton>());
-
-			PopupGuildDetail detail = Popup<PopupGuildDetail>(PopupManager.PopupType.GuildDetail);
-			Assert.True(TestGame.RunUntil(() => detail.transform.Find("ScrollView/Grid").childCount == 2));
+			PopupGuildDetail detail = OpenGuildDetail();
 			detail.Message(TestGame.Button(detail.gameObject, "Close"));
 			Assert.Null(WebConnector.Instance.GetComponent<WWWChangeGuild>());
 			Assert.True(TestGame.RunUntil(() => !PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.GuildDetail)));
