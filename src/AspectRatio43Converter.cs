@@ -14,8 +14,8 @@ public class AspectRatio43Converter : MonoBehaviour {
 			float HEIGHT = Option.GetOption(Option.OptionType.Original_Screen_Height, Screen.height);
             float aspectRatio = WIDTH / HEIGHT;
             // For 4:3, aspectRatio is about 1.333, so radio is about 0.667 and the height shrinks
-            // to two thirds.
-            float radio = 2.0f - aspectRatio;
+            // to two thirds; 16:10 gives about 0.889, and 16:9 would give 1.
+            float radio = 2.0f - (16.0f / 9.0f) / aspectRatio;
             
 			if (aspectRatio < 2.0f)
 			{

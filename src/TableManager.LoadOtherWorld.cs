@@ -597,13 +597,14 @@ public partial class TableManager
 
 			string[] bossRewardType = UtilXml.GetAttrVal_S( node, "bossRewardType" ).Split( new string[] { "," }, System.StringSplitOptions.RemoveEmptyEntries );
 			string[] bossRewardValue = UtilXml.GetAttrVal_S( node, "bossRewardValue" ).Split( new string[] { "," }, System.StringSplitOptions.RemoveEmptyEntries );
-			// Indexed by the type count. A shorter bossRewardValue list throws.
+			string[] bossRewardSeed = UtilXml.GetAttrVal_S( node, "bossRewardSeed" ).Split( new string[] { "," }, System.StringSplitOptions.RemoveEmptyEntries );
+			// Indexed by the type count. A shorter bossRewardValue or bossRewardSeed list throws.
 			for ( int i = 0; i < bossRewardType.Length; ++i )
 			{
 				DesignFort.BossRewardData item = new DesignFort.BossRewardData();
 				item._bossRewardType = int.Parse( bossRewardType[i] );
 				item._bossRewardValue = int.Parse( bossRewardValue[i] );
-				item._bossRewardSeed = int.Parse( bossRewardValue[i] );
+				item._bossRewardSeed = int.Parse( bossRewardSeed[i] );
 				Temp._bossRewardList.Add( item );
 			}
 
